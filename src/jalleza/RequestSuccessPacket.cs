@@ -1,0 +1,30 @@
+using Rebex.Net.Protocols.Ssh;
+
+namespace jalleza
+{
+	// SSH_MSG_REQUEST_SUCCESS
+	internal class RequestSuccessPacket : SshPacket
+	{
+		private int? port;
+		public int? Port
+		{
+			get { return port; }
+		}
+		protected override void WriteBody(fqejj writer)
+		{
+			// With no port, the body is empty, as in a plain success reply.
+			if (port != null) writer.ywunq(port.Value);
+		}
+
+		public RequestSuccessPacket(int port)
+			: base(fpsfw.nzatj)
+		{
+			this.port = port;
+		}
+
+		public RequestSuccessPacket()
+			: base(fpsfw.nzatj)
+		{
+		}
+	}
+}

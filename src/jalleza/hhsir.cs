@@ -1,0 +1,12 @@
+namespace jalleza
+{
+	/// <summary>
+	/// Values are implied, running 0 to 2.
+	/// </summary>
+	internal enum hhsir
+	{
+		eilhv,
+		ugncg,
+		irtsz
+	}
+}

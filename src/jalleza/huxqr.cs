@@ -1,0 +1,11 @@
+namespace jalleza
+{
+	/// <summary>
+	/// Values are implied, 0 and 1.
+	/// </summary>
+	internal enum huxqr
+	{
+		iyjch,
+		edaqd
+	}
+}

@@ -1,0 +1,43 @@
+using System.Security.Cryptography;
+using Rebex.Security.Cryptography;
+
+namespace jalleza
+{
+	/// <summary>
+	/// Algorithm catalogue; most members list supported names or map a name to an implementation.
+	/// </summary>
+	internal interface mczrr
+	{
+		string[] ormwu(string p0);
+
+		HashingAlgorithm qqgxz(string p0);
+
+		/// <summary>
+		/// Try-pattern: returns false when no DH parameters exist for size p0.
+		/// </summary>
+		bool gplha(int p0, out DiffieHellmanParameters p1);
+
+		int[] mcesp();
+
+		string[] kwzpn();
+
+		uxfzq waxap(string p0);
+
+		string[] tiyxb();
+
+		xffkq wasfl(string p0, bool p1);
+
+		string[] gfvda(string p0);
+
+		mjzuu cdamu(string p0);
+
+		string[] tfdbu();
+
+		/// <summary>
+		/// Null means there is no value for the name.
+		/// </summary>
+		int? jasjj(string p0);
+
+		string[] iobir();
+	}
+}
