@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Collections.Generic;
-using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using System.Diagnostics;
 using System.Resources;

@@ -6,7 +6,6 @@ namespace jalleza {
 	using System.Runtime.InteropServices;
 	using System.Diagnostics.CodeAnalysis;
 	using System.Security;
-	using System.Windows.Forms;
 	using System.Linq;
 
 	internal static class lclnv {

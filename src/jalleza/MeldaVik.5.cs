@@ -8,7 +8,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Security.Principal;
 using System.Text;
 using System.Timers;
-using System.Windows.Forms;
 using Microsoft.Win32;
 using Rebex;
 using Rebex.Net;

@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
-using System.Windows.Forms;
 using Rebex;
 using Rebex.Net.Tls13;
 using Rebex.Net.Tls13.AlertProtocol;

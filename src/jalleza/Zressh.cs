@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Diagnostics;
 using System.Net.Sockets;
-using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Collections;
 using System.Security;
