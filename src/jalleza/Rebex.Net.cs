@@ -274,11 +274,6 @@ namespace jalleza
         qymbl ewyeg(itsql p0, holxl<byte> p1, Rebex.Security.Cryptography.HashingAlgorithmId p2);
     }
 
-    internal interface xmafh
-    {
-        void vpymu(fqejj p0);
-    }
-
     /// <summary>
     /// The values skip 3 and 5. A cast from an arbitrary int can therefore yield an unnamed value,
     /// and Enum.IsDefined is the way to reject those.

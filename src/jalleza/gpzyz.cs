@@ -1,0 +1,15 @@
+using System;
+
+namespace jalleza
+{
+	/// <summary>
+	/// Thrown by <see cref="fqejj"/> when a read needs more bytes than remain before its end.
+	/// </summary>
+	internal class gpzyz : Exception
+	{
+		public gpzyz(string message)
+			: base(message)
+		{
+		}
+	}
+}
