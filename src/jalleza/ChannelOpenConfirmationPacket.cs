@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_CHANNEL_OPEN_CONFIRMATION
-	internal class ChannelOpenConfirmationPacket : SshPacket
+	internal class qeiyl : ehtbi
 	{
 		/// <summary>
 		/// The recipient channel is the peer's number from its open request, and the sender channel
@@ -15,12 +15,12 @@ namespace jalleza
 		private uint initialWindowSize;
 		private uint maximumPacketSize;
 
-		public int RecipientChannel { get { return recipientChannel; } }
+		public int kkoya { get { return recipientChannel; } }
 		public int SenderChannel { get { return senderChannel; } }
 		public uint InitialWindowSize { get { return initialWindowSize; } }
 		public uint MaximumPacketSize { get { return maximumPacketSize; } }
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.ywunq(this.recipientChannel);
 			writer.ywunq(this.senderChannel);
@@ -28,7 +28,7 @@ namespace jalleza
 			writer.xdiih(this.maximumPacketSize);
 		}
 
-		public ChannelOpenConfirmationPacket(fqejj reader)
+		public qeiyl(fqejj reader)
 			: base(fpsfw.ipggr)
 		{
 			try
@@ -44,7 +44,7 @@ namespace jalleza
 			}
 		}
 
-		public ChannelOpenConfirmationPacket(int recipientChannel, int senderChannel, uint initialWindowSize)
+		public qeiyl(int recipientChannel, int senderChannel, uint initialWindowSize)
 			: base(fpsfw.ipggr)
 		{
 			this.recipientChannel = recipientChannel;

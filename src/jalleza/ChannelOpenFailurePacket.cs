@@ -5,17 +5,17 @@ using Rebex.Net.Protocols.Ssh.Packets;
 namespace jalleza
 {
 	// SSH_MSG_CHANNEL_OPEN_FAILURE
-	internal class ChannelOpenFailurePacket : SshPacket
+	internal class avwmz : ehtbi
 	{
 		private int recipientChannel;		// RecipientChannel
 		private SSH_OPEN_RESULT reasonCode;	// ReasonCode
 		private string description;		// Description
 		
-		public int RecipientChannel { get { return recipientChannel; } }
+		public int choqs { get { return recipientChannel; } }
 		public SSH_OPEN_RESULT ReasonCode { get { return reasonCode; } }
 		public string Description { get { return description; } }
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.ywunq(this.recipientChannel);
 			writer.ywunq((int)this.reasonCode);
@@ -24,7 +24,7 @@ namespace jalleza
 			writer.gufjw("");
 		}
 
-		public ChannelOpenFailurePacket(fqejj reader)
+		public avwmz(fqejj reader)
 			: base(fpsfw.shpyh)
 		{
 			try
@@ -43,7 +43,7 @@ namespace jalleza
 			}
 		}
 
-		public ChannelOpenFailurePacket(int recipientChannel, SSH_OPEN_RESULT reasonCode, string description)
+		public avwmz(int recipientChannel, SSH_OPEN_RESULT reasonCode, string description)
 			: base(fpsfw.shpyh)
 		{
 			this.recipientChannel = recipientChannel;
@@ -53,14 +53,14 @@ namespace jalleza
 
 		public override string ToString()
 		{
-			return "Unable to open channel. " + this.GetDetail();
+			return "Unable to open channel. " + this.mfomm();
 		}
 
 		/// <summary>
 		/// Joins the fixed text for the reason with the peer's description, e.g. "Connect failed.
 		/// refused".
 		/// </summary>
-		public string GetDetail()
+		public string mfomm()
 		{
 			string result = "";
 			switch (reasonCode)

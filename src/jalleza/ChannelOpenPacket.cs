@@ -5,7 +5,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_CHANNEL_OPEN
-	internal class ChannelOpenPacket : SshPacket
+	internal class jrqki : ehtbi
 	{
 		private string channelType;
 		private int senderChannel;
@@ -15,14 +15,14 @@ namespace jalleza
 		private int port;
 		private string originatorAddress;
 		private int originatorPort;
-		public string ChannelType { get { return channelType; } }
-		public int SenderChannel { get { return senderChannel; } }
+		public string cheqo { get { return channelType; } }
+		public int gynuh { get { return senderChannel; } }
 		public uint InitialWindowSize { get { return initialWindowSize; } }
 		public uint MaximumPacketSize { get { return maximumPacketSize; } }
-		public string Address { get { return address; } }
-		public int Port { get { return port; } }
+		public string bdjyn { get { return address; } }
+		public int tfsxi { get { return port; } }
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.gufjw(this.channelType);
 			writer.ywunq(this.senderChannel);
@@ -41,7 +41,7 @@ namespace jalleza
 			}
 		}
 
-		public ChannelOpenPacket(fqejj reader)
+		public jrqki(fqejj reader)
 			: base(fpsfw.akxee)
 		{
 			try
@@ -66,7 +66,7 @@ namespace jalleza
 			}
 		}
 
-		public ChannelOpenPacket(string channelType, int senderChannel, uint initialWindowSize)
+		public jrqki(string channelType, int senderChannel, uint initialWindowSize)
 			: base(fpsfw.akxee)
 		{
 			this.channelType = channelType;
@@ -76,7 +76,7 @@ namespace jalleza
 			this.maximumPacketSize = 65536;
 		}
 
-		public ChannelOpenPacket(string channelType, int senderChannel, uint initialWindowSize, string address, int port, IPEndPoint originator)
+		public jrqki(string channelType, int senderChannel, uint initialWindowSize, string address, int port, IPEndPoint originator)
 			: this(channelType, senderChannel, initialWindowSize)
 		{
 			this.address = address;

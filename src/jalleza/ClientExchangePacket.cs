@@ -4,14 +4,14 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// common base for SSH_MSG_KEXDH_INIT & SSH_MSG_KEX_DH_GEX_INIT
-	internal abstract class ClientExchangePacket : SshPacket
+	internal abstract class lzhcf : ehtbi
 	{
 		/// <summary>
 		/// The exchange value is written and read as an mpint, not as a plain byte string.
 		/// </summary>
 		private byte[] exchangeValue;  // E - client's exchange value
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.fcjtc(this.exchangeValue);
 		}
@@ -32,7 +32,7 @@ namespace jalleza
 			}
 		}
 
-		public ClientExchangePacket(fqejj reader, fpsfw packetType)
+		public lzhcf(fqejj reader, fpsfw packetType)
 			: base(packetType)
 		{
 			// A virtual call from the constructor lets KexGssInitPacket read its token before the
@@ -40,12 +40,12 @@ namespace jalleza
 			ReadBody(reader);
 		}
 
-		public ClientExchangePacket(byte[] E, fpsfw packetType)
+		public lzhcf(byte[] E, fpsfw packetType)
 			: base(packetType)
 		{
 			this.exchangeValue = E;
 		}
 
-		public byte[] ExchangeValue { get { return exchangeValue; } }
+		public byte[] xmcei { get { return exchangeValue; } }
 	}
 }

@@ -4,20 +4,20 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_DEBUG
-	internal class DebugPacket : SshPacket
+	internal class extvh : ehtbi
 	{
 		private readonly bool alwaysDisplay;  // AlwaysDisplay
 		private readonly string message;  // Message
 		private readonly string tag;  // Tag
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.xhxwt(this.alwaysDisplay);
 			writer.gufjw(this.message);
 			writer.gufjw(this.tag);
 		}
 
-		public DebugPacket(fqejj reader)
+		public extvh(fqejj reader)
 			: base(fpsfw.feyla)
 		{
 			try
@@ -33,7 +33,7 @@ namespace jalleza
 			}
 		}
 
-		public DebugPacket(bool alwaysDisplay, string message)
+		public extvh(bool alwaysDisplay, string message)
 			: base(fpsfw.feyla)
 		{
 			this.alwaysDisplay = alwaysDisplay;

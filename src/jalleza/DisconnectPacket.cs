@@ -4,20 +4,20 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_DISCONNECT
-	internal class DisconnectPacket : SshPacket
+	internal class uvjyi : ehtbi
 	{
 		private readonly int reasonCode;  // ReasonCode
 		private readonly string description;  // Description
 		private readonly string tag;  // Tag
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.ywunq(this.reasonCode);
 			writer.gufjw(this.description);
 			writer.gufjw(this.tag);
 		}
 
-		public DisconnectPacket(fqejj reader)
+		public uvjyi(fqejj reader)
 			: base(fpsfw.shhrj)
 		{
 			try
@@ -44,7 +44,7 @@ namespace jalleza
 			}
 		}
 
-		public DisconnectPacket(jwrva reasonCode, string description)
+		public uvjyi(jwrva reasonCode, string description)
 			: base(fpsfw.shhrj)
 		{
 			this.reasonCode = (int)reasonCode;
@@ -58,7 +58,7 @@ namespace jalleza
 		/// <summary>
 		/// Sending or receiving this message ends the connection.
 		/// </summary>
-		public override bool KeepsConnection
+		public override bool avrqy
 		{
 			get { return false; }
 		}

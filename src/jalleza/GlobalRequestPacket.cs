@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_GLOBAL_REQUEST
-	internal class GlobalRequestPacket : SshPacket
+	internal class onwck : ehtbi
 	{
 		private string requestType;  // RequestType
 		private bool wantReply;  // WantReply
@@ -14,10 +14,10 @@ namespace jalleza
 		/// </summary>
 		private byte[] requestData;  // Other packet data
 
-		public string RequestType { get { return requestType; } }
-		public bool WantReply { get { return wantReply; } }
+		public string plerb { get { return requestType; } }
+		public bool eoekc { get { return wantReply; } }
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.gufjw(this.requestType);
 			writer.xhxwt(this.wantReply);
@@ -28,12 +28,12 @@ namespace jalleza
 		/// Each call returns a new reader over the same stored bytes, so the data can be parsed
 		/// more than once.
 		/// </summary>
-		public fqejj CreateDataReader()
+		public fqejj anzor()
 		{
 			return new fqejj(requestData);
 		}
 
-		public GlobalRequestPacket(fqejj reader)
+		public onwck(fqejj reader)
 			: base(fpsfw.fysxr)
 		{
 			try

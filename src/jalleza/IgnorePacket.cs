@@ -5,11 +5,11 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_IGNORE
-	internal class IgnorePacket : SshPacket
+	internal class ldrio : ehtbi
 	{
 		private readonly byte[] data;  // SSH packet's body
 
-		protected override void WriteBody(fqejj p0)
+		protected override void rjvay(fqejj p0)
 		{
 			// A null payload is written as a zero length, which is the same as an empty string.
 			if (data != null)
@@ -18,7 +18,7 @@ namespace jalleza
 				p0.ywunq(0);
 		}
 
-		public IgnorePacket(fqejj reader)
+		public ldrio(fqejj reader)
 			: base(fpsfw.pbxxv)
 		{
 			try
@@ -31,13 +31,13 @@ namespace jalleza
 			}
 		}
 
-		public IgnorePacket(byte[] data)
+		public ldrio(byte[] data)
 			: base(fpsfw.pbxxv)
 		{
 			this.data = data;
 		}
 
-		public IgnorePacket(string data)
+		public ldrio(string data)
 			: base(fpsfw.pbxxv)
 		{
 			// Text payloads are sent as UTF-8 bytes.

@@ -4,12 +4,12 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEX_DH_GEX_GROUP
-	internal class KexDhGexGroupPacket : SshPacket
+	internal class wjedb : ehtbi
 	{
 		private readonly byte[] prime;  // Prime
 		private readonly byte[] generator;  // Generator
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			// The prime and generator are both written and read as mpints.
 			writer.fcjtc(this.prime);
@@ -19,14 +19,14 @@ namespace jalleza
 		/// <summary>
 		/// The packet type is given by the caller and is not fixed by this class.
 		/// </summary>
-		public KexDhGexGroupPacket(byte[] P, byte[] G, fpsfw packetType)
+		public wjedb(byte[] P, byte[] G, fpsfw packetType)
 			: base(packetType)
 		{
 			this.prime = P;
 			this.generator = G;
 		}
 
-		public KexDhGexGroupPacket(fqejj reader, fpsfw packetType)
+		public wjedb(fqejj reader, fpsfw packetType)
 			: base(packetType)
 		{
 			try

@@ -5,7 +5,7 @@ namespace jalleza
 {
 	// SSH_MSG_KEX_DH_GEX_REQUEST and its old form
 	// - the old form carries only the preferred size
-	internal class KexDhGexRequestPacket : SshPacket
+	internal class pjrnx : ehtbi
 	{
 		/// <summary>
 		/// The old form sends only the preferred size, so the minimum and maximum are filled in
@@ -15,21 +15,21 @@ namespace jalleza
 		private readonly int preferred;
 		private readonly int maximum;
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			// [uint32 min]
-			if (PacketType != fpsfw.uubbr)
+			if (enpkj != fpsfw.uubbr)
 				writer.ywunq(this.minimum);
 
 			// [uint32 n]
 			writer.ywunq(this.preferred);
 
 			// [uint32 max] - not in the old form
-			if (PacketType != fpsfw.uubbr)
+			if (enpkj != fpsfw.uubbr)
 				writer.ywunq(this.maximum);
 		}
 
-		public KexDhGexRequestPacket(int preferred)
+		public pjrnx(int preferred)
 			: base(fpsfw.uubbr)
 		{
 			this.preferred = preferred;
@@ -40,12 +40,12 @@ namespace jalleza
 			this.maximum = Math.Max(2048, this.preferred);
 		}
 
-		public KexDhGexRequestPacket(fqejj reader, fpsfw packetType)
+		public pjrnx(fqejj reader, fpsfw packetType)
 			: base(packetType)
 		{
 			try
 			{
-				switch (PacketType)
+				switch (enpkj)
 				{
 					// [uint32 min, n, max]
 					default:
@@ -68,22 +68,22 @@ namespace jalleza
 			}
 		}
 
-		public bool IsOldRequest
+		public bool nfloh
 		{
-			get { return PacketType == fpsfw.uubbr; }
+			get { return enpkj == fpsfw.uubbr; }
 		}
 
-		public int Minimum
+		public int gghca
 		{
 			get { return minimum; }
 		}
 
-		public int Maximum
+		public int fkmqh
 		{
 			get { return maximum; }
 		}
 
-		public int Preferred
+		public int hzaxv
 		{
 			get { return preferred; }
 		}

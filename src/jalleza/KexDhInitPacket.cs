@@ -3,17 +3,17 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXDH_INIT
-	internal class KexDhInitPacket : ClientExchangePacket
+	internal class veaky : lzhcf
 	{
 		/// <summary>
 		/// Uses the same type byte as KexEcdhInitPacket, KexGssInitPacket and the old gex request.
 		/// </summary>
-		public KexDhInitPacket(fqejj reader)
+		public veaky(fqejj reader)
 			: base(reader, fpsfw.uubbr)
 		{
 		}
 
-		public KexDhInitPacket(byte[] E)
+		public veaky(byte[] E)
 			: base(E, fpsfw.uubbr)
 		{
 		}

@@ -4,14 +4,14 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEX_ECDH_INIT
-	internal class KexEcdhInitPacket : SshPacket
+	internal class jvlzw : ehtbi
 	{
 		/// <summary>
 		/// Unlike the DH exchange value, Q_C is sent as a byte string, not an mpint.
 		/// </summary>
 		private byte[] clientPublicKey;  // Q_C - Client's public key
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.wevyj(this.clientPublicKey);
 		}
@@ -20,7 +20,7 @@ namespace jalleza
 		/// Uses the same type byte as the DH init; which class parses a message depends on the key
 		/// exchange method agreed on.
 		/// </summary>
-		public KexEcdhInitPacket(fqejj reader)
+		public jvlzw(fqejj reader)
 			: base(fpsfw.uubbr)
 		{
 			try
@@ -33,13 +33,13 @@ namespace jalleza
 			}
 		}
 
-		public KexEcdhInitPacket(byte[] Q_C)
+		public jvlzw(byte[] Q_C)
 			: base(fpsfw.uubbr)
 		{
 			this.clientPublicKey = Q_C;
 		}
 
-		public byte[] GetClientPublicKey()
+		public byte[] sdilr()
 		{
 			return clientPublicKey;
 		}

@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEX_ECDH_REPLY
-	internal class KexEcdhReplyPacket : SshPacket
+	internal class mvhwd : ehtbi
 	{
 		private byte[] hostKey;  // KS - Server's public host key
 		private byte[] serverPublicKey;  // Q_S - Server's public key
@@ -13,7 +13,7 @@ namespace jalleza
 		/// <summary>
 		/// All three fields are byte strings; none of them is an mpint.
 		/// </summary>
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.wevyj(this.hostKey);
 			writer.wevyj(this.serverPublicKey);
@@ -23,7 +23,7 @@ namespace jalleza
 		/// <summary>
 		/// The reader must give fields in the order K_S, Q_S and signature.
 		/// </summary>
-		public KexEcdhReplyPacket(fqejj reader)
+		public mvhwd(fqejj reader)
 			: base(fpsfw.cawjw)
 		{
 			try
@@ -38,7 +38,7 @@ namespace jalleza
 			}
 		}
 
-		public KexEcdhReplyPacket(byte[] K_S, byte[] Q_S, byte[] signature)
+		public mvhwd(byte[] K_S, byte[] Q_S, byte[] signature)
 			: base(fpsfw.cawjw)
 		{
 			this.hostKey = K_S;

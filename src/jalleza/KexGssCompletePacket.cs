@@ -3,13 +3,13 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_COMPLETE
-	internal class KexGssCompletePacket : SshPacket
+	internal class qtdqt : ehtbi
 	{
 		private byte[] exchangeValue;  // F - server's exchange value
 		private byte[] mic;  // MIC
 		private byte[] token;  // GSS-API opaque token
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.fcjtc(this.exchangeValue);
 			writer.wevyj(this.mic);
@@ -27,7 +27,7 @@ namespace jalleza
 			}
 		}
 
-		public KexGssCompletePacket(byte[] F, byte[] mic, byte[] token)
+		public qtdqt(byte[] F, byte[] mic, byte[] token)
 			: base(fpsfw.yapen)
 		{
 			this.exchangeValue = F;

@@ -4,25 +4,25 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_CONTINUE
-	internal class KexGssContinuePacket : SshPacket
+	internal class stuuv : ehtbi
 	{
 		private readonly byte[] token;
 
 		/// <summary>
 		/// The token is an opaque byte string that is passed on without being read.
 		/// </summary>
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.wevyj(this.token);
 		}
 
-		public KexGssContinuePacket(byte[] token)
+		public stuuv(byte[] token)
 			: base(fpsfw.cawjw)
 		{
 			this.token = token;
 		}
 
-		public KexGssContinuePacket(fqejj reader)
+		public stuuv(fqejj reader)
 			: base(fpsfw.cawjw)
 		{
 			try
@@ -35,6 +35,6 @@ namespace jalleza
 			}
 		}
 
-		public byte[] Token { get { return token; } }
+		public byte[] psuix { get { return token; } }
 	}
 }

@@ -4,13 +4,13 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_ERROR
-	internal class KexGssErrorPacket : SshPacket
+	internal class ujvop : ehtbi
 	{
 		private int majorStatus;  // MajorStatus
 		private int minorStatus;  // MinorStatus
 		private string message;  // Message
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.ywunq(this.majorStatus);
 			writer.ywunq(this.minorStatus);
@@ -19,7 +19,7 @@ namespace jalleza
 			writer.gufjw("");
 		}
 
-		public KexGssErrorPacket(fqejj reader)
+		public ujvop(fqejj reader)
 			: base(fpsfw.aztez)
 		{
 			try
@@ -36,7 +36,7 @@ namespace jalleza
 			}
 		}
 
-		public KexGssErrorPacket(int major, int minor, string message)
+		public ujvop(int major, int minor, string message)
 			: base(fpsfw.aztez)
 		{
 			this.majorStatus = major;

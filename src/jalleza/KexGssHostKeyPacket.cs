@@ -5,11 +5,11 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_HOSTKEY
-	internal class KexGssHostKeyPacket : SshPacket
+	internal class KexGssHostKeyPacket : ehtbi
 	{
 		private byte[] hostKey;
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			// The host key is sent as an opaque byte string.
 			writer.wevyj(this.hostKey);

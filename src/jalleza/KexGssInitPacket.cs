@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_INIT
-	internal class KexGssInitPacket : ClientExchangePacket
+	internal class ikmdg : lzhcf
 	{
 		private byte[] token;  // GSS-API opaque client input token supplied to GSS_Init_sec_context()
 
@@ -12,10 +12,10 @@ namespace jalleza
 		/// The token comes before the exchange value on the wire, both when writing and when
 		/// reading.
 		/// </summary>
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.wevyj(this.token);
-			base.WriteBody(writer);
+			base.rjvay(writer);
 		}
 
 		/// <summary>
@@ -36,12 +36,12 @@ namespace jalleza
 			base.ReadBody(reader);
 		}
 
-		public KexGssInitPacket(fqejj reader)
+		public ikmdg(fqejj reader)
 			: base(reader, fpsfw.uubbr)
 		{
 		}
 
-		public byte[] Token
+		public byte[] xdaxn
 		{
 			get { return token; }
 		}

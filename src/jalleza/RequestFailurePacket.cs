@@ -3,17 +3,17 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_REQUEST_FAILURE
-	internal class RequestFailurePacket : SshPacket
+	internal class psfct : ehtbi
 	{
 		/// <summary>
 		/// This message has no fields; only its type byte is sent.
 		/// </summary>
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			// empty body
 		}
 
-		public RequestFailurePacket()
+		public psfct()
 			: base(fpsfw.acmax)
 		{
 		}

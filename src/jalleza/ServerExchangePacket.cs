@@ -4,13 +4,13 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// common base for SSH_MSG_KEXDH_REPLY & SSH_MSG_KEX_DH_GEX_REPLY
-	internal abstract class ServerExchangePacket : SshPacket
+	internal abstract class oqgow : ehtbi
 	{
 		private byte[] hostKey;  // KS - Server's public host key
 		private byte[] exchangeValue;  // F - server's Diffie-Hellman exchange value
 		private byte[] signature;  // Signature on the exchange hash
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			// The host key and signature are byte strings, but F is an mpint, matching the read
 			// order in the constructor.
@@ -22,7 +22,7 @@ namespace jalleza
 		/// <summary>
 		/// Shared by the plain and group-exchange DH replies, which differ only in type byte.
 		/// </summary>
-		public ServerExchangePacket(fqejj reader, fpsfw packetType)
+		public oqgow(fqejj reader, fpsfw packetType)
 			: base(packetType)
 		{
 			try
@@ -37,7 +37,7 @@ namespace jalleza
 			}
 		}
 
-		public ServerExchangePacket(byte[] K_S, byte[] F, byte[] signature, fpsfw packetType)
+		public oqgow(byte[] K_S, byte[] F, byte[] signature, fpsfw packetType)
 			: base(packetType)
 		{
 			this.hostKey = K_S;

@@ -4,11 +4,11 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_SERVICE_ACCEPT
-	internal class ServiceAcceptPacket : SshPacket
+	internal class vaxww : ehtbi
 	{
 		private readonly string serviceName;  // ServiceName
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.gufjw(this.serviceName);
 		}
@@ -16,7 +16,7 @@ namespace jalleza
 		/// <summary>
 		/// The accepted name is not compared with the name that was requested.
 		/// </summary>
-		public ServiceAcceptPacket(fqejj reader)
+		public vaxww(fqejj reader)
 			: base(fpsfw.advgy)
 		{
 			try
@@ -32,7 +32,7 @@ namespace jalleza
 		/// <summary>
 		/// The name should repeat the one from the request, and it is sent as given.
 		/// </summary>
-		public ServiceAcceptPacket(string serviceName)
+		public vaxww(string serviceName)
 			: base(fpsfw.advgy)
 		{
 			this.serviceName = serviceName;

@@ -4,11 +4,11 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_SERVICE_REQUEST
-	internal class ServiceRequestPacket : SshPacket
+	internal class ozjhg : ehtbi
 	{
 		private readonly string serviceName;  // ServiceName
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.gufjw(this.serviceName);
 		}
@@ -16,7 +16,7 @@ namespace jalleza
 		/// <summary>
 		/// The service name is read as a string; no check limits which names are accepted.
 		/// </summary>
-		public ServiceRequestPacket(fqejj reader)
+		public ozjhg(fqejj reader)
 			: base(fpsfw.fclif)
 		{
 			try
@@ -32,12 +32,12 @@ namespace jalleza
 		/// <summary>
 		/// The name is sent exactly as given.
 		/// </summary>
-		public ServiceRequestPacket(string serviceName)
+		public ozjhg(string serviceName)
 			: base(fpsfw.fclif)
 		{
 			this.serviceName = serviceName;
 		}
 
-		public string ServiceName { get { return serviceName; } }
+		public string cdgwh { get { return serviceName; } }
 	}
 }

@@ -5,13 +5,13 @@ namespace jalleza
 	/// <summary>
 	/// This base always writes the single type byte before the body.
 	/// </summary>
-	internal abstract class SshPacket : xmafh
+	internal abstract class ehtbi : xmafh
 	{
 		private fpsfw packetType;
 
-		protected abstract void WriteBody(fqejj writer);
+		protected abstract void rjvay(fqejj writer);
 
-		public fpsfw PacketType
+		public fpsfw enpkj
 		{
 			get { return packetType; }
 			// The setter can change the type after construction, which also changes the layout
@@ -22,18 +22,18 @@ namespace jalleza
 		void xmafh.vpymu(fqejj writer)
 		{
 			writer.zpmsz((byte)this.packetType);
-			this.WriteBody(writer);
+			this.rjvay(writer);
 		}
 
 		/// <summary>
 		/// Only a disconnect returns false among the types here.
 		/// </summary>
-		public virtual bool KeepsConnection
+		public virtual bool avrqy
 		{
 			get { return true; }
 		}
 
-		public SshPacket(fpsfw packetType)
+		public ehtbi(fpsfw packetType)
 		{
 			this.packetType = packetType;
 		}

@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_UNIMPLEMENTED
-	internal class UnimplementedPacket : SshPacket
+	internal class gcpct : ehtbi
 	{
 		/// <summary>
 		/// Holds the sequence number of the peer's packet that was rejected, as counted by the
@@ -12,12 +12,12 @@ namespace jalleza
 		/// </summary>
 		private readonly int packetSequenceNumber;  // Sequence number of the rejected packet
 
-		protected override void WriteBody(fqejj writer)
+		protected override void rjvay(fqejj writer)
 		{
 			writer.ywunq(this.packetSequenceNumber);
 		}
 
-		public UnimplementedPacket(fqejj reader)
+		public gcpct(fqejj reader)
 			: base(fpsfw.ulvvd)
 		{
 			try
@@ -30,7 +30,7 @@ namespace jalleza
 			}
 		}
 
-		public UnimplementedPacket(int packetSequenceNumber)
+		public gcpct(int packetSequenceNumber)
 			: base(fpsfw.ulvvd)
 		{
 			this.packetSequenceNumber = packetSequenceNumber;

@@ -257,7 +257,7 @@ namespace jalleza
 			this.sendBuffer = new fqejj();
 			this.sendBytes = new byte[0];
 			this.sendCodec = new wurtu();
-			this.ignorePacket = new ldrio(null);
+			this.ignorePacket = new ldrio((byte[])null);
 			this.timer = new Timer(this.OnTimer, null, -1, TimerPeriod);
 			this.status = mmoxh.zeawf;
 			this.maxPacketLength = 131072;
