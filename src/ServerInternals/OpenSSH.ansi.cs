@@ -555,20 +555,6 @@ namespace Rebex.Net
 		Pageant,
 		LegacyPageant
 	}
-	[Flags]
-	public enum SshAuthenticationMethod
-	{
-		None = 0,
-		Password = 1,
-		KeyboardInteractive = 2,
-		PublicKey = 4,
-		GssapiWithMic = 8,
-		/// <summary>
-		/// Any is 0xF, which is Password | KeyboardInteractive | PublicKey | GssapiWithMic
-		/// (1+2+4+8).
-		/// </summary>
-		Any = 0xF
-	}
 	internal enum SshChannelExtendedDataMode
 	{
 		Discard,
@@ -586,38 +572,6 @@ namespace Rebex.Net
 		DirectTcpIp,
 		ForwardedTcpIp
 	}
-	[Flags]
-	public enum SshEncryptionAlgorithm : long
-	{
-		None = 0L,
-		RC4 = 1L,
-		TripleDES = 2L,
-		AES = 4L,
-		Blowfish = 8L,
-		Twofish = 16L,
-		Chacha20Poly1305 = 0x20L,
-		/// <summary>
-		/// Any is 0x3F, which covers all six algorithm bits (1+2+4+8+16+32).
-		/// </summary>
-		Any = 0x3F
-	}
-	[Flags]
-	public enum SshEncryptionMode
-	{
-		None = 0,
-		CBC = 1,
-		CTR = 2,
-		[Obsolete("SshEncryptionMode.GCM has been superseded by SshEncryptionMode.AEAD.", false)]
-		[Browsable(false)]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		GCM = 4,
-		/// <summary>
-		/// GCM and AEAD share value 4, so either name selects the same bit. Any is 7, which is CBC
-		/// | CTR | AEAD.
-		/// </summary>
-		AEAD = 4,
-		Any = 7
-	}
 	internal enum SshExceptionStatus
 	{
 		UnclassifiableError,
@@ -634,23 +588,6 @@ namespace Rebex.Net
 	{
 		Ntlm = 1,
 		KerberosV5
-	}
-	[Flags]
-	public enum SshHostKeyAlgorithm
-	{
-		None = 0,
-		RSA = 1,
-		DSS = 2,
-		Certificate = 4,
-		ED25519 = 8,
-		ECDsaNistP256 = 0x10,
-		ECDsaNistP384 = 0x20,
-		ECDsaNistP521 = 0x40,
-		ECDsaSecp256k1 = 0x80,
-		/// <summary>
-		/// Any is 0xFF, which covers all eight host key bits.
-		/// </summary>
-		Any = 0xFF
 	}
 	internal interface ICertificateRequestHandler
 	{

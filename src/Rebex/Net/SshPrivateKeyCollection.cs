@@ -5,11 +5,12 @@ using Rebex.Net;
 using Rebex.Security.Cryptography;
 using Rebex.Security.Certificates;
 using Rebex.Net.Servers;
+using jalleza;
 
-namespace jalleza
+namespace Rebex.Net
 {
     /// <exclude/>
-    class HostKeyCollection : ICollection<SshPrivateKey>
+    class SshPrivateKeyCollection : ICollection<SshPrivateKey>
     {
         /// <summary>
         /// Holds at most one key per host key algorithm; certificate-backed keys are keyed by the
@@ -24,7 +25,7 @@ namespace jalleza
         bool readOnly;
 
         /// <exclude/>
-        internal HostKeyCollection()
+        internal SshPrivateKeyCollection()
         {
             dict = new Dictionary<SshHostKeyAlgorithm, SshPrivateKey>();
         }

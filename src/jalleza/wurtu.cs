@@ -1,0 +1,12 @@
+namespace jalleza
+{
+	/// <summary>
+	/// The codec a session starts with: no cipher, MAC or compression, sequence number zero.
+	/// </summary>
+	internal class wurtu : mquhr
+	{
+		public wurtu()
+		{
+		}
+	}
+}
