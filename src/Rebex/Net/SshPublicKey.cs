@@ -35,7 +35,8 @@ namespace Rebex.Net
 			this.blob = (byte[])blob.Clone();
 			fqejj reader = new fqejj(this.blob);
 			string type = reader.dmwvr();
-			this.algorithm = rysnr(type);
+			// Every RSA signature name shares the key type "ssh-rsa".
+			this.algorithm = rysnr(type) != SshHostKeyAlgorithm.RSA || type == "ssh-rsa" ? rysnr(type) : SshHostKeyAlgorithm.None;
 			switch (this.algorithm)
 			{
 				case SshHostKeyAlgorithm.RSA:

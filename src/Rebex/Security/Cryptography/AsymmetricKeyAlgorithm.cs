@@ -53,8 +53,9 @@ namespace Rebex.Security.Cryptography
 			}
 			else
 			{
-				// 1 < x < p - 1
-				byte[] random = CryptoHelper.GetRandomBytes(parameters.P.Length + 8);
+				// 1 < x < p - 1, at most 512 bits: twice the strength of the largest cipher key
+				// (RFC 4419 section 6.2), which keeps the large groups fast.
+				byte[] random = CryptoHelper.GetRandomBytes(Math.Min(parameters.P.Length + 8, 64));
 				x = ToInteger(random) % (p - 3) + 2;
 			}
 			this.algorithm = AsymmetricKeyAlgorithmId.DiffieHellman;
