@@ -220,9 +220,9 @@ namespace Rebex.Net.Servers.Core
 
 		public bool Contains(T user)
 		{
-			// A matching name is not enough: user.wskch() must equal the stored entry, so another
+			// A matching name is not enough: user.GetUser() must equal the stored entry, so another
 			// object with the same name is not reported.
-			if (user != null && users.TryGetValue(user.Name, out var value) && user.wskch() == value)
+			if (user != null && users.TryGetValue(user.Name, out var value) && user.GetUser() == value)
 			{
 				return true;
 			}
@@ -255,7 +255,7 @@ namespace Rebex.Net.Servers.Core
 			}
 			// The same identity rule as Contains(T). A same-named but different object is left in
 			// place and false is returned.
-			if (user.wskch() != value)
+			if (user.GetUser() != value)
 			{
 				return false;
 			}
@@ -651,14 +651,6 @@ namespace Rebex.Net
 		/// Any is 0xFF, which covers all eight host key bits.
 		/// </summary>
 		Any = 0xFF
-	}
-	internal interface ICertificateRequestHandler
-	{
-		Rebex.Security.Certificates.CertificateChain Request(TlsSocket socket, Rebex.Security.Certificates.DistinguishedName[] issuers);
-	}
-	internal interface ICertificateVerifier
-	{
-		TlsCertificateAcceptance Verify(TlsSocket socket, string commonName, Rebex.Security.Certificates.CertificateChain certificateChain);
 	}
 	internal interface ISocket
 	{

@@ -8,19 +8,19 @@ namespace jalleza
 	/// Allows only one pending receive at a time. Every receive outcome, including failures, is
 	/// delivered through the callback as a SocketException and a byte count.
 	/// </summary>
-	internal class AsyncSocket
+	internal class dbcdf
 	{
 		private readonly Socket socket;
 		private bool receivePending;
 		private Action<SocketException, int> receiveCallback;
-		public EndPoint LocalEndPoint
+		public EndPoint eublm
 		{
 			get
 			{
 				return socket.LocalEndPoint;
 			}
 		}
-		public EndPoint RemoteEndPoint
+		public EndPoint euxad
 		{
 			get
 			{
@@ -28,12 +28,12 @@ namespace jalleza
 			}
 		}
 
-		public AsyncSocket(Socket socket)
+		public dbcdf(Socket socket)
 		{
 			this.socket = socket;
 		}
 
-		public void Send(byte[] buffer, int offset, int count)
+		public void dzoli(byte[] buffer, int offset, int count)
 		{
 			socket.Send(buffer, offset, count, SocketFlags.None);
 		}
@@ -73,7 +73,7 @@ namespace jalleza
 			CompleteReceive(ex, byteCount);
 		}
 
-		public void BeginReceive(byte[] buffer, int offset, int count, Action<SocketException, int> callback)
+		public void ckyjh(byte[] buffer, int offset, int count, Action<SocketException, int> callback)
 		{
 			object obj = socket;
 			bool flag = false;
@@ -119,11 +119,11 @@ namespace jalleza
 			}
 		}
 
-		public void Shutdown(SocketShutdown how)
+		public void sxmti(SocketShutdown how)
 		{
 			socket.Shutdown(how);
 		}
-		public void Close()
+		public void loqhq()
 		{
 			socket.Close();
 		}

@@ -21,14 +21,14 @@ namespace jalleza
     {
         private aibqy connection;
 
-        private readonly Dictionary<Tuple<string, int>, mpgdh> reverseListeners;
+        private readonly Dictionary<Tuple<string, int>, ServerSocket> reverseListeners;
 
         private readonly Dictionary<int, Tuple<jrqki, Socket, int>> pendingChannels;
 
         public cimkg(umcaf provider)
             : base(provider)
         {
-            reverseListeners = new Dictionary<Tuple<string, int>, mpgdh>();
+            reverseListeners = new Dictionary<Tuple<string, int>, ServerSocket>();
             pendingChannels = new Dictionary<int, Tuple<jrqki, Socket, int>>();
         }
 
@@ -45,7 +45,7 @@ namespace jalleza
         /// </summary>
         protected internal override void ywrnu()
         {
-            mpgdh[] listeners;
+            ServerSocket[] listeners;
             lock (reverseListeners)
             {
                 listeners = reverseListeners.Values.ToArray();
@@ -61,7 +61,7 @@ namespace jalleza
             // from closing.
             for (int i = 0; i < listeners.Length; i++)
             {
-                mpgdh listener = listeners[i];
+                ServerSocket listener = listeners[i];
                 try
                 {
                     ((IDisposable)listener).Dispose();
@@ -286,7 +286,7 @@ namespace jalleza
             {
                 return false;
             }
-            mpgdh listener = new mpgdh(new IPEndPoint(ipAddress, port), null, handler);
+            ServerSocket listener = new ServerSocket(new IPEndPoint(ipAddress, port), null, handler);
             lock (reverseListeners)
             {
                 // The losing side of a race disposes its unused listener and reports failure, so
@@ -298,7 +298,7 @@ namespace jalleza
                 }
                 // The listener is started and registered inside one lock, so ywrnu either sees it
                 // and closes it or it was never added.
-                listener.embdd();
+                listener.Start();
                 reverseListeners.Add(key, listener);
             }
             if (wantReply)
@@ -312,7 +312,7 @@ namespace jalleza
         private bool StopReverseListener(string address, int port, bool wantReply)
         {
             Tuple<string, int> key = CreateListenerKey(address, port);
-            mpgdh listener;
+            ServerSocket listener;
             lock (reverseListeners)
             {
                 // The listener is removed from the map before it is disposed, so no other thread
@@ -452,7 +452,7 @@ namespace jalleza
         /// <summary>
         /// Bridges listener events to the owning service; log events from the listener are ignored.
         /// </summary>
-        private class ReverseListenerHandler : mwyaj
+        private class ReverseListenerHandler : IConnectionHost
         {
             private readonly cimkg service;
 
@@ -467,11 +467,11 @@ namespace jalleza
                 this.port = port;
             }
 
-            void mwyaj.ddutd(LogLevel level, string message, Exception error)
+            void IConnectionHost.Log(LogLevel level, string message, Exception error)
             {
             }
 
-            void mwyaj.qungp(Socket socket)
+            void IConnectionHost.Accept(Socket socket)
             {
                 service.OnReverseConnection(socket, address, port);
             }
@@ -581,105 +581,6 @@ namespace jalleza
             tcaob = serverVersion;
             sgaah = clientKexInit;
             fklyv = serverKexInit;
-        }
-    }
-
-    internal class lueyc : ggnun
-    {
-        private byte[] clientExchangeValue;
-
-        private byte[] serverExchangeValue;
-
-        private byte[] hostKeyBlob;
-
-        private SspiAuthentication sspi;
-
-        /// <summary>
-        /// Both constructors obtain the SSPI context up front, so every packet of this exchange
-        /// uses the same context.
-        /// </summary>
-        public lueyc(qatlg session, bjsmv context, mczrr algorithmProvider, uxfzq serverKey, int group)
-            : base(session, algorithmProvider, serverKey, group)
-        {
-            sspi = context.wvmsc();
-        }
-
-        public lueyc(qatlg session, bjsmv context, mczrr algorithmProvider, uxfzq serverKey)
-            : base(session, algorithmProvider, serverKey)
-        {
-            sspi = context.wvmsc();
-        }
-
-        public override bool nqawx(fpsfw messageType, fqejj packet)
-        {
-            bool result;
-            try
-            {
-                bool complete;
-                byte[] token;
-                if (messageType == fpsfw.uubbr)
-                {
-                    // The init packet may arrive only once; a second one after exchange values
-                    // exist is a protocol error.
-                    if (clientExchangeValue != null || serverExchangeValue != null)
-                    {
-                        throw new SshException(true, jwrva.yypzu, "Unexpected packet received.");
-                    }
-                    // This variant hashes an empty host key blob in place of a server host key;
-                    // its non-null value also marks that the init packet was handled.
-                    hostKeyBlob = new byte[0];
-                    ikmdg init = new ikmdg(packet);
-                    qoysp(init, out clientExchangeValue, out serverExchangeValue);
-                    token = sspi.GetNextMessage(init.xdaxn, out complete);
-                }
-                else if (messageType == fpsfw.cawjw)
-                {
-                    // A continuation token is accepted only after the init packet has set up the
-                    // exchange values.
-                    if (clientExchangeValue == null || serverExchangeValue == null || hostKeyBlob == null)
-                    {
-                        throw new SshException(true, jwrva.yypzu, "Unexpected packet received.");
-                    }
-                    stuuv continuation = new stuuv(packet);
-                    token = sspi.GetNextMessage(continuation.psuix, out complete);
-                }
-                else if (messageType == fpsfw.jbqrh)
-                {
-                    // This packet type is handed to the base group-exchange logic unchanged.
-                    return base.nqawx(messageType, packet);
-                }
-                else
-                {
-                    throw new SshException(true, jwrva.yypzu, "Unexpected packet received.");
-                }
-
-                ehtbi message;
-                // Only when SSPI reports completion is the exchange hash computed and signed with
-                // the SSPI context; until then the next token goes back as a continuation.
-                if (complete)
-                {
-                    qvilk(hostKeyBlob, clientExchangeValue, serverExchangeValue);
-                    byte[] messageParameter = sspi.MakeSignature(lsjdu);
-                    message = new qtdqt(serverExchangeValue, messageParameter, token);
-                }
-                else
-                {
-                    message = new stuuv(token);
-                }
-                imkfs.mamst(message, null);
-                // Returns true while SSPI still needs more tokens, false once the final reply was
-                // sent.
-                result = !complete;
-            }
-            catch (SspiException ex)
-            {
-                string text = "Error during SSPI key exchange. ";
-                imkfs.sggmq(LogLevel.Error, "{0} Exception: {1}", text, ex);
-                // The peer is sent an error message before the fatal exception ends the session.
-                imkfs.mamst(new ujvop(0, 0, text), null);
-                throw new SshException(true, jwrva.nvufm, text);
-            }
-            return result;
         }
     }
 

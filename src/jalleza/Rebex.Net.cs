@@ -32,15 +32,6 @@ namespace jalleza
         ghwgi = 29,
     }
 
-    internal interface viplz : mcoqb
-    {
-        string wybdf { get; }
-        System.DateTime rtyit { get; }
-        long wbbuj { get; }
-        long irurg { get; }
-        gnsta iglbx { get; }
-    }
-
     internal interface vkbgl
     {
         byte[] guavm();
@@ -272,11 +263,6 @@ namespace jalleza
     internal interface xildc : System.IDisposable
     {
         qymbl ewyeg(itsql p0, holxl<byte> p1, Rebex.Security.Cryptography.HashingAlgorithmId p2);
-    }
-
-    internal interface xmafh
-    {
-        void vpymu(fqejj p0);
     }
 
     /// <summary>

@@ -6,12 +6,13 @@ using System.Net.Sockets;
 using Rebex.Net.Servers;
 using Rebex;
 using Rebex.Net.Servers.Core;
+using Rebex.Net.Servers.Internal;
 using Rebex.Net;
 using Rebex.Security.Cryptography;
 
 namespace jalleza
 {
-    class SiteAwareServer : ServerModuleHost
+    class SshServerModuleHost : ServerModuleHost
     {
         private readonly object locker = new object();
         private readonly Server server;
@@ -29,7 +30,7 @@ namespace jalleza
         /// <summary>
         /// Gets or sets DH parameters.
         /// </summary>
-        internal DiffieHellmanParametersCache DHParamsCache
+        internal DiffieHellmanParametersCache DiffieHellmanParametersCache
         {
             get
             {
@@ -61,12 +62,12 @@ namespace jalleza
             }
         }
 
-        public SiteAwareServer(Server server)
+        public SshServerModuleHost(Server server)
             : base(server)
         {
             this.server = server;
             this.serverType = server.GetType();
-            this.serverId = server.Id;
+            this.serverId = server.ServerId;
             this.sessions = new Dictionary<int, ServerSession>();
             
             parameters = new SshParameters();
@@ -110,7 +111,7 @@ namespace jalleza
 
         #endregion
 
-        internal override SubsystemWorker StartSubsystem(ServerUser sessionUser, ServerSession session, string name, out string reason)
+        internal override gnsta StartSubsystem(ServerUser sessionUser, ServerSession session, string name, out string reason)
         {
             // A request with no subsystem name is treated as the "shell" subsystem.
             if (name == null)
@@ -118,14 +119,14 @@ namespace jalleza
                 name = "shell";
             }
 
-            SubsystemWorker ss = null;
+            gnsta ss = null;
 
             // A registered entry with a null value is treated the same as a missing subsystem.
             if (sshModules.TryGetValue(name, out SshSubsystemModule module) && module != null)
             {
-                var serverContext = new ServerContext(server, module, this, session, sessionUser);
-                this.server.WriteSessionLog(LogLevel.Debug, this.serverType, session.Id, "Starting {0}({1}) subsystem.", new object[] { module.GetType().Name, serverContext.RemoteEndPoint });
-                ss = module.StartSubsystem(serverContext, out reason);
+                var serverContext = new ShellArguments(server, module, this, session, sessionUser);
+                this.server.WriteSessionLog(LogLevel.Debug, this.serverType, session.Id, "Starting {0}({1}) subsystem.", new object[] { module.GetType().Name, session.ClientEndPoint });
+                ss = module.CreateShell(serverContext, out reason);
             }
             else
             {
@@ -160,7 +161,7 @@ namespace jalleza
             // always refused.
             if (module is TunnelingModule && this.server.Settings is FileServerSettings fileServerSettings && fileServerSettings.EnableReverseTunneling)
             {
-                if (TunnelingHelper.ValidateReverseTunnelingRequest(this.server, sessionUser, session, bindAddress, bindPort))
+                if (TunnelAuthorizer.AuthorizeStartListening(this.server, sessionUser, session, bindAddress, bindPort))
                 {
                     return true;
                 }
@@ -173,11 +174,11 @@ namespace jalleza
         {
             if(sshModules.TryGetValue("tunneling", out SshSubsystemModule module) &&
                 module is TunnelingModule &&
-                TunnelingHelper.CreateReverseChannel(this.server, user, session, socket))
+                TunnelAuthorizer.AuthorizeIncomingTunnel(this.server, user, session, socket))
             {
                 // A channel id is taken only after the helper accepts, so rejected requests use up
                 // no ids.
-                channelId = ServerContext.GetNextChannelId();
+                channelId = ShellArguments.NextId();
                 return true;
             }
 
@@ -187,7 +188,7 @@ namespace jalleza
             return false;
         }
 
-        internal override ServerSubsystemChannel CreateReverseForwardedTcpIPChannel(ServerSession session, Socket socket, int channelId)
+        internal override ngtlm CreateReverseForwardedTcpIPChannel(ServerSession session, Socket socket, int channelId)
         {
             var has = sshModules.TryGetValue("tunneling", out SshSubsystemModule module);
             // If no "tunneling" entry exists, module is null and the type test fails, so null is
@@ -195,22 +196,22 @@ namespace jalleza
             if (module is TunnelingModule)
             {
                 this.server.WriteSessionLog(LogLevel.Debug, this.serverType, session.Id, "Starting {0}({1}) subsystem.", new object[] { module.GetType().Name, channelId });
-                return new ServerSubsystemChannel("forwarded-tcpip", socket, channelId, this.server.LogWriter);
+                return new ngtlm("forwarded-tcpip", socket, channelId, this.server.LogWriter);
             }
 
             return null;
         }
 
-        internal override bool StartDirectTcpIPChannel(ServerUser user, ServerSession session, string targetHost, int targetPort, Action<SubsystemWorker> subsystemCallback)
+        internal override bool StartDirectTcpIPChannel(ServerUser user, ServerSession session, string targetHost, int targetPort, Action<gnsta> subsystemCallback)
         {
             var has = sshModules.TryGetValue("tunneling", out SshSubsystemModule module);
             if (module is TunnelingModule)
             {
                 // The id is allocated before logging so that the log line and the channel carry
                 // the same id.
-                int id = ServerContext.GetNextChannelId();
+                int id = ShellArguments.NextId();
                 this.server.WriteSessionLog(LogLevel.Debug, this.serverType, session.Id, "Starting {0}({1}) subsystem.", new object[] { module.GetType().Name, id });
-                return TunnelingHelper.StartDirectTcpIPChannel(this.server, user, session, id, targetHost, targetPort, subsystemCallback);
+                return TunnelAuthorizer.StartOutgoingTunnel(this.server, user, session, id, targetHost, targetPort, subsystemCallback);
             }
 
             this.server.WriteSessionLog(LogLevel.Debug, this.serverType, session.Id, "Rejected tunneling request to '{0}:{1}'. Tunneling not enabled.", new object[] { targetHost, targetPort });
@@ -233,17 +234,17 @@ namespace jalleza
 
             EndPoint endPoint;
             object context;
-            BaseServerSession session;
+            gzrer session;
             ServerSession serverSession;
 
             try
             {
                 endPoint = socket.RemoteEndPoint;
-                this.server.WriteLog(LogLevel.Debug, "Accepted connection from {0}.", new object[] { endPoint });
+                this.server.Trace(LogLevel.Debug, "Accepted connection from {0}.", new object[] { endPoint });
 
                 if (!this.server.TryAccept(endPoint, socket.LocalEndPoint, out context))
                 {
-                    this.server.WriteLog(LogLevel.Debug, "Rejecting connection from {0}.", new object[] { endPoint });
+                    this.server.Trace(LogLevel.Debug, "Rejecting connection from {0}.", new object[] { endPoint });
                     socket.Close();
                     return;
                 }
@@ -277,7 +278,7 @@ namespace jalleza
 
                 serverSession = new ServerSession(session);
                 serverSession.Context = context;
-                session.WrapperServerSession = serverSession;
+                session.fidwf = serverSession;
 
                 // assign
                 lock (this.locker)
@@ -291,7 +292,7 @@ namespace jalleza
             {
                 // Errors raised before the session runs are only logged. They do not reach
                 // OnUnhandledException, because no wrapper session exists yet.
-                this.server.WriteLog(LogLevel.Info, "Error while initializing session: {0}", new object[] { ex });
+                this.server.Trace(LogLevel.Info, "Error while initializing session: {0}", new object[] { ex });
 
                 // remove slot
                 lock (this.locker)
@@ -308,11 +309,11 @@ namespace jalleza
             {
                 this.server.WriteSessionLog(LogLevel.Info, this.serverType, id, "Started on connection from {0}.", new object[] { endPoint });
 
-                session.LogWriter = this.server.LogWriter;
+                session.pzzot = this.server.LogWriter;
                 // The handler is attached before Run so that a session closing during Run still
                 // releases its slot through Session_Closed.
-                session.Closed += this.Session_Closed;
-                session.Run();
+                session.mbdop += this.Session_Closed;
+                session.wkdoy();
             }
             catch (Exception ex)
             {
@@ -343,11 +344,11 @@ namespace jalleza
         /// <summary>
         /// Writes log messages about finished session and closes front-end part of the session.
         /// </summary>        
-        private void Session_Closed(object sender, EventArgs<Exception> e)
+        private void Session_Closed(object sender, yhfut<Exception> e)
         {
-            BaseServerSession session = (BaseServerSession)sender;
-            ServerSession wrapperSession = (ServerSession)session.WrapperServerSession;
-            int id = session.ServerSessionId;
+            gzrer session = (gzrer)sender;
+            ServerSession wrapperSession = (ServerSession)session.fidwf;
+            int id = session.mykul;
 
             lock (this.locker)
             {
@@ -360,14 +361,14 @@ namespace jalleza
                 }
             }
 
-            Exception exception = e.Value;
+            Exception exception = e.lqysc;
 
             var sshException = exception as Rebex.Net.Protocols.Ssh.SshException;
             // Only SSH exceptions marked IsSafe are treated as normal closes. Any other exception
             // is reported as unhandled.
             if (exception != null && (sshException == null || !sshException.IsSafe))
             {
-                this.server.OnUnhandledException(wrapperSession, this.serverType, e.Value);
+                this.server.OnUnhandledException(wrapperSession, this.serverType, e.lqysc);
             }
 
             this.server.WriteSessionLog(LogLevel.Info, this.serverType, id, "Closed connection from {0}.", new object[] { wrapperSession.ClientEndPoint });
@@ -376,21 +377,21 @@ namespace jalleza
             this.server.RemoveSession(wrapperSession);
         }
 
-        private BaseServerSession CreateServerSession(Socket socket, int sessionId)
+        private gzrer CreateServerSession(Socket socket, int sessionId)
         {
             // Settings are copied when each session is created. Later changes to server settings
             // or SshParameters affect only sessions accepted afterwards.
-            return new SiteAwareServerSession(socket, serverType, serverId, sessionId, authenticationHandler)
+            return new qatlg(socket, serverType, serverId, sessionId, authenticationHandler)
             {
-                Banner = this.server.Settings.Banner,
+                cchpp = this.server.Settings.Banner,
                 BaseSshParameters = this.SshParameters.GetBaseParameters(),
-                MaxAuthenticationAttemptCount = this.server.Settings.MaxAuthenticationAttempts,
+                sheal = this.server.Settings.MaxAuthenticationAttempts,
                 MaxTransferredBytes = this.server.Settings.MaxSessionTransferredBytes,
                 MaxDuration = this.server.Settings.MaxSessionDuration,
-                MaxIdleDuration = this.server.Settings.MaxIdleDuration,
-                MaxAuthenticationDuration = this.server.Settings.MaxAuthenticationDuration,
-                IgnoreKeepAlive = this.server.Settings.IgnoreKeepAlive,
-                KeepAlivePeriod = this.server.Settings.KeepAlivePeriod,
+                fcmpg = this.server.Settings.MaxIdleDuration,
+                gygjw = this.server.Settings.MaxAuthenticationDuration,
+                jbnqf = this.server.Settings.IgnoreKeepAlive,
+                usccq = this.server.Settings.KeepAlivePeriod,
                 CancellationToken = this.server.Settings.CancellationToken,
                 ConnectionClosingToken = this.server.Settings.ConnectionClosingToken,
             };
@@ -513,7 +514,7 @@ namespace jalleza
         /// <summary>
         /// Host key used for signing with a specific host key algorithm.
         /// </summary>
-        private class AsymmetricKey : IAsymmetricKey
+        private class AsymmetricKey : uxfzq
         {
             private readonly SshPrivateKey key;
             private readonly string hostKeyAlgorithm;
@@ -529,12 +530,12 @@ namespace jalleza
                 this.hostKeyAlgorithm = hostKeyAlgorithm;
             }
 
-            public byte[] GetPublicKey()
+            public byte[] pvxnv()
             {
                 return this.key.GetPublicKeyBlob(this.hostKeyAlgorithm);
             }
 
-            public byte[] Sign(byte[] data)
+            public byte[] eponx(byte[] data)
             {
                 return this.key.Sign(data, this.hostKeyAlgorithm, false);
             }
@@ -543,24 +544,24 @@ namespace jalleza
         /// <summary>
         /// Provides authentication and key exchange settings to SSH sessions.
         /// </summary>
-        private class AuthenticationHandler : IAuthenticationHandler, IWorksession
+        private class AuthenticationHandler : hflhk, mczrr
         {
             private readonly Server server;
-            private readonly SiteAwareServer sshHost;
+            private readonly SshServerModuleHost sshHost;
 
-            public AuthenticationHandler(Server server, SiteAwareServer sshHost)
+            public AuthenticationHandler(Server server, SshServerModuleHost sshHost)
             {
                 this.server = server;
                 this.sshHost = sshHost;
             }
 
-            bool IWorksession.GetDiffieHellmanParameters(int keySize, out DiffieHellmanParameters parameters)
+            bool mczrr.gplha(int keySize, out DiffieHellmanParameters parameters)
             {
                 // Requested group sizes below MinimumDiffieHellmanKeySize are refused, and the out
-                // value is left at its default. This relies on DHParamsCache having been assigned.
+                // value is left at its default. The cache is assigned by ConfigureModuleHost.
                 if (keySize >= this.sshHost.SshParameters.MinimumDiffieHellmanKeySize)
                 {
-                    parameters = this.sshHost.DHParamsCache.GetDiffieHellmanParameters(keySize);
+                    parameters = this.sshHost.DiffieHellmanParametersCache.GetDiffieHellmanParameters(keySize);
                     return true;
                 }
 
@@ -568,12 +569,12 @@ namespace jalleza
                 return false;
             }
 
-            int[] IWorksession.GetSupportedDiffieHellmanKeySizes()
+            int[] mczrr.mcesp()
             {
-                return this.sshHost.DHParamsCache.GetSupportedKeySizes(this.sshHost.SshParameters.MinimumDiffieHellmanKeySize);
+                return this.sshHost.DiffieHellmanParametersCache.GetSupportedKeySizes(this.sshHost.SshParameters.MinimumDiffieHellmanKeySize);
             }
 
-            string[] IWorksession.GetSupportedPublicKeys()
+            string[] mczrr.kwzpn()
             {
                 var parameters = this.sshHost.SshParameters;
 
@@ -630,7 +631,7 @@ namespace jalleza
                 return parameters.GetActiveHostKeyAlgorithms(types, certTypes, certKeySize);
             }
 
-            IAsymmetricKey IWorksession.GetPublicMethod(string publicKey)
+            uxfzq mczrr.waxap(string publicKey)
             {
                 // An unknown or unmatched name yields a wrapper around a null key. Any use of
                 // GetPublicKey or Sign on it would then fail.
@@ -677,29 +678,33 @@ namespace jalleza
                 }
             }
 
-            AuthenticationResult IAuthenticationHandler.ValidateAuthentication(BaseServerSession serverSession, EndPoint endPoint, string login, string password)
+            jujfk hflhk.nzzba(gzrer serverSession, EndPoint endPoint, string serviceName, string userName)
             {
-                var sshSession = (ServerSession)serverSession.WrapperServerSession;
+                var sshSession = (ServerSession)serverSession.fidwf;
                 // A new AuthenticationSession is created for each authentication attempt, bound to
                 // the wrapper session set up in OnAccepted.
-                return new AuthenticationSession(server, this.sshHost, sshSession, endPoint, login, password);
+                return new tcxza(server, this.sshHost, sshSession, endPoint, serviceName, userName);
             }
 
-            bool IAuthenticationHandler.UseStrictKeyExchange => this.sshHost.SshParameters.UseStrictKeyExchange;
+            bool hflhk.mzofy => this.sshHost.SshParameters.UseStrictKeyExchange;
 
-            IWorksession IAuthenticationHandler.CreateWorksession()
+            mczrr hflhk.jvcrf()
             {
                 // The handler itself serves as the worksession, so all sessions share one instance
                 // and read the current SshParameters on every call.
                 return this;
             }
 
-            string[] IWorksession.GetSupportedCiphersClient()
+            string[] mczrr.tiyxb()
             {
                 return this.sshHost.SshParameters.GetCiphersC2S(null);
             }
 
-            Parameters IWorksession.GetParameters(string cipher, bool clientToServer)
+            /// <summary>
+            /// The flag tells whether this side encrypts with the cipher (server to client) or
+            /// decrypts with it (client to server), as the key exchange passes it.
+            /// </summary>
+            xffkq mczrr.wasfl(string cipher, bool encrypt)
             {
                 if (cipher == null)
                 {
@@ -708,25 +713,25 @@ namespace jalleza
                 }
 
                 var sshParameters = this.sshHost.SshParameters;
-                return new Parameters(cipher, clientToServer, sshParameters);
+                return new xffkq(cipher, encrypt, sshParameters);
             }
 
-            string[] IWorksession.GetSupportedMacsClient(string cipher)
+            string[] mczrr.gfvda(string remoteSoftware)
             {
-                return this.sshHost.SshParameters.GetMacsC2S(cipher);
+                return this.sshHost.SshParameters.GetMacsC2S(remoteSoftware);
             }
 
-            IWorksessionMac IWorksession.CreateMac(string mac)
+            mjzuu mczrr.cdamu(string mac)
             {
-                return WorksessionMac.Create(mac);
+                return mjzuu.tkokd(mac);
             }
 
-            string[] IWorksession.GetSupportedMacsServer(string cipher)
+            private string[] GetSupportedMacsServer(string cipher)
             {
                 return this.sshHost.SshParameters.GetMacsS2C(false, cipher);
             }
 
-            HashingAlgorithm IWorksession.GetExchangeHash(string exchangeHash)
+            HashingAlgorithm mczrr.qqgxz(string exchangeHash)
             {
                 // This maps each key-exchange method name to the hash it uses. Names not listed
                 // return null.
@@ -756,7 +761,7 @@ namespace jalleza
                 }
             }
 
-            string[] IWorksession.GetSupportedCompressions()
+            string[] mczrr.tfdbu()
             {
                 var sshParameters = this.sshHost.SshParameters;
                 var list = new List<string>();
@@ -773,7 +778,7 @@ namespace jalleza
                 return list.ToArray();
             }
 
-            int? IWorksession.GetCompressionLevel(string compression)
+            int? mczrr.jasjj(string compression)
             {
                 // A level is reported only for zlib. "none" and any other name yield null.
                 if (compression != "zlib")
@@ -784,9 +789,23 @@ namespace jalleza
                 return this.sshHost.SshParameters.CompressionLevel;
             }
 
-            string[] IWorksession.GetSupportedEncryptionCiphersServer()
+            private string[] GetSupportedEncryptionCiphersServer()
             {
                 return this.sshHost.SshParameters.GetCiphersS2C();
+            }
+
+            string[] mczrr.ormwu(string remoteSoftware)
+            {
+                return this.sshHost.SshParameters.kogdi();
+            }
+
+            /// <summary>
+            /// Signature algorithms accepted for public-key authentication (ext-info
+            /// "server-sig-algs"): the plain key algorithms that the SSH parameters enable.
+            /// </summary>
+            string[] mczrr.iobir()
+            {
+                return this.sshHost.SshParameters.GetActiveHostKeyAlgorithms(SshHostKeyAlgorithm.Any & ~SshHostKeyAlgorithm.Certificate, SshHostKeyAlgorithm.None, 0);
             }
         }
     }

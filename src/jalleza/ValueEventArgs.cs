@@ -4,18 +4,18 @@ namespace jalleza
 	/// Event arguments carrying a single value.
 	/// </summary>
 	/// <typeparam name="T">Type of the carried value.</typeparam>
-	internal class ValueEventArgs<T> : System.EventArgs
+	internal class yhfut<T> : System.EventArgs
 	{
 		private readonly T _value;
 
-		public T Value
+		public T lqysc
 		{
 			get { return _value; }
 		}
 
-		public ValueEventArgs(T value)
+		public yhfut(T value)
 		{
-			// Stored once at construction, so every handler reading Value sees the same instance.
+			// Stored once at construction, so every handler reading lqysc sees the same instance.
 			_value = value;
 		}
 	}

@@ -410,6 +410,7 @@ namespace jalleza
 						if (((writer != null) && (((int) writer.Level) < 10))) rawData = this.sendBuffer.bzhuz();
 						int encodedLength = this.sendCodec.ooiyr(this.sendBuffer.vdwfu(), length, this.sendBytes);
 						this.connection.dzoli(this.sendBytes, 0, encodedLength);
+						Interlocked.Add(ref this.transferredBytes, encodedLength);
 						// Counts plaintext bytes toward the re-key byte limit checked in OnTimer.
 						this.bytesSinceKeyExchange += length;
 						this.lastActivityTick = tick;
@@ -632,6 +633,8 @@ namespace jalleza
 					this.bytesSinceKeyExchange += received;
 				}
 
+				Interlocked.Add(ref this.transferredBytes, received);
+
 				end += received;
 
 				// On a short read, the new end is recorded and the read continues until 'required'
@@ -822,6 +825,8 @@ namespace jalleza
 				this.state = SessionState.VersionExchange;
 				this.timer.Change(TimerPeriod, TimerPeriod);
 				this.BeginReceive(1);
+				this.cancellationRegistration = this.cancellationToken.Register(this.OnCancelled);
+				this.closingRegistration = this.connectionClosingToken.Register(this.OnCancelled);
 			}
 			catch (System.Exception error)
 			{
@@ -1493,6 +1498,22 @@ namespace jalleza
 				// elapsed time for intervals under about 24 days.
 				int idleSeconds = ((now - this.lastActivityTick) / 1000);
 
+				// The session limits handed on by the host apply in every state; 0 or less
+				// disables them.
+				if ((this.maxDuration > 0) && ((DateTime.UtcNow - this.startTime).TotalSeconds >= this.maxDuration))
+				{
+					this.sggmq(LogLevel.Info, "Closing session because it reached its maximum duration of {0} seconds.", this.maxDuration);
+					this.Disconnect("Maximum session duration reached.", jwrva.nvufm);
+					return;
+				}
+
+				if ((this.maxTransferredBytes > 0) && (Interlocked.Read(ref this.transferredBytes) >= this.maxTransferredBytes))
+				{
+					this.sggmq(LogLevel.Info, "Closing session because it transferred its maximum of {0} bytes.", this.maxTransferredBytes);
+					this.Disconnect("Maximum session transferred bytes reached.", jwrva.nvufm);
+					return;
+				}
+
 				if ((this.state == SessionState.VersionExchange))
 				{
 					if ((idleSeconds >= InitializationTimeout))
@@ -1556,6 +1577,22 @@ namespace jalleza
 			}
 			catch
 			{
+			}
+		}
+
+		/// <summary>
+		/// Runs when the host's CancellationToken or ConnectionClosingToken is cancelled.
+		/// </summary>
+		private void OnCancelled()
+		{
+			try
+			{
+				this.nmwdt(LogLevel.Info, "Closing session on request of the server.");
+				this.fctpv();
+			}
+			catch (System.Exception error)
+			{
+				this.sggmq(LogLevel.Debug, "Error while closing session: {0}", error);
 			}
 		}
 
@@ -1678,6 +1715,8 @@ namespace jalleza
 					this.state = SessionState.Closed;
 					this.connection.loqhq();
 					this.timer.Dispose();
+					this.cancellationRegistration.Dispose();
+					this.closingRegistration.Dispose();
 					this.closed = true;
 				}
 
@@ -1789,7 +1828,7 @@ namespace jalleza
 
 		}
 
-		public event System.EventHandler<yhfut<System.Exception>> uafin
+		public event System.EventHandler<yhfut<System.Exception>> mbdop
 		{
 			add
 			{
@@ -1951,6 +1990,81 @@ namespace jalleza
 		private EventHandler authenticatedHandler;
 		private EventHandler<yhfut<Exception>> closedHandler;
 		private object tag;
+		private long transferredBytes;
+		private long maxTransferredBytes;
+		private int maxDuration;
+		private CancellationToken cancellationToken;
+		private CancellationToken connectionClosingToken;
+		private CancellationTokenRegistration cancellationRegistration;
+		private CancellationTokenRegistration closingRegistration;
+
+		/// <summary>
+		/// Bytes sent and received after which OnTimer closes the session; 0 or less for no limit.
+		/// </summary>
+		public long MaxTransferredBytes
+		{
+			get
+			{
+				return this.maxTransferredBytes;
+			}
+
+			set
+			{
+				this.maxTransferredBytes = value;
+			}
+
+		}
+
+		/// <summary>
+		/// Seconds after the start at which OnTimer closes the session; 0 or less for no limit.
+		/// </summary>
+		public int MaxDuration
+		{
+			get
+			{
+				return this.maxDuration;
+			}
+
+			set
+			{
+				this.maxDuration = value;
+			}
+
+		}
+
+		/// <summary>
+		/// Cancelling this token closes the session once it runs.
+		/// </summary>
+		public CancellationToken CancellationToken
+		{
+			get
+			{
+				return this.cancellationToken;
+			}
+
+			set
+			{
+				this.cancellationToken = value;
+			}
+
+		}
+
+		/// <summary>
+		/// Cancelling this token closes the session once it runs.
+		/// </summary>
+		public CancellationToken ConnectionClosingToken
+		{
+			get
+			{
+				return this.connectionClosingToken;
+			}
+
+			set
+			{
+				this.connectionClosingToken = value;
+			}
+
+		}
 
 		public bool boozc
 		{

@@ -92,12 +92,12 @@ namespace jalleza
             // user.
             var methods = server.xrdqx(session, userName, out foundUser, out sshMethods);
             var enabledMethods = sshMethods;
-            var subsystemHost = host as gbaei;
+            var subsystemHost = host as SshServerModuleHost;
             if (subsystemHost != null)
             {
                 // The subsystem host can only narrow the methods the server reports, never widen
                 // them.
-                enabledMethods &= subsystemHost.xqzyw.AuthenticationMethods;
+                enabledMethods &= subsystemHost.SshParameters.AuthenticationMethods;
             }
             // External authentication overrides everything else and offers only "none". The "none"
             // hook then logs in the found user.
@@ -194,7 +194,7 @@ namespace jalleza
 
         private void Log(LogLevel level, string format, params object[] args)
         {
-            server.fvdyo(level, server.GetType(), session.Id, format, args);
+            server.WriteSessionLog(level, server.GetType(), session.Id, format, args);
         }
 
         /// <summary>
@@ -375,23 +375,23 @@ namespace jalleza
             }
             gnsta umcaf.qdkub(string name, string argument, out string error)
             {
-                return host.npcnq(user, session, name, out error);
+                return host.StartSubsystem(user, session, name, out error);
             }
             bool umcaf.mlrck(string address, int port)
             {
-                return host.iwsvz(user, session, address, port);
+                return host.ValidateReverseTunnelingRequest(user, session, address, port);
             }
             bool umcaf.hrkys(Socket socket, out int port)
             {
-                return host.untms(user, session, socket, out port);
+                return host.CreateReverseChannel(user, session, socket, out port);
             }
             ngtlm umcaf.brasj(Socket socket, int port)
             {
-                return host.dufek(session, socket, port);
+                return host.CreateReverseForwardedTcpIPChannel(session, socket, port);
             }
             bool umcaf.mveuc(string address, int port, Action<gnsta> callback)
             {
-                return host.hoprh(user, session, address, port, callback);
+                return host.StartDirectTcpIPChannel(user, session, address, port, callback);
             }
             object umcaf.tapjz()
             {

@@ -11,7 +11,7 @@ namespace jalleza
     /// </summary>
     internal class uytoc
     {
-        private const int ClientKind = 1;
+        private const int ServerKind = 1;
         private const int NewKeysMessage = 21;
         /// <summary>
         /// Message numbers 30 to 49 are reserved for the key-exchange method itself; only these are
@@ -75,14 +75,16 @@ namespace jalleza
         }
         /// <summary>
         /// Negotiates every algorithm from the two kex-init messages and starts the exchange. Roles
-        /// are mapped to client and server first, because every choice uses the client's preference
-        /// order and the hash uses client fields before server fields.
+        /// are mapped first: the names are swapped, so the serverVersion, serverKexInit and serverInit
+        /// variables hold the client's values and the client* ones the server's, on either side.
+        /// Every choice is then made on the server's packet with the client's preference order, and
+        /// the hash gets the client fields before the server fields.
         /// </summary>
         public SshCipher xracn(byte[] localVersion, byte[] remoteVersion, kpikj localKexInit, kpikj remoteKexInit)
         {
             kpikj serverInit;
             kpikj clientInit;
-            if ((int)kind == ClientKind)
+            if ((int)kind == ServerKind)
             {
                 serverVersion = remoteVersion;
                 clientVersion = localVersion;
@@ -186,8 +188,8 @@ namespace jalleza
                             keyExchangeName,
                             hostKeyName
                         });
-            // Server kex-init is passed before client kex-init, and server version before client
-            // version.
+            // With the swapped names this passes V_C, V_S, I_C, I_S, the order of RFC 4253 section 8
+            // that jaeyh declares.
             keyExchange.jaeyh(hashAlgorithm, serverVersion, clientVersion, serverKexInit, clientKexInit);
             return cipher;
         }

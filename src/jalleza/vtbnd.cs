@@ -230,7 +230,7 @@ namespace jalleza
 		{
 			switch (type)
 			{
-				case fpsfw.grgbj:
+				case fpsfw.sydcj:
 					{
 						var data = new lwqrq(reader);
 						return this.ProcessRequest(data);

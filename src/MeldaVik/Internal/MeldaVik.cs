@@ -280,13 +280,6 @@ namespace MeldaVik.Internal
         None = 0,
         Reuse = 1
     }
-    internal interface IKeyboardInteractiveHandler
-    {
-        void GetRequest(out string name, out string instruction, out string[] prompts, out bool[] echo);
-        ycayd GetResult();
-        bool SetResponses(string[] responses);
-        void Cancel();
-    }
     internal interface ISshChannel
     {
         int Id { get; }

@@ -43,7 +43,7 @@ namespace Rebex.Net.Servers
         public IPAddress ServerAddress
         {
             // Derived from the stored endpoint on each read.
-            get { return ytboz.ooqdg(serverEndPoint); }
+            get { return Rebex.Internal.IPEndPointExtensions.GetAddress(serverEndPoint); }
         }
         
         /// <summary>
@@ -60,7 +60,7 @@ namespace Rebex.Net.Servers
         /// </summary>
         public IPAddress ClientAddress
         {
-            get { return ytboz.ooqdg(clientEndPoint); }
+            get { return Rebex.Internal.IPEndPointExtensions.GetAddress(clientEndPoint); }
         }
 
         /// <summary>

@@ -30,14 +30,14 @@ namespace Rebex.Net.Servers
         /// <summary>
         /// Duplicates are not rejected; the same endpoint and module can be added more than once.
         /// </summary>
-        internal void vxrfx(EndPoint endPoint, ServerModule module)
+        internal void AddInternal(EndPoint endPoint, ServerModule module)
         {
             this.bindings.Add(new Binding(endPoint, module));
         }
 
 
 
-        internal bool vqted(Binding binding)
+        internal bool Remove(Binding binding)
         {
             return this.bindings.Remove(binding);
         }
@@ -96,7 +96,7 @@ namespace Rebex.Net.Servers
             // Port 0 is rejected, so a filter for port 0 cannot be expressed here.
             if (port <= 0 || port > 65535)
             {
-                throw gctfa.ucjix("port", port, "Invalid port.");
+                throw ExceptionHelper.CreateArgumentException("port", port, "Invalid port.");
             }
             return GetBindings(null, port, null);
         }
@@ -130,7 +130,7 @@ namespace Rebex.Net.Servers
         /// Makes a snapshot copy. It shares the Binding objects, but later Add or Remove calls do
         /// not affect it.
         /// </summary>
-        internal BindingCollection ggyrr()
+        internal BindingCollection GetAllBindings()
         {
             var result = new BindingCollection();
             foreach (var item in this.bindings)

@@ -3,6 +3,7 @@ using System.Net;
 using System.Text;
 using Rebex.Internal;
 using Rebex.Net.Servers.Core;
+using jalleza;
 
 namespace Rebex.Net.Servers
 {
@@ -24,9 +25,9 @@ namespace Rebex.Net.Servers
             settings = new FileServerSettings(this);
             // The same settings instance is handed to the base class, so both views stay in step.
             base.Settings = settings;
-            // The user collection shares the server's SyncRoot, so changes to users are serialized
-            // with the server's other state.
-            users = new FileServerUserCollection(SyncRoot);
+            // The user collection wraps the server's user dictionary, so users added here are the
+            // ones the default authentication looks up.
+            users = new FileServerUserCollection(UsersInternal);
         }
 
         /// <summary>
@@ -65,7 +66,7 @@ namespace Rebex.Net.Servers
                 default:
                     // Protocol values outside the four handled here throw instead of returning a
                     // null module.
-                    throw ExceptionBuilder.InvalidEnumValue("module", protocol, "Invalid module.");
+                    throw ExceptionHelper.CreateArgumentException("module", protocol, "Invalid module.");
             }
         }
 
@@ -150,11 +151,11 @@ namespace Rebex.Net.Servers
         /// </summary>
         public event EventHandler<FileTransferredEventArgs> FileDownloaded;
 
-        internal virtual void OnFileDownloaded(ServerSession session, FileServerUser user, VirtualPath path, long size, bool transferFailed)
+        internal virtual void tjowl(ServerSession session, FileServerUser user, hvtlm path, long size, bool success)
         {
             // Failed transfers raise no event unless EnableEventsForFailedTransfers is set.
             // Successful transfers are always reported.
-            if (!settings.EnableEventsForFailedTransfers && transferFailed)
+            if (!settings.EnableEventsForFailedTransfers && !success)
                 return;
 
             // The delegate is copied to a local, so a handler removed meanwhile cannot make the
@@ -163,7 +164,7 @@ namespace Rebex.Net.Servers
             if (eh == null)
                 return;
 
-            var ea = new FileTransferredEventArgs(session, user, path, size, transferFailed);
+            var ea = new FileTransferredEventArgs(session, user, path, size, !success);
 
             // Handlers run inside the session's execution context.
             using (session.EnterExecutionContext())
@@ -176,7 +177,7 @@ namespace Rebex.Net.Servers
                 {
                     // An exception from a handler is passed on and swallowed, so it cannot break
                     // the transfer.
-                    CurrentDomain_FirstChanceException(ex);
+                    OnCustomEventHandlerException(ex);
                 }
             }
         }
@@ -189,16 +190,16 @@ namespace Rebex.Net.Servers
         /// <summary>
         /// Works like OnFileDownloaded, but raises FileUploaded.
         /// </summary>
-        internal virtual void OnFileUploaded(ServerSession session, FileServerUser user, VirtualPath path, long size, bool transferFailed)
+        internal virtual void ndjvt(ServerSession session, FileServerUser user, hvtlm path, long size, bool success)
         {
-            if (!settings.EnableEventsForFailedTransfers && transferFailed)
+            if (!settings.EnableEventsForFailedTransfers && !success)
                 return;
 
             var eh = FileUploaded;
             if (eh == null)
                 return;
 
-            var ea = new FileTransferredEventArgs(session, user, path, size, transferFailed);
+            var ea = new FileTransferredEventArgs(session, user, path, size, !success);
 
             using (session.EnterExecutionContext())
             {
@@ -208,7 +209,7 @@ namespace Rebex.Net.Servers
                 }
                 catch (Exception ex)
                 {
-                    CurrentDomain_FirstChanceException(ex);
+                    OnCustomEventHandlerException(ex);
                 }
             }
         }
@@ -216,7 +217,7 @@ namespace Rebex.Net.Servers
         /// <summary>
         /// Lets callers skip work whose only purpose is this event when no one is subscribed.
         /// </summary>
-        internal bool HasFileUploadedHandler
+        internal bool upwav
         {
             get
             {
@@ -230,7 +231,7 @@ namespace Rebex.Net.Servers
         /// </summary>
         public event EventHandler<PathAccessAuthorizationEventArgs> PathAccessAuthorization;
 
-        internal virtual bool OnPathAccessAuthorization(ServerSession session, FileServerUser user, VirtualPath path, FileSystemOperation operation, FileServerAction action)
+        internal virtual bool jvajk(ServerSession session, FileServerUser user, hvtlm path, FileSystemOperation operation, FileServerAction action)
         {
             var eh = PathAccessAuthorization;
             if (eh == null)
@@ -246,17 +247,17 @@ namespace Rebex.Net.Servers
                 }
                 catch (Exception ex)
                 {
-                    CurrentDomain_FirstChanceException(ex);
+                    OnCustomEventHandlerException(ex);
                     // If a handler throws, access is denied.
                     return false;
                 }
 
                 // The result is whatever Authorized holds after all subscribed handlers have run.
-                return ea.Authorized;
+                return ea.IsAllowed;
             }
         }
 
-        internal bool HasPathAccessAuthorizationHandler
+        internal bool vmwyl
         {
             get
             {
@@ -269,7 +270,7 @@ namespace Rebex.Net.Servers
         /// </summary>
         public event EventHandler<ShellCommandEventArgs> ShellCommand;
 
-        internal virtual bool OnShellCommand(ServerSession session, ShellCommandEventArgs ea)
+        internal virtual bool RaiseShellCommand(ServerSession session, ShellCommandEventArgs ea)
         {
             var eh = ShellCommand;
             // Returns false only when there is no handler or the handler throws. Any handler that
@@ -285,7 +286,7 @@ namespace Rebex.Net.Servers
                 }
                 catch (Exception ex)
                 {
-                    CurrentDomain_FirstChanceException(ex);
+                    OnCustomEventHandlerException(ex);
                     return false;
                 }
 
@@ -299,7 +300,7 @@ namespace Rebex.Net.Servers
         /// </summary>
         public event EventHandler<TunnelRequestedEventArgs> TunnelRequested;
 
-        internal bool OnTunnelRequested(ServerSession session, TunnelRequestedEventArgs ea)
+        internal bool mqoqi(ServerSession session, TunnelRequestedEventArgs ea)
         {
             var eh = TunnelRequested;
             // Unlike OnShellCommand, having no handler lets the tunnel request go ahead.
@@ -314,7 +315,7 @@ namespace Rebex.Net.Servers
                 }
                 catch (Exception ex)
                 {
-                    CurrentDomain_FirstChanceException(ex);
+                    OnCustomEventHandlerException(ex);
                     // If a handler throws, the tunnel request is refused.
                     return false;
                 }
@@ -332,7 +333,7 @@ namespace Rebex.Net.Servers
             var sshParams = this.settings.SshParameters;
             var dictionaryCache = this.settings.DiffieHellmanParametersCache;
 
-            foreach (var item in GetModuleHosts())
+            foreach (var item in LockHosts())
             {
                 var sshHost = item as SshServerModuleHost;
                 if (sshHost != null)
@@ -343,7 +344,7 @@ namespace Rebex.Net.Servers
             }
         }
 
-        internal string GetShellParameter(ShellParameter parameter)
+        internal string GetOptionValue(ShellParameter parameter)
         {
             switch (parameter)
             {
@@ -373,7 +374,7 @@ namespace Rebex.Net.Servers
             }
         }
 
-        internal IVirtualFileSystemBase GetVirtualFileSystemType()
+        internal hnwmj GetFileSystem()
         {
             // The Windows file system is used only on the .NET runtime on Windows with
             // UseNativeFilesystem enabled. Every other combination uses the .NET file system.

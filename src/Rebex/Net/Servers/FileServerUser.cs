@@ -5,6 +5,8 @@ namespace Rebex.Net.Servers
     using System.IO;
 
     using Rebex.IO.FileSystem;
+    using Rebex.Internal;
+    using jalleza;
 
     /// <summary>
     /// Represents a <see cref="FileServer"/> user.
@@ -12,7 +14,7 @@ namespace Rebex.Net.Servers
     public class FileServerUser : ServerUser, IUserOptions
     {
         // localized filesystem
-        private ILocalFileSystem localFileSystem;
+        private hnwmj localFileSystem;
         private string localVirtualRootPath;
 
         // shell level
@@ -193,7 +195,7 @@ namespace Rebex.Net.Servers
 
                 // Backslashes become forward slashes and a leading "/" is added, so "data\in" is
                 // stored as "/data/in". The initial path is kept only when a virtual root path is
-                // given; otherwise currentVirtualPath stays null and GetCurrentVirtualPath reports
+                // given; otherwise currentVirtualPath stays null and GetHomeDirectory reports
                 // "/".
                 this.currentVirtualPath = string.IsNullOrEmpty(initialVirtualPath) ? "/" : initialVirtualPath.Replace("\\", "/");
                 if (!this.currentVirtualPath.StartsWith("/"))
@@ -211,7 +213,7 @@ namespace Rebex.Net.Servers
                     this.shellType = shellType;
                     break;
                 default:
-                    throw Utils.CreateArgumentOutOfRangeException("shellType", shellType, "Unsupported shell type.");
+                    throw ExceptionHelper.CreateArgumentException("shellType", shellType, "Unsupported shell type.");
             }
         }
 
@@ -225,7 +227,7 @@ namespace Rebex.Net.Servers
         /// it are kept. Any other ServerUser is wrapped by the copy constructor, which has no file
         /// system, so its ShellType is Empty.
         /// </summary>
-        internal static FileServerUser ConvertFrom(ServerUser source)
+        internal static FileServerUser FromServerUser(ServerUser source)
         {
             return source as FileServerUser ?? new FileServerUser(source);
         }
@@ -275,7 +277,7 @@ namespace Rebex.Net.Servers
         {
             // localFs stays null on the local-disk branch. GetFileSystem treats a null file system
             // as meaning the server's own file system should be used under the given root.
-            ILocalFileSystem localFs = null;
+            hnwmj localFs = null;
             if (provider == null)
             {
                 if (virtualRootPath == null)
@@ -330,12 +332,12 @@ namespace Rebex.Net.Servers
         /// <summary>
         /// Returns <see cref="ILocalFileSystem"/> associated with this user.
         /// </summary>
-        internal ILocalFileSystem GetFileSystem(FileServer server, ServerSession session, SessionContext context)
+        internal hnwmj GetFileSystem(FileServer server, ServerSession session, dhctl context)
         {
             // Both fields are copied under the lock, and the copies are used from then on. A
             // SetFileSystem call made while this method is running therefore affects only later
             // sessions.
-            ILocalFileSystem fileSystem;
+            hnwmj fileSystem;
             string rootPath;
             lock (this.syncRoot)
             {
@@ -359,11 +361,11 @@ namespace Rebex.Net.Servers
             // function between the null test and the wrapping.
             var func = this.customPathFunc;
             if (func != null)
-                fileSystem = new ImpersonatedFileSystem(fileSystem, func);
+                fileSystem = new cnaji(fileSystem, func);
 
             // A new wrapper is built for each call, bound to this session and context, while the
             // underlying file system object is shared between calls.
-            return new ShellFileSystem(server, session, fileSystem, rootPath, this, context);
+            return new mcbgx(server, session, fileSystem, rootPath, this, context);
         }
 
         object IUserOptions.GetOption(string optionName)
@@ -442,17 +444,17 @@ namespace Rebex.Net.Servers
             }
         }
 
-        internal Func<Func<string, bool?>> GetMfaProviderFunc
+        internal Func<Func<string, bool?>> shqpk
         {
             get { return this.getMfaProviderFunc; }
         }
 
-        internal IDictionary<string, object> MfaOptions
+        internal IDictionary<string, object> himds
         {
             get { return this.mfaOptions; }
         }
 
-        internal string GetCurrentVirtualPath()
+        internal string GetHomeDirectory()
         {
             // A null current path is reported as the virtual root "/".
             return this.currentVirtualPath ?? "/";

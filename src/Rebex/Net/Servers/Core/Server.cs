@@ -15,7 +15,7 @@ namespace Rebex.Net.Servers.Core
         private readonly int id;
         private ILogWriter logWriter;
         private ServerSettings settings;
-        private readonly SshPrivateKeyCollection keys = new SshPrivateKeyCollection();
+        private readonly jalleza.HostKeyCollection keys = new jalleza.HostKeyCollection();
         /// <summary>
         /// User names are matched ignoring case, so names that differ only in case are the same
         /// account.
@@ -39,7 +39,7 @@ namespace Rebex.Net.Servers.Core
             // The public user collection wraps the same dictionary, so changes through Users are
             // seen by the default authentication lookup.
             this.publicUsers = new ServerUserCollection(this.users);
-            this.sessions = new SessionCollection(this);
+            this.sessions = new Internal.ServerSessionCollection(this);
             this.settings = new ServerSettings();
         }
 
@@ -57,7 +57,7 @@ namespace Rebex.Net.Servers.Core
         /// are used and any single method is allowed; if the handler throws, nothing is allowed, so
         /// a faulty hook denies rather than grants access.
         /// </summary>
-        internal AuthenticationMethods OnPreAuthentication(ServerSession caller, string username, out ServerUser user, out SshAuthenticationMethod allowedMethod)
+        internal AuthenticationMethods xrdqx(ServerSession caller, string username, out ServerUser user, out SshAuthenticationMethod allowedMethod)
         {
             AuthenticationMethods allowedMethods = this.settings.AllowedAuthenticationMethods;
 
@@ -84,8 +84,8 @@ namespace Rebex.Net.Servers.Core
                 // Results are copied back only after the handler returns normally; the session
                 // context is replaced with whatever the handler left in it.
                 allowedMethods = e.AcceptedMethods;
-                user = e.ServerUser;
-                allowedMethod = e.AllowedAuthenticationMethod;
+                user = e.AutoUser;
+                allowedMethod = e.Methods;
                 caller.Context = e.Context;
             }
             else
@@ -102,7 +102,7 @@ namespace Rebex.Net.Servers.Core
         /// user with a wrong password yields null. A handler exception returns null and leaves
         /// allow and the session context untouched.
         /// </summary>
-        internal ServerUser OnAuthentication(ServerSession caller, string username, string password, SshPublicKey publicKey, ref bool allow)
+        internal ServerUser weute(ServerSession caller, string username, string password, SshPublicKey publicKey, ref bool allow)
         {
             ServerUser user;
             object userAuthContext = caller.Context;
@@ -124,9 +124,9 @@ namespace Rebex.Net.Servers.Core
                     }
                 }
 
-                user = e.User;
+                user = e.AutoUser;
                 userAuthContext = e.Context;
-                allow = e.Allow;
+                allow = e.UserAccepted;
             }
             else
             {
@@ -153,12 +153,12 @@ namespace Rebex.Net.Servers.Core
         /// With no handler every connection is accepted with a null context; a throwing handler
         /// rejects the connection.
         /// </summary>
-        internal bool OnConnecting(EndPoint localEndPoint, EndPoint remoteEndPoint, out object userContext)
+        internal bool TryAccept(EndPoint remoteEndPoint, EndPoint localEndPoint, out object userContext)
         {
             var handler = this.Connecting;
             if (handler != null)
             {
-                ConnectingEventArgs e = new ConnectingEventArgs(localEndPoint, remoteEndPoint);
+                ConnectingEventArgs e = new ConnectingEventArgs(remoteEndPoint, localEndPoint);
                 try
                 {
                     handler(this, e);
@@ -179,7 +179,7 @@ namespace Rebex.Net.Servers.Core
 
         public event EventHandler<DisconnectedEventArgs> Disconnected;
 
-        internal void OnDisconnected(ServerSession caller)
+        internal void RemoveSession(ServerSession caller)
         {
             var handler = this.Disconnected;
             if (handler != null)
@@ -205,11 +205,11 @@ namespace Rebex.Net.Servers.Core
         /// Everything is wrapped so that reporting an error can never raise a new error into the
         /// caller, including failures in logging itself.
         /// </summary>
-        internal void OnErrorOccurred(ServerSession caller, Type source, Exception exception)
+        internal void OnUnhandledException(ServerSession caller, Type source, Exception exception)
         {
             try
             {
-                this.Trace(LogLevel.Error, source, caller.Id, "Error: {0}", exception);
+                this.WriteSessionLog(LogLevel.Error, source, caller.Id, "Error: {0}", exception);
 
                 var handler = this.ErrorOccurred;
                 if (handler != null)
@@ -266,7 +266,7 @@ namespace Rebex.Net.Servers.Core
             LogWriter.Write(level, type, this.ServerId, "Server", String.Format(CultureInfo.InvariantCulture, "Session {0}: {1}", sessionId, message));
         }
 
-        internal void Trace(LogLevel level, Type type, int sessionId, string format, params object[] args)
+        internal void WriteSessionLog(LogLevel level, Type type, int sessionId, string format, params object[] args)
         {
             // do not compute message if tracing not enabled
             var logWriter = this.LogWriter;
@@ -279,7 +279,7 @@ namespace Rebex.Net.Servers.Core
         /// Unlike the other overloads, this one passes the session id and subsource to the writer
         /// directly instead of the server id and a session prefix.
         /// </summary>
-        internal void Trace(LogLevel level, Type type, int sessionId, string subsource, string format, params object[] args)
+        internal void olskl(LogLevel level, Type type, int sessionId, string subsource, string format, params object[] args)
         {
             // do not compute message if tracing not enabled
             var logWriter = this.LogWriter;
@@ -292,6 +292,13 @@ namespace Rebex.Net.Servers.Core
         {
             get { return this.logWriter; }
             set { this.logWriter = value; }
+        }
+
+        /// <summary>
+        /// Applies the server's configuration to a newly created host before modules are added.
+        /// </summary>
+        internal virtual void ConfigureModuleHost(ServerModuleHost host)
+        {
         }
 
         internal virtual void OnHostAdded(ServerModuleHost host)
@@ -582,6 +589,7 @@ namespace Rebex.Net.Servers.Core
                 {
                     existing = false;
                     host = module.CreateHost(this);
+                    this.ConfigureModuleHost(host);
                     host.Add(module);
                     this.OnHostAdded(host);
 
@@ -673,7 +681,7 @@ namespace Rebex.Net.Servers.Core
         public void Unbind(int port)
         {
             if (port <= IPEndPoint.MinPort || port > IPEndPoint.MaxPort)
-                throw ExceptionTools.CreateArgumentOutOfRangeException("port", port, "Invalid port.");
+                throw ExceptionHelper.CreateArgumentException("port", port, "Invalid port.");
 
             var bs = this.bindings.GetBindings(port);
             if (bs.Count == 0)
@@ -744,7 +752,7 @@ namespace Rebex.Net.Servers.Core
             // remove the associated hosts used to co-bind modules
             foreach (var host in destroyHosts)
             {
-                host.Close();
+                host.HandleServerClose();
                 this.OnHostRemoved(host);
             }
         }
@@ -775,9 +783,9 @@ namespace Rebex.Net.Servers.Core
         {
             foreach (var module in this.LockHosts())
             {
-                foreach (var session in module.LockSessions())
+                foreach (var session in module.GetActiveSessions())
                 {
-                    if (session.State != ServerSessionState.Closed)
+                    if (session.State != SessionState.Closed)
                     {
                         yield return session;
                     }

@@ -6,6 +6,7 @@ namespace Rebex.Net.Servers.Core
 	using System;
 	using System.Collections.Generic;
 	using System.Net.Sockets;
+	using jalleza;
 
 	/// <summary>
 	/// Provides a base class for all module host serving implementations.
@@ -16,7 +17,12 @@ namespace Rebex.Net.Servers.Core
 		private readonly List<ServerModule> modules;
 		private Action hosting;
 
-		internal abstract IEnumerable<ServerSession> GetSessions();
+		internal abstract IEnumerable<ServerSession> GetActiveSessions();
+
+		/// <summary>
+		/// Closes the sessions of this host; called when its last binding is removed.
+		/// </summary>
+		internal abstract void HandleServerClose();
 
 		/// <summary>
 		/// This event is raised when the host is disposed.
@@ -123,37 +129,37 @@ namespace Rebex.Net.Servers.Core
 			// With an exception, the text and the exception are logged together in one formatted
 			// entry.
 			if (ex != null)
-				this.server.LogFormat(level, this.GetType(), 0, "{0} Exception: {1}", text, ex);
+				this.server.WriteSessionLog(level, this.GetType(), 0, "{0} Exception: {1}", text, ex);
 			else
-				this.server.Log(level, this.GetType(), 0, text);
+				this.server.Trace(level, this.GetType(), 0, text);
 		}
 
 		/// <summary>
 		/// Base hosts support no subsystems: they return null and set an error text for the client.
 		/// </summary>
-		internal virtual ShellEx OnShellRequestedInternal(ServerUser user, ServerSession session, string name, out string error)
+		internal virtual gnsta StartSubsystem(ServerUser user, ServerSession session, string name, out string error)
 		{
 			error = "Subsystems not supported.";
 			return null;
 		}
 
-		internal virtual bool OnPseudoTerminalRequestedInternal(ServerUser user, ServerSession session, string term, int value)
+		internal virtual bool ValidateReverseTunnelingRequest(ServerUser user, ServerSession session, string bindAddress, int bindPort)
 		{
 			return false;
 		}
 
-		internal virtual bool OnNetworkInterfaceRequestedInternal(ServerUser user, ServerSession session, Socket socket, out int bufferSize)
+		internal virtual bool CreateReverseChannel(ServerUser user, ServerSession session, Socket socket, out int channelId)
 		{
-			bufferSize = 0;
+			channelId = 0;
 			return false;
 		}
 
-		internal virtual WritableDataStreamEx OnNetworkInterfaceReadCompletedInternal(ServerSession session, Socket socket, int bytesRead)
+		internal virtual ngtlm CreateReverseForwardedTcpIPChannel(ServerSession session, Socket socket, int channelId)
 		{
 			return null;
 		}
 
-		internal virtual bool OnEnvironmentVariableSetInternal(ServerUser user, ServerSession session, string name, int value, Action<ShellEx> processShellCommand)
+		internal virtual bool StartDirectTcpIPChannel(ServerUser user, ServerSession session, string targetHost, int targetPort, Action<gnsta> subsystemCallback)
 		{
 			return false;
 		}

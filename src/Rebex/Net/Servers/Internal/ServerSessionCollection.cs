@@ -21,7 +21,7 @@ namespace Rebex.Net.Servers.Internal
 
 		public IEnumerator<ServerSession> GetEnumerator()
 		{
-			return (server.GetSessions()).GetEnumerator();
+			return (server.LockSessions()).GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator() => this.GetEnumerator();

@@ -1,0 +1,15 @@
+using System.Threading;
+
+namespace jalleza
+{
+	/// <summary>
+	/// Runs work on the thread pool.
+	/// </summary>
+	internal static class vckmx
+	{
+		public static void lfajz(WaitCallback callback)
+		{
+			ThreadPool.QueueUserWorkItem(callback, null);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace jalleza
+{
+    internal interface xmafh
+    {
+        void vpymu(fqejj p0);
+    }
+}
