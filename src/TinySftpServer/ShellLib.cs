@@ -1,17 +1,19 @@
 using Rebex;
 using Rebex.IO;
+using Rebex.Net.Servers;
+using jalleza;
 using System;
 using System.Text;
 using System.Collections.Generic;
 using System.IO;
 
 namespace TinySftpServer {
-	class VirtualShell : InteractiveProgram {
-		readonly ShellContext shellContext;
+	class VirtualShell : mbfkz {
+		readonly cldfi shellContext;
 		readonly string commandLine;
-		readonly UserSession session;
-		readonly VirtualFileSystem fileSystem;
-		readonly PathResolver paths;
+		readonly dhctl session;
+		readonly hnwmj fileSystem;
+		readonly qcmpp paths;
 
 		readonly string hostName;
 		readonly string shellName;
@@ -19,52 +21,52 @@ namespace TinySftpServer {
 		readonly string welcomeMessage;
 		bool isWinScp;
 
-		public VirtualShell(ShellContext shell, string argument)
+		public VirtualShell(cldfi shell, string argument)
 			: base(shell) {
 			shellContext = shell;
 			commandLine = argument;
-			session = shell.Session;
-			fileSystem = shell.FileSystem;
-			paths = fileSystem.GetPathResolver();
+			session = shell.tzzya;
+			fileSystem = shell.jfesr;
+			paths = fileSystem.gmlde();
 
 			// settings
-			hostName = session.GetSetting<string>(ShellSetting.HostName, "localhost");
-			shellName = session.GetSetting<string>(ShellSetting.ShellName, "Rebex Virtual Shell");
+			hostName = session.vpzif<string>(ShellParameter.AppHostName, "localhost");
+			shellName = session.vpzif<string>(ShellParameter.AppName, "Rebex Virtual Shell");
 			promptFormat = session
-				.GetSetting<string>(ShellSetting.Prompt, "{USERNAME}@{HOSTNAME}:{CURRENTPATH}$ ")
+				.vpzif<string>(ShellParameter.AppPrompt, "{USERNAME}@{HOSTNAME}:{CURRENTPATH}$ ")
 				.Replace("{USERNAME}", "{0}").Replace("{HOSTNAME}", "{1}").Replace("{CURRENTPATH}", "{2}");
 			string hints = shell.IsCommandEnabled("help") ? "\nFor a list of supported commands, type 'help'." : "";
-			ShellSetting msgs = shell.IsInteractive ? ShellSetting.InteractiveWelcomeMessage : ShellSetting.WelcomeMessage;
-			welcomeMessage = session.GetSetting<string>(msgs, TextUtil.Format("Welcome to {0}!{1}", shellName, hints));
+			ShellParameter msgs = shell.dvled ? ShellParameter.AppWelcomeMessage : ShellParameter.ForceWelcomeMessage;
+			welcomeMessage = session.vpzif<string>(msgs, apdrl.xrqkm("Welcome to {0}!{1}", shellName, hints));
 			if ((welcomeMessage == string.Empty)) {
 				welcomeMessage = null;
 			}
 			string ssh_client;
-			shell.EnvironmentVariables.TryGetValue("SSH_CLIENT", out ssh_client);
+			shell.yjwfr.TryGetValue("SSH_CLIENT", out ssh_client);
 			if ((ssh_client != null)
 				&& ssh_client.StartsWith("WinSCP")) {
 				isWinScp = true;
 			}
 		}
 
-		protected override void RunCore() {
+		protected override void kecpr() {
 			try {
-				Dictionary<string, string> env = shellContext.EnvironmentVariables;
+				Dictionary<string, string> env = shellContext.yjwfr;
 				const string STATUS_NAME = "?", STATUS_VALUE = "0";
 				env[STATUS_NAME] = STATUS_VALUE;
 				env["0"] = "-sh";
 				int ret;
 				if ((commandLine != null)) {
 					ExecuteCommandLine(commandLine, out ret);
-					Exit(ret);
+					vowlf(ret);
 					return;
 				}
-				ShellProgram scope;
-				if ((session.TryRunCustomCommand(shellContext, this, "sh", null, out ret, out scope) == true)) {
+				mguqm scope;
+				if ((session.nnqfc(shellContext, this, "sh", null, out ret, out scope) == true)) {
 					if ((scope != null)) {
 						shellContext.RunProgram(scope);
 					} else {
-						Exit(ret);
+						vowlf(ret);
 					}
 					return;
 				}
@@ -101,8 +103,8 @@ namespace TinySftpServer {
 					WriteLine("Disconnecting...");
 					return;
 				}
-			} catch (FileSystemAccessException e) {
-				session.Log(LogLevel.Debug, "Filesystem access error: {0}", e.Message);
+			} catch (kpdwx e) {
+				session.edlpt(LogLevel.Debug, "Filesystem access error: {0}", e.Message);
 			}
 		}
 
@@ -110,11 +112,11 @@ namespace TinySftpServer {
 			if (Terminal == null) {
 				return;
 			}
-			string path = shellContext.CurrentPath;
+			string path = shellContext.bkkra;
 			if (path.Length > 32) {
 				path = path.Substring(0, 14) + "..." + path.Substring(path.Length - 15);
 			}
-			Write(promptFormat, session.UserName, hostName, path);
+			Write(promptFormat, session.vjdli, hostName, path);
 		}
 
 		bool ExecuteCommandLine(string line, out int exitCode) {
@@ -128,9 +130,9 @@ namespace TinySftpServer {
 					if ((expr.StartsWith(WINSCP_BEGIN) == true)) {
 						expr = expr.Substring(WINSCP_BEGIN.Length);
 					}
-					session.Log(LogLevel.Debug, "Executing command (WinSCP): {0}", expr);
+					session.edlpt(LogLevel.Debug, "Executing command (WinSCP): {0}", expr);
 				} else {
-					session.Log(LogLevel.Debug, "Executing command: {0}", expr);
+					session.edlpt(LogLevel.Debug, "Executing command: {0}", expr);
 				}
 			}
 			StringBuilder sb = new StringBuilder();
@@ -178,10 +180,10 @@ namespace TinySftpServer {
 
 				// execute command
 				int ret = 0;
-				ShellProgram scope = null;
-				CommandArguments arguments = new CommandArguments(sb, shellContext.EnvironmentVariables, true);
-				CommandArguments rawArguments = new CommandArguments(sb, shellContext.EnvironmentVariables, false);
-				if ((session.TryRunCustomCommand(shellContext, this, cmd, rawArguments, out ret, out scope) == false)) {
+				mguqm scope = null;
+				gahxl arguments = new gahxl(sb, shellContext.yjwfr, true);
+				gahxl rawArguments = new gahxl(sb, shellContext.yjwfr, false);
+				if ((session.nnqfc(shellContext, this, cmd, rawArguments, out ret, out scope) == false)) {
 					string originalCommand = cmd;
 					if ((shellContext.IsCommandEnabled(cmd) == false)) {
 						cmd = null;
@@ -195,7 +197,7 @@ namespace TinySftpServer {
 							break;
 						case "rcp":
 						case "scp":
-							scope = new ScpProgram(shellContext, arguments);
+							scope = new CommandHandler(shellContext, arguments);
 							break;
 						case "set":
 							PrintVariables(arguments);
@@ -213,10 +215,10 @@ namespace TinySftpServer {
 							WriteLine(" exit    help");
 							break;
 						case "pwd":
-							WriteLine(shellContext.CurrentPath);
+							WriteLine(shellContext.bkkra);
 							break;
 						case "whoami":
-							WriteLine(shellContext.Session.UserName);
+							WriteLine(shellContext.tzzya.vjdli);
 							break;
 						case "groups":
 							WriteLine("users");
@@ -234,7 +236,7 @@ namespace TinySftpServer {
 						case "cp":
 						case "mkdir":
 						case "rmdir":
-							scope = new FileCommand(shellContext, cmd, arguments);
+							scope = new vxtqc(shellContext, cmd, arguments);
 							break;
 						case "uname":
 							WriteLine(shellName);
@@ -256,21 +258,21 @@ namespace TinySftpServer {
 					ret = shellContext.RunProgram(scope);
 				}
 				exitCode = ret;
-				shellContext.EnvironmentVariables["?"] = ret.ToString();
+				shellContext.yjwfr["?"] = ret.ToString();
 			}
 			return true;
 		}
 
-		void PrintVariables(CommandArguments arguments) {
+		void PrintVariables(gahxl arguments) {
 			if ((arguments.Items.Count == 0)) {
-				foreach (string key in shellContext.EnvironmentVariables.Keys) {
-					WriteLine("{0}={1}", key, shellContext.EnvironmentVariables[key]);
+				foreach (string key in shellContext.yjwfr.Keys) {
+					WriteLine("{0}={1}", key, shellContext.yjwfr[key]);
 				}
 				return;
 			}
 		}
 
-		void Echo(CommandArguments arguments) {
+		void Echo(gahxl arguments) {
 			for (int i = 0; i < arguments.Items.Count; i++) {
 				string src = arguments.Items[i];
 				if ((i > 0)) {
@@ -281,14 +283,14 @@ namespace TinySftpServer {
 			WriteLine(string.Empty);
 		}
 
-		int ChangeDirectory(CommandArguments arguments) {
+		int ChangeDirectory(gahxl arguments) {
 			try {
-				string path = (arguments.Items.Count == 0) ? session.GetHomePath() : paths.Combine(shellContext.CurrentPath, arguments.Items[0]);
+				string path = (arguments.Items.Count == 0) ? session.gmgms() : paths.lfxtf(shellContext.bkkra, arguments.Items[0]);
 
-				FileSystemItem info = fileSystem.GetItem(path);
+				acaej info = fileSystem.ywyuo(path);
 
-				if (info != null && info.ItemType == ItemType.Directory) {
-					shellContext.CurrentPath = paths.Combine(path, "../" + info.Name);
+				if (info != null && info.mkfgb == ItemType.Directory) {
+					shellContext.bkkra = paths.lfxtf(path, "../" + info.azxnf);
 				} else {
 					WriteLine("cd: No such directory.");
 					return 1;
@@ -302,7 +304,7 @@ namespace TinySftpServer {
 	}
 
 	class TerminalEmulator {
-		readonly ShellContext shellContext;
+		readonly cldfi shellContext;
 		Stream output;
 		Stream dataStream; // emulator data stream
 		string terminalType = null;
@@ -313,7 +315,7 @@ namespace TinySftpServer {
 		int savedColumn;
 		int savedRow;
 
-		public Stream DataStream {
+		public Stream xeqrv {
 			get {
 				return dataStream;
 			}
@@ -325,14 +327,14 @@ namespace TinySftpServer {
 			}
 		}
 
-		public TerminalEmulator(ShellContext shell) {
+		public TerminalEmulator(cldfi shell) {
 			shellContext = shell;
 			dataStream = new TerminalStream(this);
 		}
 		void WriteOutput(byte[] buffer, int offset, int count) {
 			Stream s;
 			if ((s = output) == null) {
-				output = s = shellContext.OpenOutputStream();
+				output = s = shellContext.hzfod();
 			}
 			s.Write(buffer, offset, count);
 		}
@@ -426,19 +428,19 @@ namespace TinySftpServer {
 			this.WriteOutput(ms.GetBuffer(), 0, (int)ms.Length);
 		}
 
-		public void Clear() {
+		public void srqve() {
 			this.WriteSequence("\x001b[2J\x001b[H");
 			column = 0;
 			row = 0;
 		}
 
-		public void SaveCursor() {
+		public void rvufk() {
 			this.WriteSequence("\x001b[s");
 			savedColumn = column;
 			savedRow = row;
 		}
 
-		public void RestoreCursor() {
+		public void kratd() {
 			this.column = savedColumn;
 			row = savedRow;
 			this.WriteSequence("\x001b[u");
@@ -448,20 +450,20 @@ namespace TinySftpServer {
 			this.WriteSequence("\x001b[6n");
 		}
 
-		public void EraseBack() {
+		public void fojdl() {
 			MemoryStream ms = new MemoryStream();
 			this.EraseBack(ms);
 			this.WriteBuffer(ms);
 		}
 
-		public void MoveCursor(int offset) {
+		public void tceat(int offset) {
 			MemoryStream ms = new MemoryStream();
 			this.MoveCursor(ms, offset);
 			this.WriteBuffer(ms);
 		}
 
-		public void MoveCursorBack(int offset) {
-			MoveCursor(-offset);
+		public void dvjhr(int offset) {
+			tceat(-offset);
 		}
 
 		void WriteAscii(MemoryStream ms, string text) {

@@ -243,7 +243,7 @@ namespace jalleza
 			}
 			catch (Exception ex)
 			{
-				cfedk(ex);
+				LogError(ex);
 				vowlf(1);
 				SendErrorLine(2, null, "Internal server error.");
 			}
@@ -259,7 +259,7 @@ namespace jalleza
 			// The loop runs until the input ends or a command reports a fatal condition.
 			while (true)
 			{
-				string line = xlvhv();
+				string line = ReadLine();
 				if (line == null)
 					break;
 
@@ -328,8 +328,8 @@ namespace jalleza
 						}
 
 						// Parse fields.
-						if (!adgaq.azytm(parts[0], out lastModificationTime)
-								|| !adgaq.azytm(parts[2], out lastAccessTime))
+						if (!UnixTimeUtil.TryParseUnixTimestamp(parts[0], out lastModificationTime)
+								|| !UnixTimeUtil.TryParseUnixTimestamp(parts[2], out lastAccessTime))
 						{
 							SendErrorLine(2, null, "Invalid time.");
 							return false;
@@ -577,7 +577,7 @@ namespace jalleza
 			{
 				// Error reported by the client. No error should be reported in response to this error, because the client
 				// is already waiting for a new command, so simply exit silently.
-				cfedk(e);
+				LogError(e);
 			}
 		}
 
@@ -610,7 +610,7 @@ namespace jalleza
 				{
 					string subname = path.EndsWith("/.") ? "." : item.azxnf;
 					currentLevel++;
-					xfsyf("D0700 0 {0}", new object[] { subname });
+					WriteLine("D0700 0 {0}", new object[] { subname });
 					WaitCommandStatus();
 				}
 
@@ -646,7 +646,7 @@ namespace jalleza
 
 				if (!contentsOnly)
 				{
-					xfsyf("E", new object[0]);
+					WriteLine("E", new object[0]);
 					WaitCommandStatus();
 					currentLevel--;
 				}
@@ -685,7 +685,7 @@ namespace jalleza
 							lastAccessTime = lastAccessTime.AddHours(-1);
 					}
 
-					xfsyf("T{0} 0 {1} 0", new object[] { adgaq.giulw(lastModificationTime), adgaq.giulw(lastAccessTime) });
+					WriteLine("T{0} 0 {1} 0", new object[] { UnixTimeUtil.ToUnixTimestamp(lastModificationTime), UnixTimeUtil.ToUnixTimestamp(lastAccessTime) });
 					WaitCommandStatus();
 				}
 
@@ -699,12 +699,12 @@ namespace jalleza
 					// shrinks, the loop below stops early and padding makes up the difference; if
 					// it grows, only the announced bytes are sent.
 					size = item.wklry;
-					xfsyf("C0700 {0} {1}", new object[] { size, item.azxnf });
+					WriteLine("C0700 {0} {1}", new object[] { size, item.azxnf });
 					WaitCommandStatus();
 
 					while (size > 0)
 					{
-						usxlu();
+						EnsureNotShutDown();
 						int count = (int)Math.Min(size, buffer.Length);
 						count = file.klybx(buffer, 0, count);
 						if (count == 0)
@@ -728,7 +728,7 @@ namespace jalleza
 				// Send missing bytes.
 				while (size > 0)
 				{
-					usxlu();
+					EnsureNotShutDown();
 					int count = (int)Math.Min(size, buffer.Length);
 					ttpni.Write(buffer, 0, count);
 					size -= count;
@@ -760,7 +760,7 @@ namespace jalleza
 			if (mode != 0)
 			{
 				// Error occurred on the client.
-				string message = xlvhv();
+				string message = ReadLine();
 				throw new CommandHandlerException(apdrl.esukn("Error {0} reported by the SCP sink ({1}).", mode, message));
 			}
 		}
@@ -784,9 +784,9 @@ namespace jalleza
 				message = message.TrimEnd('.');
 
 			if (path != null)
-				xfsyf("scp: {0}: {1}", new object[] { path, message });
+				WriteLine("scp: {0}: {1}", new object[] { path, message });
 			else
-				xfsyf("scp: {0}", new object[] { message });
+				WriteLine("scp: {0}", new object[] { message });
 		}
 
 		private class CommandHandlerException : Exception

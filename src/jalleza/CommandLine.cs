@@ -4,7 +4,7 @@ namespace jalleza
     using System.Collections.Generic;
     using System.Text;
 
-    internal class CommandLine
+    internal class gahxl
     {
         private enum TokenKind
         {
@@ -22,9 +22,9 @@ namespace jalleza
         private List<string> items;
         private string redirection;
 
-        public string Text { get { return text; } }
-        public List<string> Arguments { get { return arguments; } }
-        public List<string> Options { get { return options; } }
+        public string RawString { get { return text; } }
+        public List<string> jahtp { get { return arguments; } }
+        public List<string> giqnc { get { return options; } }
         public List<string> Items { get { return items; } }
         public string Redirection { get { return redirection; } }
 
@@ -34,7 +34,7 @@ namespace jalleza
         /// such as "modex" is not a match and the search goes on. It returns null if nothing
         /// matches.
         /// </summary>
-        public string GetOption(string name)
+        public string ofyan(string name)
         {
             if (name != null)
             {
@@ -72,7 +72,7 @@ namespace jalleza
 
         ////////////////////////////////////////////////////////////////////////
 
-        public CommandLine(string input, Dictionary<string, string> environment, bool unixLike)
+        public gahxl(string input, Dictionary<string, string> environment, bool unixLike)
             : this(
                 input != null ? new StringBuilder(input) : null,
                 environment,
@@ -80,7 +80,7 @@ namespace jalleza
         {
         }
 
-        public CommandLine(StringBuilder input, Dictionary<string, string> environment, bool unixLike)
+        public gahxl(StringBuilder input, Dictionary<string, string> environment, bool unixLike)
         {
             // throw if argument is null
             if (input == null)

@@ -289,37 +289,6 @@ namespace jalleza
 
         holxl<byte> Sign(itsql data, vshtg key, global::Rebex.Security.Cryptography.HashingAlgorithmId hashAlgorithm);
     }
-    interface IShellSession
-    {
-        string TerminalType { get; }
-
-        dhctl Server { get; }
-
-        mcoqb User { get; }
-
-        hnwmj Logger { get; }
-
-        string Command { get; set; }
-
-        global::System.Collections.Generic.Dictionary<string, string> Environment { get; }
-
-        bool HasTerminal { get; }
-
-        nzefo Terminal { get; }
-
-        /// <summary>
-        /// Returns an int result for the request.
-        /// </summary>
-        int Execute(mguqm request);
-
-        bool IsSupported(string name);
-
-        global::System.IO.Stream GetInputStream();
-
-        global::System.IO.Stream GetOutputStream();
-
-        global::System.IO.Stream GetErrorStream();
-    }
     interface IPacketStream
     {
         pqicy Layer { get; }

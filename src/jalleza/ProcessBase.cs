@@ -23,7 +23,7 @@ namespace jalleza
 	/// the process logic.
 	/// </para>
 	/// </remarks>
-	internal abstract class ProcessBase : mguqm, ucekx
+	internal abstract class mbfkz : mguqm, ucekx
 	{
 		#region Fields
 
@@ -31,7 +31,7 @@ namespace jalleza
 		private readonly cldfi _shell;
 		private readonly dhctl _server;
 		private readonly mcoqb _session;
-		private nzefo _terminal;
+		private TinySftpServer.TerminalEmulator _terminal;
 		private System.Threading.Thread _thread;
 		/// <summary>
 		/// Flags are volatile because they are set on the caller's thread and read on the process
@@ -86,11 +86,11 @@ namespace jalleza
 		int mguqm.cycju
 		{
 			// Meaningful only once _finished is set; before that it holds 0 or a value set by
-			// SetExitCode.
+			// vowlf.
 			get { return _exitCode; } // Exit code data is available when process is no longer alive
 		}
 
-		protected void SetExitCode(int exitCode)
+		protected void vowlf(int exitCode)
 		{
 			_exitCode = exitCode;
 		}
@@ -103,7 +103,7 @@ namespace jalleza
 		/// <summary>
 		/// Gets the terminal of the process.
 		/// </summary>
-		protected nzefo Terminal
+		protected TinySftpServer.TerminalEmulator Terminal
 		{
 			get { return _terminal; }
 		}
@@ -111,7 +111,7 @@ namespace jalleza
 		/// <summary>
 		/// Gets the process' standard input stream.
 		/// </summary>
-		protected System.IO.Stream StandardInput
+		protected System.IO.Stream iyhxl
 		{
 			get
 			{
@@ -130,7 +130,7 @@ namespace jalleza
 		/// <summary>
 		/// Gets the process' standard output stream.
 		/// </summary>
-		protected System.IO.Stream StandardOutput
+		protected System.IO.Stream ttpni
 		{
 			get
 			{
@@ -152,7 +152,7 @@ namespace jalleza
 		/// <summary>
 		/// Gets the process' standard error output stream.
 		/// </summary>
-		protected System.IO.Stream StandardError
+		protected System.IO.Stream xsxrl
 		{
 			get
 			{
@@ -182,7 +182,7 @@ namespace jalleza
 
 		#region Process implementation
 
-		protected ProcessBase(cldfi shell)
+		protected mbfkz(cldfi shell)
 		{
 			_shell = shell;
 			_session = shell.uiqqs;
@@ -253,7 +253,7 @@ namespace jalleza
 		{
 			try
 			{
-				Run();
+				kecpr();
 			}
 			catch (System.ObjectDisposedException ex)
 			{
@@ -291,7 +291,7 @@ namespace jalleza
 		/// <summary>
 		/// Called when the process is run.
 		/// </summary>
-		protected virtual void Run()
+		protected virtual void kecpr()
 		{
 		}
 
@@ -317,7 +317,7 @@ namespace jalleza
 		{
 			if (_isShutDown)
 			{
-				throw new ProcessBase.ProcessClosedException("ProcessBase", "Process was shut down.");
+				throw new mbfkz.ProcessClosedException("ProcessBase", "Process was shut down.");
 			}
 
 		}
@@ -328,7 +328,7 @@ namespace jalleza
 
 		#region Interpretation of the input
 
-		public void ResetLine()
+		public void Clear()
 		{
 			EnsureNotShutDown();
 			_terminal.srqve();
@@ -343,7 +343,7 @@ namespace jalleza
 				text += "\n";
 			}
 			var data = _encoding.GetBytes(text);
-			StandardOutput.Write(data, 0, data.Length);
+			ttpni.Write(data, 0, data.Length);
 		}
 
 		public void Write(string format, params object[] args)
@@ -375,7 +375,7 @@ namespace jalleza
 			WriteText(value.ToString(), false);
 		}
 
-		public void WriteValueLine(object value)
+		public void WriteLine(object value)
 		{
 			WriteText(value.ToString(), true);
 		}
@@ -448,7 +448,7 @@ namespace jalleza
 			EnsureNotShutDown();
 			var buffer = new byte[1];
 			var chars = new char[1];
-			System.IO.Stream stream = this.StandardInput;
+			System.IO.Stream stream = this.iyhxl;
 			while (true)
 			{
 				int value = stream.ReadByte();

@@ -28,6 +28,11 @@ namespace jalleza
         private readonly Dictionary<string, SshSubsystemModule> sshModules;
 
         /// <summary>
+        /// Raised after a module was added to or removed from this host.
+        /// </summary>
+        internal event EventHandler SubsystemsChanged;
+
+        /// <summary>
         /// Gets or sets DH parameters.
         /// </summary>
         internal DiffieHellmanParametersCache DiffieHellmanParametersCache
@@ -94,6 +99,7 @@ namespace jalleza
 
             this.sshModules.Add(sshModule.SubsystemName, sshModule);
             base.Add(module);
+            this.OnSubsystemsChanged();
         }
 
         protected internal override bool Remove(ServerModule module)
@@ -104,9 +110,17 @@ namespace jalleza
                 // The entry is removed only if base.Remove succeeded. The cast cannot fail for
                 // modules that Add accepted, because Add only accepts SshSubsystemModule.
                 this.sshModules.Remove(((SshSubsystemModule)module).SubsystemName);
+                this.OnSubsystemsChanged();
             }
 
             return result;
+        }
+
+        private void OnSubsystemsChanged()
+        {
+            var handler = this.SubsystemsChanged;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
         }
 
         #endregion
@@ -326,7 +340,7 @@ namespace jalleza
                 }
 
                 var socketException = ex as SocketException;
-                var socketCode = socketException == null ? 0 : SocketExceptionHelper.GetErrorCode(socketException);
+                var socketCode = socketException == null ? 0 : fbpgm.moupj(socketException);
 
                 // socket closed by remote client or aborted
                 if (socketCode == 10053 || socketCode == 10054)
@@ -633,9 +647,10 @@ namespace jalleza
 
             uxfzq mczrr.waxap(string publicKey)
             {
-                // An unknown or unmatched name yields a wrapper around a null key. Any use of
-                // GetPublicKey or Sign on it would then fail.
-                return new AsymmetricKey(this.GetSupportedPublicMethod(publicKey), publicKey);
+                // An unknown or unmatched name yields null, which the session reports as a
+                // missing server key.
+                var key = this.GetSupportedPublicMethod(publicKey);
+                return key == null ? null : new AsymmetricKey(key, publicKey);
             }
 
             private SshPrivateKey GetSupportedPublicMethod(string publicKey)
@@ -794,9 +809,19 @@ namespace jalleza
                 return this.sshHost.SshParameters.GetCiphersS2C();
             }
 
+            /// <summary>
+            /// Key-exchange algorithms, followed by the markers that offer extension negotiation
+            /// ("ext-info-s") and, when enabled, strict key exchange.
+            /// </summary>
             string[] mczrr.ormwu(string remoteSoftware)
             {
-                return this.sshHost.SshParameters.kogdi();
+                var parameters = this.sshHost.SshParameters;
+                var list = new List<string>(parameters.kogdi());
+                if (!list.Contains("ext-info-s"))
+                    list.Add("ext-info-s");
+                if (parameters.UseStrictKeyExchange && !list.Contains("kex-strict-s-v00@openssh.com"))
+                    list.Add("kex-strict-s-v00@openssh.com");
+                return list.ToArray();
             }
 
             /// <summary>

@@ -1997,6 +1997,7 @@ namespace jalleza
 		private CancellationToken connectionClosingToken;
 		private CancellationTokenRegistration cancellationRegistration;
 		private CancellationTokenRegistration closingRegistration;
+		private SshParameters baseSshParameters;
 
 		/// <summary>
 		/// Bytes sent and received after which OnTimer closes the session; 0 or less for no limit.
@@ -2062,6 +2063,23 @@ namespace jalleza
 			set
 			{
 				this.connectionClosingToken = value;
+			}
+
+		}
+
+		/// <summary>
+		/// The copy of the host's SSH parameters taken when the session was created.
+		/// </summary>
+		public SshParameters BaseSshParameters
+		{
+			get
+			{
+				return this.baseSshParameters;
+			}
+
+			set
+			{
+				this.baseSshParameters = value;
 			}
 
 		}

@@ -283,6 +283,15 @@ namespace jalleza
 		}
 
 		/// <summary>
+		/// Writes a 64-bit value big-endian (SFTP sizes and times).
+		/// </summary>
+		public void WriteInt64(long value)
+		{
+			this.xdiih((uint)(value >> 32));
+			this.xdiih((uint)value);
+		}
+
+		/// <summary>
 		/// Writes a string: uint32 length and the bytes.
 		/// </summary>
 		public void wevyj(byte[] data)

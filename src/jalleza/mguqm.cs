@@ -28,6 +28,6 @@ namespace jalleza
 
 		void lmxsf();
 
-		event EventHandler emjla;
+		event EventHandler Exited;
 	}
 }

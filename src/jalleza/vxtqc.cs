@@ -77,7 +77,7 @@ namespace jalleza
 
             if (error != null)
             {
-                xfsyf("{0}: {1}", new object[] { tarstore, error });
+                WriteLine("{0}: {1}", new object[] { tarstore, error });
                 // An error with no exit code set still ends with 127, so a message is never paired
                 // with a success code.
                 if (exit == 0)
@@ -300,7 +300,7 @@ namespace jalleza
                     fs.jtpfq(src, target);
 
                 if (verboze)
-                    xfsyf(apdrl.vhwvm("`{1}' -> `{2}'", action, src, target), new object[0]);
+                    WriteLine(apdrl.vhwvm("`{1}' -> `{2}'", action, src, target), new object[0]);
             }
         }
 
@@ -431,7 +431,7 @@ namespace jalleza
                 case ItemType.File:
                     fs.wpuec(path);
                     if (verbose)
-                        xfsyf("removed `" + path + "'", new object[0]);
+                        WriteLine("removed `" + path + "'", new object[0]);
                     break;
 
                 case ItemType.Directory:
@@ -451,7 +451,7 @@ namespace jalleza
 
                     fs.xycau(path);
                     if (verbose)
-                        xfsyf("removed `" + path + "'", new object[0]);
+                        WriteLine("removed `" + path + "'", new object[0]);
                     break;
 
                 default:
@@ -529,7 +529,7 @@ namespace jalleza
                         buf.Length = 0;
                         xkguo.kdpnl(buf, folder_item, now, winscp, home, format);
                         buf.Append('\n');
-                        prlsq(buf.ToString(), new object[0]);
+                        Write(buf.ToString(), new object[0]);
                         continue;
                     }
 
@@ -559,7 +559,7 @@ namespace jalleza
                         buf.Length = 0;
                         xkguo.kdpnl(buf, child, now, winscp, home, format);
                         buf.Append('\n');
-                        prlsq(buf.ToString(), new object[0]);
+                        Write(buf.ToString(), new object[0]);
                     }
                 }
                 finally

@@ -58,7 +58,7 @@ namespace jalleza {
 			// An error message forces a non-zero exit code; if the code would be 0, it is raised
 			// to 127.
 			if (errorMessage != null) {
-				xfsyf ("{0}: {1}", command, errorMessage);
+				WriteLine("{0}: {1}", command, errorMessage);
 				if (exitCode == 0)
 					exitCode = 127;
 			}
@@ -66,15 +66,15 @@ namespace jalleza {
 			vowlf (exitCode);
 		}
 
-		public System.IO.Stream snafk {
+		public System.IO.Stream InputStream {
 			get { return iyhxl; }
 		}
 
-		public System.IO.Stream rppob {
+		public System.IO.Stream OutputStream {
 			get { return ttpni; }
 		}
 
-		public System.IO.Stream zdlyo {
+		public System.IO.Stream ErrorStream {
 			get { return xsxrl; }
 		}
 	}

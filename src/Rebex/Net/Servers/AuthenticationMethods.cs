@@ -12,6 +12,11 @@ namespace Rebex.Net.Servers
 		Password = 0x1,
 		PublicKey = 0x2,
 		External = 0x4,
+		/// <summary>
+		/// Set by PreAuthentication's AcceptWithoutAuthentication: the user is logged in without
+		/// SSH user authentication, the way External methods are.
+		/// </summary>
+		AuthenticatedWithoutUserAuthentication = External,
 		Any = 0x7
 	}
 }

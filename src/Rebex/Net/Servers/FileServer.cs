@@ -147,6 +147,14 @@ namespace Rebex.Net.Servers
         }
 
         /// <summary>
+        /// A host whose modules changed gets the current SSH parameters again.
+        /// </summary>
+        private void Subsystems_Changed(ServerModuleHost host)
+        {
+            ConfigureModuleHost(host);
+        }
+
+        /// <summary>
         /// Occurs after a file or directory is downloaded to the client.
         /// </summary>
         public event EventHandler<FileTransferredEventArgs> FileDownloaded;

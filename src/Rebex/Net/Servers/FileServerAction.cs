@@ -52,6 +52,10 @@ namespace Rebex.Net.Servers
 		Create = 0x4L,
 		Delete = 0x8L,
 		List = 0x10L,
+		/// <summary>
+		/// No permission is needed: Allow and Deny of any operation leave access granted.
+		/// </summary>
+		Unrestricted = 0x0L,
 		All = 0x7FFL
 	}
 

@@ -1,21 +1,22 @@
 using System;
+using Rebex;
 using Rebex.Net.Protocols.Ssh;
 
-namespace Rebex.Net.Protocols.Sftp
+namespace jalleza
 {
 	/// <summary>
 	/// One SSH channel: tracks both flow-control windows, counts bytes, and routes channel messages
 	/// to at most one subsystem per channel.
 	/// </summary>
-	internal class headercache : sshchannelinformation, icallbackbridge
+	internal class rwbrq : viplz
 	{
 		private readonly int _localid;
 		private readonly int _remoteid;
 		
 		private readonly queuestatus queue;
 		
-		private readonly sshsession session;
-		private readonly msggetter handler;
+		private readonly aibqy session;
+		private readonly zhbkw handler;
 		private readonly DateTime created;
 
 		private readonly uint maxbufsize;
@@ -32,31 +33,31 @@ namespace Rebex.Net.Protocols.Sftp
 		private long bytes_in; // accounting
 		private long bytes_out; // accounitng
 		private channelstatus status;
-		private sshsubsystembase subsystem;
+		private gnsta subsystem;
 		private string subsystem_name;
 		private int height; // terminal 
 		private int width;  // terminal
 
-		#region implementing interface icallbackbridge
+		#region implementing interface mcoqb
 
 		public int localid { get { return _localid; } }
 		public int remoteid { get { return _remoteid; } }
 
-		bool icallbackbridge.isclosed { get { return (status & channelstatus.closereceived) == channelstatus.closereceived; } }
-		int icallbackbridge.id { get { return _localid; } }
-		string sshchannelinformation.subsystemname { get { return subsystem == null ? "none" : subsystem.name; } }
-		sshsubsystembase sshchannelinformation.subsystem { get { return subsystem; } }
-		DateTime sshchannelinformation.timecreated { get { return created; } }
-		long sshchannelinformation.bytessent { get { return bytes_out; } }
-		long sshchannelinformation.bytesreceived { get { return bytes_in; } }
-		string icallbackbridge.username { get { return session.remoteusername; } }
+		bool mcoqb.qyxzm { get { return (status & channelstatus.closereceived) == channelstatus.closereceived; } }
+		int mcoqb.xhbsf { get { return _localid; } }
+		string viplz.wybdf { get { return subsystem == null ? "none" : subsystem.ktuyf; } }
+		gnsta viplz.iglbx { get { return subsystem; } }
+		DateTime viplz.rtyit { get { return created; } }
+		long viplz.wbbuj { get { return bytes_out; } }
+		long viplz.irurg { get { return bytes_in; } }
+		string mcoqb.ywyqo { get { return session.cvjdr; } }
 
 		#endregion
 
 		private object _lock = new object();
 		
-		internal headercache( sshsession session, msggetter handler,
-			MessageSshChannelOpen open, MessageSshChannelOpenConfirmation confirmation, bool localOpen)
+		internal rwbrq( aibqy session, zhbkw handler,
+			jrqki open, qeiyl confirmation, bool localOpen)
 		{
 			// Stored as UTC so the creation time does not depend on the server's time zone.
 			this.created = DateTime.Now.ToUniversalTime();
@@ -64,25 +65,25 @@ namespace Rebex.Net.Protocols.Sftp
 			// the side that sent the open owns its local channel field.
 			if( localOpen)
 			{
-				this._remoteid = confirmation.remotechannel;
-				this.r_wsr = confirmation.windowsize;
+				this._remoteid = confirmation.SenderChannel;
+				this.r_wsr = confirmation.InitialWindowSize;
 
-				this._localid = open.localchannel;
-				this.l_wsr = open.windowsize;
+				this._localid = open.gynuh;
+				this.l_wsr = open.InitialWindowSize;
 				
 				// This implementation has an upper limit for incoming data packets size. We don't have to tell 
 				// the peer to send less even if they send more. But we need to have enough buffer space.
-				this.maxbufsize = Math.Min(32768u, Math.Max(confirmation.maxpacketsize, 256u));				
+				this.maxbufsize = Math.Min(32768u, Math.Max(confirmation.MaximumPacketSize, 256u));				
 			}
 			else
 			{
-				this._remoteid = open.localchannel;
-				this.r_wsr = open.windowsize;
+				this._remoteid = open.gynuh;
+				this.r_wsr = open.InitialWindowSize;
 				
-				this._localid = confirmation.remotechannel;
-				this.l_wsr = confirmation.windowsize;
+				this._localid = confirmation.SenderChannel;
+				this.l_wsr = confirmation.InitialWindowSize;
 				
-				this.maxbufsize = Math.Min(32768u, Math.Max(open.maxpacketsize, 256u));
+				this.maxbufsize = Math.Min(32768u, Math.Max(open.MaximumPacketSize, 256u));
 			}
 			
 			this.queue = new queuestatus(_remoteid);
@@ -94,7 +95,7 @@ namespace Rebex.Net.Protocols.Sftp
 		/// Sends an optional exit-status and then the close message, at most once and never after
 		/// shutdown.
 		/// </summary>
-		public void setexitstatus( int? exit )
+		public void kskwo( int? exit )
 		{
 			lock( _lock )
 			{
@@ -107,7 +108,7 @@ namespace Rebex.Net.Protocols.Sftp
 				status |= channelstatus.localclosed; // local close initiated
 				
 				if( exit.HasValue ) 
-					enqueue( new MessageSshChannelRequest( "exit-status", exit.Value /* exit code*/ ) );
+					enqueue( new ChannelRequestPacket( "exit-status", exit.Value /* exit code*/ ) );
 				
 				triggerqueue( fpsfw.vptwk /* SSH_MSG_CHANNEL_CLOSE */);
 			}
@@ -117,7 +118,7 @@ namespace Rebex.Net.Protocols.Sftp
 		/// Sends EOF at most once; after it senddata throws because the state check needs EOF to be
 		/// unsent.
 		/// </summary>
-		public void setclosed()
+		public void rzalc()
 		{
 			lock( _lock )
 			{
@@ -133,16 +134,16 @@ namespace Rebex.Net.Protocols.Sftp
 			}
 		}
 		
-		public int senddata( byte[] buffer, int offset, int length )
-		                                               		 => senddata( -1 /* i'm a data packet*/, buffer, offset, length );
+		public int nzwxs( byte[] buffer, int offset, int length )
+		                                               		 => pwatz( -1 /* i'm a data packet*/, buffer, offset, length );
 
 		/// <summary>
 		/// Splits the data into chunks no larger than maxbufsize or the remote window, and may
 		/// return fewer bytes than asked for when the window reaches zero.
 		/// </summary>
-		public int senddata( int stream, byte[] buffer, int offset, int length )
+		public int pwatz( int stream, byte[] buffer, int offset, int length )
 		{
-			argumentcheck.checkrange( buffer, offset, length );
+			dzwip.yqzwb( buffer, offset, length );
 
 			int sent = 0;
 			
@@ -159,7 +160,7 @@ namespace Rebex.Net.Protocols.Sftp
 				
 					// Data may go out only after the open is confirmed and before EOF is sent.
 					if( (status & (channelstatus.openconfirmsent | channelstatus.eofsent)) != channelstatus.openconfirmsent )
-						throw new SshException( false, ssherrors.channelfailure, "Data cannot be sent in the current channel state." );
+						throw new SshException( false, jwrva.nvufm, "Data cannot be sent in the current channel state." );
 					
 					if( r_wsr == 0 )
 						return sent; // I can't send anything now
@@ -176,7 +177,7 @@ namespace Rebex.Net.Protocols.Sftp
 				lock( queue )
 				{
 					queue.queue( stream, buffer, offset, tosend );
-					session.sendmessage( queue, null /* no user data are related to this packet*/ );
+					session.mamst( queue, null /* no user data are related to this packet*/ );
 				}
 
 				sent += tosend;
@@ -196,23 +197,23 @@ namespace Rebex.Net.Protocols.Sftp
 			lock( queue )
 			{
 				queue.queue( message );
-				session.sendmessage( queue, null /* no user data are related to this packet*/ );
+				session.mamst( queue, null /* no user data are related to this packet*/ );
 			}
 		}
 		
-		void enqueue( SshMessage message )
+		void enqueue( utydw message )
 		{
 			lock( queue )
 			{
 				queue.queue( message );
-				session.sendmessage( queue, null /* no user data are related to this packet*/ );
+				session.mamst( queue, null /* no user data are related to this packet*/ );
 			}
 		}
 
 		void handledata( byte[] buffer, int offset, int length )
 		{
-			subsystem.addinput( buffer, offset, length );
-			reportadjust();
+			subsystem.bnkoo( buffer, offset, length );
+			avlou();
 		}
 		
 		/// <summary>
@@ -220,13 +221,13 @@ namespace Rebex.Net.Protocols.Sftp
 		/// has dropped below half of it. For example, with length 32768 and l_wsr 10000 an adjust
 		/// of 22768 is sent and l_wsr becomes 32768; with l_wsr 20000 nothing is sent.
 		/// </summary>
-		public void reportadjust()
+		public void avlou()
 		{
 			lock( _lock )
 			{
 				// report window size adjustment
 				uint toadjust = 0;
-				int change = subsystem.length;
+				int change = subsystem.kshvt;
 				if( change >= l_wsr && l_wsr < change / 2 )
 				{
 					toadjust = (uint)(change - l_wsr);
@@ -236,7 +237,7 @@ namespace Rebex.Net.Protocols.Sftp
 				if( toadjust > 0 )
 				{
 					//send something: we have space
-					enqueue( new MessageSshChannelWindowAdjust( toadjust ) );
+					enqueue( new ChannelWindowAdjustPacket( toadjust ) );
 				}
 			}
 		}
@@ -261,8 +262,8 @@ namespace Rebex.Net.Protocols.Sftp
 				{
 					// PTY settings are applied before initialize, so a terminal requested earlier
 					// reaches the subsystem before it starts.
-					subsystem.initializePtySettings( subsystem_name, height, width );
-					subsystem.initialize( this, parameters);
+					subsystem.qnjjn( subsystem_name, width, height );
+					subsystem.pyugy( this, parameters);
 					completed = true;
 				}					
 			}
@@ -273,7 +274,7 @@ namespace Rebex.Net.Protocols.Sftp
 			
 			if( !completed )
 			{
-				session.log( LogLevel.Error, "Error while initializing subsystem ({0}{1}{2}): {3}", name, parameters == null ? "" : ", ", parameters, error );
+				session.sggmq( LogLevel.Error, "Error while initializing subsystem ({0}{1}{2}): {3}", name, parameters == null ? "" : ", ", parameters, error );
 				if(wantreply)
 					triggerqueue( fpsfw.qvncv /* failure */ );
 				
@@ -285,8 +286,8 @@ namespace Rebex.Net.Protocols.Sftp
 			lock( _lock )
 			{
 				status |= channelstatus.openconfirmsent;
-				subsystem.start();					
-				reportadjust();
+				subsystem.igfio();					
+				avlou();
 				
 				if(wantreply)
 					triggerqueue( fpsfw.fikzf /* SSH_MSG_CHANNEL_SUCCESS */ );
@@ -298,7 +299,7 @@ namespace Rebex.Net.Protocols.Sftp
 		/// Attaches a subsystem built elsewhere, following the same state rules and sending no
 		/// reply.
 		/// </summary>
-		internal bool trysetupsybsystem(sshsubsystembase subsystem)
+		internal bool cxxin(gnsta subsystem)
 		{
 			if( subsystem == null)
 				throw new ArgumentNullException("subsystem");
@@ -317,27 +318,27 @@ namespace Rebex.Net.Protocols.Sftp
 			lock(_lock)
 			{
 				status |= channelstatus.openconfirmsent;
-				subsystem.start();					
-				reportadjust();
+				subsystem.igfio();					
+				avlou();
 			}
 			return true;
 		}
 
-		internal void handlemessage( fpsfw messageType, reader message, int sequencenumber )
+		internal void msams( fpsfw messageType, fqejj message, int sequencenumber )
 		{
 			// Any message after a close has been received ends the session.
 			if( (status & channelstatus.closereceived) == channelstatus.closereceived )
-				throw new SshException( true, ssherrors.channelfailure, "Received packet in an unsuitable channel state." );
+				throw new SshException( true, jwrva.yypzu, "Received packet in an unsuitable channel state." );
 			
 			switch( messageType )
 			{
 				case fpsfw.pghcx: // SSH_MSG_CHANNEL_WINDOW_ADJUST
-					uint tmpw = message.readuint32();
+					uint tmpw = message.tzbby();
 					lock( _lock )
 					{
 						r_wsr += tmpw;
 						if( r_wsr > 4294967295 )
-							throw new SshException( true, ssherrors.protocolerror, "Remote window size overflow." );								
+							throw new SshException( true, jwrva.yypzu, "Remote window size overflow." );								
 					}
 					break;
 					
@@ -345,8 +346,8 @@ namespace Rebex.Net.Protocols.Sftp
 				case fpsfw.xsyzq: // SSH_MSG_CHANNEL_DATA
 					// the extended data type is skipped, only one stream is used for IO
 					if( messageType == fpsfw.hcnkc )
-						message.readint32(); // dataTypeCode
-					int extlen = message.readint32();
+						message.obqvw(); // dataTypeCode
+					int extlen = message.obqvw();
 					
 					// Zero-length data returns at once, with no state check and no window
 					// accounting.
@@ -358,10 +359,10 @@ namespace Rebex.Net.Protocols.Sftp
 						// Data is accepted only after the open is confirmed and before the peer
 						// sends EOF.
 						if( (status & (channelstatus.openconfirmsent | channelstatus.remoteclose)) != channelstatus.openconfirmsent )
-							throw new SshException( true, ssherrors.protocolerror, "Received data in an unsuitable channel state." );
+							throw new SshException( true, jwrva.yypzu, "Received data in an unsuitable channel state." );
 					
 						if( extlen > l_wsr )
-							throw new SshException( true, ssherrors.protocolerror, "Received too much data, exceeding the local window size." );
+							throw new SshException( true, jwrva.yypzu, "Received too much data, exceeding the local window size." );
 						
 						l_wsr -= extlen;
 						bytes_in += extlen;
@@ -369,16 +370,16 @@ namespace Rebex.Net.Protocols.Sftp
 
 					// The subsystem reads the payload in place from the message buffer, so the
 					// read position is moved past it only afterwards.
-					handledata( message.getbuffer(), message.currentoffset, extlen );
+					handledata( message.vdwfu(), message.jrdfk, extlen );
 					
-					message.skipbytes( extlen );
+					message.mtljn( extlen );
 					break;
 					
 				case fpsfw.oesoi: // SSH_MSG_CHANNEL_EOF
 					lock( _lock )
 					{
 						if( (status & channelstatus.remoteclose) == channelstatus.remoteclose )
-							throw new SshException( true, ssherrors.protocolerror, "Received EOF in an unsuitable channel state." );
+							throw new SshException( true, jwrva.yypzu, "Received EOF in an unsuitable channel state." );
 					
 						status |= channelstatus.remoteclose;
 					
@@ -386,45 +387,45 @@ namespace Rebex.Net.Protocols.Sftp
 						{
 							// With no subsystem, EOF closes the channel straight away without an
 							// exit code.
-							setexitstatus( default(int?) /* skip exit code */);
+							kskwo( default(int?) /* skip exit code */);
 							return;
 						}
 					}
 					
-					subsystem.completereading();
+					subsystem.zcwta();
 					break;
 					
 				case fpsfw.vptwk: // SSH_MSG_CHANNEL_CLOSE
 					lock( _lock )
 					{
 						if( (status & channelstatus.closereceived) ==  channelstatus.closereceived )
-							throw new SshException( true, ssherrors.protocolerror, "Received EOF in an unsuitable channel state." );
+							throw new SshException( true, jwrva.yypzu, "Received EOF in an unsuitable channel state." );
 						
 						status |= channelstatus.closereceived;
 						if( subsystem == null )
 							return;
 					}
 					
-					subsystem.disconnected();
+					subsystem.pnoij();
 					break;
 
 				case fpsfw.aqefc: // SSH_MSG_CHANNEL_REQUEST
 				{
-					MessageSshChannelRequest req = new MessageSshChannelRequest( message );
-					session.log( LogLevel.Debug, "Received SSH_MSG_CHANNEL_REQUEST: {0}('{1}').", req.RequestName, req.Command );
+					ChannelRequestPacket req = new ChannelRequestPacket( message );
+					session.sggmq( LogLevel.Debug, "Received SSH_MSG_CHANNEL_REQUEST: {0}('{1}').", req.RequestType, req.Argument );
 					bool success;
-					switch( req.RequestName )
+					switch( req.RequestType )
 					{
 						case "shell":
 							success = trysetupsybsystem( null, null, req.WantReply );
 							break;
 						
 						case "exec":
-							success = trysetupsybsystem( null, req.Command, req.WantReply );
+							success = trysetupsybsystem( null, req.Argument, req.WantReply );
 							break;
 						
 						case "subsystem":
-							success = trysetupsybsystem( req.Command, null, req.WantReply );
+							success = trysetupsybsystem( req.Argument, null, req.WantReply );
 							break;
 						
 						case "pty-req":
@@ -433,7 +434,7 @@ namespace Rebex.Net.Protocols.Sftp
 							success = subsystem == null && parsetermquery( req );
 							if( success )
 							{
-								subsystem_name = req.Command;
+								subsystem_name = req.Argument;
 								if(req.WantReply)
 									triggerqueue(fpsfw.fikzf);
 							}
@@ -444,7 +445,7 @@ namespace Rebex.Net.Protocols.Sftp
 							if( success )
 							{
 								if( subsystem != null )
-									subsystem.initializePtySettings( subsystem_name, height, width );
+									subsystem.qnjjn( subsystem_name, width, height );
 								
 								if(req.WantReply)
 									triggerqueue(fpsfw.fikzf);
@@ -465,20 +466,20 @@ namespace Rebex.Net.Protocols.Sftp
 				// is a protocol error.
 				case fpsfw.fikzf: // SSH_MSG_CHANNEL_SUCCESS
 				case fpsfw.qvncv: // SSH_MSG_CHANNEL_FAILURE
-					throw new SshException( true, ssherrors.protocolerror, "Unexpected packet received." );
+					throw new SshException( true, jwrva.yypzu, "Unexpected packet received." );
 					
 				default:
 					// Unknown channel message types are answered with an unimplemented message
 					// that carries their sequence number.
-					session.sendmessage( new MessageSshUnimplemented( sequencenumber ), null );
+					session.mamst( new gcpct( sequencenumber ), null );
 					break;
 			}
 		}
 		
-		bool parsetermquery( MessageSshChannelRequest pty)
+		bool parsetermquery( ChannelRequestPacket pty)
 		{
-			int h = (int)pty.character/*columns*/;
-			int w = (int)pty.dots/*rows*/;
+			int h = (int)pty.ColumnCount/*columns*/;
+			int w = (int)pty.RowCount/*rows*/;
 			
 			// Each dimension must lie between 2 and 999 inclusive; otherwise the request fails and
 			// the stored size stays as it was.
@@ -504,29 +505,29 @@ namespace Rebex.Net.Protocols.Sftp
 					return;
 			}
 			
-			subsystem.disconnected();
+			subsystem.pnoij();
 		}
 		
 		/// <summary>
 		/// Holds one reusable outgoing packet: either a message body, a bare type, or a slice of
 		/// data. Each queue call replaces the previous content.
 		/// </summary>
-		private class queuestatus : reply
+		private class queuestatus : ehtbi
 		{
 			private readonly int remoteid;
-			private SshMessage msg;
+			private utydw msg;
 			private int stream;
 			private byte[] data;
 			private int doffset;
 			private int dlength;
 
-			protected override void prepare( reader replyMessage )
+			protected override void rjvay( fqejj replyMessage )
 			{
-				replyMessage.set( remoteid );
+				replyMessage.ywunq( remoteid );
 
 				if(msg != null)
 				{
-					msg.prepare(replyMessage);
+					msg.ofrex(replyMessage);
 					return;
 				}
 
@@ -534,8 +535,9 @@ namespace Rebex.Net.Protocols.Sftp
 				{
 					// A stream id of -1 marks plain data, which has no data-type field.
 					if(stream != -1)
-						replyMessage.set( stream );
-					replyMessage.set( data, doffset, dlength );
+						replyMessage.ywunq( stream );
+					replyMessage.ywunq( dlength );
+					replyMessage.cdsyd( data, doffset, dlength );
 				}
 			}
 			
@@ -544,23 +546,23 @@ namespace Rebex.Net.Protocols.Sftp
 				this.remoteid = remoteid;
 			}
 			
-			public void queue( SshMessage msg)
+			public void queue( utydw msg)
 			{
 				this.msg = msg;
 				data = null;
-				type = msg.type;
+				enpkj = msg.lpawa;
 			}
 			
 			public void queue( fpsfw msg)
 			{
 				this.msg = null;
 				data = null; // overrides data packet
-				type = msg;
+				enpkj = msg;
 			}
 
 			public void queue(int streamId, byte[] buffer, int offset, int length )
 			{
-				argumentcheck.checkrange( buffer, offset, length );
+				dzwip.yqzwb( buffer, offset, length );
 
 				msg = null;
 				this.stream = streamId;
@@ -569,23 +571,23 @@ namespace Rebex.Net.Protocols.Sftp
 				this.dlength = length;
 				
 				if(streamId == -1)
-					this.type = fpsfw.xsyzq;
+					this.enpkj = fpsfw.xsyzq;
 				else
-					this.type = fpsfw.hcnkc;
+					this.enpkj = fpsfw.hcnkc;
 			}
 
 			/// <summary>
 			/// Bare types and data always report true; a channel request reports its WantReply
 			/// flag.
 			/// </summary>
-			public override bool cancel
+			public override bool avrqy
 			{
 				get
 				{
 					if( msg == null )
 						return true;
 					
-					MessageSshChannelRequest pty = msg as MessageSshChannelRequest;
+					ChannelRequestPacket pty = msg as ChannelRequestPacket;
 					if( pty == null )
 						return true;
 					
@@ -598,6 +600,21 @@ namespace Rebex.Net.Protocols.Sftp
 		{
 			primary = 0,
 			secondary = 1,
+		}
+
+		/// <summary>
+		/// What has happened on the channel so far; the flags only ever get set.
+		/// </summary>
+		[Flags]
+		private enum channelstatus
+		{
+			none = 0,
+			openconfirmsent = 1,
+			eofsent = 2,
+			remoteclose = 4,
+			localclosed = 8,
+			closereceived = 16,
+			shutdown = 32,
 		}
 	}
 }

@@ -2,31 +2,32 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.CompilerServices;
+using Rebex;
 using Rebex.Net.Protocols.Ssh;
 
-namespace Rebex.Net.Protocols.Sftp
+namespace jalleza
 {
 	/// <summary>
 	/// Handles all messages related to the SSH connection service (RFC4254).
 	/// </summary>
-	internal abstract class msggetter : sshserviceprotocolhandler
+	internal abstract class zhbkw : bhwyw
 	{
 		readonly object _lock;
-		sshsession session;
+		aibqy session;
 
 		/// <summary>
 		/// Ids reserved but not yet registered map to null, so code that walks the values must skip
 		/// null entries.
 		/// </summary>
-		readonly Dictionary<int, headercache> channels;
-		readonly sshsubsystemviewer subsystemViewer;
+		readonly Dictionary<int, rwbrq> channels;
+		readonly umcaf subsystemViewer;
 		int localchannelid;
 		
-		public override string name { get { return "ssh-connection"; } }
+		public override string yzpsi { get { return "ssh-connection"; } }
 		
-		public override sshchannelinformation[] getChannels()
+		public override viplz[] ozyrm()
 		{
-			var ret = new List<sshchannelinformation>();
+			var ret = new List<viplz>();
 			
 			lock( _lock )
 			{
@@ -37,10 +38,10 @@ namespace Rebex.Net.Protocols.Sftp
 			return ret.ToArray();
 		}
 		
-		public msggetter( sshsubsystemviewer provider )
+		public zhbkw( umcaf provider )
 		{
 			_lock = new object();
-			channels = new Dictionary<int, headercache>();
+			channels = new Dictionary<int, rwbrq>();
 			
 			this.subsystemViewer = provider;
 		}
@@ -49,7 +50,7 @@ namespace Rebex.Net.Protocols.Sftp
 		/// Takes the next free id and stores it with a null entry, so the same id cannot be handed
 		/// out twice before registration.
 		/// </summary>
-		internal int reserveChannelId()
+		internal int jxpfr()
 		{
 			lock( _lock )
 			{
@@ -63,7 +64,7 @@ namespace Rebex.Net.Protocols.Sftp
 			}
 		}
 
-		internal void registerChannel( int id, headercache channel )
+		internal void yrkzj( int id, rwbrq channel )
 		{
 			lock( _lock )
 			{
@@ -71,30 +72,30 @@ namespace Rebex.Net.Protocols.Sftp
 			}
 		}
 
-		internal void unregisterChannel( int id )
+		internal void zzwig( int id )
 		{
 			lock( _lock )
 			{
 				if( !channels.ContainsKey( id ) )
-					throw new SshException( true, ssherrors.protocolerror, string.Format( CultureInfo.InvariantCulture, "Channel {0} does not exist.", id ) );
+					throw new SshException( true, jwrva.yypzu, string.Format( CultureInfo.InvariantCulture, "Channel {0} does not exist.", id ) );
 				
 				channels.Remove( id );
 			}
 		}
 
-		internal headercache getChannel( int channelId )
+		internal rwbrq cqldr( int channelId )
 		{
 			lock( _lock )
 			{
-				headercache channel;
+				rwbrq channel;
 				if( !channels.TryGetValue( channelId, out channel ) )
-					throw new SshException( true, ssherrors.protocolerror, string.Format( CultureInfo.InvariantCulture, "Channel {0} does not exist.", channelId ) );
+					throw new SshException( true, jwrva.yypzu, string.Format( CultureInfo.InvariantCulture, "Channel {0} does not exist.", channelId ) );
 				
 				return channel;
 			}
 		}
 
-		protected internal override void initialize( sshsession session )
+		protected internal override void lyzln( aibqy session )
 		{
 			this.session = session;
 		}
@@ -103,7 +104,7 @@ namespace Rebex.Net.Protocols.Sftp
 		/// Shuts down every registered channel and then forgets all ids, including ones only
 		/// reserved.
 		/// </summary>
-		protected internal override void release()
+		protected internal override void ywrnu()
 		{
 			lock( _lock )
 			{
@@ -111,7 +112,7 @@ namespace Rebex.Net.Protocols.Sftp
 				{
 					if( channel != null )
 					{
-						session.log( LogLevel.Verbose, string.Format( CultureInfo.InvariantCulture, "Shutting down channel {0}.", channel.localid ) );
+						session.nmwdt( LogLevel.Verbose, string.Format( CultureInfo.InvariantCulture, "Shutting down channel {0}.", channel.localid ) );
 						channel.shutdown();
 					}
 				}
@@ -119,21 +120,21 @@ namespace Rebex.Net.Protocols.Sftp
 			}
 		}
 		
-		internal sshsubsystembase createSubsystem(string name, string parameters, out string error)
-										            => subsystemViewer.createInstance(name, parameters, out error);
+		internal gnsta createSubsystem(string name, string parameters, out string error)
+										            => subsystemViewer.qdkub(name, parameters, out error);
 		
-		protected bool addSubsystem(string name, int maximumInstances, Action<sshsubsystembase> subsystemCtor)
-										            => subsystemViewer.addStandardSubsystem(name, maximumInstances, subsystemCtor);
+		protected bool zsexj(string address, int port, Action<gnsta> tunnelCallback)
+										            => subsystemViewer.mveuc(address, port, tunnelCallback);
 		
-		protected bool removeSubsystem(string name, int maximumInstances)
-		                                            => subsystemViewer.removeStandardSubsystem(name, maximumInstances);
+		protected bool csazm(string address, int port)
+		                                            => subsystemViewer.mlrck(address, port);
 		
-		protected bool addSocksConnection(System.Net.Sockets.Socket socket, out int v)
-												      => subsystemViewer.addSocksConnection(socket, out v);
+		protected bool oeapr(System.Net.Sockets.Socket socket, out int v)
+												      => subsystemViewer.hrkys(socket, out v);
 
-		protected SftpSocksSubsystem connectToSocksSocket(System.Net.Sockets.Socket socket, int id)
-												      => subsystemViewer.connectToSocksConnection(socket, id);
+		protected ngtlm uixgn(System.Net.Sockets.Socket socket, int id)
+												      => subsystemViewer.brasj(socket, id);
 		
-		internal object getAuthLock(){return subsystemViewer.getAuthLock();}
+		internal object owodp(){return subsystemViewer.tapjz();}
     }
 }

@@ -3,6 +3,7 @@
 namespace Rebex.Net.Servers.Core
 {
 	using Rebex;
+	using Rebex.Internal;
 	using Rebex.Net;
 	using Rebex.Net.Servers.Internal;
 
@@ -418,5 +419,15 @@ namespace Rebex.Net.Servers.Core
 			}
 			set { this.sendBufferSize = value; }
 		}
+
+		/// <summary>
+		/// Cancelling this token closes the sessions accepted while it was set.
+		/// </summary>
+		internal System.Threading.CancellationToken CancellationToken { get; set; }
+
+		/// <summary>
+		/// Cancelling this token closes the connections accepted while it was set.
+		/// </summary>
+		internal System.Threading.CancellationToken ConnectionClosingToken { get; set; }
 	}
 }

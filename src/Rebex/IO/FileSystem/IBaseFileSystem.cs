@@ -1,0 +1,15 @@
+namespace Rebex.IO.FileSystem
+{
+    /// <summary>
+    /// Path queries of a file system provider.
+    /// </summary>
+    internal interface IBaseFileSystem
+    {
+        /// <summary>
+        /// Gets the identifier that qualifies this provider's paths ("Id:path").
+        /// </summary>
+        string Id { get; }
+
+        bool FileExists(VfsPath path);
+    }
+}

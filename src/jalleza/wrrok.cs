@@ -1,0 +1,7 @@
+namespace jalleza
+{
+    internal interface wrrok : umjjh
+    {
+        acaej zvteo();
+    }
+}
