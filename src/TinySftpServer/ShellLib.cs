@@ -64,7 +64,7 @@ namespace TinySftpServer {
 				mguqm scope;
 				if ((session.nnqfc(shellContext, this, "sh", null, out ret, out scope) == true)) {
 					if ((scope != null)) {
-						shellContext.RunProgram(scope);
+						vowlf(shellContext.RunProgram(scope));
 					} else {
 						vowlf(ret);
 					}
@@ -264,7 +264,7 @@ namespace TinySftpServer {
 		}
 
 		void PrintVariables(gahxl arguments) {
-			if ((arguments.Items.Count == 0)) {
+			if ((arguments.jahtp.Count == 0)) {
 				foreach (string key in shellContext.yjwfr.Keys) {
 					WriteLine("{0}={1}", key, shellContext.yjwfr[key]);
 				}
@@ -273,8 +273,8 @@ namespace TinySftpServer {
 		}
 
 		void Echo(gahxl arguments) {
-			for (int i = 0; i < arguments.Items.Count; i++) {
-				string src = arguments.Items[i];
+			for (int i = 0; i < arguments.jahtp.Count; i++) {
+				string src = arguments.jahtp[i];
 				if ((i > 0)) {
 					Write(" ");
 				}
@@ -285,7 +285,7 @@ namespace TinySftpServer {
 
 		int ChangeDirectory(gahxl arguments) {
 			try {
-				string path = (arguments.Items.Count == 0) ? session.gmgms() : paths.lfxtf(shellContext.bkkra, arguments.Items[0]);
+				string path = (arguments.jahtp.Count == 0) ? session.gmgms() : paths.lfxtf(shellContext.bkkra, arguments.jahtp[0]);
 
 				acaej info = fileSystem.ywyuo(path);
 

@@ -8,8 +8,8 @@ namespace jalleza {
 		/// names, 64-bit times and a file type.
 		/// </summary>
 		private int protocolVersion;
-		private readonly AttributesFlags flags;
-		private readonly FileType type;
+		private readonly liwid flags;
+		private readonly epphs type;
 		private readonly long size;
 		private readonly int ownerId;
 		private readonly int groupId;
@@ -26,46 +26,46 @@ namespace jalleza {
 		/// <summary>
 		/// Dump this packet to a <c>writer</c>, for sending.
 		/// </summary>
-		public void Dump(PacketBuffer p0) {
+		public void Dump(fqejj p0) {
 			// The flags go first, because they tell the reader which of the optional fields below
 			// are present.
-			p0.WriteUInt32((uint)this.flags);
+			p0.xdiih((uint)this.flags);
 
 			// The file type byte exists only from version 4 on and is written whatever the flags
 			// say.
 			if (this.protocolVersion >= 4) {
-				p0.WriteInt8((byte)this.type);
+				p0.zpmsz((byte)this.type);
 			}
 
-			if ((this.flags & AttributesFlags.Size) != 0) {
+			if ((this.flags & liwid.unrje) != 0) {
 				p0.WriteInt64(this.size);
 			}
 
 			// One flag covers owner and group together: numeric ids below version 4, name strings
 			// from 4 on.
-			if ((this.flags & AttributesFlags.UidGid) != 0) {
+			if ((this.flags & liwid.suflr) != 0) {
 				if (this.protocolVersion < 4) {
-					p0.WriteInt32(this.ownerId);
-					p0.WriteInt32(this.groupId);
+					p0.ywunq(this.ownerId);
+					p0.ywunq(this.groupId);
 				}
 				else {
-					p0.WriteString(this.owner);
-					p0.WriteString(this.group);
+					p0.gufjw(this.owner);
+					p0.gufjw(this.group);
 				}
 			}
 
-			if ((this.flags & AttributesFlags.Permissions) != 0) {
-				p0.WriteUInt32(this.permissions);
+			if ((this.flags & liwid.ldlli) != 0) {
+				p0.xdiih(this.permissions);
 			}
 
 			// Before version 4 one flag covers both access and modify time, as unsigned 32-bit
 			// seconds.
 			if (this.protocolVersion < 4) {
-				if ((this.flags & AttributesFlags.AccessTime) != 0) {
+				if ((this.flags & liwid.bhpdv) != 0) {
 					// Clamped to the range 0 to 4294967295: a time before 1970 becomes 0 and one
 					// past that range becomes the maximum, instead of wrapping on the cast.
-					p0.WriteUInt32((uint)Math.Min(4294967295L, Math.Max(0L, this.accessed)));
-					p0.WriteUInt32((uint)Math.Min(4294967295L, Math.Max(0L, this.modified)));
+					p0.xdiih((uint)Math.Min(4294967295L, Math.Max(0L, this.accessed)));
+					p0.xdiih((uint)Math.Min(4294967295L, Math.Max(0L, this.modified)));
 				}
 
 				// Version 3 has no creation time and no subseconds, so nothing more is written.
@@ -74,26 +74,26 @@ namespace jalleza {
 
 			// From version 4 on each time is 64-bit seconds, optionally followed by nanoseconds
 			// when the Subseconds flag is set.
-			if ((this.flags & AttributesFlags.AccessTime) != 0) {
+			if ((this.flags & liwid.bhpdv) != 0) {
 				p0.WriteInt64(this.accessed);
 				// The single Subseconds flag applies to every time that is present, so all of them
 				// carry nanoseconds or none do.
-				if ((this.flags & AttributesFlags.Subseconds) != 0) {
-					p0.WriteInt32(this.accessed_nseconds);
+				if ((this.flags & liwid.pncgq) != 0) {
+					p0.ywunq(this.accessed_nseconds);
 				}
 			}
 
-			if ((this.flags & AttributesFlags.CreateTime) != 0) {
+			if ((this.flags & liwid.fsdua) != 0) {
 				p0.WriteInt64(this.created);
-				if ((this.flags & AttributesFlags.Subseconds) != 0) {
-					p0.WriteInt32(this.created_nseconds);
+				if ((this.flags & liwid.pncgq) != 0) {
+					p0.ywunq(this.created_nseconds);
 				}
 			}
 
-			if ((this.flags & AttributesFlags.ModifyTime) != 0) {
+			if ((this.flags & liwid.plaag) != 0) {
 				p0.WriteInt64(this.modified);
-				if ((this.flags & AttributesFlags.Subseconds) != 0) {
-					p0.WriteInt32(this.modified_nseconds);
+				if ((this.flags & liwid.pncgq) != 0) {
+					p0.ywunq(this.modified_nseconds);
 				}
 			}
 		}
@@ -115,7 +115,7 @@ namespace jalleza {
 		/// <summary>
 		/// Attribute flags.
 		/// </summary>
-		public AttributesFlags Flags {
+		public liwid Flags {
 			get {
 				return flags; 
 			}
@@ -125,7 +125,7 @@ namespace jalleza {
 		/// File type.
 		/// Note: only valid for protocol version 4 and newer, meaningless for previous versions of the protocol.
 		/// </summary>
-		public FileType FileType {
+		public epphs FileType {
 			get {
 				return type;
 			}
@@ -172,7 +172,7 @@ namespace jalleza {
 		/// </summary>
 		public DateTime CreationTime {
 			get {
-				return TimestampHelper.CreateDate(created, created_nseconds);
+				return UnixTimeUtil.FromUnixTimestamp(created, created_nseconds);
 			}
 		}
 
@@ -181,7 +181,7 @@ namespace jalleza {
 		/// </summary>
 		public DateTime AccessTime {
 			get {
-				return TimestampHelper.CreateDate(accessed, accessed_nseconds);
+				return UnixTimeUtil.FromUnixTimestamp(accessed, accessed_nseconds);
 			}
 		}
 
@@ -190,7 +190,7 @@ namespace jalleza {
 		/// </summary>
 		public DateTime ChangeTime {
 			get {
-				return TimestampHelper.CreateDate(modified, modified_nseconds);
+				return UnixTimeUtil.FromUnixTimestamp(modified, modified_nseconds);
 			}
 		}
 
@@ -211,9 +211,9 @@ namespace jalleza {
 		/// <param name="accessed">Access time.</param>
 		/// <param name="modified">Change time.</param>
 		public ChangedAttributes(int version,
-			AttributesFlags flags,
+			liwid flags,
 			long size, int ownerId, int groupId, string ownerName, string groupName,
-			uint permissions, FileType type,
+			uint permissions, epphs type,
 			DateTime created,
 			DateTime accessed,
 			DateTime modified) {
@@ -221,7 +221,7 @@ namespace jalleza {
 
 			// Removing these flags keeps the dump consistent, because it writes no ACL or extended
 			// data.
-			this.flags = flags & ~(AttributesFlags.Acl | AttributesFlags.Extended);  // ACL and extended attributes are never sent
+			this.flags = flags & ~(liwid.sizpy | liwid.buobq);  // ACL and extended attributes are never sent
 			this.type = type;
 			this.size = size;
 			this.owner = ownerName;
@@ -231,12 +231,12 @@ namespace jalleza {
 			this.permissions = permissions;
 			// Each DateTime is split into whole seconds and the remaining nanoseconds for the wire
 			// format.
-			this.created = TimestampHelper.GetSeconds(created);
-			this.created_nseconds = TimestampHelper.GetNanoseconds(created);
-			this.accessed = TimestampHelper.GetSeconds(accessed);
-			this.accessed_nseconds = TimestampHelper.GetNanoseconds(accessed);
-			this.modified = TimestampHelper.GetSeconds(modified);
-			this.modified_nseconds = TimestampHelper.GetNanoseconds(modified);
+			this.created = UnixTimeUtil.GetUnixSeconds(created);
+			this.created_nseconds = UnixTimeUtil.GetNanoseconds(created);
+			this.accessed = UnixTimeUtil.GetUnixSeconds(accessed);
+			this.accessed_nseconds = UnixTimeUtil.GetNanoseconds(accessed);
+			this.modified = UnixTimeUtil.GetUnixSeconds(modified);
+			this.modified_nseconds = UnixTimeUtil.GetNanoseconds(modified);
 		}
 
 		/// <summary>
@@ -244,81 +244,81 @@ namespace jalleza {
 		/// </summary>
 		/// <param name="reader">Where to load data from.</param>
 		/// <param name="version">SSH protocol version.</param>
-		public ChangedAttributes(PacketBuffer reader, int version) {
+		public ChangedAttributes(fqejj reader, int version) {
 			this.protocolVersion = version;
 
 			// The reading order must mirror Dump exactly; every field that follows is optional and
 			// gated by these flags.
-			this.flags = (AttributesFlags)reader.ReadUInt32();
+			this.flags = (liwid)reader.tzbby();
 
 			if (this.protocolVersion >= 4) {
 				// Read only from version 4 on; for older versions the type keeps its default
 				// value.
-				this.type = (FileType)reader.ReadInt8();
+				this.type = (epphs)reader.ihzvt();
 			}
-			if ((this.flags & AttributesFlags.Size) != 0) {
-				this.size = reader.ReadInt64();
+			if ((this.flags & liwid.unrje) != 0) {
+				this.size = reader.ykius();
 			}
 
-			if ((this.flags & AttributesFlags.UidGid) != 0) {
+			if ((this.flags & liwid.suflr) != 0) {
 				if (this.protocolVersion < 4) {
-					this.ownerId = reader.ReadInt32();
-					this.groupId = reader.ReadInt32();
+					this.ownerId = reader.obqvw();
+					this.groupId = reader.obqvw();
 				}
 				else {
 					// From version 4 on owner and group are UTF-8 names, and the numeric ids stay
 					// zero.
-					this.owner = reader.ReadUtf8String();
-					this.group = reader.ReadUtf8String();
+					this.owner = reader.dmwvr();
+					this.group = reader.dmwvr();
 				}
 			}
 
-			if ((this.flags & AttributesFlags.Permissions) != 0) {
-				this.permissions = reader.ReadUInt32();
+			if ((this.flags & liwid.ldlli) != 0) {
+				this.permissions = reader.tzbby();
 			}
 
 			if (this.protocolVersion < 4) {
-				if ((this.flags & AttributesFlags.AccessTime) != 0) {
+				if ((this.flags & liwid.bhpdv) != 0) {
 					// The same flag carries both times as unsigned 32-bit values, so they are
 					// never negative.
-					this.accessed = reader.ReadUInt32();
-					this.modified = reader.ReadUInt32();
+					this.accessed = reader.tzbby();
+					this.modified = reader.tzbby();
 				}
 
 				return;
 			}
 
-			if ((this.flags & AttributesFlags.AccessTime) != 0) {
-				this.accessed = reader.ReadInt64();
-				if ((this.flags & AttributesFlags.Subseconds) != 0) {
+			if ((this.flags & liwid.bhpdv) != 0) {
+				this.accessed = reader.ykius();
+				if ((this.flags & liwid.pncgq) != 0) {
 					// Clamped to 999999999 so that a malformed value cannot spill over into an
 					// extra second.
-					this.accessed_nseconds = (int)Math.Min(reader.ReadUInt32(), 999999999u);
+					this.accessed_nseconds = (int)Math.Min(reader.tzbby(), 999999999u);
 				}
 			}
 			
-			if ((this.flags & AttributesFlags.CreateTime) != 0) {
-				this.created = reader.ReadInt64();
-				if ((this.flags & AttributesFlags.Subseconds) != 0) {
-					this.created_nseconds = (int)Math.Min(reader.ReadUInt32(), 999999999u);
+			if ((this.flags & liwid.fsdua) != 0) {
+				this.created = reader.ykius();
+				if ((this.flags & liwid.pncgq) != 0) {
+					this.created_nseconds = (int)Math.Min(reader.tzbby(), 999999999u);
 				}
 			}
  
-			if ((this.flags & AttributesFlags.ModifyTime) != 0) {
-				this.modified = reader.ReadInt64();
-				if ((this.flags & AttributesFlags.Subseconds) != 0) {
-					this.modified_nseconds = (int)Math.Min(reader.ReadUInt32(), 999999999u);
+			if ((this.flags & liwid.plaag) != 0) {
+				this.modified = reader.ykius();
+				if ((this.flags & liwid.pncgq) != 0) {
+					this.modified_nseconds = (int)Math.Min(reader.tzbby(), 999999999u);
 				}
 			}
 
 			// ACL data is read only so it is skipped; it is not kept, and Dump never writes it.
-			if ((this.flags & AttributesFlags.Acl) != 0) {
-				reader.ReadBuffer();
+			if ((this.flags & liwid.sizpy) != 0) {
+				reader.ltvsr();
 			}
 			
 			// The value is read only to advance the buffer; nothing from it is kept.
-			if ((this.flags & AttributesFlags.Extended) != 0) {
-				reader.ReadUInt32();
+			if ((this.flags & liwid.buobq) != 0) {
+				reader.tzbby();
 			}
 		}
 	}

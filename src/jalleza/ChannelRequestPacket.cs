@@ -7,8 +7,8 @@ namespace jalleza
 	internal class ChannelRequestPacket : utydw
 	{
 		/// <summary>
-		/// Only the fields for "shell", "exec", "subsystem", "pty-req" and "window-change" are
-		/// parsed; any other request type leaves the rest of its body unread.
+		/// Only the fields for "exec", "subsystem", "pty-req" and "window-change" are parsed ("shell"
+		/// has none); any other request type leaves the rest of its body unread.
 		/// </summary>
 		private string requestType;  // RequestType
 		private bool wantReply;  // WantReply
@@ -54,6 +54,9 @@ namespace jalleza
 				switch (requestType)
 				{
 					case "shell":
+						// A shell request carries nothing after the reply flag (RFC 4254 6.5).
+						break;
+
 					case "exec":
 					case "subsystem":
 						this.argument = reader.dmwvr();  // Command, Subsystem

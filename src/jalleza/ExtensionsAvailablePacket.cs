@@ -10,7 +10,7 @@ namespace jalleza {
 		/// <param name="hashingAlgorithmName">Hashing algorithm.</param>
 		/// <param name="hashes">Hashes of file to process.</param>
 		public ExtensionsAvailablePacket(string hashingAlgorithmName, byte[] hashes)
-			: base(PacketType.SupportedExtensions) {
+			: base(gmgnm.wmzqo) {
 			this.hashingAlgorithmName = hashingAlgorithmName;
 			this.hashes = hashes;
 		}
@@ -22,13 +22,13 @@ namespace jalleza {
 		/// Send all the content of this packet to <paramref name="writer"/>.
 		/// </summary>
 		/// <param name="writer">Packet writer.</param>
-		public override void Dump(PacketBuffer writer) {
+		public override void Dump(fqejj writer) {
 			// The algorithm name comes first so the receiver knows how to split the hash bytes
 			// that follow.
-			writer.WriteString(this.hashingAlgorithmName);
+			writer.gufjw(this.hashingAlgorithmName);
 			// The hashes are written as raw bytes with no length prefix, so they must be the last
 			// thing in the packet.
-			writer.WriteBytes(this.hashes);
+			writer.zqixt(this.hashes);
 		}
 
 	}

@@ -7,7 +7,7 @@ namespace jalleza {
 		/// </summary>
 		/// <param name="attributes">File attributes.</param>
 		public FileAttributesPacket(ChangedAttributes attributes)
-			: base(PacketType.FileAttributes) {
+			: base(gmgnm.lrvtp) {
 			// The attributes object carries its own protocol version, which decides the layout
 			// when it is dumped.
 			this.attributes = attributes;
@@ -18,8 +18,8 @@ namespace jalleza {
 		/// </summary>
 		/// <param name="reader">Where to load data from.</param>
 		/// <param name="version">SSH protocol version.</param>
-		public FileAttributesPacket(PacketBuffer reader, int version)
-			: base(PacketType.FileAttributes) {
+		public FileAttributesPacket(fqejj reader, int version)
+			: base(gmgnm.lrvtp) {
 				// Reading depends on the version, because file type, owner and time fields differ
 				// from version 4 on.
 				this.attributes = new ChangedAttributes(reader, version);
@@ -33,7 +33,7 @@ namespace jalleza {
 		/// Send all the content of this packet to <paramref name="p0"/>.
 		/// </summary>
 		/// <param name="p0">Packet writer.</param>
-		public override void Dump(PacketBuffer p0) {
+		public override void Dump(fqejj p0) {
 			// The packet body is just the attributes, with no extra header.
 			this.attributes.Dump(p0);
 		}

@@ -7,6 +7,7 @@ namespace jalleza {
 	using System.Diagnostics.CodeAnalysis;
 	using System.Security;
 	using System.Linq;
+	using System.Collections.Generic;
 
 	internal static class lclnv {
 		public static int sapzc(Stream stream, byte[] buffer, int offset, int count) {
@@ -414,29 +415,29 @@ namespace jalleza {
 				}
 			}
 
-			ljkvq<char, dsjzz<char>> invalidSet = blnea.fnpvo<char>(8);
-			invalidSet.lwqdv(fzfnn.hrnif<char>(invalidChars));
+			List<char> invalidSet = new List<char>(8);
+			invalidSet.AddRange(invalidChars);
 			// Virtual names may never contain '|', control characters 0 to 31 or ':', whatever the
 			// base file system permits. The checks stop the same character from being added twice.
-			if (!invalidSet.wlwcv('|')) {
-				invalidSet.jcgbv('|');
+			if (!invalidSet.Contains('|')) {
+				invalidSet.Add('|');
 			}
 			for (int code = 0; code < 32; code++) {
 				char c = (char) code;
-				if (!invalidSet.wlwcv(c)) {
-					invalidSet.jcgbv(c);
+				if (!invalidSet.Contains(c)) {
+					invalidSet.Add(c);
 				}
 			}
-			if (!invalidSet.wlwcv(':')) {
-				invalidSet.jcgbv(':');
+			if (!invalidSet.Contains(':')) {
+				invalidSet.Add(':');
 			}
 			// Unless backslash is allowed in names or used as a separator, it is rejected
 			// outright.
 			if (!allowBackslash && altSeparator != backslash) {
-				invalidSet.jcgbv(backslash);
+				invalidSet.Add(backslash);
 			}
 
-			return new qcmpp(separator, altSeparator, separator, info.yfxoj, info.ckzpq, invalidSet.etcji(), allowBackslash);
+			return new qcmpp(separator, altSeparator, separator, info.yfxoj, info.ckzpq, invalidSet.ToArray(), allowBackslash);
 		}
 
 		/// <summary>

@@ -1,37 +1,6 @@
 namespace jalleza
 {
     
-    /// <summary>
-    /// Numeric values are sent as SFTP status codes, so each member must keep its number;
-    /// renumbering breaks clients that read the code.
-    /// </summary>
-    enum SftpStatusCode : uint
-    {
-        /// <summary>
-        /// Zero is also the default of an unset status field, so an uninitialized value reads as
-        /// success.
-        /// </summary>
-        Ok = 0,
-        EndOfFile = 1U,
-        NoSuchFile = 2U,
-        PermissionDenied = 3U,
-        Failure = 4U,
-        BadMessage = 5U,
-        NoConnection = 6U,
-        ConnectionLost = 7U,
-        OperationUnsupported = 8U,
-        InvalidHandle = 9U,
-        /// <summary>
-        /// Shares value 9 with InvalidHandle, so a value of 9 formats as either name and a switch
-        /// cannot list both.
-        /// </summary>
-        InvalidHandleAlias = 9U,
-        NoSuchPath = 10U,
-        FileAlreadyExists = 11U,
-        WriteProtect = 12U,
-        NoMedia = 13U,
-        NoSpaceOnFilesystem = 14U,
-    }
     enum EntryState : byte
     {
         None,

@@ -39,10 +39,10 @@ namespace jalleza {
 		/// </summary>
 		/// <param name="reader">Where to read data from.</param>
 		/// <param name="version">SSH protocol version.</param>
-		public NameItem(PacketBuffer reader, int version) {
+		public NameItem(fqejj reader, int version) {
 			this.version = version;
-			this.filename = reader.ReadString();
-			this.longname = reader.ReadString();
+			this.filename = reader.iovse();
+			this.longname = reader.iovse();
 			this.attributes = new ChangedAttributes(reader, version);
 		}
 
@@ -50,12 +50,12 @@ namespace jalleza {
 		/// Dump this item.
 		/// </summary>
 		/// <param name="p0">Where to write.</param>
-		public void Dump(PacketBuffer p0) {
-			p0.WriteString(this.filename);
+		public void Dump(fqejj p0) {
+			p0.gufjw(this.filename);
 			// The long listing name exists only before version 4; from version 4 on it is left out
 			// of the wire format.
 			if (this.version < 4) {
-				p0.WriteString(this.longname);
+				p0.gufjw(this.longname);
 			}
 
 			if (this.attributes != null) {
@@ -64,12 +64,12 @@ namespace jalleza {
 			}
 
 			// Flags of zero mean that no optional attribute fields follow.
-			p0.WriteUInt32(0);    // empty list of attributes
+			p0.xdiih(0);    // empty list of attributes
 
 			// From version 4 on a file type byte always follows the flags, even when the
 			// attributes are empty.
 			if (this.version >= 4) {
-				p0.WriteInt8(5);        // unknown file type
+				p0.zpmsz(5);        // unknown file type
 			}
 		}
 

@@ -10,7 +10,7 @@ namespace jalleza {
 		/// </summary>
 		/// <param name="items">Name items.</param>
 		public NamesPacket(List<NameItem> items)
-			: base(PacketType.Names) {
+			: base(gmgnm.ydmcn) {
 			// The list is kept as given, not copied, so later changes to it show up in the dump.
 			this.nameitems = items;
 		}
@@ -20,7 +20,7 @@ namespace jalleza {
 		/// </summary>
 		/// <param name="item">Name item.</param>
 		public NamesPacket(NameItem item)
-			: base(PacketType.Names) {
+			: base(gmgnm.ydmcn) {
 			// Wraps a single item, which is the usual reply to a path query.
 			this.nameitems = new List<NameItem>(1);
 			this.nameitems.Add(item);
@@ -31,10 +31,10 @@ namespace jalleza {
 		/// </summary>
 		/// <param name="reader">Where to load data from.</param>
 		/// <param name="version">SSH protocol version.</param>
-		public NamesPacket(PacketBuffer reader, int version)
-			: base(PacketType.Names) {
+		public NamesPacket(fqejj reader, int version)
+			: base(gmgnm.ydmcn) {
 			// The count comes first and drives the loop; a count of zero yields an empty list.
-			int count = reader.ReadInt32();
+			int count = reader.obqvw();
 			this.nameitems = new List<NameItem>();
 			for (int i = 0; i < count; i++) {
 				// Each item needs the protocol version because its layout differs before and after
@@ -52,10 +52,10 @@ namespace jalleza {
 		/// Send all the content of this packet to <paramref name="p0"/>.
 		/// </summary>
 		/// <param name="p0">Packet writer.</param>
-		public override void Dump(PacketBuffer p0) {
+		public override void Dump(fqejj p0) {
 			// The count is written before the items, matching the order the reading constructor
 			// expects.
-			p0.WriteInt32(this.nameitems.Count);
+			p0.ywunq(this.nameitems.Count);
 			for (int i = 0; i < this.nameitems.Count; i++) {
 				this.nameitems[i].Dump(p0);
 			}

@@ -7,18 +7,18 @@ namespace jalleza {
 		/// <summary>
 		/// Fixed at construction, so a packet never changes its type after it is built.
 		/// </summary>
-		private readonly PacketType packetType;
+		private readonly gmgnm packetType;
 
 		/// <summary>
 		/// Send all the content of this packet to <paramref name="p0"/>.
 		/// </summary>
 		/// <param name="p0">Packet writer.</param>
-		public abstract void Dump(PacketBuffer p0);
+		public abstract void Dump(fqejj p0);
 
 		/// <summary>
 		/// Packet type.
 		/// </summary>
-		public PacketType PacketType {
+		public gmgnm PacketType {
 			get { return this.packetType; }
 		}
 
@@ -26,7 +26,7 @@ namespace jalleza {
 		/// Initializes a new instance of the <see cref="Packet"/> class.
 		/// </summary>
 		/// <param name="packetType">Packet type.</param>
-		public Packet(PacketType packetType) {
+		public Packet(gmgnm packetType) {
 			this.packetType = packetType;
 		}
 	}

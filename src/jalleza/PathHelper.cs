@@ -13,37 +13,37 @@ namespace jalleza
     /// Path rules for one file system: its separators, case sensitivity and the characters a path
     /// may not contain.
     /// </summary>
-    internal class PathHelper
+    internal class qcmpp
     {
         private readonly char[] invalidPathChars;
         private readonly char[] trimChars;
 
-        public PathHelper(char directorySeparatorChar, char altDirectorySeparatorChar, char volumeSeparatorChar, bool caseSensitive, bool supportsFileSync, char[] invalidPathChars, bool allowBackslashInFileName)
+        public qcmpp(char directorySeparatorChar, char altDirectorySeparatorChar, char volumeSeparatorChar, bool caseSensitive, bool supportsFileSync, char[] invalidPathChars, bool allowBackslashInFileName)
         {
-            DirectorySeparatorChar = directorySeparatorChar;
-            AltDirectorySeparatorChar = altDirectorySeparatorChar;
+            yxbdk = directorySeparatorChar;
+            zbsie = altDirectorySeparatorChar;
             VolumeSeparatorChar = volumeSeparatorChar;
-            CaseSensitive = caseSensitive;
-            SupportsFileSync = supportsFileSync;
-            AllowBackslashInFileName = allowBackslashInFileName;
+            yfxoj = caseSensitive;
+            ckzpq = supportsFileSync;
+            vfuox = allowBackslashInFileName;
             this.invalidPathChars = invalidPathChars;
             // Both separators, used as the split set for all parsing below.
-            this.trimChars = new char[] { DirectorySeparatorChar, AltDirectorySeparatorChar };
+            this.trimChars = new char[] { yxbdk, zbsie };
         }
 
-        public char DirectorySeparatorChar { get; private set; }
-        public char AltDirectorySeparatorChar { get; private set; }
+        public char yxbdk { get; private set; }
+        public char zbsie { get; private set; }
         public char VolumeSeparatorChar { get; private set; }
-        public bool CaseSensitive { get; private set; }
-        public bool SupportsFileSync { get; private set; }
-        public bool AllowBackslashInFileName { get; private set; }
+        public bool yfxoj { get; private set; }
+        public bool ckzpq { get; private set; }
+        public bool vfuox { get; private set; }
 
-        public char[] GetInvalidPathChars()
+        public char[] ejnno()
         {
             return invalidPathChars;
         }
 
-        public bool HasInvalidPathChars(string path)
+        public bool hpejh(string path)
         {
             if (path == null)
                 throw new ArgumentNullException("path");
@@ -63,12 +63,12 @@ namespace jalleza
                 return false;
 
             // A leading separator of either kind makes the path rooted.
-            if (path[0] == DirectorySeparatorChar || path[0] == AltDirectorySeparatorChar)
+            if (path[0] == yxbdk || path[0] == zbsie)
                 return true;
 
             // A volume separator anywhere also roots the path. This check is skipped when it
             // equals a separator, since the check above already covers that case.
-            if (VolumeSeparatorChar != DirectorySeparatorChar && VolumeSeparatorChar != AltDirectorySeparatorChar)
+            if (VolumeSeparatorChar != yxbdk && VolumeSeparatorChar != zbsie)
             {
                 if (path.IndexOf(VolumeSeparatorChar) >= 0)
                     return true;
@@ -77,7 +77,7 @@ namespace jalleza
             return false;
         }
 
-        public string GetFileName(string path)
+        public string nltae(string path)
         {
             if (path == null)
                 throw new ArgumentNullException("path");
@@ -100,17 +100,17 @@ namespace jalleza
         /// replaces path entirely. A rooted path with no separator after its prefix, such as "C:",
         /// throws.
         /// </summary>
-        public string Combine(string path, string relativePath)
+        public string lfxtf(string path, string relativePath)
         {
             if (path == null)
                 throw new ArgumentNullException("path");
             if (relativePath == null)
                 throw new ArgumentNullException("relativePath");
 
-            if (HasInvalidPathChars(path))
-                throw new FileSystemException(FsError.InvalidPath, "Path contains invalid characters.");
-            if (HasInvalidPathChars(relativePath))
-                throw new FileSystemException(FsError.InvalidPath, "Path contains invalid characters.");
+            if (hpejh(path))
+                throw new kpdwx(heexm.puflz, "Path contains invalid characters.");
+            if (hpejh(relativePath))
+                throw new kpdwx(heexm.puflz, "Path contains invalid characters.");
 
             List<string> names = new List<string>(8);
             string rootPrefix;
@@ -121,7 +121,7 @@ namespace jalleza
             {
                 int sepIndex = relativePath.IndexOfAny(trimChars);
                 if (sepIndex < 0)
-                    throw new FileSystemException(FsError.InvalidPath, "Invalid relative path.");
+                    throw new kpdwx(heexm.puflz, "Invalid relative path.");
 
                 rootPrefix = relativePath.Substring(0, sepIndex);
                 // The rooted relative path becomes the base. Clearing relativePath keeps it from
@@ -138,7 +138,7 @@ namespace jalleza
             {
                 int sepIndex = path.IndexOfAny(trimChars);
                 if (sepIndex < 0)
-                    throw new FileSystemException(FsError.InvalidPath);
+                    throw new kpdwx(heexm.puflz);
 
                 rootPrefix = path.Substring(0, sepIndex);
                 rootPath = path.Substring(sepIndex + 1);
@@ -194,19 +194,21 @@ namespace jalleza
             if (names.Count == 0)
                 return "";
 
+            // Only the root prefix is left: an empty name after it makes the join end with a
+            // separator, so "/" stays "/" and "C:" becomes "C:".
             if (names.Count == 1 && assertParse)
-                names[0] = "";
+                names.Add("");
 
-            return string.Join(DirectorySeparatorChar.ToString(), names.ToArray());
+            return string.Join(yxbdk.ToString(), names.ToArray());
         }
 
-        public string Normalize(string path)
+        public string gqcji(string path)
         {
             // Rewrites alternate separators as the primary one. When both are the same char,
             // nothing changes.
-            if (DirectorySeparatorChar != AltDirectorySeparatorChar)
+            if (yxbdk != zbsie)
             {
-                path = path.Replace(AltDirectorySeparatorChar, DirectorySeparatorChar);
+                path = path.Replace(zbsie, yxbdk);
             }
 
             return path;

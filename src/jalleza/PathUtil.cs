@@ -3,7 +3,7 @@ using System.Text;
 
 namespace jalleza
 {
-	internal static class PathUtil
+	internal static class xkguo
 	{
 		/// <summary>
 		/// Attempts to convert a Windows path to a server path; a path that is not converted is returned unchanged unless the server reports it as invalid.
@@ -12,7 +12,7 @@ namespace jalleza
 		/// <param name="strPath"></param>
 		/// <param name="bForceConvert"></param>
 		/// <returns></returns>
-		public static string ConvertToServerPath(string strPath, qcmpp server, bool bForceConvert)
+		public static string vigxd(string strPath, qcmpp server, bool bForceConvert)
 		{
 			if (bForceConvert)
 			{
@@ -111,10 +111,10 @@ namespace jalleza
 		/// <param name="precision">Precision of time to be sent.</param>
 		/// <param name="description"></param>
 		/// <returns></returns>
-		public static string FormatListingLine(acaej item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
+		public static string bpkjr(acaej item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
 		{
 			var sb = new StringBuilder();
-			AppendListingLine(sb, item, now, utcTimestampEnabled, description, precision);
+			kdpnl(sb, item, now, utcTimestampEnabled, description, precision);
 			return sb.ToString();
 		}
 
@@ -128,7 +128,7 @@ namespace jalleza
 		/// <param name="precision">Precision of time to be sent.</param>
 		/// <param name="description"></param>
 		/// <returns></returns>
-		public static void AppendListingLine(StringBuilder sb, acaej item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
+		public static void kdpnl(StringBuilder sb, acaej item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
 		{
 			//-rw-r--r--    1 owner    users           0 2009-02-20 11:12:53.0296308 +0100 hello.txt
 			if (precision > 0)

@@ -28,6 +28,7 @@ namespace jalleza
 		#region Fields
 
 		private readonly System.Text.Encoding _encoding;
+		private readonly System.Text.Decoder _decoder;
 		private readonly cldfi _shell;
 		private readonly dhctl _server;
 		private readonly mcoqb _session;
@@ -188,6 +189,7 @@ namespace jalleza
 			_session = shell.uiqqs;
 			_server = shell.tzzya;
 			_encoding = shell.tzzya.nhdrp();
+			_decoder = _encoding.GetDecoder();
 			_finished = new System.Threading.ManualResetEvent(false);
 		}
 
@@ -459,7 +461,7 @@ namespace jalleza
 				buffer[0] = ((byte)value);
 				// Bytes are fed one at a time; with a multi-byte encoding GetChars returns 0 until
 				// a character is complete, so the loop keeps reading.
-				if (_encoding.GetChars(buffer, 0, 1, chars, 0) != 0)
+				if (_decoder.GetChars(buffer, 0, 1, chars, 0) != 0)
 				{
 					return new System.Nullable<char>(chars[0]);
 				}

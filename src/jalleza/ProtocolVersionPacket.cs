@@ -11,7 +11,7 @@ namespace jalleza {
 		/// <param name="extensions">Supported extensions.</param>
 		/// <param name="supported">Supported extension data.</param>
 		public ProtocolVersionPacket(int version, string[] extensions, byte[] supported)
-			: base(PacketType.ProtocolVersion) {
+			: base(gmgnm.rftrw) {
 
 			// Fields are assigned before the check, but a failed check throws, so the half-built
 			// packet is never returned.
@@ -29,10 +29,10 @@ namespace jalleza {
 		/// Initializes a new instance of the <see cref="ProtocolVersionPacket"/> class.
 		/// </summary>
 		/// <param name="reader">Where to read data from.</param>
-		public ProtocolVersionPacket(PacketBuffer reader)
-			: base(PacketType.ProtocolVersion) {
+		public ProtocolVersionPacket(fqejj reader)
+			: base(gmgnm.rftrw) {
 			// Only the version is read; any extension pairs that follow stay unread in the buffer.
-			this.version = reader.ReadInt32();
+			this.version = reader.obqvw();
 		}
 
 		/// <summary>
@@ -55,25 +55,25 @@ namespace jalleza {
 		#region Dumping
 
 		/// <inheritdoc/>
-		public override void Dump(PacketBuffer p0) {
-			p0.WriteInt32(this.version);
+		public override void Dump(fqejj p0) {
+			p0.ywunq(this.version);
 
 			// write version-specific extensions
 			foreach (string s in this.extensions) {
 				// A null entry is sent as an empty string so that the pairing of names and values
 				// is kept.
 				if (s == null) {
-					p0.WriteString(String.Empty);
+					p0.gufjw(String.Empty);
 				}
 				else {
-					p0.WriteString(s);
+					p0.gufjw(s);
 				}
 			}
 
 			// The "supported" block is appended only for version 5 and only when data was given.
 			if (this.version == 5 && supported != null) {
-				p0.WriteString("supported");
-				p0.WriteBuffer(this.supported);
+				p0.gufjw("supported");
+				p0.wevyj(this.supported);
 			}
 		}
 

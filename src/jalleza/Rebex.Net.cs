@@ -185,11 +185,6 @@ namespace jalleza
         shntl fgrhx<T>(shntl p0, string p1, T p2);
     }
 
-    internal interface wrrok : umjjh
-    {
-        acaej zvteo();
-    }
-
     internal enum wuonx : int
     {
         ahqhj = 0,
@@ -526,18 +521,6 @@ namespace jalleza
     /// segment.
     /// </summary>
     internal delegate System.Threading.Tasks.Task<int> zddha<T0>(System.ArraySegment<T0> segment);
-
-    /// <summary>
-    /// With the Flags attribute, lhfrv (3) is exactly xppiz (1) combined with xizvl (2). A test
-    /// with HasFlag(lhfrv) is true only when both bits are set.
-    /// </summary>
-    [System.Flags()]
-    internal enum zeopv : int
-    {
-        xppiz = 1,
-        xizvl = 2,
-        lhfrv = 3,
-    }
 
     internal enum zlabl : int
     {

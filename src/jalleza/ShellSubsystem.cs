@@ -437,6 +437,12 @@ namespace jalleza {
 			}
 		}
 
+		string cldfi.TerminalType {
+			get {
+				return terminalType;
+			}
+		}
+
 		int cldfi.RunProgram(mguqm process) {
 			try {
 				this.execThread = process;

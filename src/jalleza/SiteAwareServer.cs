@@ -620,10 +620,9 @@ namespace jalleza
                             certKeySize = cert.GetKeySize();
                             break;
                         case Rebex.Security.Certificates.KeyAlgorithm.ECDsa:
-                            // Here the curve is read from the certificate's curve parameters
-                            // through OidHelper, while GetBestHostKey uses GetCurveName. Both are
-                            // compared against the same three OIDs.
-                            switch (OidHelper.ToCurveName(cert.GetCurveParameters()))
+                            // The curve OID, as GetBestHostKey reads it, is compared against
+                            // the same three OIDs.
+                            switch (cert.GetCurveName())
                             {
                                 case "1.2.840.10045.3.1.7":
                                     certTypes |= SshHostKeyAlgorithm.ECDsaNistP256;

@@ -5,18 +5,18 @@ namespace jalleza {
 		/// <summary>
 		/// Initializes a new instance of the <see cref="StatusPacket"/> class.
 		/// </summary>
-		/// <param name="code"><see cref="StatusCode"/> code.</param>
+		/// <param name="code"><see cref="ahixb"/> code.</param>
 		/// <param name="message">Status message.</param>
-		public StatusPacket(StatusCode code, string message)
-			: base(PacketType.Status) {
+		public StatusPacket(ahixb code, string message)
+			: base(gmgnm.xntkz) {
 			this.code = code;
 			this.message = message;
 		}
 
 		/// <summary>
-		/// <see cref="StatusCode"/> code.
+		/// <see cref="ahixb"/> code.
 		/// </summary>
-		public StatusCode StatusCode {
+		public ahixb StatusCode {
 			get { return this.code; }
 		}
 
@@ -27,16 +27,16 @@ namespace jalleza {
 			get { return this.message; }
 		}
 
-		private readonly StatusCode code;
+		private readonly ahixb code;
 		private readonly string message;
 
 		/// <inheritdoc/>
-		public override void Dump(PacketBuffer p0) {
+		public override void Dump(fqejj p0) {
 			// Wire order is code, then message, then language tag; the receiver expects all three.
-			p0.WriteInt32((int)this.code);
-			p0.WriteString(this.message);
+			p0.ywunq((int)this.code);
+			p0.gufjw(this.message);
 			// A zero length stands for an empty string, so no language is claimed for the message.
-			p0.WriteInt32(0);   // empty language tag
+			p0.ywunq(0);   // empty language tag
 		}
 
 	}

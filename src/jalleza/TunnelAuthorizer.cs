@@ -27,8 +27,9 @@ namespace jalleza
 			{
 				TArgs e = new TArgs(user, session, hostName, port, TEnum.StartListening);
 				bool handled = fileServer.mqoqi(session, e);
-				// Both the handler's Accept and the event being handled are required; an
-				// unsubscribed event rejects the request even though Accept defaults to true.
+				// Both the handler's Accept and the event being handled are required; with no
+				// handler attached mqoqi reports the event as handled and Accept keeps its default
+				// true, so the request is accepted unless a handler refuses it or throws.
 				if (e.Accept && handled)
 					return true;
 			}
@@ -198,7 +199,7 @@ namespace jalleza
 			}
 			catch (Exception error)
 			{
-				server.zezyd(session, type, error);
+				server.OnUnhandledException(session, type, error);
 				return false;
 			}
 		}

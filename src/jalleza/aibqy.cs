@@ -1614,9 +1614,10 @@ namespace jalleza
 		/// <summary>
 		/// Sends a disconnect message when the state allows it, then always disposes. Before the
 		/// version exchange, the reason is written as raw ASCII, since there is no packet framing
-		/// yet. Socket errors other than 10053 are rethrown.
+		/// yet. Socket errors other than 10053 are rethrown. The error that caused it, if any, goes
+		/// on to the Closed event.
 		/// </summary>
-		private void Disconnect(string message, jwrva reason)
+		private void Disconnect(string message, jwrva reason, System.Exception cause = null)
 		{
 			if ((this.state != SessionState.Closed))
 			{
@@ -1655,7 +1656,7 @@ namespace jalleza
 				}
 			}
 
-			this.Dispose();
+			this.Close(cause);
 		}
 
 		/// <summary>
@@ -1675,11 +1676,11 @@ namespace jalleza
 					{
 						if ((sshError != null) && (sshError.IsPublic))
 						{
-							this.Disconnect(sshError.Message, sshError.Reason);
+							this.Disconnect(sshError.Message, sshError.Reason, error);
 						}
 						else if ((!(error is System.Net.Sockets.SocketException)))
 						{
-							this.Disconnect("Internal server error.", jwrva.nvufm);
+							this.Disconnect("Internal server error.", jwrva.nvufm, error);
 						}
 					}
 				}

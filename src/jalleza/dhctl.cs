@@ -16,7 +16,7 @@ namespace jalleza
 		/// Generic lookup keyed by a ravwu value; p1 is passed in with the same type T as the
 		/// result.
 		/// </summary>
-		T vpzif<T>(ravwu p0, T p1);
+		T vpzif<T>(Rebex.Net.Servers.ShellParameter p0, T p1);
 
 		int rjmfq { get; }
 

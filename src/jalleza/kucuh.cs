@@ -58,8 +58,8 @@ namespace jalleza
 
 		#endregion
 
-		readonly kkefm _bufferPool;
-		readonly kkefm _outputBufferPool;
+		readonly BufferPool _bufferPool;
+		readonly BufferPool _outputBufferPool;
 		readonly string _rootPath;
 		readonly bool _symlinkSupport;
 		readonly int _versionLimit;
@@ -86,8 +86,8 @@ namespace jalleza
 		{
 			// Each pooled buffer holds one full data reply: 65536 payload bytes plus the 13-byte
 			// header, so a maximal read never needs a second buffer.
-			_bufferPool = new kkefm(MaxDataLength + 13, 16); // 13 = length(4b) + packet_type(1b) + id(4b) + data_length(4b)
-			_outputBufferPool = new kkefm(256, 16);
+			_bufferPool = new BufferPool(MaxDataLength + 13, 16); // 13 = length(4b) + packet_type(1b) + id(4b) + data_length(4b)
+			_outputBufferPool = new BufferPool(256, 16);
 
 			_fileHandles = new List<OpenItem>();
 
@@ -306,7 +306,7 @@ namespace jalleza
 			return fileHandle;
 		}
 
-		chwtl ToSftpAttributes(acaej attrs)
+		ChangedAttributes ToSftpAttributes(acaej attrs)
 		{
 			// See Section 7 for the file attributes definition.
 			liwid flags = (liwid)5; // size and permissions
@@ -362,57 +362,57 @@ namespace jalleza
 			DateTime accessed = attrs.jbbsb;
 			DateTime birth = attrs.ijzno;
 			long size = attrs.wklry;
-			return new chwtl(_protocolVersion, flags, size, 0, 0, null, null, mode, attributes, birth, updated, accessed);
+			return new ChangedAttributes(_protocolVersion, flags, size, 0, 0, null, null, mode, attributes, birth, updated, accessed);
 		}
 
-		vyyhg ToNameEntry(acaej item, DateTime now)
+		NameItem ToNameEntry(acaej item, DateTime now)
 		{
 			// long name is only sent in versions 1 to 3
 			string dummyShortName = (_protocolVersion < 4 ? xkguo.bpkjr(item, now, _isWinSCP, _context, 1) : null);
 
-			chwtl attrs = ToSftpAttributes(item);
+			ChangedAttributes attrs = ToSftpAttributes(item);
 
-			return new vyyhg(item.azxnf, dummyShortName, attrs);
+			return new NameItem(item.azxnf, dummyShortName, attrs);
 		}
 
-		static acaej ToItemAttributes(chwtl attrs)
+		static acaej ToItemAttributes(ChangedAttributes attrs)
 		{
-			liwid flags = attrs.wimgg;
+			liwid flags = attrs.Flags;
 			DateTime? accessed = null;
 			DateTime? updated = null;
 			DateTime? birthed = null;
 			long? size = null;
 
 			// Before version 4 the two time fields are read together under one flag.
-			if (attrs.hjtty < 4)
+			if (attrs.Version < 4)
 			{
 				if ((flags & liwid.bhpdv) != 0)
 				{
-					accessed = attrs.ovwer;
-					birthed = attrs.zimaw;
+					accessed = attrs.AccessTime;
+					birthed = attrs.ChangeTime;
 				}
 			}
 			else
 			{
 				if ((flags & liwid.bhpdv) != 0)
 				{
-					accessed = attrs.ovwer;
+					accessed = attrs.AccessTime;
 				}
 
 				if ((flags & liwid.fsdua) != 0)
 				{
-					updated = attrs.mrxsl;
+					updated = attrs.CreationTime;
 				}
 
 				if ((flags & liwid.plaag) != 0)
 				{
-					birthed = attrs.zimaw;
+					birthed = attrs.ChangeTime;
 				}
 			}
 
 			if ((flags & liwid.unrje) != 0)
 			{
-				size = attrs.gyzky;
+				size = attrs.Size;
 			}
 
 			Rebex.IO.ItemType? type = null;
@@ -717,7 +717,7 @@ namespace jalleza
 			byte[] hash = Checksum.kohnz(file, (ChecksumAlgorithm)algId, (long)offset, length, blockSize);
 
 			string alg = redxp.vncga(algId);
-			var reply = new ahlft(alg, hash);
+			var reply = new ExtensionsAvailablePacket(alg, hash);
 			SendPacket(id, reply);
 		}
 
@@ -770,7 +770,7 @@ namespace jalleza
 				extensionData = supportedData.bzhuz();
 			}
 
-			ukhor protocolVersion = new ukhor(_protocolVersion, extensions.ToArray(), extensionData);
+			ProtocolVersionPacket protocolVersion = new ProtocolVersionPacket(_protocolVersion, extensions.ToArray(), extensionData);
 			// Set before sending so the reply's strings use the negotiated encoding.
 			packetBuffer.okerm = _encoding;
 
@@ -872,7 +872,7 @@ namespace jalleza
 			}
 
 			// attributes are parsed but not applied
-			var attr = new chwtl(packetBuffer, _protocolVersion);
+			var attr = new ChangedAttributes(packetBuffer, _protocolVersion);
 
 			string path = MapPath(requestedPath);
 			umjjh handle = _fileSystem.mfyoo(path, mode, access);
@@ -937,7 +937,7 @@ namespace jalleza
 			// MaxDataLength and the client asks again for the rest.
 			int count = Math.Min(packetBuffer.obqvw(), MaxDataLength);
 
-			var buffer = _bufferPool.lxodw();
+			var buffer = _bufferPool.Acquire();
 			// The first 13 bytes are reserved for length, type, request id and data length, so
 			// file data is read straight into the reply buffer at offset 13 without a copy.
 			buffer.ivlpz((2 * 4) + 5 + count); // see Section 4 for packet formatting
@@ -1038,8 +1038,8 @@ namespace jalleza
 			// There can be more items than we can send in one packet,
 			// so the client asks again for the rest.
 			var now = DateTime.Now;
-			var packetList = new List<vyyhg>();
-			var replyPacket = new ftztd(packetList);
+			var packetList = new List<NameItem>();
+			var replyPacket = new NamesPacket(packetList);
 			int replyPacketLength = 0;
 			do
 			{
@@ -1050,9 +1050,9 @@ namespace jalleza
 					break;
 				}
 
-				vyyhg entry = ToNameEntry(item, now);
+				NameItem entry = ToNameEntry(item, now);
 				packetList.Add(entry);
-				replyPacketLength += entry.wfmfg;
+				replyPacketLength += entry.Length;
 
 				// keep the reply below 16 KB and 65 entries
 			} while (packetList.Count <= 64 && replyPacketLength < 16384);
@@ -1094,7 +1094,7 @@ namespace jalleza
 					break;
 
 				case gmgnm.ckcwk:
-					var attrs = ToItemAttributes(new chwtl(packetBuffer, _protocolVersion));
+					var attrs = ToItemAttributes(new ChangedAttributes(packetBuffer, _protocolVersion));
 					if ((attrs.ixhdt & bsrps.kcvkh) != 0)
 					{
 						SendStatus(id, ahixb.qpdrt, "Cannot set specified flags.");
@@ -1111,7 +1111,7 @@ namespace jalleza
 					break;
 
 				case gmgnm.nryre:
-					SendPacket(id, new ftztd(new vyyhg(_protocolVersion, path)));
+					SendPacket(id, new NamesPacket(new NameItem(_protocolVersion, path)));
 					return;
 
 				case gmgnm.bmosz:
@@ -1150,7 +1150,7 @@ namespace jalleza
 
 				case gmgnm.flqir:
 					// see Section 7 for file attributes
-					var createAttrs = ToItemAttributes(new chwtl(packetBuffer, _protocolVersion));
+					var createAttrs = ToItemAttributes(new ChangedAttributes(packetBuffer, _protocolVersion));
 					_fileSystem.krbyl(path, createAttrs);
 
 					break;
@@ -1199,9 +1199,9 @@ namespace jalleza
 				return;
 			}
 
-			chwtl answer = ToSftpAttributes(item); // see Section 7 for file attributes
+			ChangedAttributes answer = ToSftpAttributes(item); // see Section 7 for file attributes
 
-			SendPacket(id, new zhpwg(answer));
+			SendPacket(id, new FileAttributesPacket(answer));
 		}
 
 		void ProcessFSetStat(fqejj packetBuffer, int id)
@@ -1211,7 +1211,7 @@ namespace jalleza
 			if (file == null)
 				return;
 
-			var attrs = ToItemAttributes(new chwtl(packetBuffer, _protocolVersion));
+			var attrs = ToItemAttributes(new ChangedAttributes(packetBuffer, _protocolVersion));
 			handle.mpomr(attrs);
 
 			SendOk(id);
@@ -1316,14 +1316,14 @@ namespace jalleza
 					statusCode = ahixb.qpdrt;
 			}
 
-			SendPacket(id, new mnjpd(statusCode, message));
+			SendPacket(id, new StatusPacket(statusCode, message));
 		}
 
 		void SendHandle(int requestId, int handleId)
 		{
 			const int SSH_FXP_HANDLE = 102;
 
-			var buffer = _outputBufferPool.lxodw();
+			var buffer = _outputBufferPool.Acquire();
 			byte[] bytes = buffer.vdwfu();
 			// The length field counts 13 bytes after itself: type 1 + id 4 + handle length 4 +
 			// handle 4.
@@ -1342,7 +1342,7 @@ namespace jalleza
 		{
 			const int SSH_FXP_STATUS = 101;
 
-			var buffer = _outputBufferPool.lxodw();
+			var buffer = _outputBufferPool.Acquire();
 			byte[] bytes = buffer.vdwfu();
 			// 19 = type 1 + id 4 + code 4 + message length 4 + "OK" 2 + tag length 4.
 			xisgh.hyluc(bytes, 0, 19);
@@ -1365,10 +1365,10 @@ namespace jalleza
 		/// </summary>
 		/// <param name="id">Request id (<c>null</c> for init packets, not requiring the id).</param>
 		/// <param name="packetBody">Packet body (its type, length and id are unset).</param>
-		void SendPacket(int? id, smmcv packetBody)
+		void SendPacket(int? id, Packet packetBody)
 		{
 			// see Section 4 for packet formatting
-			var buffer = _bufferPool.lxodw();
+			var buffer = _bufferPool.Acquire();
 			buffer.okerm = _encoding;
 			byte[] array = buffer.vdwfu();
 			buffer.dlrra = 0;
@@ -1376,11 +1376,11 @@ namespace jalleza
 			// write length placeholder
 			buffer.ywunq(0);
 
-			buffer.zpmsz((byte)packetBody.rsrqg);
+			buffer.zpmsz((byte)packetBody.PacketType);
 			if (id != null)
 				buffer.ywunq(id.Value);
 
-			packetBody.tchtp(buffer);
+			packetBody.Dump(buffer);
 
 			int bodyLength = buffer.dlrra;
 

@@ -467,16 +467,17 @@ namespace jalleza
 
             /// <summary>
             /// The session scope covers only the inner close. Logging and reporting happen after
-            /// it, and reports run even when the close threw, with success taken only from abort.
+            /// it, and reports run even when the close threw, with success taken only from the
+            /// caller's flag (true after a complete transfer, false when the handle is abandoned).
             /// </summary>
-            public void mubei(bool abort)
+            public void mubei(bool success)
             {
                 bool flag = false;
                 try
                 {
                     using (this.owner.EnterSession())
                     {
-                        this.inner.mubei(abort);
+                        this.inner.mubei(success);
                     }
                     flag = true;
                 }
@@ -486,13 +487,13 @@ namespace jalleza
                 }
                 if (this.bytesRead.HasValue)
                 {
-                    this.owner.ReportRead(this.path, this.bytesRead.Value, !abort);
+                    this.owner.ReportRead(this.path, this.bytesRead.Value, success);
                 }
                 // A write report is sent if the file was new or any bytes were written, and it
                 // carries the count from this handle only.
                 if (this.isNew || (this.bytesWritten > 0))
                 {
-                    this.owner.ReportWritten(this.path, this.bytesWritten, !abort);
+                    this.owner.ReportWritten(this.path, this.bytesWritten, success);
                 }
             }
 

@@ -160,7 +160,7 @@ namespace jalleza
 
             try
             {
-                this.channel.kskwo();
+                this.channel.kskwo(null);
             }
             catch (Exception ex)
             {

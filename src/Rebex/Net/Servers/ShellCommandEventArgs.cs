@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Rebex.Internal;
+using jalleza;
 
 namespace Rebex.Net.Servers
 {
@@ -13,13 +14,13 @@ namespace Rebex.Net.Servers
         private ServerUser user;
         private string command;
         private string[] parsed_args;
-        private ArgumentCollection arguments;
+        private gahxl arguments;
         /// <summary>
         /// Null unless a handler assigns a callback.
         /// </summary>
         private Func<string[], SshConsole, int> action;
         private ServerSession session;
-        private ConsoleHelper console;
+        private ucekx console;
         private string subsystem_name;
         private int exit_code;
         private bool data_written;
@@ -93,7 +94,7 @@ namespace Rebex.Net.Servers
             set { exit_code = value; }
         }
 
-        internal bool DataWritten
+        internal bool IsHandled
         {
             get { return data_written; }
             private set { data_written = value; }
@@ -107,17 +108,17 @@ namespace Rebex.Net.Servers
         {
             // The flag is set before writing, so an attempt that fails still counts as written
             // data.
-            DataWritten = true;
+            IsHandled = true;
             try
             {
                 // The console comes from the constructor and is not checked for null here.
-                console.Write(value);
+                console.WriteValue(value);
             }
             catch (ObjectDisposedException)
             {
                 // A disposed console is reported through the SshConsole exception, so callers see
                 // one exception type for a closed session.
-                throw SshConsole.ExceptionDisposed();
+                throw SshConsole.CreateIOException();
             }
         }
 
@@ -127,14 +128,14 @@ namespace Rebex.Net.Servers
         /// <param name="value">Data to write.</param>
         public void WriteLine(object value)
         {
-            DataWritten = true;
+            IsHandled = true;
             try
             {
                 console.WriteLine(value);
             }
             catch (ObjectDisposedException)
             {
-                throw SshConsole.ExceptionDisposed();
+                throw SshConsole.CreateIOException();
             }
         }
 
@@ -145,14 +146,14 @@ namespace Rebex.Net.Servers
         /// <param name="args">Arguments to <c>String::Format()</c>.</param>
         public void Write(string format, params object[] args)
         {
-            DataWritten = true;
+            IsHandled = true;
             try
             {
                 console.Write(format, args);
             }
             catch (ObjectDisposedException)
             {
-                throw SshConsole.ExceptionDisposed();
+                throw SshConsole.CreateIOException();
             }
         }
 
@@ -163,14 +164,14 @@ namespace Rebex.Net.Servers
         /// <param name="args">Arguments to <c>String::Format()</c>.</param>
         public void WriteLine(string format, params object[] args)
         {
-            DataWritten = true;
+            IsHandled = true;
             try
             {
                 console.WriteLine(format, args);
             }
             catch (ObjectDisposedException)
             {
-                throw SshConsole.ExceptionDisposed();
+                throw SshConsole.CreateIOException();
             }
         }
 
@@ -179,26 +180,26 @@ namespace Rebex.Net.Servers
         /// </summary>
         public void WriteLine()
         {
-            DataWritten = true;
+            IsHandled = true;
             try
             {
                 console.WriteLine();
             }
             catch (ObjectDisposedException)
             {
-                throw SshConsole.ExceptionDisposed();
+                throw SshConsole.CreateIOException();
             }
         }
 
-        internal ShellCommandEventArgs(ServerUser user, string command, ArgumentCollection arguments,
-                                       ServerSession session, ConsoleHelper console, string subsystemName)
+        internal ShellCommandEventArgs(ServerUser user, string command, gahxl arguments,
+                                       ServerSession session, ucekx console, string subsystemName)
         {
             this.user = user;
             this.command = command;
             this.arguments = arguments;
             // A null collection becomes an empty array so handlers can enumerate Arguments without
             // checking for null.
-            parsed_args = arguments == null ? new string[0] : arguments.Values.ToArray();
+            parsed_args = arguments == null ? new string[0] : arguments.jahtp.ToArray();
             this.session = session;
             this.console = console;
             // This can be null; the constructor does not check it.

@@ -2,14 +2,15 @@ namespace Rebex.Net.Servers
 {
     using System;
     using System.IO;
+    using jalleza;
 
     /// <summary>
     /// Represents the console of a shell session.
     /// </summary>
     public class SshConsole
     {
-        private readonly Shell process;
-        private readonly SessionContext context;
+        private readonly wbour process;
+        private readonly dhctl context;
         private readonly bool hasPseudoTerminal;
         private readonly string currentPath;
 
@@ -17,7 +18,7 @@ namespace Rebex.Net.Servers
         /// The console only forwards calls to the shell process. currentPath is captured once here,
         /// so later changes of folder in the session are not reflected by CurrentPath.
         /// </summary>
-        internal SshConsole(Shell process, SessionContext context, bool hasPseudoTerminal, string currentPath)
+        internal SshConsole(wbour process, dhctl context, bool hasPseudoTerminal, string currentPath)
         {
             this.process = process;
             this.context = context;
@@ -31,7 +32,7 @@ namespace Rebex.Net.Servers
         public ServerUser User
         {
             // This returns null when the context's user is not a ServerUser.
-            get { return this.context.User as ServerUser; }
+            get { return this.context.bzltb as ServerUser; }
         }
 
         /// <summary>
@@ -116,7 +117,7 @@ namespace Rebex.Net.Servers
         {
             try
             {
-                this.process.Write(value);
+                this.process.WriteValue(value);
             }
             catch (ObjectDisposedException)
             {
@@ -168,7 +169,7 @@ namespace Rebex.Net.Servers
             {
                 // A null result means that no more input is available, so it should not be read as
                 // an empty key.
-                return this.process.ReadKey();
+                return this.process.ReadChar();
             }
             catch (ObjectDisposedException)
             {

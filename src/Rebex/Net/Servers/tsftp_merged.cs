@@ -7,8 +7,8 @@ namespace Rebex.Net.Servers {
         /// Each stored ServerUser is converted to the file server type when accessed through this
         /// collection.
         /// </summary>
-        internal override FileServerUser mlnvh(ServerUser user) {
-            return FileServerUser.gphaz(user);
+        internal override FileServerUser ConvertUser(ServerUser user) {
+            return FileServerUser.FromServerUser(user);
         }
         public FileServerUser Add(string userName, string password) {
             // Both paths are passed as null, so this resolves to the overload taking a root path
@@ -210,7 +210,7 @@ namespace Rebex.Net.Servers {
         /// <summary>
         /// Items are already of the stored type, so they are returned as they are.
         /// </summary>
-        internal override ServerUser mlnvh(ServerUser user) {
+        internal override ServerUser ConvertUser(ServerUser user) {
             return user;
         }
         public ServerUser Add(string userName, string password) {

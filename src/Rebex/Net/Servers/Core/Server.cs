@@ -15,7 +15,7 @@ namespace Rebex.Net.Servers.Core
         private readonly int id;
         private ILogWriter logWriter;
         private ServerSettings settings;
-        private readonly jalleza.HostKeyCollection keys = new jalleza.HostKeyCollection();
+        private readonly SshPrivateKeyCollection keys = new SshPrivateKeyCollection();
         /// <summary>
         /// User names are matched ignoring case, so names that differ only in case are the same
         /// account.

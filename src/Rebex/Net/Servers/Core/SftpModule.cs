@@ -5,6 +5,7 @@
 namespace Rebex.Net.Servers.Core
 {
     using Rebex.Net.Servers.Internal;
+    using jalleza;
 
     /// <summary>
     /// Implements the SFTP protocol (Secure File Transfer Protocol).
@@ -18,24 +19,24 @@ namespace Rebex.Net.Servers.Core
             : base("SFTP", "sftp", FileServerProtocol.Sftp)
         { }
 
-        internal override ShellEx CreateShell(IShellArguments args, out string errorText)
+        internal override gnsta CreateShell(dhctl args, out string errorText)
         {
             errorText = null;
             // A null file system returns null with a null errorText, so callers report a generic
             // failure.
-            var fileSystem = args.GetFileSystem();
+            var fileSystem = args.qwsrf();
             if (fileSystem == null)
                 return null;
 
             // The virtual root must resolve, otherwise SFTP sessions would have no starting
             // directory.
-            if (fileSystem.GetDirectory("/") == null)
+            if (fileSystem.ywyuo("/") == null)
             {
                 errorText = "Virtual root directory does not exist.";
                 return null;
             }
 
-            return new SftpSubsystem(args, fileSystem);
+            return new kucuh(args, fileSystem);
         }
     }
 }

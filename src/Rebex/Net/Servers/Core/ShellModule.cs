@@ -8,6 +8,7 @@ namespace Rebex.Net.Servers.Core
     using Rebex;
     using Rebex.Net;
     using Rebex.Net.Servers.Internal;
+    using jalleza;
 
     /// <summary>
     /// Implements the SSH shell service.
@@ -57,7 +58,7 @@ namespace Rebex.Net.Servers.Core
         internal ShellModule(string name, string subsystemName, FileServerProtocol protocol) 
             : base(name, subsystemName, protocol) { }
 
-        internal override ShellEx CreateShell(IShellArguments args, out string errorText)
+        internal override gnsta CreateShell(dhctl args, out string errorText)
         {
             errorText = null;
             ShellType type = SshSubsystemModule.GetShellType(args);

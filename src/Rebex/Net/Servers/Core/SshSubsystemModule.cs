@@ -6,6 +6,7 @@ namespace Rebex.Net.Servers.Core
     using System.IO;
     using System.ComponentModel;
     using Rebex.Net.Servers.Internal;
+    using jalleza;
 
     /// <summary>
     /// Provides a base class for FileServer subsystems.
@@ -45,12 +46,12 @@ namespace Rebex.Net.Servers.Core
             return 22;
         }
 
-        internal abstract ShellEx CreateShell(IShellArguments args, out string errorText);
+        internal abstract gnsta CreateShell(dhctl args, out string errorText);
 
-        internal static ShellType GetShellType(IShellArguments args)
+        internal static ShellType GetShellType(dhctl args)
         {
             // A user that is not a FileServerUser gets ShellType.Empty instead of an exception.
-            FileServerUser user = args.User as FileServerUser;
+            FileServerUser user = args.bzltb as FileServerUser;
             if (user == null)
                 return ShellType.Empty;
             
@@ -64,8 +65,8 @@ namespace Rebex.Net.Servers.Core
         /// <returns>The newly created host.</returns>
         protected internal sealed override ServerModuleHost CreateHost(Server server)
         {
-            // Sealed, so every subsystem module is served by an SshSubsystemHost.
-            return new SshSubsystemHost(server);
+            // Sealed, so every subsystem module is served by an SshServerModuleHost.
+            return new SshServerModuleHost(server);
         }
 
         /// <exclude/>
@@ -85,15 +86,16 @@ namespace Rebex.Net.Servers.Core
             var args = new ShellArguments(server, this, null, null, user);
 
             string errorText;
-            ShellEx shell = CreateShell(args, out errorText);
+            gnsta shell = CreateShell(args, out errorText);
             // The error text is appended only when CreateShell supplied one.
             if (shell == null)
                 throw new InvalidOperationException("Unable to create subsystem." + (errorText == null ? "" : " " + errorText));
 
             var stream = new TunneledStream(shell, clientSoftwareIdentifier);
-            // Start is called before Wait, and the stream is returned only after Wait completes.
-            shell.Start(stream, argument);
-            shell.Wait();
+            // The subsystem is initialized with the stream as its channel, then started, before the
+            // stream is returned.
+            shell.pyugy(stream, argument);
+            shell.igfio();
             return stream;
         }
     }

@@ -5,6 +5,7 @@
 namespace Rebex.Net.Servers.Core
 {
 	using Rebex.Net.Servers.Internal;
+	using jalleza;
 
 	/// <summary>
 	/// Implements the SSH port forwarding service.
@@ -16,7 +17,7 @@ namespace Rebex.Net.Servers.Core
 		/// </summary>
 		public TunnelingModule() : base("Tunneling", "tunneling", FileServerProtocol.Tunneling) { }
 
-		internal override ShellEx CreateShell(IShellArguments args, out string errorText)
+		internal override gnsta CreateShell(dhctl args, out string errorText)
         {
             // This module never creates a shell: it always returns null with no error text.
             errorText = null;

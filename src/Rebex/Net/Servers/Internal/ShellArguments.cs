@@ -8,8 +8,9 @@ namespace Rebex.Net.Servers.Internal
     using System;
     using System.Text;
     using System.Threading;
+    using jalleza;
 
-    internal class ShellArguments : IShellArguments
+    internal class ShellArguments : dhctl
     {
         private readonly string userName;
         private readonly FileServer server;
@@ -71,7 +72,7 @@ namespace Rebex.Net.Servers.Internal
             return Interlocked.Increment(ref lastId);
         }
 
-        T IShellArguments.GetSetting<T>(ShellOption option, T v)
+        T dhctl.vpzif<T>(ShellParameter option, T v)
         {
             // Server overrides apply only to string settings; any other type always gets the
             // caller's default.
@@ -85,7 +86,7 @@ namespace Rebex.Net.Servers.Internal
             return v;
         }
 
-        VirtualFileSystem IShellArguments.GetFileSystem()
+        hnwmj dhctl.qwsrf()
         {
             if (this.server == null)
                 return null;
@@ -93,7 +94,7 @@ namespace Rebex.Net.Servers.Internal
             return this.user.GetFileSystem(this.server, this.session, this);
         }
 
-        string IShellArguments.GetHomeDirectory()
+        string dhctl.gmgms()
         {
             return this.user.GetHomeDirectory();
         }
@@ -101,7 +102,7 @@ namespace Rebex.Net.Servers.Internal
         /// <summary>
         /// Gets the server user name.
         /// </summary>
-        string IShellArguments.UserName
+        string dhctl.vjdli
         {
             get { return userName; }
         }
@@ -109,44 +110,69 @@ namespace Rebex.Net.Servers.Internal
         /// <summary>
         /// Gets the user.
         /// </summary>
-        object IShellArguments.User
+        object dhctl.bzltb
         {
             get { return this.user.GetUser(); }
         }
 
-        int IShellArguments.SftpMaxVersion
+        int dhctl.rjmfq
         {
             // These settings members dereference server without a null check, so they require a
             // FileServer.
             get { return this.server.Settings.SftpMaxVersion; }
         }
 
-        int IShellArguments.SftpMinVersion
+        internal int SftpMinVersion
         {
             get { return this.server.Settings.SftpMinVersion; }
         }
 
-        bool IShellArguments.AcceptWindowsPaths
+        bool dhctl.iyfww
         {
             get { return this.server.Settings.AcceptWindowsPaths; }
         }
 
-        int IShellArguments.ReadBufferSize
+        int dhctl.cmssj
         {
             get { return this.server.Settings.ReadBufferSize; }
         }
 
-        int IShellArguments.WriteBufferSize
+        internal int WriteBufferSize
         {
             get { return this.server.Settings.WriteBufferSize; }
         }
 
-        int IShellArguments.MaxOpenHandles
+        internal int MaxOpenHandles
         {
             get { return this.server.Settings.MaxOpenHandles; }
         }
 
-        bool IShellArguments.RaiseShellCommand(IShellCommandSource source, DisplayMode display, string command, ShellMode shellMode, out int exitCode, out CommandShell overriddenShell)
+        /// <summary>
+        /// Unix mode bits of files (r--r--r--); the write bits are added unless the item is
+        /// read-only.
+        /// </summary>
+        int dhctl.wangf
+        {
+            get { return 0x124; }
+        }
+
+        /// <summary>
+        /// Unix mode bits added for writable items (-w-------).
+        /// </summary>
+        int dhctl.hqjpg
+        {
+            get { return 0x80; }
+        }
+
+        /// <summary>
+        /// Unix mode bits of directories (r-xr-xr-x).
+        /// </summary>
+        int dhctl.vsywd
+        {
+            get { return 0x16D; }
+        }
+
+        bool dhctl.nnqfc(cldfi source, ucekx display, string command, gahxl shellMode, out int exitCode, out mguqm overriddenShell)
         {
             exitCode = 0;
             overriddenShell = null;
@@ -165,31 +191,31 @@ namespace Rebex.Net.Servers.Internal
             // OverriddenShell, whatever IsHandled says.
             if (args.Action != null)
             {
-                overriddenShell = new OverriddenShell(source, command, args.Arguments, args.Action);
+                overriddenShell = new wbour(source, command, args.Arguments, args.Action);
                 return true;
             }
 
             return args.IsHandled;
         }
 
-        Encoding IShellArguments.GetEncoding()
+        Encoding dhctl.nhdrp()
         {
             return encoding;
         }
 
-        void IShellArguments.LogError(IShellChannel channel, Exception ex)
+        void dhctl.paeeq(mcoqb channel, Exception ex)
         {
-            this.server.LogException(this.session, module.GetType(), ex);
+            this.server.OnUnhandledException(this.session, module.GetType(), ex);
         }
 
-        void IShellArguments.Log(LogLevel level, string format, params object[] args)
+        void dhctl.edlpt(LogLevel level, string format, params object[] args)
         {
             ILogWriter logWriter = this.logWriter;
-            // Logs only when the writer's level is at or below the entry's level; session must be
-            // non-null here.
+            // Logs only when the writer's level is at or below the entry's level; a subsystem run
+            // without a session (GetSubsystem) logs under id 0.
             if (logWriter != null && this.logWriter.Level <= level)
             {
-                this.logWriter.Write(level, this.module.GetType(), this.session.Id, this.module.Name, StringUtil.Format(format, args));
+                this.logWriter.Write(level, this.module.GetType(), this.session == null ? 0 : this.session.Id, this.module.Name, StringUtil.Format(format, args));
             }
         }
     }

@@ -3,28 +3,30 @@ namespace Rebex.Net.Servers.Internal
 #pragma warning disable 1591, 1570
     using System;
     using System.IO;
+    using jalleza;
+    using ServerInternals;
 
     /// <exclude/>
-    internal class TunneledStream : Stream, IShellChannel
+    internal class TunneledStream : Stream, mcoqb
     {
-        private readonly ShellEx subsystem;
+        private readonly gnsta subsystem;
         private readonly string clientSoftwareIdentifier;
 
         private bool isClosed;
-        private AsyncDataBuffer pendingData;
+        private ReceiveAsyncResult pendingData;
 
         /// <exclude/>
-        public TunneledStream(ShellEx subsystem, string clientSoftwareIdentifier)
+        public TunneledStream(gnsta subsystem, string clientSoftwareIdentifier)
         {
             this.subsystem = subsystem;
             // A null identifier is stored as an empty string, so the property never returns null.
             this.clientSoftwareIdentifier = clientSoftwareIdentifier ?? "";
 
-            this.pendingData = new AsyncDataBuffer();
+            this.pendingData = new ReceiveAsyncResult();
         }
 
 		/// <exclude/>
-		int IShellChannel.WindowSize
+		int mcoqb.xhbsf
 		{
 			// A window size of 0 is reported because there is no SSH flow-control window in
 			// memory.
@@ -32,23 +34,23 @@ namespace Rebex.Net.Servers.Internal
 		}
 
 		/// <exclude/>
-		bool IShellChannel.IsClosed
+		bool mcoqb.qyxzm
 		{
 			get	{ return this.isClosed; }
 		}
 
 		/// <exclude/>
-		int IShellChannel.Send(byte[] buffer, int offset, int count)
+		int mcoqb.nzwxs(byte[] buffer, int offset, int count)
 		{
             if (this.isClosed)
                 throw new InvalidOperationException("Unable to send data over a closed channel.");
 
             // Subsystem output is queued in pendingData and consumed by Read or BeginRead.
-            return pendingData.Write(buffer, offset, count);
+            return pendingData.Deliver(buffer, offset, count);
 		}
 
 		/// <exclude/>
-		int IShellChannel.SendExtended(int type, byte[] buffer, int offset, int count)
+		int mcoqb.pwatz(int type, byte[] buffer, int offset, int count)
 		{
             // Only extended data of type -1 is accepted; any other type throws.
             const int ExtendedReadData = -1;
@@ -59,23 +61,23 @@ namespace Rebex.Net.Servers.Internal
             if (this.isClosed)
                 throw new InvalidOperationException("Unable to send data over a closed channel.");
 
-            return pendingData.Write(buffer, offset, count);
+            return pendingData.Deliver(buffer, offset, count);
 		}
 
 		/// <exclude/>
-		void IShellChannel.SendEof() { }
+		void mcoqb.avlou() { }
 
 		/// <exclude/>
-		void IShellChannel.Exit(int? p) { MarkClosed(); }
+		void mcoqb.kskwo(int? p) { MarkClosed(); }
 
 		/// <exclude/>
-		void IShellChannel.Disconnect() { this.MarkClosed(); }
+		void mcoqb.rzalc() { this.MarkClosed(); }
 
 		/// <exclude/>
 		public override void Close()
 		{
 			// Closing the stream closes the subsystem first, then marks the channel closed.
-			this.subsystem.Close();
+			this.subsystem.pnoij();
 			MarkClosed();
 		}
 
@@ -92,7 +94,7 @@ namespace Rebex.Net.Servers.Internal
 		/// <exclude/>
 		public override IAsyncResult BeginRead(byte[] buffer, int offset, int count, AsyncCallback callback, object state)
 		{
-			pendingData.Begin(buffer, offset, count, callback, state);
+			pendingData.BeginReceive(buffer, offset, count, callback, state);
 			return pendingData;
 		}
 
@@ -104,7 +106,7 @@ namespace Rebex.Net.Servers.Internal
 			if (asyncResult != pendingData)
 				throw new InvalidOperationException("Invalid asynchronous request.");
 			
-			return pendingData.End();
+			return pendingData.EndReceive();
 		}
 
 		/// <exclude/>
@@ -120,10 +122,10 @@ namespace Rebex.Net.Servers.Internal
 		public override void Write(byte[] buffer, int offset, int count)
 		{
 			// Client input goes straight to the subsystem; nothing is buffered on this side.
-			this.subsystem.Write(buffer, offset, count);
+			this.subsystem.bnkoo(buffer, offset, count);
 		}
 
-		string IShellChannel.ClientSoftwareIdentifier { get { return this.clientSoftwareIdentifier; } }
+		string mcoqb.ywyqo { get { return this.clientSoftwareIdentifier; } }
 
 		/// <exclude/>
 		public override bool CanRead

@@ -1,0 +1,28 @@
+namespace jalleza
+{
+	/// <summary>
+	/// Base of the file systems that implement every operation themselves.
+	/// </summary>
+	internal abstract class hzveb : hnwmj
+	{
+		public abstract wrrok fpkzo(string path, string mask);
+
+		public abstract ozmas mfyoo(string path, pcmod mode, zeopv access);
+
+		public abstract void qfjex(string path);
+
+		public abstract void xycau(string path);
+
+		public abstract void wpuec(string path);
+
+		public abstract acaej ywyuo(string path);
+
+		public abstract void krbyl(string path, acaej item);
+
+		public abstract void tgztt(string sourcePath, string targetPath);
+
+		public abstract void jtpfq(string sourcePath, string targetPath);
+
+		public abstract qcmpp gmlde();
+	}
+}
