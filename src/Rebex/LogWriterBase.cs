@@ -42,7 +42,7 @@ namespace Rebex
             for (int line = 0; line < length; line += 16)
             {
                 int count = Math.Min(16, length - line);
-                sb.Append(' ', 1).Append(line.ToString("X4", CultureInfo.InvariantCulture)).Append(' ');
+                sb.Append(' ').Append(line.ToString("X4", CultureInfo.InvariantCulture)).Append(' ');
                 for (int i = 0; i < 16; i++)
                 {
                     if (i < count)

@@ -406,6 +406,8 @@ namespace jalleza
                 gygjw = this.server.Settings.MaxAuthenticationDuration,
                 jbnqf = this.server.Settings.IgnoreKeepAlive,
                 usccq = this.server.Settings.KeepAlivePeriod,
+                fvifg = this.server.Settings.MaxPacketLength,
+                boozc = this.server.Settings.AllowUnspecifiedWindowSize,
                 CancellationToken = this.server.Settings.CancellationToken,
                 ConnectionClosingToken = this.server.Settings.ConnectionClosingToken,
             };

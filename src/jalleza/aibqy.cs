@@ -1716,8 +1716,10 @@ namespace jalleza
 					this.state = SessionState.Closed;
 					this.connection.loqhq();
 					this.timer.Dispose();
-					this.cancellationRegistration.Dispose();
-					this.closingRegistration.Dispose();
+					// Unregister does not wait for a callback that is running, so a cancellation
+					// racing this close cannot deadlock on the lock held here.
+					this.cancellationRegistration.Unregister();
+					this.closingRegistration.Unregister();
 					this.closed = true;
 				}
 

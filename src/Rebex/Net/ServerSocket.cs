@@ -192,7 +192,7 @@ namespace Rebex.Net
                     continue;
                 }
 
-                Task.Run(() => this.HandOver(client));
+                _ = Task.Run(() => this.HandOver(client));
             }
         }
 

@@ -9,13 +9,6 @@ namespace Rebex.Net.Servers
     /// </summary>
     public class ServerSession
     {
-        /// <summary>
-        /// The session whose code runs on the current thread, set while a handler or a file
-        /// system call runs on behalf of a session.
-        /// </summary>
-        [ThreadStatic]
-        private static ServerSession current;
-
         private readonly gzrer session;
         private object context;
 
@@ -98,45 +91,6 @@ namespace Rebex.Net.Servers
         internal void CloseInternal()
         {
             this.session.Dispose();
-        }
-
-        /// <summary>
-        /// Makes this session the current one on the calling thread until the returned object is
-        /// disposed; the previous one is restored then.
-        /// </summary>
-        internal IDisposable EnterExecutionContext()
-        {
-            return new ExecutionScope(this);
-        }
-
-        internal IDisposable SetCallerContext()
-        {
-            return this.EnterExecutionContext();
-        }
-
-        internal IDisposable lkyqr()
-        {
-            return this.EnterExecutionContext();
-        }
-
-        private sealed class ExecutionScope : IDisposable
-        {
-            private readonly ServerSession previous;
-            private bool disposed;
-
-            public ExecutionScope(ServerSession session)
-            {
-                this.previous = current;
-                current = session;
-            }
-
-            public void Dispose()
-            {
-                if (this.disposed)
-                    return;
-                this.disposed = true;
-                current = this.previous;
-            }
         }
     }
 }
