@@ -8,7 +8,7 @@ namespace jalleza {
 	/// Runs a shell or exec command and moves its input, output and error data between pipes and
 	/// the SSH channel.
 	/// </summary>
-	internal class ShellSubsystem : ISubsystem, IControllableSubsystem {
+	internal class ShellProcess : gnsta, cldfi {
 		/// <summary>
 		/// Milliseconds Close waits for the process to exit before it aborts it.
 		/// </summary>
@@ -16,7 +16,7 @@ namespace jalleza {
 
 		private readonly object syncRoot = new object();
 		private readonly string subsystemName;
-		private readonly Server server;
+		private readonly dhctl server;
 		private readonly Rebex.Net.Servers.ShellType shellType;
 		private Pipe inputStream;
 		private Stream inputStreamNet;
@@ -33,10 +33,10 @@ namespace jalleza {
 		/// sender to finish.
 		/// </summary>
 		private int? exitStatus;
-		private ClientNode client;
-		private TerminalVirtualMachine terminalVM;
-		private ShellProcess procmgr;
-		private ShellProcess execThread;
+		private mcoqb client;
+		private TinySftpServer.TerminalEmulator terminalVM;
+		private mguqm procmgr;
+		private mguqm execThread;
 		private Thread sender2;
 		private Thread sender;
 		private bool closed;
@@ -44,68 +44,68 @@ namespace jalleza {
 		private string terminalType;
 		private int terminalColumns;
 		private int terminalRows;
-		private readonly VfsServices fileSystem;
+		private readonly hnwmj fileSystem;
 		private string workingFolder;
 		private readonly Dictionary<string, string> environment = new Dictionary<string, string>();
 
-		public ShellSubsystem(Server context, Rebex.Net.Servers.ShellType type, string subsystemName) {
+		public ShellProcess(dhctl context, Rebex.Net.Servers.ShellType type, string subsystemName) {
 			this.server = context;
 			this.subsystemName = subsystemName;
 			this.shellType = type;
 
-			this.fileSystem = context.GetVfsServices();
+			this.fileSystem = context.qwsrf();
 			if (this.fileSystem == null) {
-				this.fileSystem = new DefaultVfsServices();
+				this.fileSystem = new uemfx();
 			}
 
-			this.workingFolder = context.GetHomeDirectory();
+			this.workingFolder = context.gmgms();
 
 			// HOME keeps the configured home directory even when the working folder falls back to
 			// the root.
 			this.environment["HOME"] = this.workingFolder;
-			VfsEntry ef = this.fileSystem.GetEntry(workingFolder);
+			acaej ef = this.fileSystem.ywyuo(workingFolder);
 			// If the home directory is missing or is not a directory, the shell starts in the root
 			// instead.
-			if (ef == null || ef.ItemType != Rebex.IO.ItemType.Directory) {
+			if (ef == null || ef.mkfgb != Rebex.IO.ItemType.Directory) {
 				this.workingFolder = "/";
 			}
 
-			this.environment["USER"] = this.server.UserName;
+			this.environment["USER"] = this.server.vjdli;
 
-			this.environment["SHELL"] = server.GetValue<string>(ServerString.ShellLaunchPath, "bash");
-			this.environment["HOSTNAME"] = server.GetValue<string>(ServerString.Hostname, "localhost");
+			this.environment["SHELL"] = server.vpzif<string>(Rebex.Net.Servers.ShellParameter.ShellLaunchPath, "bash");
+			this.environment["HOSTNAME"] = server.vpzif<string>(Rebex.Net.Servers.ShellParameter.AppHostName, "localhost");
 			this.environment["PWD"] = this.workingFolder;
-			this.environment["OSTYPE"] = server.GetValue<string>(ServerString.OSName, "Rebex Virtual Shell");
-			this.environment["OSVERSION"] = server.GetValue<string>(ServerString.OSVersion, "1.0");
+			this.environment["OSTYPE"] = server.vpzif<string>(Rebex.Net.Servers.ShellParameter.AppSystemType, "Rebex Virtual Shell");
+			this.environment["OSVERSION"] = server.vpzif<string>(Rebex.Net.Servers.ShellParameter.AppSystemVersion, "1.0");
 		}
 
 		/// <summary>
 		/// Gets the server context owning this subsystem.
 		/// </summary>
-		public Server Server {
+		public dhctl tzzya {
 			get { return this.server; }
 		}
 
 		#region ISubsystem Members
 
-		string IControllableSubsystem.SubsystemName {
+		string cldfi.Kind {
 			get { return this.subsystemName; }
 		}
 
-		string ISubsystem.Name {
+		string gnsta.ktuyf {
 			get { return "shell"; }
 		}
 
-		int ISubsystem.SubsystemId {
+		int gnsta.kshvt {
 			// Valid only after Init has created the input pipe.
 			get { return inputStream.Id; }
 		}
 
-		ClientNode IControllableSubsystem.ClientNode {
+		mcoqb cldfi.uiqqs {
 			get { return client; }
 		}
 
-		void ISubsystem.SetTerminalInformation(string terminalType, int columns, int rows) {
+		void gnsta.qnjjn(string terminalType, int columns, int rows) {
 			this.terminalType = terminalType;
 			this.terminalColumns = columns;
 			this.terminalRows = rows;
@@ -119,9 +119,9 @@ namespace jalleza {
 		/// one is created.
 		/// </summary>
 		private void AdjustTerminal() {
-			TerminalVirtualMachine vm = this.terminalVM;
+			TinySftpServer.TerminalEmulator vm = this.terminalVM;
 			if (vm != null) {
-				this.terminalVM.SetTermInfo(this.terminalType, this.terminalColumns, this.terminalRows);
+				this.terminalVM.SetTerminal(this.terminalType, this.terminalColumns, this.terminalRows);
 				// The environment is updated only when a terminal exists, so a session without a
 				// terminal gets no TERM, COLUMNS or ROWS.
 				environment["TERM"] = this.terminalType;
@@ -130,10 +130,10 @@ namespace jalleza {
 			}
 		}
 
-		void ISubsystem.Init(ClientNode client, string params1) {
+		void gnsta.pyugy(mcoqb client, string params1) {
 			this.client = client;
 
-			this.environment["SSH_CLIENT"] = this.client.Description;
+			this.environment["SSH_CLIENT"] = this.client.ywyqo;
 
 			// The buffer is 128 KB; each read from it triggers a window update so the client can
 			// send more.
@@ -146,30 +146,30 @@ namespace jalleza {
 			// exec.
 			if (this.procmgr == null) {
 				if (params1 == null) {
-					this.server.WriteLine(Rebex.LogLevel.Debug, "Starting 'shell' subsystem.");
+					this.server.edlpt(Rebex.LogLevel.Debug, "Starting 'shell' subsystem.");
 				}
 				else {
-					this.server.WriteLine(Rebex.LogLevel.Debug, "Starting 'exec' subsystem for: {0}.", params1);
+					this.server.edlpt(Rebex.LogLevel.Debug, "Starting 'exec' subsystem for: {0}.", params1);
 				}
 
 				// create server process
-				this.procmgr = new CommandProcess(this, params1);
+				this.procmgr = new TinySftpServer.VirtualShell(this, params1);
 			}
 
 			// A terminal is created only when one was requested before Init.
 			if (this.terminalType != null) {
-				this.terminalVM = new TerminalVirtualMachine(this);
+				this.terminalVM = new TinySftpServer.TerminalEmulator(this);
 				AdjustTerminal();
 			}
 		}
 
-		void ISubsystem.StartExecuting() {
+		void gnsta.igfio() {
 			// The handler is attached before Start so that an immediate exit is not missed.
 			this.procmgr.Exited += new EventHandler(procmgr_Exited);
-			this.procmgr.Start();
+			this.procmgr.ofnfu();
 		}
 
-		Stream IControllableSubsystem.GetInputStream() {
+		Stream cldfi.byogg() {
 			return inputStreamApp;
 		}
 
@@ -177,7 +177,7 @@ namespace jalleza {
 		/// Created on first request under the lock, so exactly one pipe and one sender thread ever
 		/// exist for output.
 		/// </summary>
-		Stream IControllableSubsystem.GetOutputStream() {
+		Stream cldfi.hzfod() {
 			lock (this.syncRoot) {
 				if (this.outputStream == null) {
 					// The counter goes up before the thread starts, so the sender's own decrement
@@ -197,7 +197,7 @@ namespace jalleza {
 		/// <summary>
 		/// Works like the output stream, but sends as extended data of type 2.
 		/// </summary>
-		Stream IControllableSubsystem.GetErrorStream() {
+		Stream cldfi.xmiap() {
 			lock (this.syncRoot) {
 				if (this.errorStream == null) {
 					receiverCount++;
@@ -212,11 +212,11 @@ namespace jalleza {
 			}
 		}
 
-		bool IControllableSubsystem.AcceptsPagerMessage(string msg) {
-			if (this.shellType == Rebex.Net.Servers.ShellType.Netconf)
+		bool cldfi.IsCommandEnabled(string msg) {
+			if (this.shellType == Rebex.Net.Servers.ShellType.Scp)
 				return true;
 
-			// Besides "exit", only Netconf shells accept pager messages.
+			// Besides "exit", only Scp shells (the default) offer commands.
 			if (msg == "exit")
 				return true;
 
@@ -225,7 +225,7 @@ namespace jalleza {
 		#endregion
 
 		private void inputStream_DataRead(object sender, EventArgs e) {
-			this.client.UpdateWindow();
+			this.client.avlou();
 		}
 
 		// Thread pushing data from an application stream to SSH.
@@ -255,10 +255,10 @@ namespace jalleza {
 					while (true) {
 						int written;
 						if (dataType.HasValue) {
-							written = this.client.WriteErrorBuffer(dataType.Value, buffer, offset, count);
+							written = this.client.pwatz(dataType.Value, buffer, offset, count);
 						}
 						else {
-							written = this.client.WriteBuffer(buffer, offset, count);
+							written = this.client.nzwxs(buffer, offset, count);
 						}
 
 						// Partial writes carry on from the new offset until the whole chunk is
@@ -280,14 +280,14 @@ namespace jalleza {
 						// data is dropped.
 						if (elapsed > 180000) {
 							// failed for 3 minutes
-							this.server.WriteLine(Rebex.LogLevel.Info, "Timed out while sending data, closing channel.");
+							this.server.edlpt(Rebex.LogLevel.Info, "Timed out while sending data, closing channel.");
 							break;
 						}
 
 						if (written == 0) {
 							// nothing sent; give up after 5 seconds if the client will not write any more
-							if (elapsed > 5000 && this.client.NoMoreWritesByClient) {
-								this.server.WriteLine(Rebex.LogLevel.Info, "Timed out while sending data through half-closed channel.");
+							if (elapsed > 5000 && this.client.qyxzm) {
+								this.server.edlpt(Rebex.LogLevel.Info, "Timed out while sending data through half-closed channel.");
 								break;
 							}
 							// A short sleep keeps the retry from spinning at full speed while the
@@ -310,19 +310,19 @@ namespace jalleza {
 				if (noMoreOutput) {
 					// Only the last sender reports the end, so the exit status never arrives ahead
 					// of the output.
-					this.client.NotifyCommandFinished();
+					this.client.rzalc();
 					if (storedCode.HasValue) {
-						this.client.SendExitStatus(storedCode);
+						this.client.kskwo(storedCode);
 					}
 				}
 			}
 			catch (Exception ex) {
-				this.server.OnClientException(this.client, ex);
+				this.server.paeeq(this.client, ex);
 			}
 		}
 
-		void ISubsystem.SendData(byte[] buffer, int offset, int count) {
-			ArgumentChecker.CheckBuffer(buffer, offset, count);
+		void gnsta.bnkoo(byte[] buffer, int offset, int count) {
+			dzwip.yqzwb(buffer, offset, count);
 
 			// The lock is on the stream, so a write cannot overlap the setting of inputClosed by
 			// NotifyEof or Close.
@@ -333,14 +333,14 @@ namespace jalleza {
 			}
 		}
 
-		void ISubsystem.NotifyEof() {
+		void gnsta.zcwta() {
 			lock (this.inputStreamNet) {
 				this.inputClosed = true;
 			}
 			this.inputStreamNet.Close();
 		}
 
-		void ISubsystem.Close() {
+		void gnsta.pnoij() {
 			lock (this.inputStreamNet) {
 				this.inputClosed = true;
 				this.closed = true;
@@ -349,15 +349,15 @@ namespace jalleza {
 			this.inputStreamNet.Close();
 
 			// A local copy is used because Execute clears the field when the command ends.
-			ShellProcess exec = this.execThread;
+			mguqm exec = this.execThread;
 			if (exec != null) {
-				exec.Stop();
+				exec.lmxsf();
 			}
 
 			// Stop is asked for first; Abort is used below only if the process has not exited
 			// within exitTimeout.
-			this.procmgr.Stop();
-			bool exited = this.procmgr.WaitForExit(exitTimeout);
+			this.procmgr.lmxsf();
+			bool exited = this.procmgr.ylceq(exitTimeout);
 
 			// The pipes are closed before the aborts, so blocked readers and the sender threads
 			// are released.
@@ -374,9 +374,9 @@ namespace jalleza {
 
 			if (!exited) {
 				if (exec != null) {
-					exec.Abort();
+					exec.itnan();
 				}
-				this.procmgr.Abort();
+				this.procmgr.itnan();
 			}
 		}
 
@@ -393,17 +393,17 @@ namespace jalleza {
 					this.errorStream.Writer.Close();
 				}
 
-				this.exitStatus = this.procmgr.ExitCode;
+				this.exitStatus = this.procmgr.cycju;
 				// With no senders running, nobody else will send the status, so it is sent here.
 				noMoreOutput = receiverCount == 0;
 			}
 
 			if (noMoreOutput) {
-				this.client.SendExitStatus(this.procmgr.ExitCode);
+				this.client.kskwo(this.procmgr.cycju);
 			}
 		}
 
-		string IControllableSubsystem.WorkingDirectory {
+		string cldfi.bkkra {
 			get {
 				return workingFolder;
 			}
@@ -413,38 +413,44 @@ namespace jalleza {
 			}
 		}
 
-		VfsServices IControllableSubsystem.VfsServices {
+		hnwmj cldfi.jfesr {
 			get {
 				return fileSystem;
 			}
 		}
 
-		Dictionary<string, string> IControllableSubsystem.Environment {
+		Dictionary<string, string> cldfi.yjwfr {
 			get {
 				return environment;
 			}
 		}
 
-		TerminalVirtualMachine IControllableSubsystem.Terminal {
+		TinySftpServer.TerminalEmulator cldfi.atasq {
 			get {
 				return terminalVM;
 			}
 		}
 
-		bool IControllableSubsystem.HasTerminal {
+		bool cldfi.dvled {
 			get {
 				return terminalType != null;
 			}
 		}
 
-		int IControllableSubsystem.Execute(ShellProcess process) {
+		string cldfi.TerminalType {
+			get {
+				return terminalType;
+			}
+		}
+
+		int cldfi.RunProgram(mguqm process) {
 			try {
 				this.execThread = process;
-				process.Start();
+				process.ofnfu();
 				// Blocks until the child exits; the field lets Close stop it in the meantime.
-				process.WaitForExit(-1);
+				process.ylceq(-1);
 
-				return process.ExitCode;
+				return process.cycju;
 			}
 			finally {
 				this.execThread = null;
