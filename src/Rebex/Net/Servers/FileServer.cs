@@ -260,7 +260,7 @@ namespace Rebex.Net.Servers
                     return false;
                 }
 
-                // The result is whatever Authorized holds after all subscribed handlers have run.
+                // The result is whatever IsAllowed holds after all subscribed handlers have run.
                 return ea.IsAllowed;
             }
         }

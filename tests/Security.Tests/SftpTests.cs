@@ -1,0 +1,308 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Rebex.Net.Servers;
+using Renci.SshNet;
+using Renci.SshNet.Common;
+using Renci.SshNet.Sftp;
+using Xunit;
+
+namespace Security.Tests
+{
+	/// <summary>
+	/// SFTP through FileServer's SFTP module: the user's root folder on the local disk
+	/// (DotNetVirtualFileSystem under capuf and mcbgx), with the server's file events.
+	/// </summary>
+	public class SftpTests
+	{
+		private static SftpClient Connect(TestServer server)
+		{
+			var client = new SftpClient("127.0.0.1", server.Port, "tester", "secret");
+			client.ConnectionInfo.Timeout = TimeSpan.FromSeconds(10);
+			client.OperationTimeout = TimeSpan.FromSeconds(10);
+			client.Connect();
+			return client;
+		}
+
+		private static void Upload(SftpClient client, string path, string text)
+		{
+			client.UploadFile(new MemoryStream(Encoding.UTF8.GetBytes(text)), path);
+		}
+
+		private static string Download(SftpClient client, string path)
+		{
+			var data = new MemoryStream();
+			client.DownloadFile(path, data);
+			return Encoding.UTF8.GetString(data.ToArray());
+		}
+
+		[Fact]
+		public void FilesAndDirectoriesWorkInsideTheRoot()
+		{
+			using (var server = new TestServer().WithUser().Listen(FileServerProtocol.Sftp))
+			using (var client = Connect(server))
+			{
+				Assert.Equal("/", client.WorkingDirectory);
+
+				client.CreateDirectory("/docs");
+				Upload(client, "/docs/a.txt", "hello world");
+				Assert.Equal("hello world", File.ReadAllText(Path.Combine(server.Root, "docs", "a.txt")));
+
+				Assert.Equal(new[] { "a.txt" }, client.ListDirectory("/docs").Select(f => f.Name).Where(n => n != "." && n != "..").ToArray());
+				var attributes = client.GetAttributes("/docs/a.txt");
+				Assert.Equal(11, attributes.Size);
+				Assert.True(attributes.IsRegularFile);
+				Assert.True(client.GetAttributes("/docs").IsDirectory);
+
+				client.RenameFile("/docs/a.txt", "/docs/b.txt");
+				Assert.Equal("hello world", Download(client, "/docs/b.txt"));
+				Assert.False(client.Exists("/docs/a.txt"));
+
+				client.DeleteFile("/docs/b.txt");
+				Assert.False(File.Exists(Path.Combine(server.Root, "docs", "b.txt")));
+				client.DeleteDirectory("/docs");
+				Assert.False(Directory.Exists(Path.Combine(server.Root, "docs")));
+			}
+		}
+
+		[Fact]
+		public void PathThatClimbsOutStaysInsideTheRoot()
+		{
+			using (var server = new TestServer().WithUser().Listen(FileServerProtocol.Sftp))
+			using (var client = Connect(server))
+			{
+				string outside = Path.Combine(Path.GetDirectoryName(server.Root), Path.GetFileName(server.Root) + "-outside.txt");
+				try
+				{
+					Upload(client, "../../" + Path.GetFileName(outside), "x");
+					Assert.False(File.Exists(outside));
+					Assert.True(File.Exists(Path.Combine(server.Root, Path.GetFileName(outside))));
+
+					client.ChangeDirectory("../..");
+					Assert.Equal("/", client.WorkingDirectory);
+				}
+				finally
+				{
+					File.Delete(outside);
+				}
+			}
+		}
+
+		[Fact]
+		public void PathAccessAuthorizationDeniesUpload()
+		{
+			using (var server = new TestServer().WithUser())
+			{
+				var denied = new List<string>();
+				server.PathAccessAuthorization += (sender, e) =>
+				{
+					if ((e.RequestedOperations & FileSystemOperation.Write) != 0)
+					{
+						denied.Add(e.Path);
+						e.Deny();
+					}
+				};
+				server.Listen(FileServerProtocol.Sftp);
+				using (var client = Connect(server))
+				{
+					Assert.Throws<SftpPermissionDeniedException>(() => Upload(client, "/up.txt", "x"));
+					Assert.False(File.Exists(Path.Combine(server.Root, "up.txt")));
+					Assert.Contains("/up.txt", denied);
+				}
+			}
+		}
+
+		[Fact]
+		public void TransferEventsReportPathAndSize()
+		{
+			using (var server = new TestServer().WithUser())
+			{
+				var events = new List<string>();
+				server.FileUploaded += (sender, e) => events.Add("up " + e.Path + " " + e.FullPath + " " + e.BytesTransferred + " " + e.HasFailed);
+				server.FileDownloaded += (sender, e) => events.Add("down " + e.Path + " " + e.BytesTransferred + " " + e.HasFailed);
+				server.Listen(FileServerProtocol.Sftp);
+				using (var client = Connect(server))
+				{
+					Upload(client, "/e.txt", "12345");
+					Assert.Equal("12345", Download(client, "/e.txt"));
+				}
+				Assert.Equal(new[] { "up /e.txt " + Path.Combine(server.Root, "e.txt") + " 5 False", "down /e.txt 5 False" }, events);
+			}
+		}
+
+		// A handle the client leaves open is closed as failed when the channel ends; the session's
+		// Disconnected comes after that, so it marks the point where no report can follow.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void AbandonedUploadIsReportedOnlyWhenFailedTransfersAreEnabled(bool enabled)
+		{
+			using (var server = new TestServer().WithUser())
+			using (var disconnected = new System.Threading.ManualResetEventSlim())
+			{
+				server.Settings.EnableEventsForFailedTransfers = enabled;
+				var events = new List<string>();
+				server.FileUploaded += (sender, e) => { lock (events) events.Add(e.Path + " " + e.BytesTransferred + " " + e.HasFailed); };
+				server.Disconnected += (sender, e) => disconnected.Set();
+				server.Listen(FileServerProtocol.Sftp);
+				using (var client = Connect(server))
+				{
+					var stream = client.OpenWrite("/part.txt");
+					stream.Write(new byte[] { 1, 2, 3 }, 0, 3);
+					stream.Flush();
+					client.Disconnect();
+				}
+				Assert.True(disconnected.Wait(TimeSpan.FromSeconds(10)));
+				lock (events)
+					Assert.Equal(enabled ? new[] { "/part.txt 3 True" } : new string[0], events);
+			}
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void HiddenItemsAreListedOnlyWhenShown(bool show)
+		{
+			using (var server = new TestServer().WithUser())
+			{
+				server.Settings.ShowHiddenItems = show;
+				File.WriteAllText(Path.Combine(server.Root, ".secret"), "s");
+				File.WriteAllText(Path.Combine(server.Root, "plain"), "p");
+				server.Listen(FileServerProtocol.Sftp);
+				using (var client = Connect(server))
+				{
+					var names = client.ListDirectory("/").Select(f => f.Name).Where(n => n != "." && n != "..").OrderBy(n => n, StringComparer.Ordinal).ToArray();
+					Assert.Equal(show ? new[] { ".secret", "plain" } : new[] { "plain" }, names);
+				}
+			}
+		}
+
+		[Fact]
+		public void InitialVirtualFolderIsTheStartingDirectory()
+		{
+			using (var server = new TestServer())
+			{
+				Directory.CreateDirectory(Path.Combine(server.Root, "home"));
+				server.Users.Add("tester", "secret", server.Root, "home");
+				server.Listen(FileServerProtocol.Sftp);
+				using (var client = Connect(server))
+				{
+					Assert.Equal("/home", client.WorkingDirectory);
+					Upload(client, "rel.txt", "r");
+					Assert.True(File.Exists(Path.Combine(server.Root, "home", "rel.txt")));
+				}
+			}
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void GetItemInfoNeedsListPermissionOnlyWhenSet(bool required)
+		{
+			using (var server = new TestServer().WithUser())
+			{
+				server.Settings.GetItemInfoRequiresListPermission = required;
+				File.WriteAllText(Path.Combine(server.Root, "f.txt"), "f");
+				server.PathAccessAuthorization += (sender, e) =>
+				{
+					if (e.Path != "/")
+						e.Deny(FileSystemOperation.List);
+				};
+				server.Listen(FileServerProtocol.Sftp);
+				using (var client = Connect(server))
+				{
+					if (required)
+						Assert.Throws<SftpPermissionDeniedException>(() => client.GetAttributes("/f.txt"));
+					else
+						Assert.Equal(1, client.GetAttributes("/f.txt").Size);
+				}
+			}
+		}
+
+		[Fact]
+		public void ImpersonationFunctionRunsTheFileOperations()
+		{
+			using (var server = new TestServer())
+			{
+				var user = server.Users.Add("tester", "secret", server.Root);
+				int calls = 0;
+				Func<Func<object>, object> run = action => { System.Threading.Interlocked.Increment(ref calls); return action(); };
+				((Rebex.Internal.IUserOptions)user).SetOption("RunImpersonatedFunc", run);
+				server.Listen(FileServerProtocol.Sftp);
+				using (var client = Connect(server))
+				{
+					Upload(client, "/i.txt", "imp");
+					Assert.Equal("imp", Download(client, "/i.txt"));
+					Assert.Single(client.ListDirectory("/"), f => f.Name == "i.txt");
+				}
+				Assert.True(calls >= 3);
+			}
+		}
+
+		[Fact]
+		public void LargeFilesAndLongListingsArriveWhole()
+		{
+			using (var server = new TestServer().WithUser().Listen(FileServerProtocol.Sftp))
+			using (var client = Connect(server))
+			{
+				var data = new byte[300000];
+				new Random(1).NextBytes(data);
+				client.UploadFile(new MemoryStream(data), "/big.bin");
+				Assert.Equal(data, File.ReadAllBytes(Path.Combine(server.Root, "big.bin")));
+				var back = new MemoryStream();
+				client.DownloadFile("/big.bin", back);
+				Assert.Equal(data, back.ToArray());
+
+				Directory.CreateDirectory(Path.Combine(server.Root, "many"));
+				for (int i = 0; i < 150; i++)
+					File.WriteAllText(Path.Combine(server.Root, "many", "file" + i.ToString("000") + ".txt"), "x");
+				Assert.Equal(150, client.ListDirectory("/many").Count(f => f.IsRegularFile));
+			}
+		}
+
+		[Fact]
+		public void SetStatChangesTimesAndSize()
+		{
+			using (var server = new TestServer().WithUser().Listen(FileServerProtocol.Sftp))
+			using (var client = Connect(server))
+			{
+				string local = Path.Combine(server.Root, "t.txt");
+				File.WriteAllText(local, "0123456789");
+				var when = new DateTime(2020, 5, 17, 10, 20, 30, DateTimeKind.Utc);
+				client.SetLastWriteTimeUtc("/t.txt", when);
+				Assert.Equal(when, File.GetLastWriteTimeUtc(local));
+				Assert.Equal(when, client.GetLastWriteTimeUtc("/t.txt"));
+
+				var attributes = client.GetAttributes("/t.txt");
+				attributes.Size = 4;
+				client.SetAttributes("/t.txt", attributes);
+				Assert.Equal("0123", File.ReadAllText(local));
+			}
+		}
+
+		[Fact]
+		public void FailuresComeBackAsSftpStatus()
+		{
+			using (var server = new TestServer().WithUser().Listen(FileServerProtocol.Sftp))
+			using (var client = Connect(server))
+			{
+				Directory.CreateDirectory(Path.Combine(server.Root, "d"));
+				File.WriteAllText(Path.Combine(server.Root, "d", "in.txt"), "x");
+				File.WriteAllText(Path.Combine(server.Root, "other.txt"), "o");
+
+				Assert.Throws<SftpPathNotFoundException>(() => Download(client, "/missing.txt"));
+				Assert.Throws<SftpPathNotFoundException>(() => client.GetAttributes("/missing.txt"));
+				Assert.Throws<SftpPathNotFoundException>(() => client.ListDirectory("/missing"));
+				// Version 3 has no "already exists" or "not empty" code: both come back as Failure.
+				Assert.Equal(StatusCode.Failure, Assert.Throws<SftpException>(() => client.CreateDirectory("/d")).StatusCode);
+				Assert.Equal(StatusCode.Failure, Assert.Throws<SftpException>(() => client.DeleteDirectory("/d")).StatusCode);
+				Assert.Equal(StatusCode.Failure, Assert.Throws<SftpException>(() => client.RenameFile("/other.txt", "/d/in.txt")).StatusCode);
+				Assert.Throws<SftpPermissionDeniedException>(() => client.RenameFile("/", "/x"));
+				Assert.Equal("x", File.ReadAllText(Path.Combine(server.Root, "d", "in.txt")));
+				Assert.True(File.Exists(Path.Combine(server.Root, "other.txt")));
+			}
+		}
+	}
+}
