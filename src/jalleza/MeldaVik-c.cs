@@ -181,8 +181,9 @@ namespace jalleza
                         {
                             throw new SshException(true, jwrva.yypzu, "Unexpected SSH_MSG_CHANNEL_OPEN_FAILURE packet received.");
                         }
-                        // The socket is not closed here; it is only logged.
+                        // The refused connection is logged and closed, as nothing else owns it.
                         connection.sggmq(LogLevel.Debug, "Incoming tunnel request from {0} to {1} rejected by the client: {2}", pending.Item2.RemoteEndPoint, pending.Item2.LocalEndPoint, failure.mfomm());
+                        pending.Item2.Close();
                         break;
                     }
                 // This server never sends global requests that want a reply, so any success or
@@ -298,7 +299,19 @@ namespace jalleza
                 }
                 // The listener is started and registered inside one lock, so ywrnu either sees it
                 // and closes it or it was never added.
-                listener.Start();
+                // A port that cannot be bound, such as one in use, refuses this request only.
+                try
+                {
+                    listener.Start();
+                }
+                catch (SocketException)
+                {
+                    ((IDisposable)listener).Dispose();
+                    return false;
+                }
+                // For port 0 the system chose the port: the reply and a later cancel carry that one.
+                port = ((IPEndPoint)listener.EndPoint).Port;
+                key = CreateListenerKey(key.Item1, port);
                 reverseListeners.Add(key, listener);
             }
             if (wantReply)
@@ -353,13 +366,14 @@ namespace jalleza
                 // A remote endpoint that is not an IPEndPoint is reported as IPAddress.None with
                 // port 0.
                 jrqki openRequest = new jrqki("forwarded-tcpip", channelId, connection.boozc ? 1u : 0u, address, port, (socket.RemoteEndPoint is IPEndPoint) ? ((IPEndPoint)socket.RemoteEndPoint) : new IPEndPoint(IPAddress.None, 0));
-                connection.mamst(openRequest, null);
                 lock (pendingChannels)
                 {
                     // The socket and accept token stay here until the client confirms or refuses
-                    // the channel; after that, case 11 or 12 takes ownership.
+                    // the channel; after that, case 11 or 12 takes ownership. They are stored before
+                    // the open goes out, as the client's answer may come back at once.
                     pendingChannels.Add(channelId, new Tuple<jrqki, Socket, int>(openRequest, socket, acceptToken));
                 }
+                connection.mamst(openRequest, null);
                 registered = true;
             }
             finally
@@ -473,7 +487,8 @@ namespace jalleza
 
             void IConnectionHost.Accept(Socket socket)
             {
-                service.OnReverseConnection(socket, address, port);
+                // A forward asked for port 0 reports the port the system chose.
+                service.OnReverseConnection(socket, address, port != 0 ? port : ((IPEndPoint)socket.LocalEndPoint).Port);
             }
         }
     }
