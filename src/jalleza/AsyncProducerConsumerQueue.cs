@@ -10,7 +10,7 @@ namespace jalleza
     /// </summary>
     internal class AsyncProducerConsumerQueue : IDisposable
     {
-        private Task m_prevTask = AsyncHelper.CompletedTask;
+        private Task m_prevTask = Task.CompletedTask;
         private readonly CancellationTokenSource m_cancellation = new CancellationTokenSource();
 
         private async Task<TaskCompletionSource<object>> EnterAsync()

@@ -78,20 +78,6 @@ namespace jalleza
 		}
 	}
 
-	internal static class SystemClock
-	{
-		/// <summary>
-		/// Returns the same cached delegate on every call, so no new closure is allocated per
-		/// caller.
-		/// </summary>
-		public static Func<DateTime> GetUtcNowProvider()
-		{
-			return SystemClock.UtcNowProvider;
-		}
-
-		private static readonly Func<DateTime> UtcNowProvider = () => DateTime.UtcNow;
-	}
-
 	/// <summary>
 	/// Hands out a new instance on every call and keeps nothing for reuse, so its release method
 	/// does nothing.

@@ -245,30 +245,6 @@ namespace jalleza
         }
     }
 
-    /// <summary>
-    /// Wrapper class for a <see cref="dbudv"/> value.
-    /// </summary>
-    internal struct tcsvd
-    {
-        [CompilerGenerated] [DebuggerBrowsable(DebuggerBrowsableState.Never)] private holxl<byte> cookie;
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="tcsvd"/> struct.
-        /// </summary>
-        public tcsvd(holxl<byte> value)
-        {
-            if (value.ljzfm)
-                throw new System.ArgumentNullException("value");
-
-            cookie = value;
-        }
-
-        /// <summary>
-        /// Gets the value of the extension data (cookie).
-        /// </summary>
-        public holxl<byte> qufbw { get { return cookie; } }
-    }
-
     internal class jdvzd : xznkx, System.IEquatable<jdvzd>
     {
         //it is implicit that we use uint to always encode the value as a 4-byte int

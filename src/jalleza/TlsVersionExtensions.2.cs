@@ -5,7 +5,7 @@ using jalleza;
 
 namespace jalleza
 {	
-	internal static class TlsVersionExtensions
+	internal static partial class TlsVersionExtensions
     {
 		/// <summary>
 		/// Maps a library version flag to the internal protocol version. SSL 3.0, SSL 3.0 combined

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace jalleza
 {
-	internal static class TlsVersionExtensions
+	internal static partial class TlsVersionExtensions
 	{
 		private static readonly Dictionary<qirzk, TlsVersion> versions;
 

@@ -13,6 +13,15 @@ namespace jalleza
         }
 
         /// <summary>
+        /// True where code cannot be compiled at run time, so reflection calls stand in for
+        /// compiled expressions.
+        /// </summary>
+        public static bool ujyfi
+        {
+            get { return !System.Runtime.CompilerServices.RuntimeFeature.IsDynamicCodeCompiled; }
+        }
+
+        /// <summary>
         /// The line separator of this platform's text files.
         /// </summary>
         public static string nhxdp

@@ -79,37 +79,6 @@ namespace Rebex.Net.Tls13
     }
 
     /// <summary>
-    /// Class <c>AeadFunctor</c>.
-    /// </summary>
-    internal class AeadFunctor
-    {
-        /// <summary>
-        /// The tag and block sizes are stored as given, with no check that they fit each other.
-        /// </summary>
-        private WBlockSize internalWBlockSize;
-
-        private WAesTagSize internalTagSize;
-
-        public AeadFunctor(WAesTagSize tagSize, WBlockSize blockSize)
-        {
-            TagSize = tagSize;
-            WBlockSize = blockSize;
-        }
-
-        public WBlockSize WBlockSize
-        {
-            get => internalWBlockSize;
-            private set => internalWBlockSize = value;
-        }
-
-        public WAesTagSize TagSize
-        {
-            get => internalTagSize;
-            set => internalTagSize = value;
-        }
-    }
-
-    /// <summary>
     /// Class <c>CertificateCrypto</c>.
     /// </summary>
     internal class CertificateCrypto
@@ -257,98 +226,6 @@ namespace Rebex.Net.Tls13
         public override int GetHashCode()
         {
             return internalBytes.GetHashCode() * 397 ^ infoSize.GetHashCode();
-        }
-    }
-
-    /// <summary>
-    /// Structure <c>WAesTagSize</c>.
-    /// </summary>
-    internal struct WAesTagSize : IEquatable<WAesTagSize>
-    {
-        private int internalTagSize;
-
-        public WAesTagSize(int value)
-        {
-            // Assigning a default this lets the private setter run from the struct constructor
-            // before the field has been set.
-            this = new WAesTagSize();
-            TagSize = value;
-        }
-
-        public int TagSize
-        {
-            get => internalTagSize;
-            private set
-            {
-                internalTagSize = value;
-            }
-        }
-
-        public static implicit operator int(WAesTagSize @this)
-        {
-            return @this.TagSize;
-        }
-
-        /// <inheritdoc />
-        public bool Equals(WAesTagSize other)
-        {
-            return TagSize == other.TagSize;
-        }
-
-        /// <inheritdoc />
-        public override bool Equals(object obj)
-        {
-            return !ReferenceEquals(null, obj) && obj is WAesTagSize size && Equals(size);
-        }
-
-        /// <inheritdoc />
-        public override int GetHashCode()
-        {
-            // The tag size itself serves as the hash, so equal sizes hash equally. No range check
-            // is made here; zero and negative sizes are kept as given.
-            return TagSize;
-        }
-    }
-
-    /// <summary>
-    /// Structure <c>WBlockSize</c>
-    /// </summary>
-    internal struct WBlockSize : IEquatable<WBlockSize>
-    {
-        public WBlockSize(int value)
-        {
-            // Assigning a default this clears the auto-property's backing field, so the private
-            // setter can be used from the constructor.
-            this = new WBlockSize();
-
-            Value = value;
-        }
-
-        public int Value { get; private set; }
-
-        public static implicit operator int(WBlockSize @this)
-        {
-            return @this.Value;
-        }
-
-        /// <inheritdoc />
-        public bool Equals(WBlockSize other)
-        {
-            return Value == other.Value;
-        }
-
-        /// <inheritdoc />
-        public override bool Equals(object obj)
-        {
-            return !ReferenceEquals(null, obj) && obj is WBlockSize size && Equals(size);
-        }
-
-        /// <inheritdoc />
-        public override int GetHashCode()
-        {
-            // The value serves as its own hash, and any int, zero or negative included, is
-            // accepted unchecked.
-            return Value;
         }
     }
 }

@@ -11,5 +11,10 @@ namespace Rebex.Security.Cryptography
 		{
 			return RandomNumberGenerator.GetBytes(count);
 		}
+
+		public static RandomNumberGenerator CreateRandomNumberGenerator()
+		{
+			return RandomNumberGenerator.Create();
+		}
 	}
 }
