@@ -1550,7 +1550,7 @@ namespace jalleza
 
 						if ((inactiveSeconds >= this.idleTimeout))
 						{
-							this.sggmq(LogLevel.Info, "Closing session because of inactivity after {0} seconds.", idleSeconds);
+							this.sggmq(LogLevel.Info, "Closing session because of inactivity after {0} seconds.", inactiveSeconds);
 							this.Disconnect("Closing session because of inactivity.", jwrva.nvufm);
 							return;
 						}
