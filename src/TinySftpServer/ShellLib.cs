@@ -146,9 +146,10 @@ namespace TinySftpServer {
 				}
 				// read cmd
 				int si = line.IndexOf(' ', i);
-				if ((si < 0)) {
-					// doesn't seem to have any args
-					si = line.IndexOf(';', i);
+				int semicolon = line.IndexOf(';', i);
+				if ((si < 0 || (semicolon >= 0 && semicolon < si))) {
+					// doesn't seem to have any args: the command ends at ';' or at the end
+					si = semicolon;
 				}
 				if ((si < 0)) {
 					si = line.Length;
@@ -158,7 +159,7 @@ namespace TinySftpServer {
 				// read arguments
 				bool dblquote = false;
 				sb.Length = 0;
-				for (i = si + 1; i < line.Length; ) {
+				for (i = si + 1; i < line.Length && line[si] == ' '; ) {
 					char c = line[i++];
 					bool ende = false;
 					switch (c) {

@@ -230,7 +230,8 @@ namespace jalleza
 					{
 						pos = currentDirectory.LastIndexOf('/');
 						fileMask = currentDirectory.Substring(pos + 1);
-						currentDirectory = currentDirectory.Substring(0, pos);
+						// A mask in the root keeps "/" as its folder.
+						currentDirectory = currentDirectory.Substring(0, pos == 0 ? 1 : pos);
 						targetIsDirectory = true;
 					}
 					else
@@ -589,11 +590,12 @@ namespace jalleza
 			try
 			{
 				// Empty names and the "." and ".." entries are skipped, so a listing never sends
-				// the folder itself or its parent.
+				// the folder itself or its parent; a folder whose contents alone are sent (such as
+				// the root, named ".") is not skipped.
 				if (item.azxnf.Length == 0)
 					return true;
 
-				if (item.azxnf[0] == '.')
+				if (item.azxnf[0] == '.' && !contentsOnly)
 				{
 					if (item.azxnf.Length == 1 || item.azxnf == "..")
 						return true;
@@ -617,7 +619,7 @@ namespace jalleza
 				if (mask == null)
 					mask = "*";
 
-				if (recursive)
+				if (recursive || contentsOnly)
 				{
 					wrrok subDir = fileSystem.fpkzo(path, mask);
 					try
@@ -630,6 +632,10 @@ namespace jalleza
 
 							// Entries carrying either of these attribute flags are not sent.
 							if ((item.pfbdi & (salzq.yawwk | salzq.vnkyh)) != 0)
+								continue;
+
+							// Without -r only the files that a wildcard matches are sent.
+							if (!recursive && item.mkfgb != ItemType.File)
 								continue;
 
 							// A failure inside a subtree stops the whole transfer. The enumerator

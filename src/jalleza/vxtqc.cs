@@ -478,7 +478,8 @@ namespace jalleza
             }
 
             last = path.Substring(last_idx + 1);
-            path = path.Substring(0, last_idx);
+            // A pattern in the root keeps the root separator as its folder.
+            path = path.Substring(0, last_idx == 0 ? 1 : last_idx);
             return path;
         }
 
