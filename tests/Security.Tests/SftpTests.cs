@@ -304,5 +304,54 @@ namespace Security.Tests
 				Assert.True(File.Exists(Path.Combine(server.Root, "other.txt")));
 			}
 		}
+
+		/// <summary>A provider over the local disk, in place of the server's own file system.</summary>
+		private sealed class FolderProvider : Rebex.IO.FileSystem.FileSystemProvider, Rebex.IO.FileSystem.IBaseFileSystem, Rebex.IO.FileSystem.IAsyncFileSystem
+		{
+			public readonly List<string> Opened = new List<string>();
+
+			public string Id => "disk";
+
+			public bool FileExists(Rebex.IO.FileSystem.VfsPath path) => Directory.Exists(path.Path);
+
+			public jalleza.hnwmj FileSystem => new RecordingFileSystem(Opened);
+		}
+
+		private sealed class RecordingFileSystem : DotNetVirtualFileSystem
+		{
+			private readonly List<string> opened;
+
+			public RecordingFileSystem(List<string> opened) : base(FileShare.Read, Encoding.UTF8)
+			{
+				this.opened = opened;
+			}
+
+			public override jalleza.ozmas mfyoo(string path, jalleza.pcmod mode, jalleza.zeopv access)
+			{
+				lock (opened)
+					opened.Add(path);
+				return base.mfyoo(path, mode, access);
+			}
+		}
+
+		[Fact]
+		public void UserOnAFileSystemProviderIsServedFromIt()
+		{
+			using (var server = new TestServer())
+			{
+				string folder = Path.Combine(server.Root, "provided");
+				Directory.CreateDirectory(folder);
+				var provider = new FolderProvider();
+				server.Users.Add(new FileServerUser("tester", "secret", provider, folder));
+				var missing = Assert.Throws<ArgumentException>(() => new FileServerUser("other", "pw", provider, Path.Combine(folder, "missing")));
+				Assert.Equal("virtualRootPath", missing.ParamName);
+
+				server.Listen(FileServerProtocol.Sftp);
+				using (var client = Connect(server))
+					Upload(client, "/p.txt", "provided");
+				Assert.Equal("provided", File.ReadAllText(Path.Combine(folder, "p.txt")));
+				Assert.Contains(Path.Combine(folder, "p.txt"), provider.Opened);
+			}
+		}
 	}
 }
