@@ -354,6 +354,9 @@ namespace jalleza
 					if(extlen == 0)
 						return;
 					
+					if( extlen < 0 || extlen > message.dlrra - message.jrdfk )
+						throw new SshException( true, jwrva.yypzu, "Received invalid data length." );
+					
 					lock( _lock )
 					{
 						// Data is accepted only after the open is confirmed and before the peer
