@@ -32,7 +32,8 @@ namespace jalleza
 			lock( _lock )
 			{
 				foreach( var channel in channels.Values )
-					ret.Add( channel );
+					if( channel != null )
+						ret.Add( channel );
 			}
 			
 			return ret.ToArray();
