@@ -303,12 +303,18 @@ namespace Rebex.Net.Servers.Core
 
         internal virtual void OnHostAdded(ServerModuleHost host)
         {
-            this.hosts.Add(host);
+            lock (this.hosts)
+            {
+                this.hosts.Add(host);
+            }
         }
 
         internal virtual void OnHostRemoved(ServerModuleHost host)
         {
-            this.hosts.Remove(host);
+            lock (this.hosts)
+            {
+                this.hosts.Remove(host);
+            }
         }
 
         /// <summary>
@@ -532,7 +538,10 @@ namespace Rebex.Net.Servers.Core
                 // After disposal every public operation that calls CheckDisposed throws
                 // ObjectDisposedException.
                 this.sockets.Clear();
-                this.hosts.Clear();
+                lock (this.hosts)
+                {
+                    this.hosts.Clear();
+                }
             }
         }
 
