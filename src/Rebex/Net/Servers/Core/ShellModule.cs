@@ -38,9 +38,9 @@ namespace Rebex.Net.Servers.Core
         /// <exception cref="ArgumentNullException"><paramref name="name"/> is <b>null</b>.</exception>
         /// <exception cref="ArgumentException"><paramref name="name"/> is not valid.</exception>
         protected ShellModule(string name)
-            : base("SSH", CheckShellProcessTypeName(name), FileServerProtocol.Shell)
+            : base("SSH", "shell", FileServerProtocol.Shell)
         {
-            this.shellProcessTypeName = name;
+            this.shellProcessTypeName = CheckShellProcessTypeName(name);
         }
 
         private static string CheckShellProcessTypeName(string name)
