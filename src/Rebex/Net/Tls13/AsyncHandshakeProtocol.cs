@@ -112,11 +112,9 @@ namespace Rebex.Net.Tls13
 
             while (sent < sendBytes.Count)
             {
-                // The offset is the running total, but sendBytes is replaced with the shortened
-                // slice each pass. The next pass therefore slices the new slice and compares
-                // against its smaller Count.
-                sendBytes = sendBytes.Slice(sent);
-                sent += await asyncOperationResultChannel.WriteAsync((ArraySegment<byte>) sendBytes);
+                // The offset is the running total into the original buffer, so each pass writes
+                // only the bytes that have not been sent yet.
+                sent += await asyncOperationResultChannel.WriteAsync((ArraySegment<byte>) sendBytes.Slice(sent));
             }
 
             LogProcessed(context.Log, tlsEventArgs);
