@@ -881,7 +881,7 @@ namespace Rebex.Net
 		/// Gets or sets the certificate validator.
 		/// </summary>
 		/// <value>A <see cref="ICertificateVerifier"/> object. This property never returns a null value.
-		/// If set to null, this property returns <see cref="Rebex.Net.CertificateVerifier.AcceptAll"/>.</value>
+		/// If set to null, this property returns <see cref="Rebex.Net.CertificateVerifier.Default"/>.</value>
 		public ICertificateVerifier CertificateVerifier
 		{
 			get { return certificateVerifier; }
@@ -890,7 +890,7 @@ namespace Rebex.Net
 				CheckInUse();
 
 				if (value == null)
-					value = Rebex.Net.CertificateVerifier.AcceptAll;
+					value = Rebex.Net.CertificateVerifier.Default;
 
 				certificateVerifier = value;
 			}
