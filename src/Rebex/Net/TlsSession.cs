@@ -207,7 +207,8 @@ namespace Rebex.Net
         {
             if (pskSessionTicket == null)
                 throw new ArgumentNullException("pskSessionTicket");
-            // This path leaves created and lastUsed at zero.
+            // Both timestamps start equal, so the session ages from this moment.
+            lastUsed = created = jalleza.dzwip.wsyww;
             myId = pskSessionTicket.zgdjn;
             ticket = pskSessionTicket;
         }
