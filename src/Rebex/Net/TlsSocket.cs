@@ -1592,7 +1592,7 @@ namespace Rebex.Net
         }
 
         /// <summary>
-        /// The send slot is taken here and released only in EndSend. Without a matching EndSend,
+        /// The send slot is taken here and released in EndSend, or at once if the send cannot start. Without a matching EndSend,
         /// every later send fails with "in progress".
         /// </summary>
         public IAsyncResult BeginSend(byte[] buffer, int offset, int size, SocketFlags socketFlags, AsyncCallback callback, object state)
@@ -1603,7 +1603,15 @@ namespace Rebex.Net
             if (!sendCounter.duoss())
                 throw new InvalidOperationException("Another Send operation is in progress.");
 
-            return core.BeginSend(buffer, offset, size, socketFlags, callback, state);
+            try
+            {
+                return core.BeginSend(buffer, offset, size, socketFlags, callback, state);
+            }
+            catch
+            {
+                sendCounter.ybwzg();
+                throw;
+            }
         }
 
         /// <summary>
@@ -1624,7 +1632,7 @@ namespace Rebex.Net
         }
 
         /// <summary>
-        /// The receive slot stays held until EndReceive runs, which allows at most one outstanding
+        /// Once the receive has started, the receive slot stays held until EndReceive runs, which allows at most one outstanding
         /// receive.
         /// </summary>
         public IAsyncResult BeginReceive(byte[] buffer, int offset, int size, SocketFlags socketFlags, AsyncCallback callback, object state)
@@ -1635,7 +1643,15 @@ namespace Rebex.Net
             if (!receiveCounter.duoss())
                 throw new InvalidOperationException("Another Receive operation is in progress.");
 
-            return core.BeginReceive(buffer, offset, size, socketFlags, callback, state);
+            try
+            {
+                return core.BeginReceive(buffer, offset, size, socketFlags, callback, state);
+            }
+            catch
+            {
+                receiveCounter.ybwzg();
+                throw;
+            }
         }
 
         public int EndReceive(IAsyncResult asyncResult)
