@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace Rebex.Security.Authentication
 {
@@ -58,7 +59,7 @@ namespace Rebex.Security.Authentication
 			}
 			if (tiyys.Equals(other.tiyys))
 			{
-				return BindingData.Equals(other.BindingData);
+				return BindingData.SequenceEqual(other.BindingData);
 			}
 			return false;
 		}
@@ -82,7 +83,20 @@ namespace Rebex.Security.Authentication
 
 		public override int GetHashCode()
 		{
-			return tiyys.GetHashCode() * 397 ^ BindingData.GetHashCode();
+			return tiyys.GetHashCode() * 397 ^ DataHash(BindingData);
+		}
+
+		private static int DataHash(byte[] data)
+		{
+			unchecked
+			{
+				int hash = 17;
+				foreach (byte b in data)
+				{
+					hash = hash * 31 + b;
+				}
+				return hash;
+			}
 		}
 
 		//
