@@ -84,24 +84,27 @@ namespace ServerInternals
 		/// </summary>
 		public int Deliver(byte[] data, int dataOffset, int dataCount)
 		{
+			int num;
+			AsyncCallback asyncCallback;
 			lock (syncRoot)
 			{
 				if (!isPending)
 				{
 					return 0;
 				}
+				num = Math.Min(count, dataCount);
+				Array.Copy(data, dataOffset, buffer, offset, num);
+				offset += num;
+				count -= num;
+				bytesReceived += num;
+				// Clearing the flag means only one delivery satisfies each BeginReceive.
+				isPending = false;
+				// The handle is signalled before the callback runs, so a callback that calls
+				// EndReceive does not block.
+				waitHandle.Set();
+				asyncCallback = callback;
 			}
-			int num = Math.Min(count, dataCount);
-			Array.Copy(data, dataOffset, buffer, offset, num);
-			offset += num;
-			count -= num;
-			bytesReceived += num;
-			// Clearing the flag means only one delivery satisfies each BeginReceive.
-			isPending = false;
-			// The handle is signalled before the callback runs, so a callback that calls
-			// EndReceive does not block.
-			waitHandle.Set();
-			callback?.Invoke(this);
+			asyncCallback?.Invoke(this);
 			return num;
 		}
 
@@ -231,7 +234,10 @@ namespace Rebex.Net.Servers.Core
 
 		void ICollection<T>.CopyTo(T[] array, int arrayIndex)
 		{
-			users.Values.CopyTo(array, arrayIndex);
+			foreach (ServerUser value in users.Values)
+			{
+				array[arrayIndex++] = (value as T) ?? ConvertUser(value);
+			}
 		}
 
 		public bool Remove(string userName)
