@@ -72,7 +72,7 @@ namespace TinySftpServer.Tls
                 while (cipherSuitesCounter.MoveNext())
                 writer.WriteUInt16(cipherSuitesCounter.Current);
             }
-            writer.WriteByte(1);
+            writer.WriteByte((byte)extensionTlsNewFormatClientHello.LegacyCompressionMethods.Count);
             WriterHelper.WriteBytes(writer, extensionTlsNewFormatClientHello.LegacyCompressionMethods);
             WriteEncodedHandshakeExtensions(writer, extensionTlsNewFormatClientHello);
             // When a pre-shared key is present, the trailing binders are cut off the output. This
