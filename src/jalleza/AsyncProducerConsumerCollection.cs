@@ -86,6 +86,14 @@ namespace jalleza
                 return;
             AsyncHelper.RunSync(new Action(this.DisposeAsync));
             this.m_disposed = true;
+            Action continuation;
+            lock (this.m_innerCollection)
+            {
+                continuation = this.m_continuation;
+                this.m_continuation = (Action)null;
+            }
+            if (continuation != null)
+                ThreadPool.QueueUserWorkItem(AsyncProducerConsumerCollection<T>.sm_invokeContinuationWorkItemCallback, continuation);
         }
 
         protected void ThrowIfDisposed()
