@@ -41,7 +41,7 @@ namespace jalleza
             if (_algorithmArgs.drrhz())
             {
                 // The curve name is passed as UTF-16 bytes, as the Windows CNG property expects.
-                byte[] curveName = System.Text.Encoding.Unicode.GetBytes(_algorithmArgs.hwxtw);
+                byte[] curveName = System.Text.Encoding.Unicode.GetBytes(_algorithmArgs.hwxtw + "\0");
 
                 dnrse.fkjzp(dnrse.BCryptSetProperty(_hAlgorithm, "ECCCurveName", curveName, curveName.Length, 0));
             }
