@@ -34,9 +34,9 @@ namespace jalleza
             }
 
             holxl<byte> probe = fzfnn.sxgrv<byte>(tls12ClientHello.gwdmy);
-            holxl<byte> firstField = (!probe.ljzfm) ? tls13ClientHello.sbdrl : (holxl<byte>)tls12ClientHello.gwdmy;
+            holxl<byte> firstField = probe.ljzfm ? tls13ClientHello.sbdrl : (holxl<byte>)tls12ClientHello.gwdmy;
             probe = fzfnn.sxgrv<byte>(tls12ClientHello.cunuw);
-            holxl<byte> secondField = (!probe.ljzfm) ? tls13ClientHello.xhxzp : (holxl<byte>)tls12ClientHello.cunuw;
+            holxl<byte> secondField = probe.ljzfm ? tls13ClientHello.xhxzp : (holxl<byte>)tls12ClientHello.cunuw;
             holxl<ushort> tls12CipherSuites = tls12ClientHello.rtozd();
             holxl<ushort> mergedCipherSuites = tls13ClientHello.drbvq.wxxhn(tls12CipherSuites);
             ushort[] cipherSuites = mergedCipherSuites.xpgwk();
