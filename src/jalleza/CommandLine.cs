@@ -295,7 +295,7 @@ namespace jalleza
             }
 
             // handle case where last char is not delimiter
-            if (current.Length > 0)
+            if (current.Length > 0 || kind == TokenKind.Argument)
             {
                 if (kind == TokenKind.Argument)
                 {
