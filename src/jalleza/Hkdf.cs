@@ -38,6 +38,8 @@ namespace jalleza
 			try
 			{
 				var saltInternal = useZeroSalt ? fzfnn.afxsu<byte>(gqnpy<byte>.pmzir.dxiti(hashSize), 0, hashSize) : salt;
+				if (useZeroSalt)
+					Array.Clear(saltInternal.gaobb, 0, hashSize);
 
 				hashProvider.KeyMode = HashingAlgorithmKeyMode.HMAC;
 				hashProvider.SetKey(saltInternal.rbpmn());
