@@ -548,7 +548,7 @@ namespace jalleza
             // which its payload writer emits as the length prefix.
             if (tlsLength == null) //the value of the length octet is unknown beforehand
             {
-                tlsLength = oxkhu();
+                tlsLength = xqiba();
             }
 
             mocls(p0);
