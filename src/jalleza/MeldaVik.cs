@@ -350,8 +350,12 @@ namespace jalleza
 		}
 		bool ICollection<KeyValuePair<TKey, TValue>>.Remove(KeyValuePair<TKey, TValue> item)
 		{
-			orderedValues.Remove(item.Value);
-			return ((ICollection<KeyValuePair<TKey, TValue>>)inner).Remove(item);
+			bool removed = ((ICollection<KeyValuePair<TKey, TValue>>)inner).Remove(item);
+			if (removed)
+			{
+				orderedValues.Remove(item.Value);
+			}
+			return removed;
 		}
 		void ICollection.CopyTo(Array array, int index)
 		{
