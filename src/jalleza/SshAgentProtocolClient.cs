@@ -114,9 +114,12 @@ namespace jalleza {
 							throw new SshException(StringTools.Format(UnexpectedResponseFormat, SSH2_AGENT_SIGN_RESPONSE, messageType));
 						}
 
-						// The returned segment is read from the pooled response buffer, and the
+						// The signature is copied out of the pooled response buffer, because the
 						// finally clears and returns that buffer.
-						return (BufferSegment<byte>)responseMessageReader.ReadBuffer();
+						var signature = (BufferSegment<byte>)responseMessageReader.ReadBuffer();
+						var signatureCopy = new byte[signature.Count];
+						Array.Copy(signature.Array, signature.Offset, signatureCopy, 0, signature.Count);
+						return BufferSegment.Create<byte>(signatureCopy);
 					}
 				}
 			} catch (Exception ex) {
@@ -362,6 +365,10 @@ namespace jalleza {
 					if (bytesRead == 0 && readingLength) {
 						throw new SshException(ResponseFromAgentIsEmpty);
 					}
+					// Zero bytes while reading the body means the agent closed the pipe early.
+					if (bytesRead == 0) {
+						throw new System.IO.EndOfStreamException();
+					}
 
 					remaining = remaining.Slice(bytesRead);
 					if (remaining.IsEmpty && readingLength) {
@@ -374,11 +381,11 @@ namespace jalleza {
 
 						int size = (int)messageSize;
 						if (messageSize + 4 > 8192) {
-							var largerBuffer = BufferSegment.Create<byte>(BufferManager<byte>.Shared.RentBuffer(size), 0, size);
+							var largerBuffer = BufferSegment.Create<byte>(BufferManager<byte>.Shared.RentBuffer(size + 4), 0, size + 4);
 							var lengthPart = responseBuffer.Slice(0, 4);
 							lengthPart.CopyTo(largerBuffer);
 							ReturnBuffer(responseBuffer);
-							responseBuffer = largerBuffer.Slice(4);
+							responseBuffer = largerBuffer;
 						}
 
 						// The second phase reads exactly messageSize body bytes after the prefix.
