@@ -121,7 +121,7 @@ namespace jalleza {
 		/// <returns>SSH agent sign flags</returns>
 		private static SshAgentProtocolClient.Flags GetSigningFlagsForAlgorithm(string signatureAlgorithm) {
 			if (signatureAlgorithm == "ssh-rsa") {
-				return SshAgentProtocolClient.Flags.OldSignature;
+				return SshAgentProtocolClient.Flags.Default;
 			}
 			if (signatureAlgorithm == "ssh-dss") {
 				return SshAgentProtocolClient.Flags.OldSignature;
