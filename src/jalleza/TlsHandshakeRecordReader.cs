@@ -28,7 +28,7 @@ namespace jalleza
                 lsome<scqns> result = handshakes.LastResult;
                 // The data is only released once every byte has been consumed; leftover bytes are
                 // still referenced by the result and get joined with the next record.
-                if (!result.nksrd.ljzfm)
+                if (result.nksrd.ljzfm)
                 {
                     data.qszhk();
                 }
