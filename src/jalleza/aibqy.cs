@@ -349,6 +349,7 @@ namespace jalleza
 								break;
 							}
 
+							case SessionState.VersionExchange:
 							case SessionState.Unsecured:
 							{
 								// Before the first key exchange completes, only transport and
@@ -819,10 +820,10 @@ namespace jalleza
 
 			try
 			{
-				this.SendVersion();
-				// The state is set after the version goes out, so OnTimer's 30-second
-				// initialization timeout applies from here on.
+				// The state is set before the version goes out, so an initial KEXINIT can be
+				// sent; OnTimer's 30-second initialization timeout applies once the timer starts.
 				this.state = SessionState.VersionExchange;
+				this.SendVersion();
 				this.timer.Change(TimerPeriod, TimerPeriod);
 				this.BeginReceive(1);
 				this.cancellationRegistration = this.cancellationToken.Register(this.OnCancelled);
