@@ -379,7 +379,7 @@ namespace jalleza
 
 				// Plain tasks cannot be cast to Task<T>, so they get the untyped setter. The typed
 				// setter casts each task to Task<TTaskResult>.
-				var action = typeof(TInnerTaskType) == plainTaskType
+				var action = typeof(TInnerTaskType) == typeof(Task)
 					? setTaskResult
 					: TaskResultSetter<TTaskResult>.SetResult;
 
