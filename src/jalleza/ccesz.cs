@@ -837,7 +837,11 @@ namespace jalleza
 		/// <summary>
 		/// Begins an asynchronous request for a remote host connection.
 		/// </summary>
-		public IAsyncResult BeginConnect(string serverName, int serverPort, AsyncCallback callback, object state) => GetSocketExt().BeginConnect(serverName, serverPort, callback, state);
+		public IAsyncResult BeginConnect(string serverName, int serverPort, AsyncCallback callback, object state)
+		{
+			remoteName = new fkyum(serverName);
+			return GetSocketExt().BeginConnect(serverName, serverPort, callback, state);
+		}
 
 		/// <summary>
 		/// Ends a pending asynchronous connection request.
