@@ -43,7 +43,7 @@ namespace jalleza
         public cngdp urlxg(bool supportsMountCommand)
         {
             if (dwtvo != supportsMountCommand)
-                return new cngdp(supportsMountCommand);
+                return new cngdp(supportsMountCommand).himqx(ipxlo);
             return this;
         }
 
