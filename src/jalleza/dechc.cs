@@ -70,9 +70,9 @@ namespace jalleza
 			// are 32 zero bytes when no PSK bytes are given.
 			rbuyw earlySecret = new rbuyw(dejee.wyyxk((holxl<byte>)salt, inputKey, (int)hashLength, hashService.nvmok), hashLength);
 			ubfsj clientEarlyTrafficSecret = new ubfsj(wftpl.kswbx((itsql)earlySecret, pbcmg.pytoa, hashService.fnzck, hashService.nvmok), hashLength);
-			// Uses a different transcript value (wpbpn) from the client early traffic secret
-			// (fnzck), so the two secrets are bound to different transcript states.
-			rfkle exportMasterSecret = new rfkle(wftpl.kswbx((itsql)earlySecret, pbcmg.mdbvm, hashService.wpbpn, hashService.nvmok), hashLength);
+			// Uses the same transcript value (fnzck) as the client early traffic secret, so the
+			// two secrets are bound to the same transcript state.
+			rfkle exportMasterSecret = new rfkle(wftpl.kswbx((itsql)earlySecret, pbcmg.mdbvm, hashService.fnzck, hashService.nvmok), hashLength);
 			dxcmz secrets = new dxcmz(earlySecret, clientEarlyTrafficSecret, default(bpapv), exportMasterSecret, default(tjixx));
 			return new iijbx(role, KeyScheduleType.EarlyData, fgfsd<nuecu>.qpudl, fgfsd<uoflm>.qpudl, secrets, hashService.nvmok, default(StandardCipherSuite), sequenceNumbers).ghvid();
 		}
