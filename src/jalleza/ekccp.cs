@@ -410,6 +410,13 @@ namespace jalleza
 		/// </returns>
 		private async Task<Task> DisposeCoreAsync(Func<Task> disposeLogic)
 		{
+			// Once disposed, the lock is no longer usable, so the completed task is returned
+			// without taking it.
+			if (channelState == okgof.skysm)
+			{
+				return disposedSource.Task;
+			}
+
 			await syncLock.kihup().ConfigureAwait(false);
 			try
 			{
