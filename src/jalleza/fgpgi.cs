@@ -55,6 +55,9 @@ namespace jalleza
 
                 session.sidvb(LogLevel.Debug, "Using {0}-bit Diffie-Hellman prime (minimum allowed size is {1} bits).", realKeySize, minKeySize);
 
+                if (realKeySize < minKeySize)
+                    throw new System.Security.Cryptography.CryptographicException(string.Format("Diffie-Hellman prime size ({0} bits) is smaller than the minimum allowed size ({1} bits).", realKeySize, minKeySize));
+
                 clientPublicKey = ggrxu(algorithm.ckacs());
                 
                 // send(Q_C, C_TO_S_MARKER)
