@@ -166,7 +166,7 @@ namespace jalleza
 						{
 							// Grows the receive buffer when the space beyond the received bytes is
 							// smaller than the incoming chunk, adding 16384 bytes of slack.
-							if (this.receiveBuffer.dlrra - this.receivedLength < length)
+							if (this.receiveBuffer.vdwfu().Length - this.receivedLength < length)
 							{
 								this.receiveBuffer.ivlpz(this.receivedLength + length + 16384);
 							}
@@ -372,7 +372,9 @@ namespace jalleza
 						{
 							if (Environment.TickCount - startTime > 180000)
 							{
-								callback(new tzhcv("Timed out while sending data."));
+								Exception error = new tzhcv("Timed out while sending data.");
+								this.FailQueuedSends(error);
+								callback(error);
 								break;
 							}
 							Thread.Sleep(1);
@@ -381,9 +383,25 @@ namespace jalleza
 				}
 				catch (Exception ex)
 				{
+					this.FailQueuedSends(ex);
 					callback(ex);
 				}
 			}));
+		}
+
+		private void FailQueuedSends(Exception error)
+		{
+			List<Tuple<ArraySegment<byte>, Action<Exception>>> pending;
+			lock (this.sendLock)
+			{
+				this.sending = false;
+				pending = new List<Tuple<ArraySegment<byte>, Action<Exception>>>(this.sendQueue);
+				this.sendQueue.Clear();
+			}
+			foreach (Tuple<ArraySegment<byte>, Action<Exception>> item in pending)
+			{
+				item.Item2(error);
+			}
 		}
 
 		private readonly int bufferSize;
