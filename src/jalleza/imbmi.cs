@@ -446,7 +446,10 @@ namespace jalleza
 
 		public void Dispose()
 		{
-			innerHash.Dispose();
+			if (innerHash != null)
+			{
+				innerHash.Dispose();
+			}
 		}
 	}
 }
