@@ -109,6 +109,12 @@ namespace jalleza
             // Messages are appended in send order; Certificate must precede CertificateVerify and
             // Finished in the working set.
             workingSet.Add(new mqlce(clientMessage, pendingContext, false, hashAutomatically));
+            // The Certificate message is hashed into the transcript before CertificateVerify is
+            // built, because the signature must cover it; running AddCertificateVerify earlier
+            // would sign a different transcript.
+            var transcript = rgntq.nijzc<scqns, scqns, hoadf<scqns, scqns>>(hash.zuzio(clientMessage),
+                h => hash.xxarm(h),
+                (first, second) => new hoadf<scqns, scqns>(first, second));
             // Key data for the request and the Certificate message is wiped only when the request
             // reports gjzsa(); wiping happens after the message was queued and hashed.
             if (request.hzeyb)
@@ -120,12 +126,6 @@ namespace jalleza
                     secrets.yciyt(clientMessage.yfsbo);
                 }
             }
-            // The Certificate message is hashed into the transcript before CertificateVerify is
-            // built, because the signature must cover it; running AddCertificateVerify earlier
-            // would sign a different transcript.
-            var transcript = rgntq.nijzc<scqns, scqns, hoadf<scqns, scqns>>(hash.zuzio(clientMessage),
-                h => hash.xxarm(h),
-                (first, second) => new hoadf<scqns, scqns>(first, second));
             return rgntq.nijzc<hoadf<scqns, scqns>, List<mqlce>, fgfsd<CertificateChain>>(transcript,
                 s => AddCertificateVerify(workingSet, hashAutomatically, request, certificateProvider, certificates, pendingContext, secrets, hash, logger),
                 (s, list) => certificates);
