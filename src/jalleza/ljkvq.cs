@@ -225,9 +225,9 @@ namespace jalleza
 		
 		public bool wlwcv(T0 item)
 		{
-			// Every slot of the backing array is searched, not only the live elements up to the
-			// count.
-			return Array.IndexOf(_items, item) > -1;
+			// Only the live elements up to the count are searched, not every slot of the backing
+			// array.
+			return Array.IndexOf(_items, item, 0, _count) > -1;
 		}
 		
 		public void gymhq(T0[] array)
