@@ -98,8 +98,8 @@ namespace jalleza
             using (await actorLock.dsvws().ConfigureAwait(false))
             {
                 await p0.rfcuf(this).ConfigureAwait(false);
-                return await p1.woggu.ConfigureAwait(false);
             }
+            return await p1.woggu.ConfigureAwait(false);
         }
 
         protected override async Task<int> fdgog(holxl<byte> p0, hhsir p1, System.Threading.CancellationToken p2, TimeSpan p3)
@@ -239,7 +239,7 @@ namespace jalleza
             using (await actorLock.dsvws().ConfigureAwait(false))
                 await aedrb(response, p1).ConfigureAwait(false);
             // A failed send gives -1 instead of the message code.
-            if (p0.vyrhx)
+            if (response.vyrhx)
                 return p0.sxdnw.luilq.Value;
             return -1;
         }
