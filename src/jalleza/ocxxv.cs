@@ -415,6 +415,7 @@ namespace jalleza
             {
                 wxgmm = true;
                 carsb = string.Empty;
+                originalPath = string.Empty;
                 absolutePath = string.Empty;
             }
             else
