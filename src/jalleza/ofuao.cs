@@ -97,7 +97,7 @@ namespace jalleza
         return;
       // Swaps in the sentinel; if a continuation was already registered, it is invoked exactly
       // once here.
-      Action previous = Interlocked.CompareExchange<Action>(ref this.continuation, ofuao<T0>.completedSentinel, gydql.itcld);
+      Action previous = Interlocked.Exchange<Action>(ref this.continuation, ofuao<T0>.completedSentinel);
       if (previous != gydql.itcld)
         previous();
     }
