@@ -198,7 +198,7 @@ namespace jalleza
 			get
 			{
 				this.udexp();
-				if (!this.iiygc)
+				if (this.iiygc)
 				{
 					throw new InvalidOperationException(pyipi.NoTruncatedVersionMessage);
 				}
@@ -262,7 +262,7 @@ namespace jalleza
 				}
 				fgfsd<xznkx> lastExtension = this.extensions.srijn;
 				// Only true when the pre-shared-key extension is the last one in the list.
-				return lastExtension.iwipu().qramj == noxfr.ivpim;
+				return lastExtension.hzeyb && lastExtension.iwipu().qramj == noxfr.ivpim;
 			}
 		}
 
@@ -391,7 +391,7 @@ namespace jalleza
 			}
 			// Rebuilt with a fresh header so the new length is recomputed; the old header would
 			// carry the stale length.
-			return new pyipi(this.qtcjs, this.wtenz, this.sbdrl, this.xhxzp, this.drbvq, this.fkmec, newExtensions);
+			return new pyipi(this.wtenz, this.sbdrl, this.xhxzp, this.drbvq, this.fkmec, newExtensions, this.truncatedPresharedKeyExtension);
 		}
 
 		protected override skwur<vzbal> otkac(eikrv connectionState)
