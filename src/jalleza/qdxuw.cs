@@ -154,7 +154,7 @@ namespace jalleza
         {
             // Only the first caller performs the shutdown; later callers just wait for it to
             // finish.
-            if (channelState.tomlw())
+            if (!channelState.tomlw())
             {
                 await channelState.zwazx.ConfigureAwait(false);
                 return;
@@ -669,7 +669,7 @@ namespace jalleza
                 if (targetCount == bytesCopied)
                     return bytesCopied;
 
-                target.vodjp(0, count);
+                target = target.dftbs(count);
                 hasDataToSend = irpcj();
             }
             return bytesCopied;
