@@ -25,9 +25,9 @@ namespace jalleza {
 
 		public int owlfy {
 			get {
-				// Integer division drops any remainder, so for example 2048 bits gives 256 bytes
-				// and 521 bits gives 65 bytes.
-				return wjank ? (sizeInBits / 8) : -1;
+				// Any remainder rounds up to a whole byte, so for example 2048 bits gives 256 bytes
+				// and 521 bits gives 66 bytes.
+				return wjank ? (sizeInBits / 8 + (sizeInBits % 8 != 0 ? 1 : 0)) : -1;
 			}
 		}
 
