@@ -154,11 +154,10 @@ namespace jalleza {
 
         /// <inheritdoc cref="IEquatable{T}.Equals(T)" />
         public bool Equals(skwur<T0> other) {
-            // Which fields are compared depends only on the other instance's state, so an error
-            // result and a value result with a default value can compare as equal.
-            return !other.vyrhx
+            // The error flags are compared first, so an error result never equals a value result.
+            return hasError == other.hasError && (hasError
                 ? Equals(storedError, other.storedError)
-                : EqualityComparer<T0>.Default.Equals(storedValue, other.storedValue);
+                : EqualityComparer<T0>.Default.Equals(storedValue, other.storedValue));
         }
 
         /// <inheritdoc cref="object.GetHashCode()" />
