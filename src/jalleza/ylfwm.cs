@@ -377,8 +377,11 @@ namespace jalleza {
             var completed = rgntq.chvov<vzbal, fwyox.dntsz, eejhj<fwyox.dntsz, skwur<vzbal>>>(sent.vttra, context.wfubi, result.uhzfz);
             // The completion state uhzfz is stored only when both the outer step and its inner
             // result succeeded.
-            if(completed.pjqil || completed.sxdnw.vttra.pjqil) {
+            if(completed.pjqil) {
                 return completed.hplii;
+            }
+            if(completed.sxdnw.vttra.pjqil) {
+                return completed.sxdnw.vttra.hplii;
             }
 
             result.uhzfz = completed.sxdnw.cagsu;
