@@ -46,6 +46,7 @@ namespace jalleza
 		internal zjgog(eadal status)
 		{
 			responseStatus = status;
+			statusElement = new jiayw((int)status);
 		}
 
 		public zjgog(eadal status, Rebex.Security.Certificates.Certificate responder, DateTime producedAt, iroew responses, params ufseb[] extensions)
