@@ -466,26 +466,26 @@ namespace jalleza
             [System.Security.SecuritySafeCritical]
             public void CopyTo(holxl<byte> output)
             {
-                // Writes each 64-bit word in reversed byte order on little-endian hosts; other
+                // Writes each 64-bit word in little-endian byte order on little-endian hosts; other
                 // hosts copy the struct memory as it is.
                 if (BitConverter.IsLittleEndian)
                 {
-                    output[0] = B7;
-                    output[1] = B6;
-                    output[2] = B5;
-                    output[3] = B4;
-                    output[4] = B3;
-                    output[5] = B2;
-                    output[6] = B1;
-                    output[7] = B0;
-                    output[8] = B15;
-                    output[9] = B14;
-                    output[10] = B13;
-                    output[11] = B12;
-                    output[12] = B11;
-                    output[13] = B10;
-                    output[14] = B9;
-                    output[15] = B8;
+                    output[0] = B0;
+                    output[1] = B1;
+                    output[2] = B2;
+                    output[3] = B3;
+                    output[4] = B4;
+                    output[5] = B5;
+                    output[6] = B6;
+                    output[7] = B7;
+                    output[8] = B8;
+                    output[9] = B9;
+                    output[10] = B10;
+                    output[11] = B11;
+                    output[12] = B12;
+                    output[13] = B13;
+                    output[14] = B14;
+                    output[15] = B15;
                 }
                 else
                 {
