@@ -73,13 +73,24 @@ namespace Security.Tests
             Assert.Contains("license", Assert.Throws<InvalidOperationException>(() => server.Start()).Message);
         }
 
+        /// <summary>A shell module of its own shell process type, as a derived module makes it.</summary>
+        private sealed class NamedShellModule : ShellModule
+        {
+            public NamedShellModule()
+                : base("custom")
+            {
+            }
+        }
+
         [Fact]
         public void HostMadeByBindGetsTheServersSshParameters()
         {
             using (var server = new TestServer().WithUser())
             {
                 server.Settings.SshParameters.KeyExchangeAlgorithms = SshKeyExchangeAlgorithm.DiffieHellmanGroupExchangeSHA256;
-                server.Bind(FreeEndPoint(), FileServerProtocol.Sftp);
+                var endPoint = FreeEndPoint();
+                server.Bind(endPoint, FileServerProtocol.Sftp);
+                server.Bind(endPoint, new NamedShellModule());
 
                 int port = AcceptInto(server.LockHosts().Single());
                 using (var client = new SshClient("127.0.0.1", port, "tester", "secret"))
@@ -87,6 +98,11 @@ namespace Security.Tests
                     client.ConnectionInfo.Timeout = TimeSpan.FromSeconds(10);
                     client.Connect();
                     Assert.Equal("diffie-hellman-group-exchange-sha256", client.ConnectionInfo.CurrentKeyExchangeAlgorithm);
+
+                    // A shell module that names its own process type still answers shell requests.
+                    SshCommand pwd = client.CreateCommand("pwd");
+                    pwd.CommandTimeout = TimeSpan.FromSeconds(10);
+                    Assert.Equal("/\n", pwd.Execute());
                 }
             }
         }
@@ -107,6 +123,10 @@ namespace Security.Tests
                     client.Connect();
                     Assert.Same(user, server.Sessions.Single().User);
                 }
+
+                // A plain user added through the server's collection is listed as a FileServerUser.
+                ((Server)server).Users.Add("plain", "secret");
+                Assert.Contains(server.Users.ToArray(), u => u.Name == "plain");
 
                 ((Server)server).Users.Remove(user);
                 using (var client = new SshClient("127.0.0.1", AcceptInto(host), "tester", "secret"))

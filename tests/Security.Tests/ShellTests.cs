@@ -85,6 +85,9 @@ namespace Security.Tests
 				Assert.Equal("d\n", ls.Result);
 				Assert.Equal(0, ls.ExitStatus);
 
+				// An empty quoted argument at the end of the line counts, as it does before a space.
+				Assert.Equal("a  b\na \n", Run(client, "echo a '' b; echo a ''").Result);
+
 				SshCommand unknown = Run(client, "frobnicate x");
 				Assert.Equal("-sh: Command 'frobnicate' not supported.\n", unknown.Result);
 				Assert.Equal(127, unknown.ExitStatus);
