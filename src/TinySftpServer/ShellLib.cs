@@ -8,12 +8,12 @@ using System.Collections.Generic;
 using System.IO;
 
 namespace TinySftpServer {
-	class VirtualShell : mbfkz {
+	class VirtualShell : ProcessBase {
 		readonly cldfi shellContext;
 		readonly string commandLine;
 		readonly dhctl session;
 		readonly hnwmj fileSystem;
-		readonly qcmpp paths;
+		readonly PathHelper paths;
 
 		readonly string hostName;
 		readonly string shellName;
@@ -182,8 +182,8 @@ namespace TinySftpServer {
 				// execute command
 				int ret = 0;
 				mguqm scope = null;
-				gahxl arguments = new gahxl(sb, shellContext.yjwfr, true);
-				gahxl rawArguments = new gahxl(sb, shellContext.yjwfr, false);
+				CommandLine arguments = new CommandLine(sb, shellContext.yjwfr, true);
+				CommandLine rawArguments = new CommandLine(sb, shellContext.yjwfr, false);
 				if ((session.nnqfc(shellContext, this, cmd, rawArguments, out ret, out scope) == false)) {
 					string originalCommand = cmd;
 					if ((shellContext.IsCommandEnabled(cmd) == false)) {
@@ -264,7 +264,7 @@ namespace TinySftpServer {
 			return true;
 		}
 
-		void PrintVariables(gahxl arguments) {
+		void PrintVariables(CommandLine arguments) {
 			if ((arguments.jahtp.Count == 0)) {
 				foreach (string key in shellContext.yjwfr.Keys) {
 					WriteLine("{0}={1}", key, shellContext.yjwfr[key]);
@@ -273,7 +273,7 @@ namespace TinySftpServer {
 			}
 		}
 
-		void Echo(gahxl arguments) {
+		void Echo(CommandLine arguments) {
 			for (int i = 0; i < arguments.jahtp.Count; i++) {
 				string src = arguments.jahtp[i];
 				if ((i > 0)) {
@@ -284,7 +284,7 @@ namespace TinySftpServer {
 			WriteLine(string.Empty);
 		}
 
-		int ChangeDirectory(gahxl arguments) {
+		int ChangeDirectory(CommandLine arguments) {
 			try {
 				string path = (arguments.jahtp.Count == 0) ? session.gmgms() : paths.lfxtf(shellContext.bkkra, arguments.jahtp[0]);
 

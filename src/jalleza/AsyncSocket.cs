@@ -8,7 +8,7 @@ namespace jalleza
 	/// Allows only one pending receive at a time. Every receive outcome, including failures, is
 	/// delivered through the callback as a SocketException and a byte count.
 	/// </summary>
-	internal class dbcdf
+	internal class AsyncSocket
 	{
 		private readonly Socket socket;
 		private bool receivePending;
@@ -28,7 +28,7 @@ namespace jalleza
 			}
 		}
 
-		public dbcdf(Socket socket)
+		public AsyncSocket(Socket socket)
 		{
 			this.socket = socket;
 		}

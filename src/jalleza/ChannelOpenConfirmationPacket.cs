@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_CHANNEL_OPEN_CONFIRMATION
-	internal class qeiyl : ehtbi
+	internal class ChannelOpenConfirmationPacket : SshPacket
 	{
 		/// <summary>
 		/// The recipient channel is the peer's number from its open request, and the sender channel
@@ -28,7 +28,7 @@ namespace jalleza
 			writer.xdiih(this.maximumPacketSize);
 		}
 
-		public qeiyl(fqejj reader)
+		public ChannelOpenConfirmationPacket(fqejj reader)
 			: base(fpsfw.ipggr)
 		{
 			try
@@ -44,7 +44,7 @@ namespace jalleza
 			}
 		}
 
-		public qeiyl(int recipientChannel, int senderChannel, uint initialWindowSize)
+		public ChannelOpenConfirmationPacket(int recipientChannel, int senderChannel, uint initialWindowSize)
 			: base(fpsfw.ipggr)
 		{
 			this.recipientChannel = recipientChannel;

@@ -5,7 +5,7 @@ using Rebex.Net.Protocols.Ssh.Packets;
 namespace jalleza
 {
 	// SSH_MSG_CHANNEL_OPEN_FAILURE
-	internal class avwmz : ehtbi
+	internal class ChannelOpenFailurePacket : SshPacket
 	{
 		private int recipientChannel;		// RecipientChannel
 		private SSH_OPEN_RESULT reasonCode;	// ReasonCode
@@ -24,7 +24,7 @@ namespace jalleza
 			writer.gufjw("");
 		}
 
-		public avwmz(fqejj reader)
+		public ChannelOpenFailurePacket(fqejj reader)
 			: base(fpsfw.shpyh)
 		{
 			try
@@ -43,7 +43,7 @@ namespace jalleza
 			}
 		}
 
-		public avwmz(int recipientChannel, SSH_OPEN_RESULT reasonCode, string description)
+		public ChannelOpenFailurePacket(int recipientChannel, SSH_OPEN_RESULT reasonCode, string description)
 			: base(fpsfw.shpyh)
 		{
 			this.recipientChannel = recipientChannel;

@@ -5,7 +5,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_CHANNEL_OPEN
-	internal class jrqki : ehtbi
+	internal class ChannelOpenPacket : SshPacket
 	{
 		private string channelType;
 		private int senderChannel;
@@ -41,7 +41,7 @@ namespace jalleza
 			}
 		}
 
-		public jrqki(fqejj reader)
+		public ChannelOpenPacket(fqejj reader)
 			: base(fpsfw.akxee)
 		{
 			try
@@ -66,7 +66,7 @@ namespace jalleza
 			}
 		}
 
-		public jrqki(string channelType, int senderChannel, uint initialWindowSize)
+		public ChannelOpenPacket(string channelType, int senderChannel, uint initialWindowSize)
 			: base(fpsfw.akxee)
 		{
 			this.channelType = channelType;
@@ -76,7 +76,7 @@ namespace jalleza
 			this.maximumPacketSize = 65536;
 		}
 
-		public jrqki(string channelType, int senderChannel, uint initialWindowSize, string address, int port, IPEndPoint originator)
+		public ChannelOpenPacket(string channelType, int senderChannel, uint initialWindowSize, string address, int port, IPEndPoint originator)
 			: this(channelType, senderChannel, initialWindowSize)
 		{
 			this.address = address;

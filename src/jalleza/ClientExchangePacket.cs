@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// common base for SSH_MSG_KEXDH_INIT & SSH_MSG_KEX_DH_GEX_INIT
-	internal abstract class lzhcf : ehtbi
+	internal abstract class ClientExchangePacket : SshPacket
 	{
 		/// <summary>
 		/// The exchange value is written and read as an mpint, not as a plain byte string.
@@ -32,7 +32,7 @@ namespace jalleza
 			}
 		}
 
-		public lzhcf(fqejj reader, fpsfw packetType)
+		public ClientExchangePacket(fqejj reader, fpsfw packetType)
 			: base(packetType)
 		{
 			// A virtual call from the constructor lets KexGssInitPacket read its token before the
@@ -40,7 +40,7 @@ namespace jalleza
 			ReadBody(reader);
 		}
 
-		public lzhcf(byte[] E, fpsfw packetType)
+		public ClientExchangePacket(byte[] E, fpsfw packetType)
 			: base(packetType)
 		{
 			this.exchangeValue = E;

@@ -7,10 +7,10 @@ namespace jalleza
 	/// <summary>
 	/// SCP command handler. Implements SSH <c>scp</c> subcommands <c>-f</c> (send) and <c>-t</c> (receive).
 	/// </summary>
-	internal class CommandHandler : mbfkz
+	internal class CommandHandler : ProcessBase
 	{
 		private readonly hnwmj fileSystem;
-		private readonly qcmpp scpPath;
+		private readonly PathHelper scpPath;
 		private readonly char[] invalidNameChars;
 		private readonly char[] wildcardChars;
 		private string originalTarget;
@@ -20,7 +20,7 @@ namespace jalleza
 		private bool targetCreated;
 		private readonly byte[] buffer;
 		private int currentLevel;
-		private readonly gahxl options;
+		private readonly CommandLine options;
 		private bool preserveTimes;
 		private bool targetIsDirectory;
 		private bool recursive;
@@ -54,7 +54,7 @@ namespace jalleza
 			return true;
 		}
 
-		public CommandHandler(cldfi shell, gahxl arguments)
+		public CommandHandler(cldfi shell, CommandLine arguments)
 			: base(shell)
 		{
 			fileSystem = shell.jfesr;

@@ -4,7 +4,7 @@ namespace jalleza
     using System.Collections.Generic;
     using System.Text;
 
-    internal class gahxl
+    internal class CommandLine
     {
         private enum TokenKind
         {
@@ -72,7 +72,7 @@ namespace jalleza
 
         ////////////////////////////////////////////////////////////////////////
 
-        public gahxl(string input, Dictionary<string, string> environment, bool unixLike)
+        public CommandLine(string input, Dictionary<string, string> environment, bool unixLike)
             : this(
                 input != null ? new StringBuilder(input) : null,
                 environment,
@@ -80,7 +80,7 @@ namespace jalleza
         {
         }
 
-        public gahxl(StringBuilder input, Dictionary<string, string> environment, bool unixLike)
+        public CommandLine(StringBuilder input, Dictionary<string, string> environment, bool unixLike)
         {
             // throw if argument is null
             if (input == null)

@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_DEBUG
-	internal class extvh : ehtbi
+	internal class DebugPacket : SshPacket
 	{
 		private readonly bool alwaysDisplay;  // AlwaysDisplay
 		private readonly string message;  // Message
@@ -17,7 +17,7 @@ namespace jalleza
 			writer.gufjw(this.tag);
 		}
 
-		public extvh(fqejj reader)
+		public DebugPacket(fqejj reader)
 			: base(fpsfw.feyla)
 		{
 			try
@@ -33,7 +33,7 @@ namespace jalleza
 			}
 		}
 
-		public extvh(bool alwaysDisplay, string message)
+		public DebugPacket(bool alwaysDisplay, string message)
 			: base(fpsfw.feyla)
 		{
 			this.alwaysDisplay = alwaysDisplay;

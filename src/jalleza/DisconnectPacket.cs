@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_DISCONNECT
-	internal class uvjyi : ehtbi
+	internal class DisconnectPacket : SshPacket
 	{
 		private readonly int reasonCode;  // ReasonCode
 		private readonly string description;  // Description
@@ -17,7 +17,7 @@ namespace jalleza
 			writer.gufjw(this.tag);
 		}
 
-		public uvjyi(fqejj reader)
+		public DisconnectPacket(fqejj reader)
 			: base(fpsfw.shhrj)
 		{
 			try
@@ -44,7 +44,7 @@ namespace jalleza
 			}
 		}
 
-		public uvjyi(jwrva reasonCode, string description)
+		public DisconnectPacket(jwrva reasonCode, string description)
 			: base(fpsfw.shhrj)
 		{
 			this.reasonCode = (int)reasonCode;

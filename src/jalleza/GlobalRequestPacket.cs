@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_GLOBAL_REQUEST
-	internal class onwck : ehtbi
+	internal class GlobalRequestPacket : SshPacket
 	{
 		private string requestType;  // RequestType
 		private bool wantReply;  // WantReply
@@ -33,7 +33,7 @@ namespace jalleza
 			return new fqejj(requestData);
 		}
 
-		public onwck(fqejj reader)
+		public GlobalRequestPacket(fqejj reader)
 			: base(fpsfw.fysxr)
 		{
 			try

@@ -5,7 +5,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_IGNORE
-	internal class ldrio : ehtbi
+	internal class IgnorePacket : SshPacket
 	{
 		private readonly byte[] data;  // SSH packet's body
 
@@ -18,7 +18,7 @@ namespace jalleza
 				p0.ywunq(0);
 		}
 
-		public ldrio(fqejj reader)
+		public IgnorePacket(fqejj reader)
 			: base(fpsfw.pbxxv)
 		{
 			try
@@ -31,13 +31,13 @@ namespace jalleza
 			}
 		}
 
-		public ldrio(byte[] data)
+		public IgnorePacket(byte[] data)
 			: base(fpsfw.pbxxv)
 		{
 			this.data = data;
 		}
 
-		public ldrio(string data)
+		public IgnorePacket(string data)
 			: base(fpsfw.pbxxv)
 		{
 			// Text payloads are sent as UTF-8 bytes.

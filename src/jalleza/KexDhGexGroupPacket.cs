@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEX_DH_GEX_GROUP
-	internal class wjedb : ehtbi
+	internal class KexDhGexGroupPacket : SshPacket
 	{
 		private readonly byte[] prime;  // Prime
 		private readonly byte[] generator;  // Generator
@@ -19,14 +19,14 @@ namespace jalleza
 		/// <summary>
 		/// The packet type is given by the caller and is not fixed by this class.
 		/// </summary>
-		public wjedb(byte[] P, byte[] G, fpsfw packetType)
+		public KexDhGexGroupPacket(byte[] P, byte[] G, fpsfw packetType)
 			: base(packetType)
 		{
 			this.prime = P;
 			this.generator = G;
 		}
 
-		public wjedb(fqejj reader, fpsfw packetType)
+		public KexDhGexGroupPacket(fqejj reader, fpsfw packetType)
 			: base(packetType)
 		{
 			try

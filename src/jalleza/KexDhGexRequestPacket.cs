@@ -5,7 +5,7 @@ namespace jalleza
 {
 	// SSH_MSG_KEX_DH_GEX_REQUEST and its old form
 	// - the old form carries only the preferred size
-	internal class pjrnx : ehtbi
+	internal class KexDhGexRequestPacket : SshPacket
 	{
 		/// <summary>
 		/// The old form sends only the preferred size, so the minimum and maximum are filled in
@@ -29,7 +29,7 @@ namespace jalleza
 				writer.ywunq(this.maximum);
 		}
 
-		public pjrnx(int preferred)
+		public KexDhGexRequestPacket(int preferred)
 			: base(fpsfw.uubbr)
 		{
 			this.preferred = preferred;
@@ -40,7 +40,7 @@ namespace jalleza
 			this.maximum = Math.Max(2048, this.preferred);
 		}
 
-		public pjrnx(fqejj reader, fpsfw packetType)
+		public KexDhGexRequestPacket(fqejj reader, fpsfw packetType)
 			: base(packetType)
 		{
 			try

@@ -3,17 +3,17 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXDH_INIT
-	internal class veaky : lzhcf
+	internal class KexDhInitPacket : ClientExchangePacket
 	{
 		/// <summary>
 		/// Uses the same type byte as KexEcdhInitPacket, KexGssInitPacket and the old gex request.
 		/// </summary>
-		public veaky(fqejj reader)
+		public KexDhInitPacket(fqejj reader)
 			: base(reader, fpsfw.uubbr)
 		{
 		}
 
-		public veaky(byte[] E)
+		public KexDhInitPacket(byte[] E)
 			: base(E, fpsfw.uubbr)
 		{
 		}

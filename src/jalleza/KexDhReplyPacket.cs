@@ -3,17 +3,17 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXDH_REPLY
-	internal class gurdo : oqgow
+	internal class KexDhReplyPacket : ServerExchangePacket
 	{
 		/// <summary>
 		/// Uses the same type byte as KexEcdhReplyPacket and KexGssContinuePacket.
 		/// </summary>
-		public gurdo(fqejj reader)
+		public KexDhReplyPacket(fqejj reader)
 			: base(reader, fpsfw.cawjw)
 		{
 		}
 
-		public gurdo(byte[] K_S, byte[] F, byte[] signature)
+		public KexDhReplyPacket(byte[] K_S, byte[] F, byte[] signature)
 			: base(K_S, F, signature, fpsfw.cawjw)
 		{
 		}

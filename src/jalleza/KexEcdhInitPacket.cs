@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEX_ECDH_INIT
-	internal class jvlzw : ehtbi
+	internal class KexEcdhInitPacket : SshPacket
 	{
 		/// <summary>
 		/// Unlike the DH exchange value, Q_C is sent as a byte string, not an mpint.
@@ -20,7 +20,7 @@ namespace jalleza
 		/// Uses the same type byte as the DH init; which class parses a message depends on the key
 		/// exchange method agreed on.
 		/// </summary>
-		public jvlzw(fqejj reader)
+		public KexEcdhInitPacket(fqejj reader)
 			: base(fpsfw.uubbr)
 		{
 			try
@@ -33,7 +33,7 @@ namespace jalleza
 			}
 		}
 
-		public jvlzw(byte[] Q_C)
+		public KexEcdhInitPacket(byte[] Q_C)
 			: base(fpsfw.uubbr)
 		{
 			this.clientPublicKey = Q_C;

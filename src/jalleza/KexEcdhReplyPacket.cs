@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEX_ECDH_REPLY
-	internal class mvhwd : ehtbi
+	internal class KexEcdhReplyPacket : SshPacket
 	{
 		private byte[] hostKey;  // KS - Server's public host key
 		private byte[] serverPublicKey;  // Q_S - Server's public key
@@ -23,7 +23,7 @@ namespace jalleza
 		/// <summary>
 		/// The reader must give fields in the order K_S, Q_S and signature.
 		/// </summary>
-		public mvhwd(fqejj reader)
+		public KexEcdhReplyPacket(fqejj reader)
 			: base(fpsfw.cawjw)
 		{
 			try
@@ -38,7 +38,7 @@ namespace jalleza
 			}
 		}
 
-		public mvhwd(byte[] K_S, byte[] Q_S, byte[] signature)
+		public KexEcdhReplyPacket(byte[] K_S, byte[] Q_S, byte[] signature)
 			: base(fpsfw.cawjw)
 		{
 			this.hostKey = K_S;

@@ -3,7 +3,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_COMPLETE
-	internal class qtdqt : ehtbi
+	internal class KexGssCompletePacket : SshPacket
 	{
 		private byte[] exchangeValue;  // F - server's exchange value
 		private byte[] mic;  // MIC
@@ -27,7 +27,7 @@ namespace jalleza
 			}
 		}
 
-		public qtdqt(byte[] F, byte[] mic, byte[] token)
+		public KexGssCompletePacket(byte[] F, byte[] mic, byte[] token)
 			: base(fpsfw.yapen)
 		{
 			this.exchangeValue = F;

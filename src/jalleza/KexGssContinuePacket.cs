@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_CONTINUE
-	internal class stuuv : ehtbi
+	internal class KexGssContinuePacket : SshPacket
 	{
 		private readonly byte[] token;
 
@@ -16,13 +16,13 @@ namespace jalleza
 			writer.wevyj(this.token);
 		}
 
-		public stuuv(byte[] token)
+		public KexGssContinuePacket(byte[] token)
 			: base(fpsfw.cawjw)
 		{
 			this.token = token;
 		}
 
-		public stuuv(fqejj reader)
+		public KexGssContinuePacket(fqejj reader)
 			: base(fpsfw.cawjw)
 		{
 			try

@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_ERROR
-	internal class ujvop : ehtbi
+	internal class KexGssErrorPacket : SshPacket
 	{
 		private int majorStatus;  // MajorStatus
 		private int minorStatus;  // MinorStatus
@@ -19,7 +19,7 @@ namespace jalleza
 			writer.gufjw("");
 		}
 
-		public ujvop(fqejj reader)
+		public KexGssErrorPacket(fqejj reader)
 			: base(fpsfw.aztez)
 		{
 			try
@@ -36,7 +36,7 @@ namespace jalleza
 			}
 		}
 
-		public ujvop(int major, int minor, string message)
+		public KexGssErrorPacket(int major, int minor, string message)
 			: base(fpsfw.aztez)
 		{
 			this.majorStatus = major;

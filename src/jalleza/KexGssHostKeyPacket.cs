@@ -5,7 +5,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_HOSTKEY
-	internal class KexGssHostKeyPacket : ehtbi
+	internal class KexGssHostKeyPacket : SshPacket
 	{
 		private byte[] hostKey;
 

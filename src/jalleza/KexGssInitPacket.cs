@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_INIT
-	internal class ikmdg : lzhcf
+	internal class KexGssInitPacket : ClientExchangePacket
 	{
 		private byte[] token;  // GSS-API opaque client input token supplied to GSS_Init_sec_context()
 
@@ -36,7 +36,7 @@ namespace jalleza
 			base.ReadBody(reader);
 		}
 
-		public ikmdg(fqejj reader)
+		public KexGssInitPacket(fqejj reader)
 			: base(reader, fpsfw.uubbr)
 		{
 		}

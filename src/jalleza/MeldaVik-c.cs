@@ -23,13 +23,13 @@ namespace jalleza
 
         private readonly Dictionary<Tuple<string, int>, ServerSocket> reverseListeners;
 
-        private readonly Dictionary<int, Tuple<jrqki, Socket, int>> pendingChannels;
+        private readonly Dictionary<int, Tuple<ChannelOpenPacket, Socket, int>> pendingChannels;
 
         public cimkg(umcaf provider)
             : base(provider)
         {
             reverseListeners = new Dictionary<Tuple<string, int>, ServerSocket>();
-            pendingChannels = new Dictionary<int, Tuple<jrqki, Socket, int>>();
+            pendingChannels = new Dictionary<int, Tuple<ChannelOpenPacket, Socket, int>>();
         }
 
         protected internal override void lyzln(aibqy session)
@@ -51,7 +51,7 @@ namespace jalleza
                 listeners = reverseListeners.Values.ToArray();
                 reverseListeners.Clear();
             }
-            Tuple<jrqki, Socket, int>[] pending;
+            Tuple<ChannelOpenPacket, Socket, int>[] pending;
             lock (pendingChannels)
             {
                 pending = pendingChannels.Values.ToArray();
@@ -101,7 +101,7 @@ namespace jalleza
             {
                 case 0:
                     {
-                        onwck request = new onwck(packet);
+                        GlobalRequestPacket request = new GlobalRequestPacket(packet);
                         if (request.plerb == "tcpip-forward")
                         {
                             // A "tcpip-forward" request body is the address string followed by a
@@ -135,16 +135,16 @@ namespace jalleza
                         // and get one failure reply, sent only when the client asked for a reply.
                         if (request.eoekc)
                         {
-                            psfct message = new psfct();
+                            RequestFailurePacket message = new RequestFailurePacket();
                             connection.mamst(message, null);
                         }
                         break;
                     }
                 case 11:
                     {
-                        qeiyl confirmation = new qeiyl(packet);
+                        ChannelOpenConfirmationPacket confirmation = new ChannelOpenConfirmationPacket(packet);
                         int channelId = confirmation.kkoya;
-                        Tuple<jrqki, Socket, int> pending;
+                        Tuple<ChannelOpenPacket, Socket, int> pending;
                         // The entry is removed under the lock so that a confirmation and a failure
                         // for the same id cannot both act on it; the second one finds nothing.
                         lock (pendingChannels)
@@ -165,9 +165,9 @@ namespace jalleza
                     }
                 case 12:
                     {
-                        avwmz failure = new avwmz(packet);
+                        ChannelOpenFailurePacket failure = new ChannelOpenFailurePacket(packet);
                         int channelId = failure.choqs;
-                        Tuple<jrqki, Socket, int> pending;
+                        Tuple<ChannelOpenPacket, Socket, int> pending;
                         lock (pendingChannels)
                         {
                             if (pendingChannels.TryGetValue(channelId, out pending))
@@ -224,7 +224,7 @@ namespace jalleza
                     }
                 case 10:
                     {
-                        jrqki openRequest = new jrqki(packet);
+                        ChannelOpenPacket openRequest = new ChannelOpenPacket(packet);
                         string channelType = openRequest.cheqo;
                         if (channelType == "session")
                         {
@@ -244,7 +244,7 @@ namespace jalleza
                 // number of the offending packet.
                 default:
                     {
-                        connection.mamst(new gcpct(sequenceNumber), null);
+                        connection.mamst(new UnimplementedPacket(sequenceNumber), null);
                         break;
                     }
             }
@@ -316,7 +316,7 @@ namespace jalleza
             }
             if (wantReply)
             {
-                rkypb message = new rkypb(port);
+                RequestSuccessPacket message = new RequestSuccessPacket(port);
                 connection.mamst(message, null);
             }
             return true;
@@ -340,7 +340,7 @@ namespace jalleza
             ((IDisposable)listener).Dispose();
             if (wantReply)
             {
-                rkypb message = new rkypb();
+                RequestSuccessPacket message = new RequestSuccessPacket();
                 connection.mamst(message, null);
             }
             return true;
@@ -365,13 +365,13 @@ namespace jalleza
             {
                 // A remote endpoint that is not an IPEndPoint is reported as IPAddress.None with
                 // port 0.
-                jrqki openRequest = new jrqki("forwarded-tcpip", channelId, connection.boozc ? 1u : 0u, address, port, (socket.RemoteEndPoint is IPEndPoint) ? ((IPEndPoint)socket.RemoteEndPoint) : new IPEndPoint(IPAddress.None, 0));
+                ChannelOpenPacket openRequest = new ChannelOpenPacket("forwarded-tcpip", channelId, connection.boozc ? 1u : 0u, address, port, (socket.RemoteEndPoint is IPEndPoint) ? ((IPEndPoint)socket.RemoteEndPoint) : new IPEndPoint(IPAddress.None, 0));
                 lock (pendingChannels)
                 {
                     // The socket and accept token stay here until the client confirms or refuses
                     // the channel; after that, case 11 or 12 takes ownership. They are stored before
                     // the open goes out, as the client's answer may come back at once.
-                    pendingChannels.Add(channelId, new Tuple<jrqki, Socket, int>(openRequest, socket, acceptToken));
+                    pendingChannels.Add(channelId, new Tuple<ChannelOpenPacket, Socket, int>(openRequest, socket, acceptToken));
                 }
                 connection.mamst(openRequest, null);
                 registered = true;
@@ -385,7 +385,7 @@ namespace jalleza
             }
         }
 
-        private void OnReverseChannelConfirmed(jrqki openRequest, qeiyl confirmation, Socket socket, int acceptToken)
+        private void OnReverseChannelConfirmed(ChannelOpenPacket openRequest, ChannelOpenConfirmationPacket confirmation, Socket socket, int acceptToken)
         {
             // When uixgn yields no tunnel, the confirmed channel is never registered.
             gnsta tunnel = uixgn(socket, acceptToken);
@@ -408,7 +408,7 @@ namespace jalleza
             return new Tuple<string, int>(address, port);
         }
 
-        private void OpenDirectTunnel(jrqki openRequest)
+        private void OpenDirectTunnel(ChannelOpenPacket openRequest)
         {
             // The callback may run after the open request has been handled; a null tunnel means
             // the outbound connection failed, which is reported as a connect failure.
@@ -431,13 +431,13 @@ namespace jalleza
             }
         }
 
-        private rwbrq AcceptChannel(jrqki openRequest)
+        private rwbrq AcceptChannel(ChannelOpenPacket openRequest)
         {
             int channelId = jxpfr();
             bool registered = false;
             try
             {
-                qeiyl confirmation = new qeiyl(openRequest.gynuh, channelId, connection.boozc ? 1u : 0u);
+                ChannelOpenConfirmationPacket confirmation = new ChannelOpenConfirmationPacket(openRequest.gynuh, channelId, connection.boozc ? 1u : 0u);
                 rwbrq channel = new rwbrq(connection, this, openRequest, confirmation, false);
                 // The channel is registered before the confirmation goes out, so data the client
                 // sends right after the confirmation already finds its channel.
@@ -457,9 +457,9 @@ namespace jalleza
             }
         }
 
-        private void RejectChannel(jrqki openRequest, SSH_OPEN_RESULT reason, string description)
+        private void RejectChannel(ChannelOpenPacket openRequest, SSH_OPEN_RESULT reason, string description)
         {
-            avwmz message = new avwmz(openRequest.gynuh, reason, description);
+            ChannelOpenFailurePacket message = new ChannelOpenFailurePacket(openRequest.gynuh, reason, description);
             connection.mamst(message, null);
         }
 
@@ -616,7 +616,7 @@ namespace jalleza
         private byte[] sharedSecret;
         private byte[] exchangeHash;
 
-        private pjrnx groupRequest;
+        private KexDhGexRequestPacket groupRequest;
 
         public override byte[] nosvu
         {
@@ -672,7 +672,7 @@ namespace jalleza
                     default:
                         throw new SshException(true, jwrva.yypzu, "Unexpected packet received.");
                 }
-                groupRequest = new pjrnx(packet, messageType);
+                groupRequest = new KexDhGexRequestPacket(packet, messageType);
                 int[] sizes = algorithms.mcesp();
                 int preferred = groupRequest.hzaxv;
                 int selected = 0;
@@ -696,7 +696,7 @@ namespace jalleza
                 {
                     throw new SshException(true, jwrva.yypzu, "Requested key size is not supported.");
                 }
-                wjedb groupMessage = new wjedb(groupParameters.P, groupParameters.G, replyType);
+                KexDhGexGroupPacket groupMessage = new KexDhGexGroupPacket(groupParameters.P, groupParameters.G, replyType);
                 imkfs.mamst(groupMessage, null);
                 // state only goes from 0 to 1, so the size request is accepted once and every
                 // later packet must be the init.
@@ -704,14 +704,14 @@ namespace jalleza
                 return true;
             }
 
-            lzhcf init;
+            ClientExchangePacket init;
             if (groupExchange)
             {
                 if (messageType != fpsfw.yapen)
                 {
                     throw new SshException(true, jwrva.yypzu, "Unexpected packet received.");
                 }
-                init = new hhnii(packet);
+                init = new KexDhGexInitPacket(packet);
             }
             else
             {
@@ -719,7 +719,7 @@ namespace jalleza
                 {
                     throw new SshException(true, jwrva.yypzu, "Unexpected packet received.");
                 }
-                init = new veaky(packet);
+                init = new KexDhInitPacket(packet);
             }
             byte[] clientValue;
             byte[] serverValue;
@@ -728,14 +728,14 @@ namespace jalleza
             qvilk(hostKey, clientValue, serverValue);
             // The signature covers the exchange hash, so qvilk must run before this line.
             byte[] signature = ougys.eponx(lsjdu);
-            oqgow message;
+            ServerExchangePacket message;
             if (groupExchange)
             {
-                message = new reidr(hostKey, serverValue, signature);
+                message = new KexDhGexReplyPacket(hostKey, serverValue, signature);
             }
             else
             {
-                message = new gurdo(hostKey, serverValue, signature);
+                message = new KexDhReplyPacket(hostKey, serverValue, signature);
             }
             imkfs.mamst(message, null);
             // false tells the caller the exchange is finished after this reply.
@@ -746,7 +746,7 @@ namespace jalleza
         /// Also stores the shared secret as a side effect; groupParameters must already be set,
         /// either by the constructor or by the size request.
         /// </summary>
-        protected void qoysp(lzhcf request, out byte[] clientValue, out byte[] serverValue)
+        protected void qoysp(ClientExchangePacket request, out byte[] clientValue, out byte[] serverValue)
         {
             using (AsymmetricKeyAlgorithm algorithm = new AsymmetricKeyAlgorithm())
             {

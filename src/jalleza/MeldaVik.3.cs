@@ -227,7 +227,7 @@ namespace jalleza {
 	internal struct hvtlm {
 		private readonly String virtualPath;
 		private readonly String rootPath;
-		private readonly qcmpp pathInfo;
+		private readonly PathHelper pathInfo;
 		private String localPath;
 
 		public String vjsxh {
@@ -252,7 +252,7 @@ namespace jalleza {
 			}
 		}
 
-		public hvtlm(String path, String virtualRoot, qcmpp info) {
+		public hvtlm(String path, String virtualRoot, PathHelper info) {
 			virtualPath = path;
 			rootPath = virtualRoot;
 			pathInfo = info;
@@ -264,8 +264,8 @@ namespace jalleza {
 		private readonly String uncPrefix;
 		private readonly String rootPath;
 		private readonly hnwmj baseFilesystem;
-		private readonly qcmpp basePathInfo;
-		private readonly qcmpp virtualPathInfo;
+		private readonly PathHelper basePathInfo;
+		private readonly PathHelper virtualPathInfo;
 
 		public capuf(String basePath, hnwmj baseFilesystem) {
 			this.baseFilesystem = baseFilesystem;
@@ -387,15 +387,15 @@ namespace jalleza {
 			baseFilesystem.jtpfq(sourcePath, targetPath);
 		}
 
-		public override qcmpp gmlde() {
+		public override PathHelper gmlde() {
 			return virtualPathInfo;
 		}
 
-		public qcmpp kpkds() {
+		public PathHelper kpkds() {
 			return basePathInfo;
 		}
 
-		private static qcmpp CreateVirtualPathInfo(qcmpp info) {
+		private static PathHelper CreateVirtualPathInfo(PathHelper info) {
 			char separator = '/';
 			char backslash = '\\';
 			// Backslash becomes the alternate separator only when the base file system already
@@ -437,7 +437,7 @@ namespace jalleza {
 				invalidSet.Add(backslash);
 			}
 
-			return new qcmpp(separator, altSeparator, separator, info.yfxoj, info.ckzpq, invalidSet.ToArray(), allowBackslash);
+			return new PathHelper(separator, altSeparator, separator, info.yfxoj, info.ckzpq, invalidSet.ToArray(), allowBackslash);
 		}
 
 		/// <summary>

@@ -13,12 +13,12 @@ namespace jalleza
     /// Path rules for one file system: its separators, case sensitivity and the characters a path
     /// may not contain.
     /// </summary>
-    internal class qcmpp
+    internal class PathHelper
     {
         private readonly char[] invalidPathChars;
         private readonly char[] trimChars;
 
-        public qcmpp(char directorySeparatorChar, char altDirectorySeparatorChar, char volumeSeparatorChar, bool caseSensitive, bool supportsFileSync, char[] invalidPathChars, bool allowBackslashInFileName)
+        public PathHelper(char directorySeparatorChar, char altDirectorySeparatorChar, char volumeSeparatorChar, bool caseSensitive, bool supportsFileSync, char[] invalidPathChars, bool allowBackslashInFileName)
         {
             yxbdk = directorySeparatorChar;
             zbsie = altDirectorySeparatorChar;

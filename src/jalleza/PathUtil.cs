@@ -3,7 +3,7 @@ using System.Text;
 
 namespace jalleza
 {
-	internal static class xkguo
+	internal static class PathUtil
 	{
 		/// <summary>
 		/// Attempts to convert a Windows path to a server path; a path that is not converted is returned unchanged unless the server reports it as invalid.
@@ -12,7 +12,7 @@ namespace jalleza
 		/// <param name="strPath"></param>
 		/// <param name="bForceConvert"></param>
 		/// <returns></returns>
-		public static string vigxd(string strPath, qcmpp server, bool bForceConvert)
+		public static string vigxd(string strPath, PathHelper server, bool bForceConvert)
 		{
 			if (bForceConvert)
 			{
@@ -40,7 +40,7 @@ namespace jalleza
 				return strPath;
 		}
 
-		private static string ConvertWindowsPath(string path, qcmpp server)
+		private static string ConvertWindowsPath(string path, PathHelper server)
 		{
 			int len = path.Length;
 			if (len < 2)

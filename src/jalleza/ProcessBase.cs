@@ -23,7 +23,7 @@ namespace jalleza
 	/// the process logic.
 	/// </para>
 	/// </remarks>
-	internal abstract class mbfkz : mguqm, ucekx
+	internal abstract class ProcessBase : mguqm, ucekx
 	{
 		#region Fields
 
@@ -183,7 +183,7 @@ namespace jalleza
 
 		#region Process implementation
 
-		protected mbfkz(cldfi shell)
+		protected ProcessBase(cldfi shell)
 		{
 			_shell = shell;
 			_session = shell.uiqqs;
@@ -319,7 +319,7 @@ namespace jalleza
 		{
 			if (_isShutDown)
 			{
-				throw new mbfkz.ProcessClosedException("ProcessBase", "Process was shut down.");
+				throw new ProcessBase.ProcessClosedException("ProcessBase", "Process was shut down.");
 			}
 
 		}

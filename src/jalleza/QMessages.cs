@@ -8,7 +8,7 @@ namespace jalleza
     /// User-authentication request message; one instance carries the fields for exactly one method,
     /// chosen by the constructor or by the method name read from the packet.
     /// </summary>
-    internal class lwqrq : ehtbi
+    internal class lwqrq : SshPacket
     {
         // RFC 4252 - 5.  Authentication Requests
         // string     user name                  (ISO-10646 UTF-8)
@@ -58,7 +58,7 @@ namespace jalleza
         private byte[] mic; // = mic
         #endregion
 
-        /* ehtbi */
+        /* SshPacket */
         protected override void rjvay(fqejj writer)
         {
             writer.gufjw(this.userName);
@@ -250,7 +250,7 @@ namespace jalleza
     /// Authentication failure response: the methods that may continue, plus whether the previous
     /// request partly succeeded.
     /// </summary>
-    internal class khcqf : ehtbi
+    internal class khcqf : SshPacket
     {
         // RFC 4252 - 5.1.  Responses ('user_auth_failure')
         // name-list  authentications that can continue (US-ASCII [RFC3066])
@@ -308,7 +308,7 @@ namespace jalleza
     /// <summary>
     /// Authentication success message; it has no body.
     /// </summary>
-    internal class limvs : ehtbi
+    internal class limvs : SshPacket
     {
         // RFC 4252 - 5.1.  Responses ('user_auth_success')
         // n/a
@@ -326,7 +326,7 @@ namespace jalleza
     /// <summary>
     /// Banner shown to the client; the language tag is written empty and discarded when read.
     /// </summary>
-    internal class anvqn : ehtbi
+    internal class anvqn : SshPacket
     {
         // RFC 4252 - 5.4.  Banner Message
         // string    banner message in ISO-10646 UTF-8 encoding [RFC3629]
@@ -371,7 +371,7 @@ namespace jalleza
     /// <summary>
     /// Public-key acceptance reply: echoes the algorithm and key blob the server would accept.
     /// </summary>
-    internal class zizds : ehtbi
+    internal class zizds : SshPacket
     {
         // RFC 4252 - 7.  Public Key Authentication Method: "publickey"
         // string    public key algorithm name
@@ -414,7 +414,7 @@ namespace jalleza
     /// <summary>
     /// Keyboard-interactive information request with parallel arrays of prompts and echo flags.
     /// </summary>
-    internal class rfrtz : ehtbi
+    internal class rfrtz : SshPacket
     {
         // RFC 4256 4256 - 3.2.  Request
         // string    name (ISO-10646 UTF-8)
@@ -516,7 +516,7 @@ namespace jalleza
     /// <summary>
     /// Keyboard-interactive response: a count followed by that many response strings.
     /// </summary>
-    internal class shwhl : ehtbi
+    internal class shwhl : SshPacket
     {
         // RFC4256 - 3.4.  Response
         // int       num-responses

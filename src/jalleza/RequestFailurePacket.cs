@@ -3,7 +3,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_REQUEST_FAILURE
-	internal class psfct : ehtbi
+	internal class RequestFailurePacket : SshPacket
 	{
 		/// <summary>
 		/// This message has no fields; only its type byte is sent.
@@ -13,7 +13,7 @@ namespace jalleza
 			// empty body
 		}
 
-		public psfct()
+		public RequestFailurePacket()
 			: base(fpsfw.acmax)
 		{
 		}

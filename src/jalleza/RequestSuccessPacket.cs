@@ -3,7 +3,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_REQUEST_SUCCESS
-	internal class rkypb : ehtbi
+	internal class RequestSuccessPacket : SshPacket
 	{
 		private int? port;
 		public int? Port
@@ -16,13 +16,13 @@ namespace jalleza
 			if (port != null) writer.ywunq(port.Value);
 		}
 
-		public rkypb(int port)
+		public RequestSuccessPacket(int port)
 			: base(fpsfw.nzatj)
 		{
 			this.port = port;
 		}
 
-		public rkypb()
+		public RequestSuccessPacket()
 			: base(fpsfw.nzatj)
 		{
 		}

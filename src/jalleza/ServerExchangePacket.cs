@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// common base for SSH_MSG_KEXDH_REPLY & SSH_MSG_KEX_DH_GEX_REPLY
-	internal abstract class oqgow : ehtbi
+	internal abstract class ServerExchangePacket : SshPacket
 	{
 		private byte[] hostKey;  // KS - Server's public host key
 		private byte[] exchangeValue;  // F - server's Diffie-Hellman exchange value
@@ -22,7 +22,7 @@ namespace jalleza
 		/// <summary>
 		/// Shared by the plain and group-exchange DH replies, which differ only in type byte.
 		/// </summary>
-		public oqgow(fqejj reader, fpsfw packetType)
+		public ServerExchangePacket(fqejj reader, fpsfw packetType)
 			: base(packetType)
 		{
 			try
@@ -37,7 +37,7 @@ namespace jalleza
 			}
 		}
 
-		public oqgow(byte[] K_S, byte[] F, byte[] signature, fpsfw packetType)
+		public ServerExchangePacket(byte[] K_S, byte[] F, byte[] signature, fpsfw packetType)
 			: base(packetType)
 		{
 			this.hostKey = K_S;

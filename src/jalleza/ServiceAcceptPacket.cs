@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_SERVICE_ACCEPT
-	internal class vaxww : ehtbi
+	internal class ServiceAcceptPacket : SshPacket
 	{
 		private readonly string serviceName;  // ServiceName
 
@@ -16,7 +16,7 @@ namespace jalleza
 		/// <summary>
 		/// The accepted name is not compared with the name that was requested.
 		/// </summary>
-		public vaxww(fqejj reader)
+		public ServiceAcceptPacket(fqejj reader)
 			: base(fpsfw.advgy)
 		{
 			try
@@ -32,7 +32,7 @@ namespace jalleza
 		/// <summary>
 		/// The name should repeat the one from the request, and it is sent as given.
 		/// </summary>
-		public vaxww(string serviceName)
+		public ServiceAcceptPacket(string serviceName)
 			: base(fpsfw.advgy)
 		{
 			this.serviceName = serviceName;

@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_SERVICE_REQUEST
-	internal class ozjhg : ehtbi
+	internal class ServiceRequestPacket : SshPacket
 	{
 		private readonly string serviceName;  // ServiceName
 
@@ -16,7 +16,7 @@ namespace jalleza
 		/// <summary>
 		/// The service name is read as a string; no check limits which names are accepted.
 		/// </summary>
-		public ozjhg(fqejj reader)
+		public ServiceRequestPacket(fqejj reader)
 			: base(fpsfw.fclif)
 		{
 			try
@@ -32,7 +32,7 @@ namespace jalleza
 		/// <summary>
 		/// The name is sent exactly as given.
 		/// </summary>
-		public ozjhg(string serviceName)
+		public ServiceRequestPacket(string serviceName)
 			: base(fpsfw.fclif)
 		{
 			this.serviceName = serviceName;

@@ -358,7 +358,7 @@ namespace jalleza
         /// <summary>
         /// Writes log messages about finished session and closes front-end part of the session.
         /// </summary>        
-        private void Session_Closed(object sender, yhfut<Exception> e)
+        private void Session_Closed(object sender, ValueEventArgs<Exception> e)
         {
             gzrer session = (gzrer)sender;
             ServerSession wrapperSession = (ServerSession)session.fidwf;

@@ -5,7 +5,7 @@ namespace jalleza
 	/// <summary>
 	/// This base always writes the single type byte before the body.
 	/// </summary>
-	internal abstract class ehtbi : xmafh
+	internal abstract class SshPacket : xmafh
 	{
 		private fpsfw packetType;
 
@@ -33,7 +33,7 @@ namespace jalleza
 			get { return true; }
 		}
 
-		public ehtbi(fpsfw packetType)
+		public SshPacket(fpsfw packetType)
 		{
 			this.packetType = packetType;
 		}

@@ -4,7 +4,7 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_UNIMPLEMENTED
-	internal class gcpct : ehtbi
+	internal class UnimplementedPacket : SshPacket
 	{
 		/// <summary>
 		/// Holds the sequence number of the peer's packet that was rejected, as counted by the
@@ -17,7 +17,7 @@ namespace jalleza
 			writer.ywunq(this.packetSequenceNumber);
 		}
 
-		public gcpct(fqejj reader)
+		public UnimplementedPacket(fqejj reader)
 			: base(fpsfw.ulvvd)
 		{
 			try
@@ -30,7 +30,7 @@ namespace jalleza
 			}
 		}
 
-		public gcpct(int packetSequenceNumber)
+		public UnimplementedPacket(int packetSequenceNumber)
 			: base(fpsfw.ulvvd)
 		{
 			this.packetSequenceNumber = packetSequenceNumber;

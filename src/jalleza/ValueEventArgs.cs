@@ -4,7 +4,7 @@ namespace jalleza
 	/// Event arguments carrying a single value.
 	/// </summary>
 	/// <typeparam name="T">Type of the carried value.</typeparam>
-	internal class yhfut<T> : System.EventArgs
+	internal class ValueEventArgs<T> : System.EventArgs
 	{
 		private readonly T _value;
 
@@ -13,7 +13,7 @@ namespace jalleza
 			get { return _value; }
 		}
 
-		public yhfut(T value)
+		public ValueEventArgs(T value)
 		{
 			// Stored once at construction, so every handler reading lqysc sees the same instance.
 			_value = value;

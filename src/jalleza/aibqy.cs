@@ -17,7 +17,7 @@ namespace jalleza
 		private const int InitializationTimeout = 30;
 		private const int KeyExchangeTimeout = 120;
 		private readonly object syncRoot;
-		private readonly dbcdf connection;
+		private readonly AsyncSocket connection;
 		private readonly Type loggingType;
 		private readonly int loggingId;
 		private readonly uhoth kind;
@@ -31,7 +31,7 @@ namespace jalleza
 		private int pendingPacketLength;
 		private readonly fqejj receiveBuffer;
 		private mquhr receiveCodec;
-		private readonly ldrio ignorePacket;
+		private readonly IgnorePacket ignorePacket;
 		private readonly fqejj sendBuffer;
 		private byte[] sendBytes;
 		private mquhr sendCodec;
@@ -245,7 +245,7 @@ namespace jalleza
 			this.syncRoot = new object();
 			this.startTime = DateTime.Now.ToUniversalTime();
 			this.lastActivityTick = this.lastDataTick = this.lastKeyExchangeTick = Environment.TickCount;
-			this.connection = new dbcdf(socket);
+			this.connection = new AsyncSocket(socket);
 			this.loggingType = loggingType;
 			this.loggingId = loggingId;
 			this.kind = kind;
@@ -257,7 +257,7 @@ namespace jalleza
 			this.sendBuffer = new fqejj();
 			this.sendBytes = new byte[0];
 			this.sendCodec = new wurtu();
-			this.ignorePacket = new ldrio((byte[])null);
+			this.ignorePacket = new IgnorePacket((byte[])null);
 			this.timer = new Timer(this.OnTimer, null, -1, TimerPeriod);
 			this.status = mmoxh.zeawf;
 			this.maxPacketLength = 131072;
@@ -295,7 +295,7 @@ namespace jalleza
 		/// first; packets sent while disconnecting or closed are dropped and logged rather than
 		/// failing.
 		/// </summary>
-		internal void mamst(ehtbi packet, System.Action afterSend = null)
+		internal void mamst(SshPacket packet, System.Action afterSend = null)
 		{
 			Thread currentThread = Thread.CurrentThread;
 			bool ignored = false;
@@ -1021,7 +1021,7 @@ namespace jalleza
 							// closing the session, as the protocol expects.
 							if ((!Enum.IsDefined(typeof(fpsfw), packetType)))
 							{
-								this.mamst(new gcpct(sequenceNumber));
+								this.mamst(new UnimplementedPacket(sequenceNumber));
 								return true;
 							}
 
@@ -1200,7 +1200,7 @@ namespace jalleza
 					this.status = mmoxh.kwauj;
 					this.state = SessionState.Disconnecting;
 					// The disconnect payload is parsed only to validate its format.
-					new uvjyi(packet);
+					new DisconnectPacket(packet);
 
 					try
 					{
@@ -1231,7 +1231,7 @@ namespace jalleza
 						break;
 					}
 
-					new gcpct(packet);
+					new UnimplementedPacket(packet);
 					throw new SshException(false, jwrva.nvufm, "Not implemented by the remote end.");
 				}
 				case fpsfw.feyla:
@@ -1241,7 +1241,7 @@ namespace jalleza
 						break;
 					}
 
-					new extvh(packet);
+					new DebugPacket(packet);
 					return true;
 				}
 				case fpsfw.fclif:
@@ -1268,7 +1268,7 @@ namespace jalleza
 						throw new SshException(true, jwrva.yypzu, "Authentication is already in progress.");
 					}
 
-					ozjhg request = new ozjhg(packet);
+					ServiceRequestPacket request = new ServiceRequestPacket(packet);
 
 					if ((request.cdgwh != "ssh-userauth"))
 					{
@@ -1278,7 +1278,7 @@ namespace jalleza
 					this.nmwdt(LogLevel.Debug, "Performing authentication.");
 					this.authentication = this.sfwck();
 					this.authentication.spytm();
-					vaxww accept = new vaxww(request.cdgwh);
+					ServiceAcceptPacket accept = new ServiceAcceptPacket(request.cdgwh);
 					this.mamst(accept);
 					return true;
 				}
@@ -1349,7 +1349,7 @@ namespace jalleza
 						break;
 					}
 
-					this.mamst(new gcpct(sequenceNumber));
+					this.mamst(new UnimplementedPacket(sequenceNumber));
 					return true;
 				}
 			}
@@ -1572,7 +1572,7 @@ namespace jalleza
 					{
 						this.nmwdt(LogLevel.Debug, "Sending keep-alive packet.");
 						// The keep-alive is an IGNORE packet carrying 4 random bytes.
-						this.mamst(new ldrio(CryptoHelper.GetRandomBytes(4)));
+						this.mamst(new IgnorePacket(CryptoHelper.GetRandomBytes(4)));
 					}
 				}
 			}
@@ -1630,7 +1630,7 @@ namespace jalleza
 					{
 						if ((((current == SessionState.Unsecured)) || ((current == SessionState.Secured)) || ((current == SessionState.Disconnecting))))
 						{
-							uvjyi disconnect = new uvjyi(reason, message);
+							DisconnectPacket disconnect = new DisconnectPacket(reason, message);
 							this.mamst(disconnect);
 						}
 					}
@@ -1736,11 +1736,11 @@ namespace jalleza
 
 			try
 			{
-				System.EventHandler<yhfut<System.Exception>> handler = this.closedHandler;
+				System.EventHandler<ValueEventArgs<System.Exception>> handler = this.closedHandler;
 
 				if ((handler != null))
 				{
-					handler(this, new yhfut<System.Exception>(error));
+					handler(this, new ValueEventArgs<System.Exception>(error));
 				}
 			}
 			catch (System.Exception ex)
@@ -1832,17 +1832,17 @@ namespace jalleza
 
 		}
 
-		public event System.EventHandler<yhfut<System.Exception>> mbdop
+		public event System.EventHandler<ValueEventArgs<System.Exception>> mbdop
 		{
 			add
 			{
-				System.EventHandler<yhfut<System.Exception>> current = this.closedHandler;
-				System.EventHandler<yhfut<System.Exception>> previous;
+				System.EventHandler<ValueEventArgs<System.Exception>> current = this.closedHandler;
+				System.EventHandler<ValueEventArgs<System.Exception>> previous;
 
 				do
 				{
 					previous = current;
-					System.EventHandler<yhfut<System.Exception>> combined = ((System.EventHandler<yhfut<System.Exception>>) System.Delegate.Combine(previous, value));
+					System.EventHandler<ValueEventArgs<System.Exception>> combined = ((System.EventHandler<ValueEventArgs<System.Exception>>) System.Delegate.Combine(previous, value));
 					current = System.Threading.Interlocked.CompareExchange(ref this.closedHandler, combined, previous);
 				}
 				while ((current != previous));
@@ -1850,13 +1850,13 @@ namespace jalleza
 
 			remove
 			{
-				System.EventHandler<yhfut<System.Exception>> current = this.closedHandler;
-				System.EventHandler<yhfut<System.Exception>> previous;
+				System.EventHandler<ValueEventArgs<System.Exception>> current = this.closedHandler;
+				System.EventHandler<ValueEventArgs<System.Exception>> previous;
 
 				do
 				{
 					previous = current;
-					System.EventHandler<yhfut<System.Exception>> remaining = ((System.EventHandler<yhfut<System.Exception>>) System.Delegate.Remove(previous, value));
+					System.EventHandler<ValueEventArgs<System.Exception>> remaining = ((System.EventHandler<ValueEventArgs<System.Exception>>) System.Delegate.Remove(previous, value));
 					current = System.Threading.Interlocked.CompareExchange(ref this.closedHandler, remaining, previous);
 				}
 				while ((current != previous));
@@ -1864,7 +1864,7 @@ namespace jalleza
 
 		}
 
-		internal dbcdf miqio
+		internal AsyncSocket miqio
 		{
 			get
 			{
@@ -1992,7 +1992,7 @@ namespace jalleza
 		private bool initiateKeyExchange;
 		private EventHandler initializedHandler;
 		private EventHandler authenticatedHandler;
-		private EventHandler<yhfut<Exception>> closedHandler;
+		private EventHandler<ValueEventArgs<Exception>> closedHandler;
 		private object tag;
 		private long transferredBytes;
 		private long maxTransferredBytes;

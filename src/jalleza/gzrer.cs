@@ -71,9 +71,9 @@ namespace jalleza
 		void fctpv();
 
 		/// <summary>
-		/// Errors arrive through this event; handlers receive the exception wrapped in yhfut.
+		/// Errors arrive through this event; handlers receive the exception wrapped in ValueEventArgs.
 		/// </summary>
-		event EventHandler<yhfut<Exception>> mbdop;
+		event EventHandler<ValueEventArgs<Exception>> mbdop;
 		mmoxh dsuvo
 		{
 			 

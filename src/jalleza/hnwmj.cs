@@ -25,6 +25,6 @@ namespace jalleza
 
 		void jtpfq(string p0, string p1);
 
-		qcmpp gmlde();
+		PathHelper gmlde();
 	}
 }

@@ -9,7 +9,7 @@ namespace jalleza
     /// Represents an SshMessageExtInfo structure.
     /// </summary>
     /// <remarks><note type="implementnotes">Implements <see href="https://tools.ietf.org/html/rfc8308">RFC 8308 Extension Negotiation in SSH</see>.</note></remarks>
-    internal class hpodb : ehtbi
+    internal class hpodb : SshPacket
     {
         /// <summary>
         /// Name of the extension that lists the signature algorithms accepted by the server.

@@ -23,6 +23,6 @@ namespace jalleza
 
 		public abstract void jtpfq(string sourcePath, string targetPath);
 
-		public abstract qcmpp gmlde();
+		public abstract PathHelper gmlde();
 	}
 }

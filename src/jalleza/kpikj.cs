@@ -8,7 +8,7 @@ namespace jalleza
     /// Represents the SSH_MSG_KEXINIT packet.
     /// </summary>
     /// <remarks><note type="implementnotes">Implements <see href="https://tools.ietf.org/html/rfc4253#section-7.1">RFC 4253 SSH Transport Layer Protocol, Key Exchange Initiation</see>.</note></remarks>
-    internal class kpikj : ehtbi
+    internal class kpikj : SshPacket
     {
         private readonly byte[] cookie;
         private readonly string[] kexAlgorithms;

@@ -67,7 +67,7 @@ namespace jalleza
 		readonly uint _attrWriteBits;
 		readonly uint _attrDirBits;
 		readonly hnwmj _fileSystem;
-		readonly qcmpp _pathMapper;
+		readonly PathHelper _pathMapper;
 		readonly dhctl _context;
 		mcoqb _serviceInstance;
 		bool _isWinSCP;
@@ -368,7 +368,7 @@ namespace jalleza
 		NameItem ToNameEntry(acaej item, DateTime now)
 		{
 			// long name is only sent in versions 1 to 3
-			string dummyShortName = (_protocolVersion < 4 ? xkguo.bpkjr(item, now, _isWinSCP, _context, 1) : null);
+			string dummyShortName = (_protocolVersion < 4 ? PathUtil.bpkjr(item, now, _isWinSCP, _context, 1) : null);
 
 			ChangedAttributes attrs = ToSftpAttributes(item);
 
@@ -1252,7 +1252,7 @@ namespace jalleza
 
 			_context.edlpt(Rebex.LogLevel.Verbose, "Resolving path: {0}", requestedPath);
 
-			requestedPath = xkguo.vigxd(requestedPath, _pathMapper, _symlinkSupport);
+			requestedPath = PathUtil.vigxd(requestedPath, _pathMapper, _symlinkSupport);
 
 			return requestedPath;
 		}

@@ -61,7 +61,7 @@ namespace jalleza
                     // This variant hashes an empty host key blob in place of a server host key;
                     // its non-null value also marks that the init packet was handled.
                     hostKeyBlob = new byte[0];
-                    ikmdg init = new ikmdg(packet);
+                    KexGssInitPacket init = new KexGssInitPacket(packet);
                     qoysp(init, out clientExchangeValue, out serverExchangeValue);
                     token = sspi.GetNextMessage(init.xdaxn, out complete);
                 }
@@ -73,7 +73,7 @@ namespace jalleza
                     {
                         throw new SshException(true, jwrva.yypzu, "Unexpected packet received.");
                     }
-                    stuuv continuation = new stuuv(packet);
+                    KexGssContinuePacket continuation = new KexGssContinuePacket(packet);
                     token = sspi.GetNextMessage(continuation.psuix, out complete);
                 }
                 else if (messageType == fpsfw.jbqrh)
@@ -86,18 +86,18 @@ namespace jalleza
                     throw new SshException(true, jwrva.yypzu, "Unexpected packet received.");
                 }
 
-                ehtbi message;
+                SshPacket message;
                 // Only when SSPI reports completion is the exchange hash computed and signed with
                 // the SSPI context; until then the next token goes back as a continuation.
                 if (complete)
                 {
                     qvilk(hostKeyBlob, clientExchangeValue, serverExchangeValue);
                     byte[] messageParameter = sspi.MakeSignature(lsjdu);
-                    message = new qtdqt(serverExchangeValue, messageParameter, token);
+                    message = new KexGssCompletePacket(serverExchangeValue, messageParameter, token);
                 }
                 else
                 {
-                    message = new stuuv(token);
+                    message = new KexGssContinuePacket(token);
                 }
                 imkfs.mamst(message, null);
                 // Returns true while SSPI still needs more tokens, false once the final reply was
@@ -109,7 +109,7 @@ namespace jalleza
                 string text = "Error during SSPI key exchange. ";
                 imkfs.sggmq(LogLevel.Error, "{0} Exception: {1}", text, ex);
                 // The peer is sent an error message before the fatal exception ends the session.
-                imkfs.mamst(new ujvop(0, 0, text), null);
+                imkfs.mamst(new KexGssErrorPacket(0, 0, text), null);
                 throw new SshException(true, jwrva.nvufm, text);
             }
             return result;

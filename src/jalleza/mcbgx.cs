@@ -367,7 +367,7 @@ namespace jalleza
             }
         }
 
-        qcmpp hnwmj.gmlde()
+        PathHelper hnwmj.gmlde()
         {
             return this.fileSystem.gmlde();
         }

@@ -32,7 +32,7 @@ namespace jalleza
         /// asynchronously or work is moved to the thread pool.
         /// </summary>
         private int nestedReceiveCount; // number of nested receive operations
-        public event EventHandler<yhfut<Exception>> pkzvj;
+        public event EventHandler<ValueEventArgs<Exception>> pkzvj;
 
         public ngtlm(string subsystemName, Socket socket, int id, ILogWriter log)
         {
@@ -175,7 +175,7 @@ namespace jalleza
 
             var handler = this.pkzvj;
             if (handler != null)
-                handler(this, new yhfut<Exception>(error));
+                handler(this, new ValueEventArgs<Exception>(error));
 
             this.WriteLog(LogLevel.Debug, "Shutting down tunnel.");
         }

@@ -6,7 +6,7 @@ namespace jalleza
     /// Represents the SSH_MSG_NEWKEYS packet.
     /// </summary>
     /// <remarks><note type="implementnotes">Implements <see href="https://tools.ietf.org/html/rfc4253#section-7.3">RFC 4253 SSH Transport Layer Protocol, Key Exchange Initiation</see>.</note></remarks>
-    internal class scqzy : ehtbi
+    internal class scqzy : SshPacket
     {
         /// <summary>
         /// Serializes the packet.

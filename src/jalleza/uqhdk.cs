@@ -42,7 +42,7 @@ namespace jalleza
         /// </summary>
         public override bool nqawx(fpsfw packetType, fqejj packet)
         {
-            jvlzw request = new jvlzw(packet);
+            KexEcdhInitPacket request = new KexEcdhInitPacket(packet);
             byte[] clientPublicKey, serverPublicKey;
             yxijc(request, out clientPublicKey, out serverPublicKey);
             byte[] hostKey = nonuj.pvxnv();
@@ -50,11 +50,11 @@ namespace jalleza
             // lsjdu is only set by cpqnb.
             cpqnb(hostKey, clientPublicKey, serverPublicKey);
             byte[] signature = nonuj.eponx(lsjdu);
-            mvhwd reply = new mvhwd(hostKey, serverPublicKey, signature);
+            KexEcdhReplyPacket reply = new KexEcdhReplyPacket(hostKey, serverPublicKey, signature);
             vwtfe.mamst(reply, null);
             return false;
         }
-        protected void yxijc(jvlzw request, out byte[] clientPublicKey, out byte[] serverPublicKey)
+        protected void yxijc(KexEcdhInitPacket request, out byte[] clientPublicKey, out byte[] serverPublicKey)
         {
             // A fresh ephemeral key pair is generated for every exchange and disposed right after
             // the secret is derived, so it never outlives this call.

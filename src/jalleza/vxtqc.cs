@@ -10,19 +10,19 @@ namespace jalleza
     /// Runs one file command of the remote shell (ls, dir, rm, mv, cp, mkdir, rmdir, passwd)
     /// against the served file system and reports a Unix-style message and exit code.
     /// </summary>
-    internal class vxtqc : mbfkz
+    internal class vxtqc : ProcessBase
     {
         private readonly cldfi shell;
         private readonly string tarstore;
-        private readonly gahxl args;
+        private readonly CommandLine args;
         private readonly dhctl home;
         private readonly string cwd;
         private readonly hnwmj fs;
-        private readonly qcmpp pp;
+        private readonly PathHelper pp;
         private string error;
         private int exit;
 
-        public vxtqc(cldfi shell, string command, gahxl arguments)
+        public vxtqc(cldfi shell, string command, CommandLine arguments)
             : base(shell)
         {
             this.shell = shell;
@@ -528,7 +528,7 @@ namespace jalleza
                     if (folder_item.mkfgb != ItemType.Directory)
                     {
                         buf.Length = 0;
-                        xkguo.kdpnl(buf, folder_item, now, winscp, home, format);
+                        PathUtil.kdpnl(buf, folder_item, now, winscp, home, format);
                         buf.Append('\n');
                         Write(buf.ToString(), new object[0]);
                         continue;
@@ -558,7 +558,7 @@ namespace jalleza
                         }
 
                         buf.Length = 0;
-                        xkguo.kdpnl(buf, child, now, winscp, home, format);
+                        PathUtil.kdpnl(buf, child, now, winscp, home, format);
                         buf.Append('\n');
                         Write(buf.ToString(), new object[0]);
                     }

@@ -3,7 +3,7 @@ using jalleza;
 using Rebex.Net.Servers;
 
 namespace jalleza {
-	internal class wbour: mbfkz {
+	internal class wbour: ProcessBase {
 		// externals
 
 		private readonly cldfi shell;

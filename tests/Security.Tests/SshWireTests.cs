@@ -15,7 +15,7 @@ namespace Security.Tests
 	/// </summary>
 	public class SshWireTests
 	{
-		private static byte[] Write(ehtbi packet)
+		private static byte[] Write(SshPacket packet)
 		{
 			fqejj buffer = new fqejj();
 			buffer.vvmkc();
@@ -46,10 +46,10 @@ namespace Security.Tests
 		[Fact]
 		public void Uint32AndStringsRoundTrip()
 		{
-			byte[] data = Write(new avwmz(7, SSH_OPEN_RESULT.SSH_OPEN_CONNECT_FAILED, "no"));
+			byte[] data = Write(new ChannelOpenFailurePacket(7, SSH_OPEN_RESULT.SSH_OPEN_CONNECT_FAILED, "no"));
 
 			Assert.Equal(Bytes(92, 0, 0, 0, 7, 0, 0, 0, 2, 0, 0, 0, 2, "no", 0, 0, 0, 0), data);
-			avwmz parsed = new avwmz(Received(data));
+			ChannelOpenFailurePacket parsed = new ChannelOpenFailurePacket(Received(data));
 			Assert.Equal(7, parsed.choqs);
 			Assert.Equal(SSH_OPEN_RESULT.SSH_OPEN_CONNECT_FAILED, parsed.ReasonCode);
 			Assert.Equal("no", parsed.Description);
@@ -63,11 +63,11 @@ namespace Security.Tests
 		[InlineData(new byte[] { 0x09, 0xa3, 0x78, 0xf9, 0xb2, 0xe3, 0x32, 0xa7 }, new byte[] { 0, 0, 0, 8, 0x09, 0xa3, 0x78, 0xf9, 0xb2, 0xe3, 0x32, 0xa7 })]
 		public void MpintRoundTrip(byte[] value, byte[] encoded)
 		{
-			byte[] data = Write(new veaky(value));
+			byte[] data = Write(new KexDhInitPacket(value));
 
 			Assert.Equal(30, data[0]);
 			Assert.Equal(encoded, data[1..]);
-			Assert.Equal(value.AsSpan().TrimStart((byte)0).ToArray(), new veaky(Received(data)).xmcei);
+			Assert.Equal(value.AsSpan().TrimStart((byte)0).ToArray(), new KexDhInitPacket(Received(data)).xmcei);
 		}
 
 		[Fact]
@@ -92,7 +92,7 @@ namespace Security.Tests
 		[InlineData(new byte[] { 92, 0, 0, 0, 7, 0, 0, 0, 2, 0, 0, 0, 2, 0x6e, 0x6f })] // language tag missing
 		public void TruncatedMessageIsProtocolError(byte[] payload)
 		{
-			SshException error = Assert.Throws<SshException>(() => new avwmz(Received(payload)));
+			SshException error = Assert.Throws<SshException>(() => new ChannelOpenFailurePacket(Received(payload)));
 
 			Assert.Equal(jwrva.yypzu, error.Reason);
 			Assert.IsType<gpzyz>(error.InnerException);
@@ -101,11 +101,11 @@ namespace Security.Tests
 		[Fact]
 		public void DisconnectNeedsOnlyItsReasonCode()
 		{
-			uvjyi parsed = new uvjyi(Received(1, 0, 0, 0, 11));
+			DisconnectPacket parsed = new DisconnectPacket(Received(1, 0, 0, 0, 11));
 
 			Assert.Equal(11, parsed.ReasonCode);
 			Assert.Equal("Disconnecting", parsed.Description);
-			Assert.Throws<SshException>(() => new uvjyi(Received(1, 0, 0)));
+			Assert.Throws<SshException>(() => new DisconnectPacket(Received(1, 0, 0)));
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace Rebex.Net.Servers
     {
         private readonly FileShare shareMode;
         private readonly Encoding encoding;
-        private readonly qcmpp pathInfo;
+        private readonly PathHelper pathInfo;
 
         public DotNetVirtualFileSystem(FileShare shareMode, Encoding encoding)
         {
@@ -25,7 +25,7 @@ namespace Rebex.Net.Servers
             this.encoding = encoding;
 
             bool windows = Path.DirectorySeparatorChar == '\\';
-            this.pathInfo = new qcmpp(
+            this.pathInfo = new PathHelper(
                 Path.DirectorySeparatorChar,
                 Path.AltDirectorySeparatorChar,
                 Path.VolumeSeparatorChar,
@@ -35,7 +35,7 @@ namespace Rebex.Net.Servers
                 !windows);
         }
 
-        public override qcmpp gmlde()
+        public override PathHelper gmlde()
         {
             return this.pathInfo;
         }

@@ -14,7 +14,7 @@ namespace Rebex.Net.Servers
         private ServerUser user;
         private string command;
         private string[] parsed_args;
-        private gahxl arguments;
+        private CommandLine arguments;
         /// <summary>
         /// Null unless a handler assigns a callback.
         /// </summary>
@@ -191,7 +191,7 @@ namespace Rebex.Net.Servers
             }
         }
 
-        internal ShellCommandEventArgs(ServerUser user, string command, gahxl arguments,
+        internal ShellCommandEventArgs(ServerUser user, string command, CommandLine arguments,
                                        ServerSession session, ucekx console, string subsystemName)
         {
             this.user = user;

@@ -92,8 +92,8 @@ namespace jalleza {
         /// Only "/" resolves, so this is the one path a client can list or stat; every other path
         /// and every mutating call throws the same unsupported exception.
         /// </summary>
-        qcmpp hnwmj.gmlde() {
-            return new qcmpp(
+        PathHelper hnwmj.gmlde() {
+            return new PathHelper(
                 '/',
                 '/',
                 '/',
@@ -197,7 +197,7 @@ namespace jalleza {
         /// <summary>
         /// Only this call bypasses impersonation; it forwards straight to the inner file system.
         /// </summary>
-        qcmpp hnwmj.gmlde() {
+        PathHelper hnwmj.gmlde() {
             return inner.gmlde();
         }
     }

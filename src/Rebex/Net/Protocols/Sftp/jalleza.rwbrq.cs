@@ -57,7 +57,7 @@ namespace jalleza
 		private object _lock = new object();
 		
 		internal rwbrq( aibqy session, zhbkw handler,
-			jrqki open, qeiyl confirmation, bool localOpen)
+			ChannelOpenPacket open, ChannelOpenConfirmationPacket confirmation, bool localOpen)
 		{
 			// Stored as UTC so the creation time does not depend on the server's time zone.
 			this.created = DateTime.Now.ToUniversalTime();
@@ -474,7 +474,7 @@ namespace jalleza
 				default:
 					// Unknown channel message types are answered with an unimplemented message
 					// that carries their sequence number.
-					session.mamst( new gcpct( sequencenumber ), null );
+					session.mamst( new UnimplementedPacket( sequencenumber ), null );
 					break;
 			}
 		}
@@ -515,7 +515,7 @@ namespace jalleza
 		/// Holds one reusable outgoing packet: either a message body, a bare type, or a slice of
 		/// data. Each queue call replaces the previous content.
 		/// </summary>
-		private class queuestatus : ehtbi
+		private class queuestatus : SshPacket
 		{
 			private readonly int remoteid;
 			private utydw msg;
