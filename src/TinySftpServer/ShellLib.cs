@@ -9,7 +9,7 @@ using System.IO;
 
 namespace TinySftpServer {
 	class VirtualShell : ProcessBase {
-		readonly cldfi shellContext;
+		readonly ShellContext shellContext;
 		readonly string commandLine;
 		readonly dhctl session;
 		readonly hnwmj fileSystem;
@@ -21,7 +21,7 @@ namespace TinySftpServer {
 		readonly string welcomeMessage;
 		bool isWinScp;
 
-		public VirtualShell(cldfi shell, string argument)
+		public VirtualShell(ShellContext shell, string argument)
 			: base(shell) {
 			shellContext = shell;
 			commandLine = argument;
@@ -305,7 +305,7 @@ namespace TinySftpServer {
 	}
 
 	class TerminalEmulator {
-		readonly cldfi shellContext;
+		readonly ShellContext shellContext;
 		Stream output;
 		Stream dataStream; // emulator data stream
 		string terminalType = null;
@@ -328,7 +328,7 @@ namespace TinySftpServer {
 			}
 		}
 
-		public TerminalEmulator(cldfi shell) {
+		public TerminalEmulator(ShellContext shell) {
 			shellContext = shell;
 			dataStream = new TerminalStream(this);
 		}

@@ -8,7 +8,7 @@ namespace jalleza
 		/// Dispose hands the buffer back to its pool instead of releasing it, so a disposed buffer
 		/// may be handed out again by Acquire.
 		/// </summary>
-		private class PooledBuffer : fqejj
+		private class PooledBuffer : SshBuffer
 		{
 			#region Fields
 
@@ -40,16 +40,16 @@ namespace jalleza
 
 		private readonly int _initialBufferSize; //initial buffer size
 		private readonly int _maxBufferCount; //maximum number of buffers in stack
-		private readonly System.Collections.Generic.Stack<fqejj> _buffers;
+		private readonly System.Collections.Generic.Stack<SshBuffer> _buffers;
 
 		public BufferPool(int initialBufferSize, int maxBufferCount)
 		{
 			_initialBufferSize = initialBufferSize;
 			_maxBufferCount = maxBufferCount;
-			_buffers = new System.Collections.Generic.Stack<fqejj>();
+			_buffers = new System.Collections.Generic.Stack<SshBuffer>();
 		}
 
-		public fqejj Acquire()
+		public SshBuffer Acquire()
 		{
 			// Acquire and Release can run on different threads, so both lock the stack.
 			lock (_buffers)

@@ -26,7 +26,7 @@ namespace jalleza {
 		/// <summary>
 		/// Dump this packet to a <c>writer</c>, for sending.
 		/// </summary>
-		public void Dump(fqejj p0) {
+		public void Dump(SshBuffer p0) {
 			// The flags go first, because they tell the reader which of the optional fields below
 			// are present.
 			p0.xdiih((uint)this.flags);
@@ -244,7 +244,7 @@ namespace jalleza {
 		/// </summary>
 		/// <param name="reader">Where to load data from.</param>
 		/// <param name="version">SSH protocol version.</param>
-		public ChangedAttributes(fqejj reader, int version) {
+		public ChangedAttributes(SshBuffer reader, int version) {
 			this.protocolVersion = version;
 
 			// The reading order must mirror Dump exactly; every field that follows is optional and

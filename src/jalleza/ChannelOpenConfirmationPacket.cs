@@ -20,7 +20,7 @@ namespace jalleza
 		public uint InitialWindowSize { get { return initialWindowSize; } }
 		public uint MaximumPacketSize { get { return maximumPacketSize; } }
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.ywunq(this.recipientChannel);
 			writer.ywunq(this.senderChannel);
@@ -28,7 +28,7 @@ namespace jalleza
 			writer.xdiih(this.maximumPacketSize);
 		}
 
-		public ChannelOpenConfirmationPacket(fqejj reader)
+		public ChannelOpenConfirmationPacket(SshBuffer reader)
 			: base(fpsfw.ipggr)
 		{
 			try

@@ -15,7 +15,7 @@ namespace jalleza
 		public SSH_OPEN_RESULT ReasonCode { get { return reasonCode; } }
 		public string Description { get { return description; } }
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.ywunq(this.recipientChannel);
 			writer.ywunq((int)this.reasonCode);
@@ -24,7 +24,7 @@ namespace jalleza
 			writer.gufjw("");
 		}
 
-		public ChannelOpenFailurePacket(fqejj reader)
+		public ChannelOpenFailurePacket(SshBuffer reader)
 			: base(fpsfw.shpyh)
 		{
 			try

@@ -22,7 +22,7 @@ namespace jalleza
 		public string bdjyn { get { return address; } }
 		public int tfsxi { get { return port; } }
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.gufjw(this.channelType);
 			writer.ywunq(this.senderChannel);
@@ -41,7 +41,7 @@ namespace jalleza
 			}
 		}
 
-		public ChannelOpenPacket(fqejj reader)
+		public ChannelOpenPacket(SshBuffer reader)
 			: base(fpsfw.akxee)
 		{
 			try

@@ -29,7 +29,7 @@ namespace jalleza
 		/// Writes the type and reply flag, then the argument if set, then the exit status if set;
 		/// the two builders set only one of the two.
 		/// </summary>
-		public override void ofrex(fqejj writer)
+		public override void ofrex(SshBuffer writer)
 		{
 			writer.gufjw(this.requestType);
 			writer.xhxwt(this.wantReply);
@@ -42,7 +42,7 @@ namespace jalleza
 		}
 
 		// parser
-		public ChannelRequestPacket(fqejj reader)
+		public ChannelRequestPacket(SshBuffer reader)
 			: base(fpsfw.aqefc)
 		{
 			// Any read failure, including a body shorter than its request type needs, is rethrown

@@ -11,7 +11,7 @@ namespace jalleza
 		/// </summary>
 		private readonly uint bytesToAdd;  // Bytes-to-Add
 
-		public override void ofrex(fqejj writer)
+		public override void ofrex(SshBuffer writer)
 		{
 			writer.xdiih(this.bytesToAdd);
 		}

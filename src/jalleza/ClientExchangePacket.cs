@@ -11,7 +11,7 @@ namespace jalleza
 		/// </summary>
 		private byte[] exchangeValue;  // E - client's exchange value
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.fcjtc(this.exchangeValue);
 		}
@@ -20,7 +20,7 @@ namespace jalleza
 		/// This is called from the base constructor, so an override runs before the subclass's own
 		/// constructor body.
 		/// </summary>
-		protected virtual void ReadBody(fqejj reader)
+		protected virtual void ReadBody(SshBuffer reader)
 		{
 			try
 			{
@@ -32,7 +32,7 @@ namespace jalleza
 			}
 		}
 
-		public ClientExchangePacket(fqejj reader, fpsfw packetType)
+		public ClientExchangePacket(SshBuffer reader, fpsfw packetType)
 			: base(packetType)
 		{
 			// A virtual call from the constructor lets KexGssInitPacket read its token before the

@@ -54,7 +54,7 @@ namespace jalleza
 			return true;
 		}
 
-		public CommandHandler(cldfi shell, CommandLine arguments)
+		public CommandHandler(ShellContext shell, CommandLine arguments)
 			: base(shell)
 		{
 			fileSystem = shell.jfesr;

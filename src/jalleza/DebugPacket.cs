@@ -10,14 +10,14 @@ namespace jalleza
 		private readonly string message;  // Message
 		private readonly string tag;  // Tag
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.xhxwt(this.alwaysDisplay);
 			writer.gufjw(this.message);
 			writer.gufjw(this.tag);
 		}
 
-		public DebugPacket(fqejj reader)
+		public DebugPacket(SshBuffer reader)
 			: base(fpsfw.feyla)
 		{
 			try

@@ -10,14 +10,14 @@ namespace jalleza
 		private readonly string description;  // Description
 		private readonly string tag;  // Tag
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.ywunq(this.reasonCode);
 			writer.gufjw(this.description);
 			writer.gufjw(this.tag);
 		}
 
-		public DisconnectPacket(fqejj reader)
+		public DisconnectPacket(SshBuffer reader)
 			: base(fpsfw.shhrj)
 		{
 			try

@@ -10,7 +10,7 @@ namespace jalleza
     /// </summary>
     internal static class ExtensionWriter
     {
-        public static void WriteApplicationProtocols(fqejj packetStream, holxl<string> protocols)
+        public static void WriteApplicationProtocols(SshBuffer packetStream, holxl<string> protocols)
         {
             if (packetStream == null)
             {
@@ -22,7 +22,7 @@ namespace jalleza
         }
 
 
-        public static void WriteApplicationProtocol(fqejj packetStream, string protocol)
+        public static void WriteApplicationProtocol(SshBuffer packetStream, string protocol)
         {
             if (packetStream == null)
             {
@@ -33,7 +33,7 @@ namespace jalleza
             extension.cnjie(packetStream);
         }
 
-        public static void WriteUInt16Extension(fqejj packetStream, int value)
+        public static void WriteUInt16Extension(SshBuffer packetStream, int value)
         {
             if (packetStream == null)
             {

@@ -22,7 +22,7 @@ namespace jalleza {
 		/// Send all the content of this packet to <paramref name="writer"/>.
 		/// </summary>
 		/// <param name="writer">Packet writer.</param>
-		public override void Dump(fqejj writer) {
+		public override void Dump(SshBuffer writer) {
 			// The algorithm name comes first so the receiver knows how to split the hash bytes
 			// that follow.
 			writer.gufjw(this.hashingAlgorithmName);

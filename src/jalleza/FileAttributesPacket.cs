@@ -18,7 +18,7 @@ namespace jalleza {
 		/// </summary>
 		/// <param name="reader">Where to load data from.</param>
 		/// <param name="version">SSH protocol version.</param>
-		public FileAttributesPacket(fqejj reader, int version)
+		public FileAttributesPacket(SshBuffer reader, int version)
 			: base(gmgnm.lrvtp) {
 				// Reading depends on the version, because file type, owner and time fields differ
 				// from version 4 on.
@@ -33,7 +33,7 @@ namespace jalleza {
 		/// Send all the content of this packet to <paramref name="p0"/>.
 		/// </summary>
 		/// <param name="p0">Packet writer.</param>
-		public override void Dump(fqejj p0) {
+		public override void Dump(SshBuffer p0) {
 			// The packet body is just the attributes, with no extra header.
 			this.attributes.Dump(p0);
 		}

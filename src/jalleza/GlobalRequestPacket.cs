@@ -17,7 +17,7 @@ namespace jalleza
 		public string plerb { get { return requestType; } }
 		public bool eoekc { get { return wantReply; } }
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.gufjw(this.requestType);
 			writer.xhxwt(this.wantReply);
@@ -28,12 +28,12 @@ namespace jalleza
 		/// Each call returns a new reader over the same stored bytes, so the data can be parsed
 		/// more than once.
 		/// </summary>
-		public fqejj anzor()
+		public SshBuffer anzor()
 		{
-			return new fqejj(requestData);
+			return new SshBuffer(requestData);
 		}
 
-		public GlobalRequestPacket(fqejj reader)
+		public GlobalRequestPacket(SshBuffer reader)
 			: base(fpsfw.fysxr)
 		{
 			try

@@ -44,7 +44,7 @@ namespace jalleza
 				return holxl<byte>.oyfgx;
 			}
 
-			fqejj reader = new fqejj(extensionData);
+			SshBuffer reader = new SshBuffer(extensionData);
 			// The loop stops one byte short of the end so a lone trailing byte is not read as a
 			// type.
 			int end = reader.dlrra - 1;

@@ -9,7 +9,7 @@ namespace jalleza
 	{
 		private readonly byte[] data;  // SSH packet's body
 
-		protected override void rjvay(fqejj p0)
+		protected override void rjvay(SshBuffer p0)
 		{
 			// A null payload is written as a zero length, which is the same as an empty string.
 			if (data != null)
@@ -18,7 +18,7 @@ namespace jalleza
 				p0.ywunq(0);
 		}
 
-		public IgnorePacket(fqejj reader)
+		public IgnorePacket(SshBuffer reader)
 			: base(fpsfw.pbxxv)
 		{
 			try

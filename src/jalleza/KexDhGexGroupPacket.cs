@@ -9,7 +9,7 @@ namespace jalleza
 		private readonly byte[] prime;  // Prime
 		private readonly byte[] generator;  // Generator
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			// The prime and generator are both written and read as mpints.
 			writer.fcjtc(this.prime);
@@ -26,7 +26,7 @@ namespace jalleza
 			this.generator = G;
 		}
 
-		public KexDhGexGroupPacket(fqejj reader, fpsfw packetType)
+		public KexDhGexGroupPacket(SshBuffer reader, fpsfw packetType)
 			: base(packetType)
 		{
 			try

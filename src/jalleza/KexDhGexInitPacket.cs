@@ -8,7 +8,7 @@ namespace jalleza
 		/// <summary>
 		/// Shares its body layout with the DH init and differs only in the type byte.
 		/// </summary>
-		public KexDhGexInitPacket(fqejj reader)
+		public KexDhGexInitPacket(SshBuffer reader)
 			: base(reader, fpsfw.yapen)
 		{
 		}

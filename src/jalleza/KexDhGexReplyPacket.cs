@@ -8,7 +8,7 @@ namespace jalleza
 		/// <summary>
 		/// Shares the layout of the DH reply and differs only in the type byte.
 		/// </summary>
-		public KexDhGexReplyPacket(fqejj reader)
+		public KexDhGexReplyPacket(SshBuffer reader)
 			: base(reader, fpsfw.oznno)
 		{
 		}

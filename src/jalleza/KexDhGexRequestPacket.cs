@@ -15,7 +15,7 @@ namespace jalleza
 		private readonly int preferred;
 		private readonly int maximum;
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			// [uint32 min]
 			if (enpkj != fpsfw.uubbr)
@@ -40,7 +40,7 @@ namespace jalleza
 			this.maximum = Math.Max(2048, this.preferred);
 		}
 
-		public KexDhGexRequestPacket(fqejj reader, fpsfw packetType)
+		public KexDhGexRequestPacket(SshBuffer reader, fpsfw packetType)
 			: base(packetType)
 		{
 			try

@@ -8,7 +8,7 @@ namespace jalleza
 		/// <summary>
 		/// Uses the same type byte as KexEcdhInitPacket, KexGssInitPacket and the old gex request.
 		/// </summary>
-		public KexDhInitPacket(fqejj reader)
+		public KexDhInitPacket(SshBuffer reader)
 			: base(reader, fpsfw.uubbr)
 		{
 		}

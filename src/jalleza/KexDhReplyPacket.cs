@@ -8,7 +8,7 @@ namespace jalleza
 		/// <summary>
 		/// Uses the same type byte as KexEcdhReplyPacket and KexGssContinuePacket.
 		/// </summary>
-		public KexDhReplyPacket(fqejj reader)
+		public KexDhReplyPacket(SshBuffer reader)
 			: base(reader, fpsfw.cawjw)
 		{
 		}

@@ -11,7 +11,7 @@ namespace jalleza
 		/// </summary>
 		private byte[] clientPublicKey;  // Q_C - Client's public key
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.wevyj(this.clientPublicKey);
 		}
@@ -20,7 +20,7 @@ namespace jalleza
 		/// Uses the same type byte as the DH init; which class parses a message depends on the key
 		/// exchange method agreed on.
 		/// </summary>
-		public KexEcdhInitPacket(fqejj reader)
+		public KexEcdhInitPacket(SshBuffer reader)
 			: base(fpsfw.uubbr)
 		{
 			try

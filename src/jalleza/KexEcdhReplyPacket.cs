@@ -13,7 +13,7 @@ namespace jalleza
 		/// <summary>
 		/// All three fields are byte strings; none of them is an mpint.
 		/// </summary>
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.wevyj(this.hostKey);
 			writer.wevyj(this.serverPublicKey);
@@ -23,7 +23,7 @@ namespace jalleza
 		/// <summary>
 		/// The reader must give fields in the order K_S, Q_S and signature.
 		/// </summary>
-		public KexEcdhReplyPacket(fqejj reader)
+		public KexEcdhReplyPacket(SshBuffer reader)
 			: base(fpsfw.cawjw)
 		{
 			try

@@ -9,7 +9,7 @@ namespace jalleza
 		private byte[] mic;  // MIC
 		private byte[] token;  // GSS-API opaque token
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.fcjtc(this.exchangeValue);
 			writer.wevyj(this.mic);

@@ -11,7 +11,7 @@ namespace jalleza
 		/// <summary>
 		/// The token is an opaque byte string that is passed on without being read.
 		/// </summary>
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.wevyj(this.token);
 		}
@@ -22,7 +22,7 @@ namespace jalleza
 			this.token = token;
 		}
 
-		public KexGssContinuePacket(fqejj reader)
+		public KexGssContinuePacket(SshBuffer reader)
 			: base(fpsfw.cawjw)
 		{
 			try

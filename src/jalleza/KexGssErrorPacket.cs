@@ -10,7 +10,7 @@ namespace jalleza
 		private int minorStatus;  // MinorStatus
 		private string message;  // Message
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.ywunq(this.majorStatus);
 			writer.ywunq(this.minorStatus);
@@ -19,7 +19,7 @@ namespace jalleza
 			writer.gufjw("");
 		}
 
-		public KexGssErrorPacket(fqejj reader)
+		public KexGssErrorPacket(SshBuffer reader)
 			: base(fpsfw.aztez)
 		{
 			try

@@ -9,13 +9,13 @@ namespace jalleza
 	{
 		private byte[] hostKey;
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			// The host key is sent as an opaque byte string.
 			writer.wevyj(this.hostKey);
 		}
 
-		public KexGssHostKeyPacket(fqejj reader)
+		public KexGssHostKeyPacket(SshBuffer reader)
 			: base(fpsfw.oznno)
 		{
 			try

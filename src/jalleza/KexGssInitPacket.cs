@@ -12,7 +12,7 @@ namespace jalleza
 		/// The token comes before the exchange value on the wire, both when writing and when
 		/// reading.
 		/// </summary>
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.wevyj(this.token);
 			base.rjvay(writer);
@@ -22,7 +22,7 @@ namespace jalleza
 		/// The token field is filled before the base constructor body has run, which is why it is
 		/// not assigned in a constructor.
 		/// </summary>
-		protected override void ReadBody(fqejj reader)
+		protected override void ReadBody(SshBuffer reader)
 		{
 			try
 			{
@@ -36,7 +36,7 @@ namespace jalleza
 			base.ReadBody(reader);
 		}
 
-		public KexGssInitPacket(fqejj reader)
+		public KexGssInitPacket(SshBuffer reader)
 			: base(reader, fpsfw.uubbr)
 		{
 		}

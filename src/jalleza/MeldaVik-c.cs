@@ -17,9 +17,9 @@ using Rebex.Security.Cryptography;
 
 namespace jalleza
 {
-    internal class cimkg : zhbkw
+    internal class cimkg : SshConnectionService
     {
-        private aibqy connection;
+        private SshSession connection;
 
         private readonly Dictionary<Tuple<string, int>, ServerSocket> reverseListeners;
 
@@ -32,7 +32,7 @@ namespace jalleza
             pendingChannels = new Dictionary<int, Tuple<ChannelOpenPacket, Socket, int>>();
         }
 
-        protected internal override void lyzln(aibqy session)
+        protected internal override void lyzln(SshSession session)
         {
             base.lyzln(session);
             connection = session;
@@ -92,7 +92,7 @@ namespace jalleza
             base.ywrnu();
         }
 
-        protected internal override void fivnu(fpsfw messageType, fqejj packet, int sequenceNumber)
+        protected internal override void fivnu(fpsfw messageType, SshBuffer packet, int sequenceNumber)
         {
             // Message numbers are taken relative to 80, so case 0 is the global request (80), 1
             // and 2 are request success and failure, 10 to 12 are channel open, confirmation and
@@ -106,7 +106,7 @@ namespace jalleza
                         {
                             // A "tcpip-forward" request body is the address string followed by a
                             // uint32 port, read in that order.
-                            fqejj data = request.anzor();
+                            SshBuffer data = request.anzor();
                             string address = data.dmwvr();
                             int port = data.obqvw();
                             // On success, StartReverseListener has already sent the success reply,
@@ -120,7 +120,7 @@ namespace jalleza
                         }
                         else if (request.plerb == "cancel-tcpip-forward")
                         {
-                            fqejj data = request.anzor();
+                            SshBuffer data = request.anzor();
                             string address = data.dmwvr();
                             int port = data.obqvw();
                             // When no listener is registered under exactly this address string and
@@ -394,7 +394,7 @@ namespace jalleza
                 return;
             }
             connection.sggmq(LogLevel.Debug, "Incoming tunnel request from {0} to {1} accepted by the client.", socket.RemoteEndPoint, socket.LocalEndPoint);
-            rwbrq channel = new rwbrq(connection, this, openRequest, confirmation, true);
+            SshChannel channel = new SshChannel(connection, this, openRequest, confirmation, true);
             // The channel is registered under the id the server chose in its open request, which
             // is the id the client addresses its messages to.
             yrkzj(openRequest.gynuh, channel);
@@ -419,7 +419,7 @@ namespace jalleza
                     RejectChannel(openRequest, SSH_OPEN_RESULT.SSH_OPEN_CONNECT_FAILED, "Unable to start tunnel.");
                     return;
                 }
-                rwbrq channel = AcceptChannel(openRequest);
+                SshChannel channel = AcceptChannel(openRequest);
                 tunnel.pyugy(channel, null);
                 channel.cxxin(tunnel);
             };
@@ -431,14 +431,14 @@ namespace jalleza
             }
         }
 
-        private rwbrq AcceptChannel(ChannelOpenPacket openRequest)
+        private SshChannel AcceptChannel(ChannelOpenPacket openRequest)
         {
             int channelId = jxpfr();
             bool registered = false;
             try
             {
                 ChannelOpenConfirmationPacket confirmation = new ChannelOpenConfirmationPacket(openRequest.gynuh, channelId, connection.boozc ? 1u : 0u);
-                rwbrq channel = new rwbrq(connection, this, openRequest, confirmation, false);
+                SshChannel channel = new SshChannel(connection, this, openRequest, confirmation, false);
                 // The channel is registered before the confirmation goes out, so data the client
                 // sends right after the confirmation already finds its channel.
                 yrkzj(channelId, channel);
@@ -587,7 +587,7 @@ namespace jalleza
 
         public abstract byte[] lsjdu { get; }
 
-        public abstract bool nqawx(fpsfw messageType, fqejj packet);
+        public abstract bool nqawx(fpsfw messageType, SshBuffer packet);
 
         public virtual void jaeyh(HashingAlgorithm hashAlgorithm, byte[] clientVersion, byte[] serverVersion, byte[] clientKexInit, byte[] serverKexInit)
         {
@@ -605,7 +605,7 @@ namespace jalleza
 
         private readonly mczrr algorithms;
 
-        protected readonly qatlg imkfs;
+        protected readonly SshServerSession imkfs;
 
         protected readonly uxfzq ougys;
 
@@ -638,14 +638,14 @@ namespace jalleza
         /// The chained constructor sets groupExchange to true first; this constructor then
         /// overrides it to false for a fixed group.
         /// </summary>
-        public ggnun(qatlg session, mczrr algorithmProvider, uxfzq serverKey, int group)
+        public ggnun(SshServerSession session, mczrr algorithmProvider, uxfzq serverKey, int group)
             : this(session, algorithmProvider, serverKey)
         {
             groupExchange = false;
             groupParameters = AsymmetricKeyAlgorithm.bcvbw(group);
         }
 
-        public ggnun(qatlg session, mczrr algorithmProvider, uxfzq serverKey)
+        public ggnun(SshServerSession session, mczrr algorithmProvider, uxfzq serverKey)
         {
             groupExchange = true;
             imkfs = session;
@@ -653,7 +653,7 @@ namespace jalleza
             ougys = serverKey;
         }
 
-        public override bool nqawx(fpsfw messageType, fqejj packet)
+        public override bool nqawx(fpsfw messageType, SshBuffer packet)
         {
             // With group exchange, the first packet is the size request; the reply packet type
             // depends on which request form arrived.
@@ -763,7 +763,7 @@ namespace jalleza
         /// </summary>
         protected void qvilk(byte[] hostKey, byte[] clientValue, byte[] serverValue)
         {
-            fqejj data = new fqejj();
+            SshBuffer data = new SshBuffer();
             data.wevyj(rhzee);
             data.wevyj(tcaob);
             data.wevyj(sgaah);

@@ -298,7 +298,7 @@ namespace jalleza {
             qigcu.volpy(ref rsaParameters);
             // The header fields must be written in this order to match the struct layout used to
             // size the buffer.
-            fqejj writer = new fqejj(new byte[(Marshal.SizeOf(typeof(iyfws.xgcws)) + rsaParameters.Modulus.Length)]);
+            SshBuffer writer = new SshBuffer(new byte[(Marshal.SizeOf(typeof(iyfws.xgcws)) + rsaParameters.Modulus.Length)]);
             writer.zpmsz(6);
             writer.zpmsz(2);
             writer.cygev(0);

@@ -84,17 +84,17 @@ namespace jalleza
 	/// </summary>
 	internal class UnpooledFactory : iakhx
 	{
-		public override fqejj lxlci(holxl<byte> data)
+		public override SshBuffer lxlci(holxl<byte> data)
 		{
-			return new fqejj(data);
+			return new SshBuffer(data);
 		}
 
-		public override fqejj kdzgu()
+		public override SshBuffer kdzgu()
 		{
-			return new fqejj();
+			return new SshBuffer();
 		}
 
-		public override void ymonj(fqejj item)
+		public override void ymonj(SshBuffer item)
 		{
 		}
 	}

@@ -225,7 +225,7 @@ namespace jalleza
             return xqlci.GetHashCode();
         }
 
-        protected override void mocls(fqejj p0)
+        protected override void mocls(SshBuffer p0)
         {
             // The payload length written here is the value cached by the length computation, so
             // that computation must run before this method; otherwise zero is written as the
@@ -317,7 +317,7 @@ namespace jalleza
             return payloadLength;
         }
 
-        protected override void mocls(fqejj p0)
+        protected override void mocls(SshBuffer p0)
         {
             // Relies on the length computation having run first to fill the cached payload length.
             p0.xgiaf(payloadLength);
@@ -353,7 +353,7 @@ namespace jalleza
         /// It is called only when <see cref="tnxey"/> is empty.
         /// </summary>
         /// <param name="p0">The output binary stream.</param>
-        protected abstract void mocls(fqejj p0);
+        protected abstract void mocls(SshBuffer p0);
 
 
         /// <summary>Initializes a new instance of the <see cref="xznkx"/> class.</summary>
@@ -443,7 +443,7 @@ namespace jalleza
         /// Appends a TLS serialization of this object to a stream representing a TLS protocol.
         /// </summary>
         /// <param name="p0">the stream where to write to.</param>
-        public void cnjie(fqejj p0)
+        public void cnjie(SshBuffer p0)
         {
             if (p0 == null)
                 throw new System.ArgumentNullException("packetStream");
@@ -459,10 +459,10 @@ namespace jalleza
 
         /// <summary>
         /// This method writes the type octed that identifies this extension (and the purpose of its payload) to the binary stream.
-        /// It is always called first by <see cref="cnjie"/> (before <see cref="mocls(fqejj)"/>).
+        /// It is always called first by <see cref="cnjie"/> (before <see cref="mocls(SshBuffer)"/>).
         /// </summary>
         /// <param name="p0">The output binary stream.</param>
-        public void xusgq(fqejj p0)
+        public void xusgq(SshBuffer p0)
         {
             p0.xgiaf((ushort)this.type);
         }
@@ -534,7 +534,7 @@ namespace jalleza
             return (ushort)(4 + oxkhu());
         }
 
-        private void WritePayload(fqejj p0)
+        private void WritePayload(SshBuffer p0)
         {
             // Raw data, when present, is written verbatim and the subclass payload writer is
             // skipped.
@@ -935,7 +935,7 @@ namespace jalleza
             return payloadLength;
         }
 
-        protected override void mocls(fqejj p0)
+        protected override void mocls(SshBuffer p0)
         {
             // The payload length and list length written here come from the length computation,
             // which must run first.
@@ -1019,7 +1019,7 @@ namespace jalleza
 		/// Appends a TLS serialization of this object to a stream representing a TLS protocol.
 		/// </summary>
 		/// <param name="p0">the stream where to write to.</param>
-        public void nkxwc(fqejj p0)
+        public void nkxwc(SshBuffer p0)
         {
             if (p0 == null)
                 throw new System.ArgumentNullException("stream");

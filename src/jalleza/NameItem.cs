@@ -39,7 +39,7 @@ namespace jalleza {
 		/// </summary>
 		/// <param name="reader">Where to read data from.</param>
 		/// <param name="version">SSH protocol version.</param>
-		public NameItem(fqejj reader, int version) {
+		public NameItem(SshBuffer reader, int version) {
 			this.version = version;
 			this.filename = reader.iovse();
 			this.longname = reader.iovse();
@@ -50,7 +50,7 @@ namespace jalleza {
 		/// Dump this item.
 		/// </summary>
 		/// <param name="p0">Where to write.</param>
-		public void Dump(fqejj p0) {
+		public void Dump(SshBuffer p0) {
 			p0.gufjw(this.filename);
 			// The long listing name exists only before version 4; from version 4 on it is left out
 			// of the wire format.

@@ -31,7 +31,7 @@ namespace jalleza {
 		/// </summary>
 		/// <param name="reader">Where to load data from.</param>
 		/// <param name="version">SSH protocol version.</param>
-		public NamesPacket(fqejj reader, int version)
+		public NamesPacket(SshBuffer reader, int version)
 			: base(gmgnm.ydmcn) {
 			// The count comes first and drives the loop; a count of zero yields an empty list.
 			int count = reader.obqvw();
@@ -52,7 +52,7 @@ namespace jalleza {
 		/// Send all the content of this packet to <paramref name="p0"/>.
 		/// </summary>
 		/// <param name="p0">Packet writer.</param>
-		public override void Dump(fqejj p0) {
+		public override void Dump(SshBuffer p0) {
 			// The count is written before the items, matching the order the reading constructor
 			// expects.
 			p0.ywunq(this.nameitems.Count);

@@ -13,7 +13,7 @@ namespace jalleza {
 		/// Send all the content of this packet to <paramref name="p0"/>.
 		/// </summary>
 		/// <param name="p0">Packet writer.</param>
-		public abstract void Dump(fqejj p0);
+		public abstract void Dump(SshBuffer p0);
 
 		/// <summary>
 		/// Packet type.

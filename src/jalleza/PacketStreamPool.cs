@@ -8,7 +8,7 @@ namespace jalleza
 	/// </summary>
 	internal class PacketStreamPool : zriid, IDisposable
 	{
-		private class PooledPacketStream : fqejj
+		private class PooledPacketStream : SshBuffer
 		{
 			private readonly PacketStreamPool pool;
 
@@ -32,7 +32,7 @@ namespace jalleza
 
 		public const int Capacity = 100;
 
-		private readonly wqimj<fqejj> streams;
+		private readonly wqimj<SshBuffer> streams;
 
 		private static readonly PacketStreamPool instance;
 
@@ -51,11 +51,11 @@ namespace jalleza
 		
 		public PacketStreamPool()
 		{
-			streams = new hxkrp<fqejj>(100, CreateStream);
+			streams = new hxkrp<SshBuffer>(100, CreateStream);
 		}
 
 		
-		public virtual void Return(fqejj stream)
+		public virtual void Return(SshBuffer stream)
 		{
 			if (stream != null)
 			{
@@ -64,7 +64,7 @@ namespace jalleza
 		}
 
 		
-		public virtual fqejj Rent()
+		public virtual SshBuffer Rent()
 		{
 			return streams.lyutz();
 		}
@@ -73,16 +73,16 @@ namespace jalleza
 		/// <summary>
 		/// The rented stream is loaded with the given data before it is handed to the caller.
 		/// </summary>
-		public virtual fqejj Rent(holxl<byte> data)
+		public virtual SshBuffer Rent(holxl<byte> data)
 		{
-			fqejj result = streams.lyutz();
+			SshBuffer result = streams.lyutz();
 			result.ghivj(data);
 			return result;
 		}
 
 		void zriid.oguyq(yqgfp stream)
 		{
-			Return((fqejj)stream);
+			Return((SshBuffer)stream);
 		}
 
 		yqgfp zriid.quept(holxl<byte> data)
@@ -96,7 +96,7 @@ namespace jalleza
 			streams?.Dispose();
 		}
 
-		private fqejj CreateStream()
+		private SshBuffer CreateStream()
 		{
 			return new PooledPacketStream(this);
 		}

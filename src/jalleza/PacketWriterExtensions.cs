@@ -7,7 +7,7 @@ namespace jalleza
 		/// The three parts are written in a fixed order, and a reader has to take them back in that
 		/// same order.
 		/// </summary>
-		public static void WriteParts(this fqejj writer, dnvcd value)
+		public static void WriteParts(this SshBuffer writer, dnvcd value)
 		{
 			writer.zpmsz(value.uaxjo);
 			writer.zpmsz(value.vqwyc);
@@ -15,7 +15,7 @@ namespace jalleza
 		}
 
 		
-		public static void WriteBuffer(this fqejj writer, holxl<byte> buffer)
+		public static void WriteBuffer(this SshBuffer writer, holxl<byte> buffer)
 		{
 			// An empty buffer writes nothing. A contiguous buffer is written as a single range,
 			// and any other buffer is written part by part, recursively.

@@ -146,7 +146,7 @@ namespace jalleza
 		/// <summary>
 		/// The length computed by oxkhu is written first, so oxkhu must run before this method.
 		/// </summary>
-		protected override void mocls(fqejj stream)
+		protected override void mocls(SshBuffer stream)
 		{
 			stream.xgiaf(extensionLength);
 			if (HasOfferedPsks)

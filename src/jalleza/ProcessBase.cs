@@ -29,7 +29,7 @@ namespace jalleza
 
 		private readonly System.Text.Encoding _encoding;
 		private readonly System.Text.Decoder _decoder;
-		private readonly cldfi _shell;
+		private readonly ShellContext _shell;
 		private readonly dhctl _server;
 		private readonly mcoqb _session;
 		private TinySftpServer.TerminalEmulator _terminal;
@@ -171,9 +171,9 @@ namespace jalleza
 		}
 
 		/// <summary>
-		/// Gets the <see cref="jalleza.cldfi"/> context.
+		/// Gets the <see cref="jalleza.ShellContext"/> context.
 		/// </summary>
-		protected cldfi Shell
+		protected ShellContext Shell
 		{
 			get { return _shell; }
 		}
@@ -183,7 +183,7 @@ namespace jalleza
 
 		#region Process implementation
 
-		protected ProcessBase(cldfi shell)
+		protected ProcessBase(ShellContext shell)
 		{
 			_shell = shell;
 			_session = shell.uiqqs;

@@ -29,7 +29,7 @@ namespace jalleza {
 		/// Initializes a new instance of the <see cref="ProtocolVersionPacket"/> class.
 		/// </summary>
 		/// <param name="reader">Where to read data from.</param>
-		public ProtocolVersionPacket(fqejj reader)
+		public ProtocolVersionPacket(SshBuffer reader)
 			: base(gmgnm.rftrw) {
 			// Only the version is read; any extension pairs that follow stay unread in the buffer.
 			this.version = reader.obqvw();
@@ -55,7 +55,7 @@ namespace jalleza {
 		#region Dumping
 
 		/// <inheritdoc/>
-		public override void Dump(fqejj p0) {
+		public override void Dump(SshBuffer p0) {
 			p0.ywunq(this.version);
 
 			// write version-specific extensions

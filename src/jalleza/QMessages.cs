@@ -59,7 +59,7 @@ namespace jalleza
         #endregion
 
         /* SshPacket */
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             writer.gufjw(this.userName);
             writer.gufjw(this.serviceName);
@@ -185,7 +185,7 @@ namespace jalleza
         /// Parses the packet body; any read failure becomes a non-public SSH exception with the
         /// original error kept as the inner exception.
         /// </summary>
-        public lwqrq(fqejj reader)
+        public lwqrq(SshBuffer reader)
             : base(fpsfw.sydcj)
         {
             try
@@ -258,13 +258,13 @@ namespace jalleza
 
         private string[] authentications;
         private bool partialSuccess;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             writer.pzkmn(this.authentications);
             writer.xhxwt(this.partialSuccess);
         }
 
-        public khcqf(fqejj reader)
+        public khcqf(SshBuffer reader)
             : base(fpsfw.mwxsa)
         {
             try
@@ -313,7 +313,7 @@ namespace jalleza
         // RFC 4252 - 5.1.  Responses ('user_auth_success')
         // n/a
 
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
         }
 
@@ -332,13 +332,13 @@ namespace jalleza
         // string    banner message in ISO-10646 UTF-8 encoding [RFC3629]
         // string    language tag [RFC3066]
         private string message;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             writer.gufjw(this.message);
             writer.gufjw(""); // language tag (ignored)
         }
 
-        public anvqn(fqejj reader)
+        public anvqn(SshBuffer reader)
             : base(fpsfw.abcrl)
         {
             try
@@ -378,7 +378,7 @@ namespace jalleza
         // string    public key to be used for authentication
         private string keyAlgorithm;
         private byte[] keyBlob;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             writer.gufjw(this.keyAlgorithm);
             writer.wevyj(this.keyBlob);
@@ -396,7 +396,7 @@ namespace jalleza
             this.keyBlob = keyBlob;
         }
 
-        public zizds(fqejj reader)
+        public zizds(SshBuffer reader)
             : base(fpsfw.dxypt)
         {
             try
@@ -429,7 +429,7 @@ namespace jalleza
         private string languageTag;
         private string[] prompts;
         private bool[] echos;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             writer.gufjw(this.name);
             writer.gufjw(this.instruction);
@@ -450,7 +450,7 @@ namespace jalleza
             }
         }
 
-        public rfrtz(fqejj reader)
+        public rfrtz(SshBuffer reader)
             : base(fpsfw.dxypt)
         {
             try
@@ -523,7 +523,7 @@ namespace jalleza
         // where for each response:
         // string    response (ISO-10646 UTF-8)
         private string[] responses;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             var num = this.responses.Length;
             writer.xdiih((uint)num);
@@ -539,7 +539,7 @@ namespace jalleza
         {
         }
 
-        public shwhl(fqejj reader)
+        public shwhl(SshBuffer reader)
             : base(fpsfw.rbhyl)
         {
             try
@@ -581,7 +581,7 @@ namespace jalleza
         // RFC 4252 - 6.  Password Authentication Method: "password"
         // string    plaintext password (ISO-10646 UTF-8)
         private string password;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             writer.xdiih(1u);
             writer.gufjw(this.password);

@@ -8,7 +8,7 @@ namespace jalleza
 		/// <summary>
 		/// This message has no fields; only its type byte is sent.
 		/// </summary>
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			// empty body
 		}

@@ -10,7 +10,7 @@ namespace jalleza
 		{
 			get { return port; }
 		}
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			// With no port, the body is empty, as in a plain success reply.
 			if (port != null) writer.ywunq(port.Value);

@@ -10,7 +10,7 @@ namespace jalleza
 		private byte[] exchangeValue;  // F - server's Diffie-Hellman exchange value
 		private byte[] signature;  // Signature on the exchange hash
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			// The host key and signature are byte strings, but F is an mpint, matching the read
 			// order in the constructor.
@@ -22,7 +22,7 @@ namespace jalleza
 		/// <summary>
 		/// Shared by the plain and group-exchange DH replies, which differ only in type byte.
 		/// </summary>
-		public ServerExchangePacket(fqejj reader, fpsfw packetType)
+		public ServerExchangePacket(SshBuffer reader, fpsfw packetType)
 			: base(packetType)
 		{
 			try

@@ -160,7 +160,7 @@ namespace jalleza
 			return extensionLength;
 		}
 
-		protected override void mocls(fqejj stream)
+		protected override void mocls(SshBuffer stream)
 		{
 			stream.xgiaf(extensionLength);
 			if (extensionLength == 0)

@@ -8,7 +8,7 @@ namespace jalleza
 	{
 		private readonly string serviceName;  // ServiceName
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.gufjw(this.serviceName);
 		}
@@ -16,7 +16,7 @@ namespace jalleza
 		/// <summary>
 		/// The accepted name is not compared with the name that was requested.
 		/// </summary>
-		public ServiceAcceptPacket(fqejj reader)
+		public ServiceAcceptPacket(SshBuffer reader)
 			: base(fpsfw.advgy)
 		{
 			try

@@ -8,7 +8,7 @@ namespace jalleza
 	{
 		private readonly string serviceName;  // ServiceName
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.gufjw(this.serviceName);
 		}
@@ -16,7 +16,7 @@ namespace jalleza
 		/// <summary>
 		/// The service name is read as a string; no check limits which names are accepted.
 		/// </summary>
-		public ServiceRequestPacket(fqejj reader)
+		public ServiceRequestPacket(SshBuffer reader)
 			: base(fpsfw.fclif)
 		{
 			try

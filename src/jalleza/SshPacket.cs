@@ -9,7 +9,7 @@ namespace jalleza
 	{
 		private fpsfw packetType;
 
-		protected abstract void rjvay(fqejj writer);
+		protected abstract void rjvay(SshBuffer writer);
 
 		public fpsfw enpkj
 		{
@@ -19,7 +19,7 @@ namespace jalleza
 			set { packetType = value; }
 		}
 
-		void xmafh.vpymu(fqejj writer)
+		void xmafh.vpymu(SshBuffer writer)
 		{
 			writer.zpmsz((byte)this.packetType);
 			this.rjvay(writer);

@@ -31,7 +31,7 @@ namespace jalleza {
 		private readonly string message;
 
 		/// <inheritdoc/>
-		public override void Dump(fqejj p0) {
+		public override void Dump(SshBuffer p0) {
 			// Wire order is code, then message, then language tag; the receiver expects all three.
 			p0.ywunq((int)this.code);
 			p0.gufjw(this.message);

@@ -127,7 +127,7 @@ namespace jalleza
 
         private static holxl<byte> SerializeAlert(vrbsy alert, dwirw alertSerializer)
         {
-            using (fqejj stream = iakhx.fyfhv.kdzgu())
+            using (SshBuffer stream = iakhx.fyfhv.kdzgu())
             {
                 alertSerializer.pdhvc(alert, stream);
                 return stream.agdby();

@@ -12,12 +12,12 @@ namespace jalleza
 		/// </summary>
 		private readonly int packetSequenceNumber;  // Sequence number of the rejected packet
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.ywunq(this.packetSequenceNumber);
 		}
 
-		public UnimplementedPacket(fqejj reader)
+		public UnimplementedPacket(SshBuffer reader)
 			: base(fpsfw.ulvvd)
 		{
 			try

@@ -23,12 +23,12 @@ namespace jalleza
 		/// Handles one authentication packet. Returns true while authentication goes on, false
 		/// once the user is authenticated and the service can start.
 		/// </summary>
-		public abstract bool mxnls(fpsfw packetType, fqejj packet);
+		public abstract bool mxnls(fpsfw packetType, SshBuffer packet);
 
 		/// <summary>
 		/// Creates the service requested by the authenticated user.
 		/// </summary>
-		public abstract bhwyw ilsdn();
+		public abstract SshSessionService ilsdn();
 
 		/// <summary>
 		/// Does nothing by default; subclasses override it to start their part of the exchange.

@@ -10,7 +10,7 @@ namespace jalleza
 		/// </summary>
 		/// <param name="stream">The counterparty's write stream.</param>
 		/// <param name="message">The TLS handshake message.</param>
-		protected override void bftyz(fqejj stream, gqjyg message)
+		protected override void bftyz(SshBuffer stream, gqjyg message)
 		{
 			// The field order must match the deserializer: version, 32-byte random, session id
 			// with a 1-byte length, cipher suite, compression byte, extensions.

@@ -8,13 +8,13 @@ namespace jalleza
         /// <summary>
         /// Writes extension type 23 with an empty body.
         /// </summary>
-        public static void lpoyg(fqejj p0)
+        public static void lpoyg(SshBuffer p0)
         {
             p0.xgiaf(23);
             p0.xgiaf(0);
         }
 
-        public static void bbuky(fqejj p0, byte[] p1, byte[] p2)
+        public static void bbuky(SshBuffer p0, byte[] p1, byte[] p2)
         {
             // Combined length of both optional values; null counts as zero, and it must fit in one
             // byte for the inner length field.
@@ -34,7 +34,7 @@ namespace jalleza
             }
         }
 
-        public static void hpueo(fqejj p0, Rebex.Net.TlsParameters p1, Rebex.Net.TlsCipherSuite p2)
+        public static void hpueo(SshBuffer p0, Rebex.Net.TlsParameters p1, Rebex.Net.TlsCipherSuite p2)
         {
             p0.xgiaf(13);
 
@@ -179,7 +179,7 @@ namespace jalleza
         /// size the list.
         /// </summary>
         static int WriteSignatureScheme(
-            rbxnm key, fqejj writer,
+            rbxnm key, SshBuffer writer,
             Dictionary<rbxnm, Rebex.Net.TlsSignatureScheme> schemes
         )
         {
@@ -197,7 +197,7 @@ namespace jalleza
             return 1;
         }
 
-        public static bool kdjli(fqejj writer, Rebex.Net.TlsProtocol protocol, Rebex.Net.TlsParameters parameters)
+        public static bool kdjli(SshBuffer writer, Rebex.Net.TlsProtocol protocol, Rebex.Net.TlsParameters parameters)
         {
             int startPosition = writer.jrdfk;
             writer.xgiaf(10);
@@ -263,7 +263,7 @@ namespace jalleza
         /// <summary>
         /// Nothing is written for a null or empty list.
         /// </summary>
-        public static void ajqdk(fqejj p0, string[] p1)
+        public static void ajqdk(SshBuffer p0, string[] p1)
         {
             if (p1 != null)
             {
@@ -277,7 +277,7 @@ namespace jalleza
         /// <summary>
         /// Nothing is written for a null or empty name.
         /// </summary>
-        public static void kueki(fqejj p0, string p1)
+        public static void kueki(SshBuffer p0, string p1)
         {
             if (p1 != null)
             {

@@ -3,7 +3,7 @@ using System;
 namespace jalleza
 {
 	/// <summary>
-	/// Thrown by <see cref="fqejj"/> when a read needs more bytes than remain before its end.
+	/// Thrown by <see cref="SshBuffer"/> when a read needs more bytes than remain before its end.
 	/// </summary>
 	internal class gpzyz : Exception
 	{

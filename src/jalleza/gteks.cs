@@ -6,7 +6,7 @@ namespace jalleza
 {
 	internal abstract class gteks : gnsta
 	{
-		protected abstract bool nangm(fqejj packet);
+		protected abstract bool nangm(SshBuffer packet);
 		protected virtual void bsczx(mcoqb channel)
 		{
 		}
@@ -24,7 +24,7 @@ namespace jalleza
 			this.name = name;
 			this.bufferSize = receiveBufferSize;
 			this.header = new byte[4];
-			this.receiveBuffer = new fqejj(new byte[this.bufferSize]);
+			this.receiveBuffer = new SshBuffer(new byte[this.bufferSize]);
 			this.receiveBuffer.dlrra = 0;
 			this.receiveLock = new object();
 			this.sendLock = new object();
@@ -414,7 +414,7 @@ namespace jalleza
 
 		private int packetRemaining;
 
-		private readonly fqejj receiveBuffer;
+		private readonly SshBuffer receiveBuffer;
 
 		private int receivedLength;
 

@@ -14,7 +14,7 @@ namespace jalleza
 			 
 		}
 
-		fqejj ubsfi();
+		SshBuffer ubsfi();
 
 		holxl<byte> brmcd
 		{

@@ -8,7 +8,7 @@ namespace jalleza
 	/// </summary>
 	internal class hjurm : hajjq, IDisposable
 	{
-		private readonly fqejj recordHeader;
+		private readonly SshBuffer recordHeader;
 
 		private holxl<byte> iv;
 
@@ -46,7 +46,7 @@ namespace jalleza
 			}
 		}
 
-		public fqejj ubsfi()
+		public SshBuffer ubsfi()
 		{
 			return this.recordHeader;
 		}

@@ -25,7 +25,7 @@ namespace jalleza
             extensions[ServerSigAlgsExtension] = Encoding.ASCII.GetBytes(string.Join(",", algorithms));
         }
 
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             // The count precedes the pairs and must match the number written, so the dictionary
             // must not change during serialization.

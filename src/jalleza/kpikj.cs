@@ -26,7 +26,7 @@ namespace jalleza
         /// <summary>
         /// Serializes the packet.
         /// </summary>
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             // The 16-byte cookie goes first and raw, with no length prefix, because the peer reads
             // a fixed 16 bytes before the first name-list.
@@ -52,7 +52,7 @@ namespace jalleza
         /// <summary>
         /// Initializes a new instance of the kpikj class from the given stream.
         /// </summary>
-        public kpikj(fqejj reader)
+        public kpikj(SshBuffer reader)
             : base(fpsfw.iaeog)
         {
             // Any read failure, such as a truncated payload or a malformed list, is rethrown as an

@@ -245,7 +245,7 @@ namespace jalleza
 			throw new SftpRequestException("SFTP subsystem already closed.");
 		}
 
-		OpenItem GetOpenItem(fqejj packetBuffer, int id, out umjjh handle)
+		OpenItem GetOpenItem(SshBuffer packetBuffer, int id, out umjjh handle)
 		{
 			// The handle is a 4-byte string holding the item index.
 			if (packetBuffer.obqvw() == 4)
@@ -274,7 +274,7 @@ namespace jalleza
 			return null;
 		}
 
-		wrrok GetDirectoryHandle(fqejj packetBuffer, int id)
+		wrrok GetDirectoryHandle(SshBuffer packetBuffer, int id)
 		{
 			umjjh handle;
 			if (GetOpenItem(packetBuffer, id, out handle) == null)
@@ -290,7 +290,7 @@ namespace jalleza
 			return dir;
 		}
 
-		ozmas GetFileHandle(fqejj packetBuffer, int id, out OpenItem file)
+		ozmas GetFileHandle(SshBuffer packetBuffer, int id, out OpenItem file)
 		{
 			umjjh handle;
 			file = GetOpenItem(packetBuffer, id, out handle);
@@ -479,7 +479,7 @@ namespace jalleza
 
 		#endregion
 
-		protected override bool nangm(fqejj packetBuffer)
+		protected override bool nangm(SshBuffer packetBuffer)
 		{
 			gmgnm packetType = (gmgnm)packetBuffer.ihzvt();
 
@@ -624,7 +624,7 @@ namespace jalleza
 			return true;
 		}
 
-		void ProcessExtended(fqejj packetBuffer, int id, gmgnm packetType)
+		void ProcessExtended(SshBuffer packetBuffer, int id, gmgnm packetType)
 		{
 			string name = packetBuffer.dmwvr();
 
@@ -648,7 +648,7 @@ namespace jalleza
 			}
 		}
 
-		void ProcessCheckFileHandle(fqejj packetBuffer, int id)
+		void ProcessCheckFileHandle(SshBuffer packetBuffer, int id)
 		{
 			umjjh handle;
 			OpenItem file = GetOpenItem(packetBuffer, id, out handle);
@@ -668,7 +668,7 @@ namespace jalleza
 			ProcessCheckFile(packetBuffer, id, fileHandle);
 		}
 
-		void ProcessCheckFileName(fqejj packetBuffer, int id)
+		void ProcessCheckFileName(SshBuffer packetBuffer, int id)
 		{
 			string path = ReadPath(packetBuffer);
 			path = MapPath(path);
@@ -684,7 +684,7 @@ namespace jalleza
 			}
 		}
 
-		private void ProcessCheckFile(fqejj packetBuffer, int id, ozmas file)
+		private void ProcessCheckFile(SshBuffer packetBuffer, int id, ozmas file)
 		{
 			string extAlgorithms = packetBuffer.dmwvr();
 			ulong offset = packetBuffer.rvkqk();
@@ -721,7 +721,7 @@ namespace jalleza
 			SendPacket(id, reply);
 		}
 
-		void ProcessInit(fqejj packetBuffer)
+		void ProcessInit(SshBuffer packetBuffer)
 		{
 			int version = packetBuffer.obqvw();
 
@@ -759,7 +759,7 @@ namespace jalleza
 			if (_protocolVersion == 5)
 			{
 				// 'supported' structure
-				var supportedData = new fqejj();
+				var supportedData = new SshBuffer();
 				supportedData.xdiih(445u); // supported attribute mask
 				supportedData.xdiih(0u); // supported attribute bits
 				supportedData.xdiih((uint)SupportedOpenFlags);
@@ -778,7 +778,7 @@ namespace jalleza
 			SendPacket(null, protocolVersion);
 		}
 
-		void ProcessOpenDir(fqejj packetBuffer, int id)
+		void ProcessOpenDir(SshBuffer packetBuffer, int id)
 		{
 			string filePath = ReadPath(packetBuffer);
 			filePath = MapPath(filePath);
@@ -789,7 +789,7 @@ namespace jalleza
 			SendHandle(id, file.Id);
 		}
 
-		void ProcessOpen(fqejj packetBuffer, int id)
+		void ProcessOpen(SshBuffer packetBuffer, int id)
 		{
 			string requestedPath = ReadPath(packetBuffer);
 
@@ -880,7 +880,7 @@ namespace jalleza
 			SendHandle(id, file.Id);
 		}
 
-		void ProcessClose(fqejj packetBuffer, int id)
+		void ProcessClose(SshBuffer packetBuffer, int id)
 		{
 			umjjh handle;
 			OpenItem file = GetOpenItem(packetBuffer, id, out handle);
@@ -906,7 +906,7 @@ namespace jalleza
 			}
 		}
 
-		void ProcessRead(fqejj packetBuffer, int id)
+		void ProcessRead(SshBuffer packetBuffer, int id)
 		{
 			OpenItem file;
 			ozmas handle = GetFileHandle(packetBuffer, id, out file);
@@ -985,7 +985,7 @@ namespace jalleza
 			SendBuffer(buffer);
 		}
 
-		void ProcessWrite(fqejj packetBuffer, int id)
+		void ProcessWrite(SshBuffer packetBuffer, int id)
 		{
 			OpenItem file;
 			ozmas handle = GetFileHandle(packetBuffer, id, out file);
@@ -1029,7 +1029,7 @@ namespace jalleza
 			SendOk(id);
 		}
 
-		private void ProcessReadDir(fqejj packetBuffer, int id)
+		private void ProcessReadDir(SshBuffer packetBuffer, int id)
 		{
 			wrrok iterator = GetDirectoryHandle(packetBuffer, id);
 			if (iterator == null)
@@ -1068,7 +1068,7 @@ namespace jalleza
 			SendPacket(id, replyPacket);
 		}
 
-		void ProcessPathRequest(fqejj packetBuffer, int id, gmgnm packetType)
+		void ProcessPathRequest(SshBuffer packetBuffer, int id, gmgnm packetType)
 		{
 			string requestedPath = ReadPath(packetBuffer);
 			string path = MapPath(requestedPath);
@@ -1159,7 +1159,7 @@ namespace jalleza
 			SendOk(id);
 		}
 
-		void ProcessStat(fqejj packetBuffer, int id, gmgnm packetType)
+		void ProcessStat(SshBuffer packetBuffer, int id, gmgnm packetType)
 		{
 			string filePath;
 			switch (packetType)
@@ -1204,7 +1204,7 @@ namespace jalleza
 			SendPacket(id, new FileAttributesPacket(answer));
 		}
 
-		void ProcessFSetStat(fqejj packetBuffer, int id)
+		void ProcessFSetStat(SshBuffer packetBuffer, int id)
 		{
 			umjjh handle;
 			OpenItem file = GetOpenItem(packetBuffer, id, out handle);
@@ -1225,7 +1225,7 @@ namespace jalleza
 		/// <remarks>
 		/// This extension forces the contents of an open file to be synchronized with the disk.
 		/// </remarks>
-		public void dsssz(fqejj packetBuffer, int id)
+		public void dsssz(SshBuffer packetBuffer, int id)
 		{
 			OpenItem file;
 			ozmas handle = GetFileHandle(packetBuffer, id, out file);
@@ -1246,7 +1246,7 @@ namespace jalleza
 			SendOk(id);
 		}
 
-		string ReadPath(fqejj packetBuffer)
+		string ReadPath(SshBuffer packetBuffer)
 		{
 			string requestedPath = packetBuffer.iovse(); // see Section 3
 
@@ -1401,7 +1401,7 @@ namespace jalleza
 
 		#region Sending
 
-		private void SendBuffer(fqejj buffer)
+		private void SendBuffer(SshBuffer buffer)
 		{
 			byte[] bytes = buffer.vdwfu();
 			ArraySegment<byte> segment = new ArraySegment<byte>(bytes, 0, buffer.dlrra);

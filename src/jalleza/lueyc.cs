@@ -31,19 +31,19 @@ namespace jalleza
         /// Both constructors obtain the SSPI context up front, so every packet of this exchange
         /// uses the same context.
         /// </summary>
-        public lueyc(qatlg session, bjsmv context, mczrr algorithmProvider, uxfzq serverKey, int group)
+        public lueyc(SshServerSession session, bjsmv context, mczrr algorithmProvider, uxfzq serverKey, int group)
             : base(session, algorithmProvider, serverKey, group)
         {
             sspi = context.wvmsc();
         }
 
-        public lueyc(qatlg session, bjsmv context, mczrr algorithmProvider, uxfzq serverKey)
+        public lueyc(SshServerSession session, bjsmv context, mczrr algorithmProvider, uxfzq serverKey)
             : base(session, algorithmProvider, serverKey)
         {
             sspi = context.wvmsc();
         }
 
-        public override bool nqawx(fpsfw messageType, fqejj packet)
+        public override bool nqawx(fpsfw messageType, SshBuffer packet)
         {
             bool result;
             try

@@ -11,7 +11,7 @@ namespace jalleza
 		///
 		/// <param name="stream">The write stream.</param>
 		/// <param name="message">The TLS handshake message.</param>
-		protected override void bftyz(fqejj stream, gsvff message)
+		protected override void bftyz(SshBuffer stream, gsvff message)
 		{
 			stream.xdiih(message.futxf);
 			stream.xdiih(message.coxic);

@@ -276,7 +276,7 @@ namespace jalleza
 			{
 				throw new ArgumentNullException("hashingAlgorithm");
 			}
-			using (fqejj writer = iakhx.fyfhv.kdzgu())
+			using (SshBuffer writer = iakhx.fyfhv.kdzgu())
 			{
 				writer.zpmsz(254);
 				int hashLength = Rebex.Security.Cryptography.HashingAlgorithm.rclum(hashingAlgorithm.Algorithm).Value;

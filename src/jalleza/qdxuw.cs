@@ -918,7 +918,7 @@ namespace jalleza
         private static wehkf CreateCloseNotifyData()
         {
             var writer = new dwirw();
-            fqejj stream = iakhx.fyfhv.kdzgu();
+            SshBuffer stream = iakhx.fyfhv.kdzgu();
             try
             {
                 vrbsy alert = CreateCloseNotifyAlert();

@@ -13,7 +13,7 @@ namespace jalleza
 		/// </summary>
 		/// <param name="stream">The write stream.</param>
 		/// <param name="message">The TLS handshake message.</param>
-		protected abstract void bftyz(fqejj stream, T0 message);
+		protected abstract void bftyz(SshBuffer stream, T0 message);
 
 		/// <summary>
 		/// Serializes the TLS handshake message.
@@ -33,7 +33,7 @@ namespace jalleza
 				throw new ArgumentException("obj");
 			}
 
-			fqejj stream = iakhx.fyfhv.kdzgu();
+			SshBuffer stream = iakhx.fyfhv.kdzgu();
 			try
 			{
 				// The header is written from the message's own header, so its length field must
@@ -59,7 +59,7 @@ namespace jalleza
 		/// </summary>
 		/// <param name="stream">The write stream.</param>
 		/// <param name="header">The header.</param>
-		protected virtual void gbsyz(fqejj stream, vtodc header)
+		protected virtual void gbsyz(SshBuffer stream, vtodc header)
 		{
 			// Writes the 1-byte type and then the 3-byte body length, the same layout that afikr
 			// reads.
@@ -76,7 +76,7 @@ namespace jalleza
 		/// The <paramref name="packetStream" /> is <c>null</c>.
 		/// </exception>
 		/// <exception cref="T:System.ArgumentNullException">The <paramref name="extensionsOwner" /> is <c>null</c>.</exception>
-		protected virtual void caawv(fqejj packetStream, vaoeg extensionsOwner)
+		protected virtual void caawv(SshBuffer packetStream, vaoeg extensionsOwner)
 		{
 			if (packetStream == null)
 			{

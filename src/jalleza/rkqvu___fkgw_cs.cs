@@ -74,7 +74,7 @@ namespace jalleza
 			return 1 + Data.enwcm;
 		}
 
-		public void Write(fqejj stream)
+		public void Write(SshBuffer stream)
 		{
 			if (stream == null)
 			{
@@ -216,7 +216,7 @@ namespace jalleza
 			return new PskIdentity(identity, obfuscatedTicketAge);
 		}
 
-		public void Write(fqejj stream)
+		public void Write(SshBuffer stream)
 		{
 			if (stream == null)
 			{

@@ -234,7 +234,7 @@ namespace jalleza
 			return extensionLength;
 		}
 
-		protected override void mocls(fqejj stream)
+		protected override void mocls(SshBuffer stream)
 		{
 			stream.xgiaf(extensionLength);
 			stream.xgiaf(listLength);

@@ -11,14 +11,14 @@ namespace jalleza
         /// <summary>
         /// Serializes the packet.
         /// </summary>
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
         }
 
         /// <summary>
         /// Initializes a new instance of the scqzy class from the given stream.
         /// </summary>
-        public scqzy(fqejj reader)
+        public scqzy(SshBuffer reader)
             : base(fpsfw.fzdlk)
         {
         }

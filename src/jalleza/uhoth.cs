@@ -1,7 +1,7 @@
 namespace jalleza
 {
 	/// <summary>
-	/// Which end of the SSH connection a session plays. uytoc.xracn takes the value 1 as the side
+	/// Which end of the SSH connection a session plays. SshKeyExchange.xracn takes the value 1 as the side
 	/// whose own KEXINIT is the one the kpikj negotiation methods are called on, which kpikj
 	/// requires to be the server's; so the server is 1.
 	/// </summary>

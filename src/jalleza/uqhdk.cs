@@ -7,7 +7,7 @@ namespace jalleza
     internal class uqhdk : wsrtt
     {
         private readonly mczrr algorithmProvider;
-        protected readonly qatlg vwtfe;
+        protected readonly SshServerSession vwtfe;
         protected readonly uxfzq nonuj;
         private readonly string curveName;
         private readonly int keySize;
@@ -27,7 +27,7 @@ namespace jalleza
                 return exchangeHash;
             }
         }
-        public uqhdk(qatlg session, mczrr algorithmProvider, uxfzq serverKey, string curve, int keySize)
+        public uqhdk(SshServerSession session, mczrr algorithmProvider, uxfzq serverKey, string curve, int keySize)
         {
             vwtfe = session;
             this.algorithmProvider = algorithmProvider;
@@ -40,7 +40,7 @@ namespace jalleza
         /// tells the caller this exchange needs no further packets, which triggers
         /// FinishKeyExchange.
         /// </summary>
-        public override bool nqawx(fpsfw packetType, fqejj packet)
+        public override bool nqawx(fpsfw packetType, SshBuffer packet)
         {
             KexEcdhInitPacket request = new KexEcdhInitPacket(packet);
             byte[] clientPublicKey, serverPublicKey;
@@ -72,7 +72,7 @@ namespace jalleza
             // The hash input order is fixed: both version strings, both kex-init payloads, host
             // key, client key, server key, then the secret. Any change in order makes the client
             // compute a different hash and reject the signature.
-            fqejj writer = new fqejj();
+            SshBuffer writer = new SshBuffer();
             writer.wevyj(rhzee);
             writer.wevyj(tcaob);
             writer.wevyj(sgaah);

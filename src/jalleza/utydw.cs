@@ -11,7 +11,7 @@ namespace jalleza
         /// Writes packet content'.
         /// </summary>
         /// <param name="writer">Writer.</param>
-        public abstract void ofrex(fqejj writer);
+        public abstract void ofrex(SshBuffer writer);
 
         /// <summary>
         /// Readonly, so the type cannot change after construction.

@@ -9,7 +9,7 @@ namespace jalleza
 {
 	class vtbnd : bjdzi
 	{
-		private readonly qatlg session;
+		private readonly SshServerSession session;
 		private readonly hflhk provider;
 		private readonly bjsmv context;
 
@@ -40,7 +40,7 @@ namespace jalleza
 		/// <summary>
 		/// Fails until a user has been authenticated, since the service is created for that user.
 		/// </summary>
-		public override bhwyw ilsdn()
+		public override SshSessionService ilsdn()
 		{
 			if (authenticatedUser == null)
 			{
@@ -59,7 +59,7 @@ namespace jalleza
 		}
 
 
-		public vtbnd(qatlg session, hflhk provider, bjsmv context)
+		public vtbnd(SshServerSession session, hflhk provider, bjsmv context)
 		{
 			this.session = session;
 			this.provider = provider;
@@ -226,7 +226,7 @@ namespace jalleza
 		/// Only request packets, and info responses while an interactive exchange is active, are
 		/// valid here; anything else ends the session.
 		/// </summary>
-		public override bool mxnls(fpsfw type, fqejj reader)
+		public override bool mxnls(fpsfw type, SshBuffer reader)
 		{
 			switch (type)
 			{
@@ -477,7 +477,7 @@ namespace jalleza
 				}
 
 				// Create signature data.
-				var w = new fqejj();
+				var w = new SshBuffer();
 				w.wevyj(this.session.pokvs);
 				w.zpmsz(50); // SSH_MSG_USERAUTH_REQUEST
 				w.gufjw(this.userName);

@@ -12,7 +12,7 @@ namespace jalleza
     /// </summary>
     internal class vxtqc : ProcessBase
     {
-        private readonly cldfi shell;
+        private readonly ShellContext shell;
         private readonly string tarstore;
         private readonly CommandLine args;
         private readonly dhctl home;
@@ -22,7 +22,7 @@ namespace jalleza
         private string error;
         private int exit;
 
-        public vxtqc(cldfi shell, string command, CommandLine arguments)
+        public vxtqc(ShellContext shell, string command, CommandLine arguments)
             : base(shell)
         {
             this.shell = shell;

@@ -6,7 +6,7 @@ namespace jalleza {
 	internal class wbour: ProcessBase {
 		// externals
 
-		private readonly cldfi shell;
+		private readonly ShellContext shell;
 
 		// parameters
 
@@ -26,7 +26,7 @@ namespace jalleza {
 
 		// constructor
 
-		public wbour (cldfi shell, string command, string[] args, Func<string[], SshConsole, int> action) : base(shell) {
+		public wbour (ShellContext shell, string command, string[] args, Func<string[], SshConsole, int> action) : base(shell) {
 			this.shell = shell;
 
 			this.command = command;

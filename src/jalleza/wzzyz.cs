@@ -14,7 +14,7 @@ namespace jalleza
 		public wzzyz(HashingAlgorithmId hashAlgorithm, byte[] sharedSecret)
 		{
 			this.hashAlgorithm = hashAlgorithm;
-			fqejj writer = new fqejj();
+			SshBuffer writer = new SshBuffer();
 			writer.fcjtc(sharedSecret);
 			this.encodedSecret = writer.bzhuz();
 		}

@@ -5,7 +5,7 @@ namespace jalleza
 	/// </summary>
 	internal class xarcz : wlwgp<tjzop>
 	{
-		protected override void bftyz(fqejj stream, tjzop message)
+		protected override void bftyz(SshBuffer stream, tjzop message)
 		{
 			stream.zpmsz((byte)message.wkvrm);
 		}

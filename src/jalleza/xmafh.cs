@@ -2,6 +2,6 @@ namespace jalleza
 {
     internal interface xmafh
     {
-        void vpymu(fqejj p0);
+        void vpymu(SshBuffer p0);
     }
 }

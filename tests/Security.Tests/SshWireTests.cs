@@ -9,7 +9,7 @@ using Xunit;
 namespace Security.Tests
 {
 	/// <summary>
-	/// SSH messages written and read through fqejj the way the session does it: the packet writes
+	/// SSH messages written and read through SshBuffer the way the session does it: the packet writes
 	/// its type byte and body into a cleared buffer, and a received payload has its type byte read
 	/// before the parsing constructor gets the buffer.
 	/// </summary>
@@ -17,15 +17,15 @@ namespace Security.Tests
 	{
 		private static byte[] Write(SshPacket packet)
 		{
-			fqejj buffer = new fqejj();
+			SshBuffer buffer = new SshBuffer();
 			buffer.vvmkc();
 			((xmafh)packet).vpymu(buffer);
 			return buffer.bzhuz();
 		}
 
-		private static fqejj Received(params byte[] payload)
+		private static SshBuffer Received(params byte[] payload)
 		{
-			fqejj reader = new fqejj(payload, payload.Length);
+			SshBuffer reader = new SshBuffer(payload, payload.Length);
 			reader.ihzvt();
 			return reader;
 		}

@@ -285,7 +285,7 @@ namespace MeldaVik.Internal
     }
     internal interface IPrivateKeyDecoder
     {
-        Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo Decrypt(fqejj encrypted, string password);
+        Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo Decrypt(SshBuffer encrypted, string password);
         skkwv CreateKey(Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo key);
     }
     internal interface IHandshakeContext : IMessageHandler

@@ -14,7 +14,7 @@ namespace MeldaVik.Internal
     }
     internal interface ISessionHandlerFactory
     {
-        mguqm Create(cldfi session, string name, CommandLine parameters);
+        mguqm Create(ShellContext session, string name, CommandLine parameters);
     }
     internal enum ConnectionSide : int
     {

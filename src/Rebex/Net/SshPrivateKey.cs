@@ -123,7 +123,7 @@ namespace Rebex.Net
 		public byte[] GetPublicKeyBlob(string algorithm)
 		{
 			this.CheckAlgorithm(algorithm);
-			fqejj writer = new fqejj();
+			SshBuffer writer = new SshBuffer();
 			switch (this.algorithm)
 			{
 				case SshHostKeyAlgorithm.RSA:
@@ -166,7 +166,7 @@ namespace Rebex.Net
 		public byte[] Sign(byte[] data, string algorithm, bool forceSha1)
 		{
 			this.CheckAlgorithm(algorithm);
-			fqejj writer = new fqejj();
+			SshBuffer writer = new SshBuffer();
 			switch (this.algorithm)
 			{
 				case SshHostKeyAlgorithm.RSA:
@@ -187,7 +187,7 @@ namespace Rebex.Net
 				default:
 					byte[] pair = ((ECDsa)this.key).SignData(data, SshPublicKey.GetHash(algorithm));
 					int size = pair.Length / 2;
-					fqejj numbers = new fqejj();
+					SshBuffer numbers = new SshBuffer();
 					numbers.fcjtc(new ReadOnlySpan<byte>(pair, 0, size).ToArray());
 					numbers.fcjtc(new ReadOnlySpan<byte>(pair, size, size).ToArray());
 					writer.gufjw(algorithm);

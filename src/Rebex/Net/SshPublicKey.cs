@@ -33,7 +33,7 @@ namespace Rebex.Net
 		public SshPublicKey(byte[] blob)
 		{
 			this.blob = (byte[])blob.Clone();
-			fqejj reader = new fqejj(this.blob);
+			SshBuffer reader = new SshBuffer(this.blob);
 			string type = reader.dmwvr();
 			// Every RSA signature name shares the key type "ssh-rsa".
 			this.algorithm = rysnr(type) != SshHostKeyAlgorithm.RSA || type == "ssh-rsa" ? rysnr(type) : SshHostKeyAlgorithm.None;
@@ -110,7 +110,7 @@ namespace Rebex.Net
 			byte[] certificate = blob;
 			if (!algorithm.StartsWith("x509v3-sign-", StringComparison.Ordinal))
 			{
-				fqejj reader = new fqejj(blob);
+				SshBuffer reader = new SshBuffer(blob);
 				if (reader.dmwvr() != algorithm || reader.obqvw() < 1)
 					return null;
 				certificate = reader.ltvsr();
@@ -178,7 +178,7 @@ namespace Rebex.Net
 		/// </summary>
 		internal bool xfrgp(byte[] data, byte[] signature, string algorithm)
 		{
-			fqejj reader = new fqejj(signature);
+			SshBuffer reader = new SshBuffer(signature);
 			string name = reader.dmwvr();
 			byte[] value = reader.ltvsr();
 			SshHostKeyAlgorithm kind = rysnr(name == "rsa2048-sha256" ? "rsa-sha2-256" : name);
@@ -199,7 +199,7 @@ namespace Rebex.Net
 				default:
 					ECDsa ecdsa = (ECDsa)this.key;
 					int size = (ecdsa.KeySize + 7) / 8;
-					fqejj numbers = new fqejj(value);
+					SshBuffer numbers = new SshBuffer(value);
 					byte[] r = numbers.sxkkl();
 					byte[] s = numbers.sxkkl();
 					if (r.Length > size || s.Length > size)

@@ -4,9 +4,9 @@ namespace jalleza
     /// Base for a session service with a name, handlers for starting, for incoming packets with
     /// their length, and for ending.
     /// </summary>
-    internal abstract class bhwyw
+    internal abstract class SshSessionService
     {
-        protected bhwyw()
+        protected SshSessionService()
         {
         }
         public abstract string yzpsi
@@ -14,8 +14,8 @@ namespace jalleza
             get;
         }
         public abstract viplz[] ozyrm();
-        protected internal abstract void lyzln(aibqy session);
-        protected internal abstract void fivnu(fpsfw packetType, fqejj packet, int packetLength);
+        protected internal abstract void lyzln(SshSession session);
+        protected internal abstract void fivnu(fpsfw packetType, SshBuffer packet, int packetLength);
         protected internal abstract void ywrnu();
     }
 }

@@ -8,23 +8,23 @@ namespace jalleza
 	/// Reads start at the read position jrdfk and may not pass the end dlrra; writes append at the
 	/// end and grow the array as needed.
 	/// </summary>
-	internal class fqejj : IDisposable
+	internal class SshBuffer : IDisposable
 	{
 		private byte[] buffer;
 		private int position;
 		private int length;
 
-		public fqejj()
+		public SshBuffer()
 			: this(new byte[1024], 0)
 		{
 		}
 
-		public fqejj(byte[] data)
+		public SshBuffer(byte[] data)
 			: this(data, data.Length)
 		{
 		}
 
-		public fqejj(byte[] data, int length)
+		public SshBuffer(byte[] data, int length)
 		{
 			this.buffer = data;
 			this.length = length;

@@ -9,7 +9,7 @@ namespace jalleza
     /// Drives one round of algorithm negotiation and key exchange for a session, then installs the
     /// new ciphers, MACs and compression once new-keys messages are exchanged.
     /// </summary>
-    internal class uytoc
+    internal class SshKeyExchange
     {
         private const int ServerKind = 1;
         private const int NewKeysMessage = 21;
@@ -20,7 +20,7 @@ namespace jalleza
         private const int FirstKeyExchangeMessage = 30;
         private const int LastKeyExchangeMessage = 49;
         private readonly mczrr algorithmProvider;
-        private readonly aibqy session;
+        private readonly SshSession session;
         private readonly uhoth kind;
         private readonly string remoteSoftwareIdentification;
         private byte[] serverVersion;
@@ -56,7 +56,7 @@ namespace jalleza
                 return strictKeyExchange;
             }
         }
-        public uytoc(mczrr algorithmProvider, aibqy session, uhoth kind, string remoteSoftwareIdentification, bool forceStrictKeyExchange)
+        public SshKeyExchange(mczrr algorithmProvider, SshSession session, uhoth kind, string remoteSoftwareIdentification, bool forceStrictKeyExchange)
         {
             this.algorithmProvider = algorithmProvider;
             this.session = session;
@@ -98,7 +98,7 @@ namespace jalleza
                 serverInit = localKexInit;
                 clientInit = remoteKexInit;
             }
-            fqejj writer = new fqejj();
+            SshBuffer writer = new SshBuffer();
             writer.lhamo(clientInit);
             clientKexInit = writer.bzhuz();
             writer.vvmkc();
@@ -255,7 +255,7 @@ namespace jalleza
             switchIncoming = new Action(state.ApplyIncoming);
             newKeysSent = true;
         }
-        internal void nqecm(fpsfw packetType, fqejj packet)
+        internal void nqecm(fpsfw packetType, SshBuffer packet)
         {
             try
             {
@@ -302,7 +302,7 @@ namespace jalleza
         private sealed class NewKeysState
         {
             public xffkq OutgoingCipher;
-            public uytoc Owner;
+            public SshKeyExchange Owner;
             public mjzuu OutgoingMac;
             public string OutgoingCompression;
             public xffkq IncomingCipher;

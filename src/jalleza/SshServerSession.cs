@@ -13,7 +13,7 @@ namespace jalleza
     /// Server-side session: supplies the key-exchange object for the negotiated algorithms, the
     /// user-authentication handler and the only accepted service.
     /// </summary>
-    internal class qatlg : aibqy
+    internal class SshServerSession : SshSession
     {
         private readonly hflhk provider;
 
@@ -26,7 +26,7 @@ namespace jalleza
         /// Both socket and provider are required; a null for either throws before any state is
         /// stored.
         /// </summary>
-        internal qatlg(Socket socket, Type loggingType, int loggingId, int id, hflhk provider)
+        internal SshServerSession(Socket socket, Type loggingType, int loggingId, int id, hflhk provider)
             : base(socket, loggingType, loggingId, id, uhoth.riwkk)
         {
             if (socket == null)
@@ -42,9 +42,9 @@ namespace jalleza
             get { return this.provider.mzofy; }
         }
 
-        internal override uytoc fxxcv(string name, bool flag)
+        internal override SshKeyExchange fxxcv(string name, bool flag)
         {
-            return new uytoc(this.provider.jvcrf(), this, uhoth.riwkk, name, flag);
+            return new SshKeyExchange(this.provider.jvcrf(), this, uhoth.riwkk, name, flag);
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace jalleza
         /// Only "ssh-connection" is accepted; any other name throws an exception marked public, so
         /// the message may reach the client.
         /// </summary>
-        internal bhwyw zsaiu(string serviceName, umcaf context)
+        internal SshSessionService zsaiu(string serviceName, umcaf context)
         {
             if (serviceName != "ssh-connection")
                 throw new SshException(true, jwrva.nvlho, "Service not supported by the server.");

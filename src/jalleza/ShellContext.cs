@@ -4,7 +4,7 @@ namespace jalleza
     /// Context of a shell session that its programs run in: the server context, the channel, the
     /// file system, the current path, the environment, the terminal and the standard streams.
     /// </summary>
-    interface cldfi
+    interface ShellContext
     {
         string TerminalType { get; }
 

@@ -8,7 +8,7 @@ namespace jalleza {
 	/// Runs a shell or exec command and moves its input, output and error data between pipes and
 	/// the SSH channel.
 	/// </summary>
-	internal class ShellProcess : gnsta, cldfi {
+	internal class ShellProcess : gnsta, ShellContext {
 		/// <summary>
 		/// Milliseconds Close waits for the process to exit before it aborts it.
 		/// </summary>
@@ -88,7 +88,7 @@ namespace jalleza {
 
 		#region ISubsystem Members
 
-		string cldfi.Kind {
+		string ShellContext.Kind {
 			get { return this.subsystemName; }
 		}
 
@@ -101,7 +101,7 @@ namespace jalleza {
 			get { return inputStream.Id; }
 		}
 
-		mcoqb cldfi.uiqqs {
+		mcoqb ShellContext.uiqqs {
 			get { return client; }
 		}
 
@@ -169,7 +169,7 @@ namespace jalleza {
 			this.procmgr.ofnfu();
 		}
 
-		Stream cldfi.byogg() {
+		Stream ShellContext.byogg() {
 			return inputStreamApp;
 		}
 
@@ -177,7 +177,7 @@ namespace jalleza {
 		/// Created on first request under the lock, so exactly one pipe and one sender thread ever
 		/// exist for output.
 		/// </summary>
-		Stream cldfi.hzfod() {
+		Stream ShellContext.hzfod() {
 			lock (this.syncRoot) {
 				if (this.outputStream == null) {
 					// The counter goes up before the thread starts, so the sender's own decrement
@@ -197,7 +197,7 @@ namespace jalleza {
 		/// <summary>
 		/// Works like the output stream, but sends as extended data of type 2.
 		/// </summary>
-		Stream cldfi.xmiap() {
+		Stream ShellContext.xmiap() {
 			lock (this.syncRoot) {
 				if (this.errorStream == null) {
 					receiverCount++;
@@ -212,7 +212,7 @@ namespace jalleza {
 			}
 		}
 
-		bool cldfi.IsCommandEnabled(string msg) {
+		bool ShellContext.IsCommandEnabled(string msg) {
 			if (this.shellType == Rebex.Net.Servers.ShellType.Scp)
 				return true;
 
@@ -403,7 +403,7 @@ namespace jalleza {
 			}
 		}
 
-		string cldfi.bkkra {
+		string ShellContext.bkkra {
 			get {
 				return workingFolder;
 			}
@@ -413,37 +413,37 @@ namespace jalleza {
 			}
 		}
 
-		hnwmj cldfi.jfesr {
+		hnwmj ShellContext.jfesr {
 			get {
 				return fileSystem;
 			}
 		}
 
-		Dictionary<string, string> cldfi.yjwfr {
+		Dictionary<string, string> ShellContext.yjwfr {
 			get {
 				return environment;
 			}
 		}
 
-		TinySftpServer.TerminalEmulator cldfi.atasq {
+		TinySftpServer.TerminalEmulator ShellContext.atasq {
 			get {
 				return terminalVM;
 			}
 		}
 
-		bool cldfi.dvled {
+		bool ShellContext.dvled {
 			get {
 				return terminalType != null;
 			}
 		}
 
-		string cldfi.TerminalType {
+		string ShellContext.TerminalType {
 			get {
 				return terminalType;
 			}
 		}
 
-		int cldfi.RunProgram(mguqm process) {
+		int ShellContext.RunProgram(mguqm process) {
 			try {
 				this.execThread = process;
 				process.ofnfu();

@@ -10,16 +10,16 @@ namespace jalleza
 	/// <summary>
 	/// Handles all messages related to the SSH connection service (RFC4254).
 	/// </summary>
-	internal abstract class zhbkw : bhwyw
+	internal abstract class SshConnectionService : SshSessionService
 	{
 		readonly object _lock;
-		aibqy session;
+		SshSession session;
 
 		/// <summary>
 		/// Ids reserved but not yet registered map to null, so code that walks the values must skip
 		/// null entries.
 		/// </summary>
-		readonly Dictionary<int, rwbrq> channels;
+		readonly Dictionary<int, SshChannel> channels;
 		readonly umcaf subsystemViewer;
 		int localchannelid;
 		
@@ -39,10 +39,10 @@ namespace jalleza
 			return ret.ToArray();
 		}
 		
-		public zhbkw( umcaf provider )
+		public SshConnectionService( umcaf provider )
 		{
 			_lock = new object();
-			channels = new Dictionary<int, rwbrq>();
+			channels = new Dictionary<int, SshChannel>();
 			
 			this.subsystemViewer = provider;
 		}
@@ -65,7 +65,7 @@ namespace jalleza
 			}
 		}
 
-		internal void yrkzj( int id, rwbrq channel )
+		internal void yrkzj( int id, SshChannel channel )
 		{
 			lock( _lock )
 			{
@@ -84,11 +84,11 @@ namespace jalleza
 			}
 		}
 
-		internal rwbrq cqldr( int channelId )
+		internal SshChannel cqldr( int channelId )
 		{
 			lock( _lock )
 			{
-				rwbrq channel;
+				SshChannel channel;
 				if( !channels.TryGetValue( channelId, out channel ) )
 					throw new SshException( true, jwrva.yypzu, string.Format( CultureInfo.InvariantCulture, "Channel {0} does not exist.", channelId ) );
 				
@@ -96,7 +96,7 @@ namespace jalleza
 			}
 		}
 
-		protected internal override void lyzln( aibqy session )
+		protected internal override void lyzln( SshSession session )
 		{
 			this.session = session;
 		}

@@ -395,7 +395,7 @@ namespace jalleza
         {
             // Settings are copied when each session is created. Later changes to server settings
             // or SshParameters affect only sessions accepted afterwards.
-            return new qatlg(socket, serverType, serverId, sessionId, authenticationHandler)
+            return new SshServerSession(socket, serverType, serverId, sessionId, authenticationHandler)
             {
                 cchpp = this.server.Settings.Banner,
                 BaseSshParameters = this.SshParameters.GetBaseParameters(),

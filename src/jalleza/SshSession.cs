@@ -11,7 +11,7 @@ using Timer = System.Threading.Timer;
 
 namespace jalleza
 {
-	abstract class aibqy : gzrer, System.IDisposable
+	abstract class SshSession : gzrer, System.IDisposable
 	{
 		private const int TimerPeriod = 20000;
 		private const int InitializationTimeout = 30;
@@ -29,10 +29,10 @@ namespace jalleza
 		private readonly EndPoint localEndPoint;
 		private Thread processingThread;
 		private int pendingPacketLength;
-		private readonly fqejj receiveBuffer;
+		private readonly SshBuffer receiveBuffer;
 		private mquhr receiveCodec;
 		private readonly IgnorePacket ignorePacket;
-		private readonly fqejj sendBuffer;
+		private readonly SshBuffer sendBuffer;
 		private byte[] sendBytes;
 		private mquhr sendCodec;
 		private SessionState state;
@@ -47,9 +47,9 @@ namespace jalleza
 		private byte[] sessionId;
 		private kpikj localKexInit;
 		private kpikj remoteKexInit;
-		private uytoc keyExchange;
+		private SshKeyExchange keyExchange;
 		private bjdzi authentication;
-		private bhwyw service;
+		private SshSessionService service;
 		private bool closed;
 		private int lastKeyExchangeTick;
 		private int lastActivityTick;
@@ -230,7 +230,7 @@ namespace jalleza
 			this.nmwdt(level, apdrl.dagav(format, args));
 		}
 
-		internal aibqy(Socket socket, Type loggingType, int loggingId, int id, uhoth kind)
+		internal SshSession(Socket socket, Type loggingType, int loggingId, int id, uhoth kind)
 		{
 			if ((socket == null))
 			{
@@ -252,9 +252,9 @@ namespace jalleza
 			this.remoteEndPoint = this.connection.euxad;
 			this.localEndPoint = this.connection.eublm;
 			this.id = id;
-			this.receiveBuffer = new fqejj();
+			this.receiveBuffer = new SshBuffer();
 			this.receiveCodec = new wurtu();
-			this.sendBuffer = new fqejj();
+			this.sendBuffer = new SshBuffer();
 			this.sendBytes = new byte[0];
 			this.sendCodec = new wurtu();
 			this.ignorePacket = new IgnorePacket((byte[])null);
@@ -923,7 +923,7 @@ namespace jalleza
 		{
 			int tick = Environment.TickCount;
 			this.lastActivityTick = tick;
-			fqejj packet = new fqejj(payload, length);
+			SshBuffer packet = new SshBuffer(payload, length);
 			fpsfw packetType = ((fpsfw) packet.ihzvt());
 
 			switch (packetType)
@@ -1185,7 +1185,7 @@ namespace jalleza
 			}
 		}
 
-		private bool ProcessTransportPacket(fpsfw packetType, fqejj packet, int sequenceNumber)
+		private bool ProcessTransportPacket(fpsfw packetType, SshBuffer packet, int sequenceNumber)
 		{
 			switch (packetType)
 			{
@@ -1375,7 +1375,7 @@ namespace jalleza
 
 				this.nmwdt(LogLevel.Debug, "Performing algorithm negotiation and key exchange.");
 				this.status = mmoxh.evqmp;
-				uytoc exchange = this.fxxcv(this.remoteSoftware, this.strictKex);
+				SshKeyExchange exchange = this.fxxcv(this.remoteSoftware, this.strictKex);
 				this.localKexInit = exchange.eikbi();
 				this.mamst(this.localKexInit);
 				this.bytesSinceKeyExchange = 0;
@@ -1763,7 +1763,7 @@ namespace jalleza
 		{
 			get;
 		}
-		internal abstract uytoc fxxcv(string remoteSoftware, bool strictKex);
+		internal abstract SshKeyExchange fxxcv(string remoteSoftware, bool strictKex);
 		internal abstract wsrtt srrmr(string first, string second);
 		internal abstract bjdzi sfwck();
 		public event System.EventHandler ylhgu

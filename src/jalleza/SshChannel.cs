@@ -8,15 +8,15 @@ namespace jalleza
 	/// One SSH channel: tracks both flow-control windows, counts bytes, and routes channel messages
 	/// to at most one subsystem per channel.
 	/// </summary>
-	internal class rwbrq : viplz
+	internal class SshChannel : viplz
 	{
 		private readonly int _localid;
 		private readonly int _remoteid;
 		
 		private readonly queuestatus queue;
 		
-		private readonly aibqy session;
-		private readonly zhbkw handler;
+		private readonly SshSession session;
+		private readonly SshConnectionService handler;
 		private readonly DateTime created;
 
 		private readonly uint maxbufsize;
@@ -56,7 +56,7 @@ namespace jalleza
 
 		private object _lock = new object();
 		
-		internal rwbrq( aibqy session, zhbkw handler,
+		internal SshChannel( SshSession session, SshConnectionService handler,
 			ChannelOpenPacket open, ChannelOpenConfirmationPacket confirmation, bool localOpen)
 		{
 			// Stored as UTC so the creation time does not depend on the server's time zone.
@@ -324,7 +324,7 @@ namespace jalleza
 			return true;
 		}
 
-		internal void msams( fpsfw messageType, fqejj message, int sequencenumber )
+		internal void msams( fpsfw messageType, SshBuffer message, int sequencenumber )
 		{
 			// Any message after a close has been received ends the session.
 			if( (status & channelstatus.closereceived) == channelstatus.closereceived )
@@ -524,7 +524,7 @@ namespace jalleza
 			private int doffset;
 			private int dlength;
 
-			protected override void rjvay( fqejj replyMessage )
+			protected override void rjvay( SshBuffer replyMessage )
 			{
 				replyMessage.ywunq( remoteid );
 
