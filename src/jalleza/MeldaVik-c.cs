@@ -388,7 +388,7 @@ namespace jalleza
         private void OnReverseChannelConfirmed(ChannelOpenPacket openRequest, ChannelOpenConfirmationPacket confirmation, Socket socket, int acceptToken)
         {
             // When uixgn yields no tunnel, the confirmed channel is never registered.
-            gnsta tunnel = uixgn(socket, acceptToken);
+            ISubsystem tunnel = uixgn(socket, acceptToken);
             if (tunnel == null)
             {
                 return;
@@ -412,7 +412,7 @@ namespace jalleza
         {
             // The callback may run after the open request has been handled; a null tunnel means
             // the outbound connection failed, which is reported as a connect failure.
-            Action<gnsta> onConnected = tunnel =>
+            Action<ISubsystem> onConnected = tunnel =>
             {
                 if (tunnel == null)
                 {

@@ -8,7 +8,7 @@ namespace jalleza {
 	/// Runs a shell or exec command and moves its input, output and error data between pipes and
 	/// the SSH channel.
 	/// </summary>
-	internal class ShellProcess : gnsta, ShellContext {
+	internal class ShellProcess : ISubsystem, ShellContext {
 		/// <summary>
 		/// Milliseconds Close waits for the process to exit before it aborts it.
 		/// </summary>
@@ -92,11 +92,11 @@ namespace jalleza {
 			get { return this.subsystemName; }
 		}
 
-		string gnsta.ktuyf {
+		string ISubsystem.ktuyf {
 			get { return "shell"; }
 		}
 
-		int gnsta.kshvt {
+		int ISubsystem.kshvt {
 			// Valid only after Init has created the input pipe.
 			get { return inputStream.Id; }
 		}
@@ -105,7 +105,7 @@ namespace jalleza {
 			get { return client; }
 		}
 
-		void gnsta.qnjjn(string terminalType, int columns, int rows) {
+		void ISubsystem.qnjjn(string terminalType, int columns, int rows) {
 			this.terminalType = terminalType;
 			this.terminalColumns = columns;
 			this.terminalRows = rows;
@@ -130,7 +130,7 @@ namespace jalleza {
 			}
 		}
 
-		void gnsta.pyugy(mcoqb client, string params1) {
+		void ISubsystem.pyugy(mcoqb client, string params1) {
 			this.client = client;
 
 			this.environment["SSH_CLIENT"] = this.client.ywyqo;
@@ -163,7 +163,7 @@ namespace jalleza {
 			}
 		}
 
-		void gnsta.igfio() {
+		void ISubsystem.igfio() {
 			// The handler is attached before Start so that an immediate exit is not missed.
 			this.procmgr.Exited += new EventHandler(procmgr_Exited);
 			this.procmgr.ofnfu();
@@ -321,7 +321,7 @@ namespace jalleza {
 			}
 		}
 
-		void gnsta.bnkoo(byte[] buffer, int offset, int count) {
+		void ISubsystem.bnkoo(byte[] buffer, int offset, int count) {
 			dzwip.yqzwb(buffer, offset, count);
 
 			// The lock is on the stream, so a write cannot overlap the setting of inputClosed by
@@ -333,14 +333,14 @@ namespace jalleza {
 			}
 		}
 
-		void gnsta.zcwta() {
+		void ISubsystem.zcwta() {
 			lock (this.inputStreamNet) {
 				this.inputClosed = true;
 			}
 			this.inputStreamNet.Close();
 		}
 
-		void gnsta.pnoij() {
+		void ISubsystem.pnoij() {
 			lock (this.inputStreamNet) {
 				this.inputClosed = true;
 				this.closed = true;

@@ -8,7 +8,7 @@ namespace jalleza
 	/// One SSH channel: tracks both flow-control windows, counts bytes, and routes channel messages
 	/// to at most one subsystem per channel.
 	/// </summary>
-	internal class SshChannel : viplz
+	internal class SshChannel : IChannelInformation
 	{
 		private readonly int _localid;
 		private readonly int _remoteid;
@@ -33,7 +33,7 @@ namespace jalleza
 		private long bytes_in; // accounting
 		private long bytes_out; // accounitng
 		private channelstatus status;
-		private gnsta subsystem;
+		private ISubsystem subsystem;
 		private string subsystem_name;
 		private int height; // terminal 
 		private int width;  // terminal
@@ -45,11 +45,11 @@ namespace jalleza
 
 		bool mcoqb.qyxzm { get { return (status & channelstatus.closereceived) == channelstatus.closereceived; } }
 		int mcoqb.xhbsf { get { return _localid; } }
-		string viplz.wybdf { get { return subsystem == null ? "none" : subsystem.ktuyf; } }
-		gnsta viplz.iglbx { get { return subsystem; } }
-		DateTime viplz.rtyit { get { return created; } }
-		long viplz.wbbuj { get { return bytes_out; } }
-		long viplz.irurg { get { return bytes_in; } }
+		string IChannelInformation.wybdf { get { return subsystem == null ? "none" : subsystem.ktuyf; } }
+		ISubsystem IChannelInformation.iglbx { get { return subsystem; } }
+		DateTime IChannelInformation.rtyit { get { return created; } }
+		long IChannelInformation.wbbuj { get { return bytes_out; } }
+		long IChannelInformation.irurg { get { return bytes_in; } }
 		string mcoqb.ywyqo { get { return session.cvjdr; } }
 
 		#endregion
@@ -299,7 +299,7 @@ namespace jalleza
 		/// Attaches a subsystem built elsewhere, following the same state rules and sending no
 		/// reply.
 		/// </summary>
-		internal bool cxxin(gnsta subsystem)
+		internal bool cxxin(ISubsystem subsystem)
 		{
 			if( subsystem == null)
 				throw new ArgumentNullException("subsystem");

@@ -25,9 +25,9 @@ namespace jalleza
 		
 		public override string yzpsi { get { return "ssh-connection"; } }
 		
-		public override viplz[] ozyrm()
+		public override IChannelInformation[] ozyrm()
 		{
-			var ret = new List<viplz>();
+			var ret = new List<IChannelInformation>();
 			
 			lock( _lock )
 			{
@@ -121,10 +121,10 @@ namespace jalleza
 			}
 		}
 		
-		internal gnsta createSubsystem(string name, string parameters, out string error)
+		internal ISubsystem createSubsystem(string name, string parameters, out string error)
 										            => subsystemViewer.qdkub(name, parameters, out error);
 		
-		protected bool zsexj(string address, int port, Action<gnsta> tunnelCallback)
+		protected bool zsexj(string address, int port, Action<ISubsystem> tunnelCallback)
 										            => subsystemViewer.mveuc(address, port, tunnelCallback);
 		
 		protected bool csazm(string address, int port)

@@ -125,7 +125,7 @@ namespace jalleza
 
         #endregion
 
-        internal override gnsta StartSubsystem(ServerUser sessionUser, ServerSession session, string name, out string reason)
+        internal override ISubsystem StartSubsystem(ServerUser sessionUser, ServerSession session, string name, out string reason)
         {
             // A request with no subsystem name is treated as the "shell" subsystem.
             if (name == null)
@@ -133,7 +133,7 @@ namespace jalleza
                 name = "shell";
             }
 
-            gnsta ss = null;
+            ISubsystem ss = null;
 
             // A registered entry with a null value is treated the same as a missing subsystem.
             if (sshModules.TryGetValue(name, out SshSubsystemModule module) && module != null)
@@ -216,7 +216,7 @@ namespace jalleza
             return null;
         }
 
-        internal override bool StartDirectTcpIPChannel(ServerUser user, ServerSession session, string targetHost, int targetPort, Action<gnsta> subsystemCallback)
+        internal override bool StartDirectTcpIPChannel(ServerUser user, ServerSession session, string targetHost, int targetPort, Action<ISubsystem> subsystemCallback)
         {
             var has = sshModules.TryGetValue("tunneling", out SshSubsystemModule module);
             if (module is TunnelingModule)

@@ -1942,11 +1942,11 @@ namespace jalleza
 			}
 		}
 
-		viplz[] gzrer.fugnl()
+		IChannelInformation[] gzrer.fugnl()
 		{
 			if ((this.service == null))
 			{
-				return new viplz[0];
+				return new IChannelInformation[0];
 			}
 
 			return this.service.ozyrm();

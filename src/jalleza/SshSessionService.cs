@@ -13,7 +13,7 @@ namespace jalleza
         {
             get;
         }
-        public abstract viplz[] ozyrm();
+        public abstract IChannelInformation[] ozyrm();
         protected internal abstract void lyzln(SshSession session);
         protected internal abstract void fivnu(fpsfw packetType, SshBuffer packet, int packetLength);
         protected internal abstract void ywrnu();

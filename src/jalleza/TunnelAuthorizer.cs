@@ -78,7 +78,7 @@ namespace jalleza
 
 		/// <exclude/>
 		public static bool StartOutgoingTunnel(Core.Server server, ServerUser user, ServerSession session, int id,
-			string hostName, int port, Action<gnsta> callback)
+			string hostName, int port, Action<ISubsystem> callback)
 		{
 			Type type = typeof(Core.TunnelingModule);
 			string zone = "Tunnel";
@@ -102,7 +102,7 @@ namespace jalleza
 			{
 				// Wraps the caller's callback so an exception thrown by it is logged and never
 				// escapes into a socket or DNS callback thread.
-				Action<gnsta> complete = channel =>
+				Action<ISubsystem> complete = channel =>
 				{
 					try
 					{

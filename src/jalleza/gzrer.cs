@@ -64,7 +64,7 @@ namespace jalleza
 			set;
 		}
 
-		viplz[] fugnl();
+		IChannelInformation[] fugnl();
 
 		void wkdoy();
 

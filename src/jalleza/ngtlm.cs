@@ -10,7 +10,7 @@ namespace jalleza
     /// Bridges a forwarded socket to an SSH channel: socket reads are pushed into the channel,
     /// channel data is written to the socket, and either side closing tears down both.
     /// </summary>
-    internal class ngtlm : gnsta
+    internal class ngtlm : ISubsystem
     {
         /// <summary>
         /// Caps consecutive synchronous receive completions so the callback chain cannot grow the
@@ -52,18 +52,18 @@ namespace jalleza
             this.log.Write(level, typeof(Rebex.Net.Servers.Core.TunnelingModule), this.id, "Tunnel", apdrl.dagav(format, args));
         }
 
-        int gnsta.kshvt
+        int ISubsystem.kshvt
         {
             // Matches the size of the receive buffer allocated in initialization.
             get { return 65536; }
         }
 
-        string gnsta.ktuyf
+        string ISubsystem.ktuyf
         {
             get { return this.subsystemName; }
         }
 
-        void gnsta.zcwta()
+        void ISubsystem.zcwta()
         {
             // the other side closed one side,
             // we are waiting for close from this side
@@ -80,7 +80,7 @@ namespace jalleza
             }
         }
 
-        void gnsta.pyugy(mcoqb channel, string name)
+        void ISubsystem.pyugy(mcoqb channel, string name)
         {
             // Initialization may happen once; a second call throws rather than replacing the
             // channel and buffer.
@@ -97,7 +97,7 @@ namespace jalleza
         /// Socket.Send may write fewer bytes than asked, so the loop advances offset and count
         /// until everything is sent or the tunnel closes.
         /// </summary>
-        void gnsta.bnkoo(byte[] data, int offset, int count)
+        void ISubsystem.bnkoo(byte[] data, int offset, int count)
         {
             if (this.closed) return;
 
@@ -126,12 +126,12 @@ namespace jalleza
             }
         }
 
-        void gnsta.qnjjn(string name, int value1, int value2)
+        void ISubsystem.qnjjn(string name, int value1, int value2)
         {
             // not supported
         }
 
-        void gnsta.pnoij()
+        void ISubsystem.pnoij()
         {
             this.jbmpm(null);
         }
@@ -184,7 +184,7 @@ namespace jalleza
         /// Requires prior initialization because receiving writes into the buffer and channel set
         /// up there.
         /// </summary>
-        void gnsta.igfio() // start
+        void ISubsystem.igfio() // start
         {
             if (this.channel == null)
                 throw new InvalidOperationException("Not initialized.");

@@ -373,7 +373,7 @@ namespace jalleza
                 this.session = session;
                 this.user = user;
             }
-            gnsta umcaf.qdkub(string name, string argument, out string error)
+            ISubsystem umcaf.qdkub(string name, string argument, out string error)
             {
                 return host.StartSubsystem(user, session, name, out error);
             }
@@ -389,7 +389,7 @@ namespace jalleza
             {
                 return host.CreateReverseForwardedTcpIPChannel(session, socket, port);
             }
-            bool umcaf.mveuc(string address, int port, Action<gnsta> callback)
+            bool umcaf.mveuc(string address, int port, Action<ISubsystem> callback)
             {
                 return host.StartDirectTcpIPChannel(user, session, address, port, callback);
             }

@@ -13,7 +13,7 @@ namespace jalleza
 		/// Starts the named subsystem (null name for a shell); returns null and an error text when
 		/// it cannot be started.
 		/// </summary>
-		gnsta qdkub(string name, string argument, out string error);
+		ISubsystem qdkub(string name, string argument, out string error);
 
 		/// <summary>
 		/// Whether a reverse (tcpip-forward) listener may be started at the address and port.
@@ -33,7 +33,7 @@ namespace jalleza
 		/// <summary>
 		/// Starts a direct-tcpip tunnel; the callback receives the worker, or null on failure.
 		/// </summary>
-		bool mveuc(string address, int port, Action<gnsta> callback);
+		bool mveuc(string address, int port, Action<ISubsystem> callback);
 
 		/// <summary>
 		/// The authenticated user.

@@ -352,11 +352,11 @@ namespace MeldaVik.Internal
     internal interface INetworkProvider
     {
         object GetSyncRoot();
-        gnsta Resolve(string host, string service, out string error);
+        ISubsystem Resolve(string host, string service, out string error);
         bool CanConnect(string host, int port);
         bool TryGetPort(System.Net.Sockets.Socket socket, out int port);
         ngtlm Accept(System.Net.Sockets.Socket socket, int timeout);
-        bool BeginResolve(string host, int port, System.Action<gnsta> callback);
+        bool BeginResolve(string host, int port, System.Action<ISubsystem> callback);
     }
     internal interface IStreamControl
     {

@@ -137,7 +137,7 @@ namespace Rebex.Net.Servers.Core
 		/// <summary>
 		/// Base hosts support no subsystems: they return null and set an error text for the client.
 		/// </summary>
-		internal virtual gnsta StartSubsystem(ServerUser user, ServerSession session, string name, out string error)
+		internal virtual ISubsystem StartSubsystem(ServerUser user, ServerSession session, string name, out string error)
 		{
 			error = "Subsystems not supported.";
 			return null;
@@ -159,7 +159,7 @@ namespace Rebex.Net.Servers.Core
 			return null;
 		}
 
-		internal virtual bool StartDirectTcpIPChannel(ServerUser user, ServerSession session, string targetHost, int targetPort, Action<gnsta> subsystemCallback)
+		internal virtual bool StartDirectTcpIPChannel(ServerUser user, ServerSession session, string targetHost, int targetPort, Action<ISubsystem> subsystemCallback)
 		{
 			return false;
 		}

@@ -19,7 +19,7 @@ namespace Rebex.Net.Servers.Core
             : base("SFTP", "sftp", FileServerProtocol.Sftp)
         { }
 
-        internal override gnsta CreateShell(dhctl args, out string errorText)
+        internal override ISubsystem CreateShell(dhctl args, out string errorText)
         {
             errorText = null;
             // A null file system returns null with a null errorText, so callers report a generic
@@ -36,7 +36,7 @@ namespace Rebex.Net.Servers.Core
                 return null;
             }
 
-            return new kucuh(args, fileSystem);
+            return new SftpSubsystem(args, fileSystem);
         }
     }
 }

@@ -58,7 +58,7 @@ namespace Rebex.Net.Servers.Core
         internal ShellModule(string name, string subsystemName, FileServerProtocol protocol) 
             : base(name, subsystemName, protocol) { }
 
-        internal override gnsta CreateShell(dhctl args, out string errorText)
+        internal override ISubsystem CreateShell(dhctl args, out string errorText)
         {
             errorText = null;
             ShellType type = SshSubsystemModule.GetShellType(args);

@@ -46,7 +46,7 @@ namespace Rebex.Net.Servers.Core
             return 22;
         }
 
-        internal abstract gnsta CreateShell(dhctl args, out string errorText);
+        internal abstract ISubsystem CreateShell(dhctl args, out string errorText);
 
         internal static ShellType GetShellType(dhctl args)
         {
@@ -86,7 +86,7 @@ namespace Rebex.Net.Servers.Core
             var args = new ShellArguments(server, this, null, null, user);
 
             string errorText;
-            gnsta shell = CreateShell(args, out errorText);
+            ISubsystem shell = CreateShell(args, out errorText);
             // The error text is appended only when CreateShell supplied one.
             if (shell == null)
                 throw new InvalidOperationException("Unable to create subsystem." + (errorText == null ? "" : " " + errorText));

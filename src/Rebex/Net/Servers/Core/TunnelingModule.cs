@@ -17,7 +17,7 @@ namespace Rebex.Net.Servers.Core
 		/// </summary>
 		public TunnelingModule() : base("Tunneling", "tunneling", FileServerProtocol.Tunneling) { }
 
-		internal override gnsta CreateShell(dhctl args, out string errorText)
+		internal override ISubsystem CreateShell(dhctl args, out string errorText)
         {
             // This module never creates a shell: it always returns null with no error text.
             errorText = null;

@@ -9,14 +9,14 @@ namespace Rebex.Net.Servers.Internal
     /// <exclude/>
     internal class TunneledStream : Stream, mcoqb
     {
-        private readonly gnsta subsystem;
+        private readonly ISubsystem subsystem;
         private readonly string clientSoftwareIdentifier;
 
         private bool isClosed;
         private ReceiveAsyncResult pendingData;
 
         /// <exclude/>
-        public TunneledStream(gnsta subsystem, string clientSoftwareIdentifier)
+        public TunneledStream(ISubsystem subsystem, string clientSoftwareIdentifier)
         {
             this.subsystem = subsystem;
             // A null identifier is stored as an empty string, so the property never returns null.

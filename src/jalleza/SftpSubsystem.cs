@@ -15,7 +15,7 @@ namespace jalleza
 	/// <remarks>
 	/// Specification can be found at http://tools.ietf.org/html/draft-ietf-secsh-filexfer-13.
 	/// </remarks>
-	class kucuh : gteks
+	class SftpSubsystem : PacketSubsystem
 	{
 		#region SFTP constants
 
@@ -77,11 +77,11 @@ namespace jalleza
 		bool _subsystemEnded;
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="kucuh"/> class.
+		/// Initializes a new instance of the <see cref="SftpSubsystem"/> class.
 		/// </summary>
 		/// <param name="context">The running context.</param>
 		/// <param name="fs">File system.</param>
-		public kucuh(dhctl context, hnwmj fs)
+		public SftpSubsystem(dhctl context, hnwmj fs)
 			: base("sftp", GetProxyBufferSize(context))
 		{
 			// Each pooled buffer holds one full data reply: 65536 payload bytes plus the 13-byte
@@ -1423,7 +1423,7 @@ namespace jalleza
 		}
 
 		/// <summary>
-		/// Represents opened directory or file inside this <see cref="kucuh" />.
+		/// Represents opened directory or file inside this <see cref="SftpSubsystem" />.
 		/// </summary>
 		class OpenItem
 		{

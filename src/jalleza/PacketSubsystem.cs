@@ -4,7 +4,7 @@ using System.Threading;
 
 namespace jalleza
 {
-	internal abstract class gteks : gnsta
+	internal abstract class PacketSubsystem : ISubsystem
 	{
 		protected abstract bool nangm(SshBuffer packet);
 		protected virtual void bsczx(mcoqb channel)
@@ -19,7 +19,7 @@ namespace jalleza
 		{
 		}
 
-		public gteks(string name, int receiveBufferSize)
+		public PacketSubsystem(string name, int receiveBufferSize)
 		{
 			this.name = name;
 			this.bufferSize = receiveBufferSize;
@@ -48,7 +48,7 @@ namespace jalleza
 			}
 		}
 
-		string gnsta.ktuyf
+		string ISubsystem.ktuyf
 		{
 			get
 			{
@@ -56,7 +56,7 @@ namespace jalleza
 			}
 		}
 
-		int gnsta.kshvt
+		int ISubsystem.kshvt
 		{
 			get
 			{
@@ -65,16 +65,16 @@ namespace jalleza
 			}
 		}
 
-		void gnsta.qnjjn(string value, int offset, int count)
+		void ISubsystem.qnjjn(string value, int offset, int count)
 		{
 		}
 
-		void gnsta.pyugy(mcoqb channel, string value)
+		void ISubsystem.pyugy(mcoqb channel, string value)
 		{
 			this.channel = channel;
 		}
 
-		void gnsta.igfio()
+		void ISubsystem.igfio()
 		{
 			this.bsczx(this.channel);
 			this.ready = true;
@@ -152,7 +152,7 @@ namespace jalleza
 			}
 		}
 
-		void gnsta.bnkoo(byte[] buffer, int offset, int count)
+		void ISubsystem.bnkoo(byte[] buffer, int offset, int count)
 		{
 			dzwip.yqzwb(buffer, offset, count);
 			try
@@ -263,12 +263,12 @@ namespace jalleza
 			this.kepkz();
 		}
 
-		void gnsta.zcwta()
+		void ISubsystem.zcwta()
 		{
 			this.Shutdown();
 		}
 
-		void gnsta.pnoij()
+		void ISubsystem.pnoij()
 		{
 			this.Shutdown();
 		}

@@ -1,11 +1,11 @@
 namespace jalleza
 {
-    internal interface viplz : mcoqb
+    internal interface IChannelInformation : mcoqb
     {
         string wybdf { get; }
         System.DateTime rtyit { get; }
         long wbbuj { get; }
         long irurg { get; }
-        gnsta iglbx { get; }
+        ISubsystem iglbx { get; }
     }
 }

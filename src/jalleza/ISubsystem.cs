@@ -3,7 +3,7 @@ namespace jalleza
 	/// <summary>
 	/// Session connection contract; bnkoo takes a buffer with an offset and a count.
 	/// </summary>
-	internal interface gnsta
+	internal interface ISubsystem
 	{
 		string ktuyf { get; }
 
