@@ -237,7 +237,7 @@ namespace TinySftpServer {
 						case "cp":
 						case "mkdir":
 						case "rmdir":
-							scope = new vxtqc(shellContext, cmd, arguments);
+							scope = new FileCommand(shellContext, cmd, arguments);
 							break;
 						case "uname":
 							WriteLine(shellName);

@@ -31,7 +31,7 @@ namespace jalleza
 					this.description = reader.dmwvr();
 					this.tag = reader.dmwvr();
 				}
-				catch (gpzyz)
+				catch (NotEnoughDataException)
 				{
 					// even without description and tag, we have an error code here
 					this.description = "Disconnecting";

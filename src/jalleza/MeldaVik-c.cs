@@ -607,7 +607,7 @@ namespace jalleza
 
         protected readonly SshServerSession imkfs;
 
-        protected readonly uxfzq ougys;
+        protected readonly SshHostKey ougys;
 
         private int state;
 
@@ -638,14 +638,14 @@ namespace jalleza
         /// The chained constructor sets groupExchange to true first; this constructor then
         /// overrides it to false for a fixed group.
         /// </summary>
-        public ggnun(SshServerSession session, mczrr algorithmProvider, uxfzq serverKey, int group)
+        public ggnun(SshServerSession session, mczrr algorithmProvider, SshHostKey serverKey, int group)
             : this(session, algorithmProvider, serverKey)
         {
             groupExchange = false;
             groupParameters = AsymmetricKeyAlgorithm.bcvbw(group);
         }
 
-        public ggnun(SshServerSession session, mczrr algorithmProvider, uxfzq serverKey)
+        public ggnun(SshServerSession session, mczrr algorithmProvider, SshHostKey serverKey)
         {
             groupExchange = true;
             imkfs = session;

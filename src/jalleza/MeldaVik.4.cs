@@ -330,14 +330,14 @@ namespace jalleza
 			return result;
 		}
 
-		public mjzuu ehupi(gbtxe other)
+		public SshMac ehupi(gbtxe other)
 		{
-			return mjzuu.tkokd(gbtxe.Negotiate(other.fejrx, this.fejrx));
+			return SshMac.tkokd(gbtxe.Negotiate(other.fejrx, this.fejrx));
 		}
 
-		public mjzuu tlxlt(gbtxe other)
+		public SshMac tlxlt(gbtxe other)
 		{
-			return mjzuu.tkokd(gbtxe.Negotiate(other.eddba, this.eddba));
+			return SshMac.tkokd(gbtxe.Negotiate(other.eddba, this.eddba));
 		}
 
 		public string mnlla(gbtxe other)

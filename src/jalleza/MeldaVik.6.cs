@@ -200,7 +200,7 @@ namespace jalleza
 			// For example, 5 bytes left and a length of 6 throws, and the reader is not moved.
 			if (length > reader.dlrra - reader.jrdfk)
 			{
-				throw new gpzyz("Not enough data available.");
+				throw new NotEnoughDataException("Not enough data available.");
 			}
 			holxl<byte> data = reader.srvxm().vuklv();
 			// The index adds the underlying buffer's start offset to the reader's position,

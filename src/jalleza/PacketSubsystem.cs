@@ -181,7 +181,7 @@ namespace jalleza
 								// instead of being queued.
 								if (this.closed)
 								{
-									throw new tzhcv("Channel closed.");
+									throw new SubsystemException("Channel closed.");
 								}
 								this.packetQueue.Enqueue(this.packetLength);
 								// Only one worker handles packets at a time; it clears the
@@ -209,7 +209,7 @@ namespace jalleza
 					}
 					if (this.header[0] != 0)
 					{
-						throw new tzhcv("Invalid packet.");
+						throw new SubsystemException("Invalid packet.");
 					}
 					// Packet length is a 24-bit big-endian value taken from header bytes 1..3; for
 					// example header 00 01 02 03 gives 65536 + 512 + 3 = 66051 bytes. Byte 0 must
@@ -218,11 +218,11 @@ namespace jalleza
 					this.packetRemaining = this.packetLength;
 					if (this.packetLength < 1)
 					{
-						throw new tzhcv("Undersized packet.");
+						throw new SubsystemException("Undersized packet.");
 					}
 					if (this.packetLength > this.bufferSize)
 					{
-						throw new tzhcv("Oversized packet.");
+						throw new SubsystemException("Oversized packet.");
 					}
 					// Resetting the header count is left until the length checks pass; an invalid
 					// header throws and shuts the channel down.
@@ -372,7 +372,7 @@ namespace jalleza
 						{
 							if (Environment.TickCount - startTime > 180000)
 							{
-								Exception error = new tzhcv("Timed out while sending data.");
+								Exception error = new SubsystemException("Timed out while sending data.");
 								this.FailQueuedSends(error);
 								callback(error);
 								break;

@@ -577,7 +577,7 @@ namespace jalleza
 			}
 			#region catch and process exceptions
 
-			catch (gpzyz e)
+			catch (NotEnoughDataException e)
 			{
 				_context.edlpt(Rebex.LogLevel.Debug, "SFTP packet parser error: {0}", e.Message);
 				SendStatus(id, ahixb.axcph, "Error while parsing request.");

@@ -120,7 +120,7 @@ namespace jalleza
 		private int Take(int count)
 		{
 			if (count < 0 || count > this.length - this.position)
-				throw new gpzyz("Not enough data available.");
+				throw new NotEnoughDataException("Not enough data available.");
 			int start = this.position;
 			this.position += count;
 			return start;
@@ -189,7 +189,7 @@ namespace jalleza
 		{
 			uint count = this.tzbby();
 			if (count > (uint)(this.length - this.position))
-				throw new gpzyz("Not enough data available.");
+				throw new NotEnoughDataException("Not enough data available.");
 			return this.fchvu((int)count);
 		}
 

@@ -133,7 +133,7 @@ namespace jalleza
 		protected bool oeapr(System.Net.Sockets.Socket socket, out int v)
 												      => subsystemViewer.hrkys(socket, out v);
 
-		protected ngtlm uixgn(System.Net.Sockets.Socket socket, int id)
+		protected ForwardedSocketBridge uixgn(System.Net.Sockets.Socket socket, int id)
 												      => subsystemViewer.brasj(socket, id);
 		
 		internal object owodp(){return subsystemViewer.tapjz();}

@@ -30,8 +30,8 @@ namespace jalleza
         private SshCipher cipher;
         private xffkq clientToServerCipher;
         private xffkq serverToClientCipher;
-        private mjzuu clientToServerMac;
-        private mjzuu serverToClientMac;
+        private SshMac clientToServerMac;
+        private SshMac serverToClientMac;
         private string clientToServerCompression;
         private string serverToClientCompression;
         private bool extensionInfoEnabled;
@@ -64,14 +64,14 @@ namespace jalleza
             this.remoteSoftwareIdentification = remoteSoftwareIdentification;
             strictKeyExchange = forceStrictKeyExchange;
         }
-        public kpikj eikbi()
+        public KexInitPacket eikbi()
         {
             string[] keyExchangeAlgorithms = algorithmProvider.ormwu(remoteSoftwareIdentification);
             string[] hostKeyAlgorithms = algorithmProvider.kwzpn();
             string[] cipherAlgorithms = algorithmProvider.tiyxb();
             string[] macAlgorithms = algorithmProvider.gfvda(remoteSoftwareIdentification);
             string[] compressionAlgorithms = algorithmProvider.tfdbu();
-            return new kpikj(keyExchangeAlgorithms, hostKeyAlgorithms, cipherAlgorithms, macAlgorithms, compressionAlgorithms);
+            return new KexInitPacket(keyExchangeAlgorithms, hostKeyAlgorithms, cipherAlgorithms, macAlgorithms, compressionAlgorithms);
         }
         /// <summary>
         /// Negotiates every algorithm from the two kex-init messages and starts the exchange. Roles
@@ -80,10 +80,10 @@ namespace jalleza
         /// Every choice is then made on the server's packet with the client's preference order, and
         /// the hash gets the client fields before the server fields.
         /// </summary>
-        public SshCipher xracn(byte[] localVersion, byte[] remoteVersion, kpikj localKexInit, kpikj remoteKexInit)
+        public SshCipher xracn(byte[] localVersion, byte[] remoteVersion, KexInitPacket localKexInit, KexInitPacket remoteKexInit)
         {
-            kpikj serverInit;
-            kpikj clientInit;
+            KexInitPacket serverInit;
+            KexInitPacket clientInit;
             if ((int)kind == ServerKind)
             {
                 serverVersion = remoteVersion;
@@ -244,7 +244,7 @@ namespace jalleza
                 state.OutgoingMac = clientToServerMac;
                 state.IncomingMac = serverToClientMac;
             }
-            scqzy newKeys = new scqzy();
+            NewKeysPacket newKeys = new NewKeysPacket();
             // Outgoing keys are applied through the send callback, so packets sent after new-keys
             // use the new transform.
             session.mamst(newKeys, new Action(state.ApplyOutgoing));
@@ -265,7 +265,7 @@ namespace jalleza
                 {
                     if (newKeysSent)
                     {
-                        new scqzy(packet);
+                        new NewKeysPacket(packet);
                         // switchIncoming is cleared after use, so a second new-keys in the same
                         // round fails with a null call, which the catch turns into an SSH error.
                         switchIncoming();
@@ -303,10 +303,10 @@ namespace jalleza
         {
             public xffkq OutgoingCipher;
             public SshKeyExchange Owner;
-            public mjzuu OutgoingMac;
+            public SshMac OutgoingMac;
             public string OutgoingCompression;
             public xffkq IncomingCipher;
-            public mjzuu IncomingMac;
+            public SshMac IncomingMac;
             public string IncomingCompression;
             public NewKeysState()
             {
@@ -318,7 +318,7 @@ namespace jalleza
                 {
                     compressionLevel = Owner.algorithmProvider.jasjj(OutgoingCompression);
                 }
-                mquhr transform = OutgoingCipher.fkyus(Owner.session.xfcdl, OutgoingMac, compressionLevel);
+                PacketCodec transform = OutgoingCipher.fkyus(Owner.session.xfcdl, OutgoingMac, compressionLevel);
                 // In strict mode the packet sequence number is reset when keys change.
                 if (Owner.strictKeyExchange)
                 {
@@ -338,7 +338,7 @@ namespace jalleza
             }
             internal void ApplyIncoming()
             {
-                mquhr transform = IncomingCipher.irkei(Owner.session.ryesz, IncomingMac, IncomingCompression != "none");
+                PacketCodec transform = IncomingCipher.irkei(Owner.session.ryesz, IncomingMac, IncomingCompression != "none");
                 if (Owner.strictKeyExchange)
                 {
                     transform.vpdov();

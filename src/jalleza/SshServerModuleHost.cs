@@ -202,7 +202,7 @@ namespace jalleza
             return false;
         }
 
-        internal override ngtlm CreateReverseForwardedTcpIPChannel(ServerSession session, Socket socket, int channelId)
+        internal override ForwardedSocketBridge CreateReverseForwardedTcpIPChannel(ServerSession session, Socket socket, int channelId)
         {
             var has = sshModules.TryGetValue("tunneling", out SshSubsystemModule module);
             // If no "tunneling" entry exists, module is null and the type test fails, so null is
@@ -210,7 +210,7 @@ namespace jalleza
             if (module is TunnelingModule)
             {
                 this.server.WriteSessionLog(LogLevel.Debug, this.serverType, session.Id, "Starting {0}({1}) subsystem.", new object[] { module.GetType().Name, channelId });
-                return new ngtlm("forwarded-tcpip", socket, channelId, this.server.LogWriter);
+                return new ForwardedSocketBridge("forwarded-tcpip", socket, channelId, this.server.LogWriter);
             }
 
             return null;
@@ -530,7 +530,7 @@ namespace jalleza
         /// <summary>
         /// Host key used for signing with a specific host key algorithm.
         /// </summary>
-        private class AsymmetricKey : uxfzq
+        private class AsymmetricKey : SshHostKey
         {
             private readonly SshPrivateKey key;
             private readonly string hostKeyAlgorithm;
@@ -646,7 +646,7 @@ namespace jalleza
                 return parameters.GetActiveHostKeyAlgorithms(types, certTypes, certKeySize);
             }
 
-            uxfzq mczrr.waxap(string publicKey)
+            SshHostKey mczrr.waxap(string publicKey)
             {
                 // An unknown or unmatched name yields null, which the session reports as a
                 // missing server key.
@@ -737,9 +737,9 @@ namespace jalleza
                 return this.sshHost.SshParameters.GetMacsC2S(remoteSoftware);
             }
 
-            mjzuu mczrr.cdamu(string mac)
+            SshMac mczrr.cdamu(string mac)
             {
-                return mjzuu.tkokd(mac);
+                return SshMac.tkokd(mac);
             }
 
             private string[] GetSupportedMacsServer(string cipher)

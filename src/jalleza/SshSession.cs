@@ -30,11 +30,11 @@ namespace jalleza
 		private Thread processingThread;
 		private int pendingPacketLength;
 		private readonly SshBuffer receiveBuffer;
-		private mquhr receiveCodec;
+		private PacketCodec receiveCodec;
 		private readonly IgnorePacket ignorePacket;
 		private readonly SshBuffer sendBuffer;
 		private byte[] sendBytes;
-		private mquhr sendCodec;
+		private PacketCodec sendCodec;
 		private SessionState state;
 		private mmoxh status;
 		private string remoteSoftware;
@@ -45,8 +45,8 @@ namespace jalleza
 		private byte[] remoteVersionBytes;
 		private byte[] localVersionBytes;
 		private byte[] sessionId;
-		private kpikj localKexInit;
-		private kpikj remoteKexInit;
+		private KexInitPacket localKexInit;
+		private KexInitPacket remoteKexInit;
 		private SshKeyExchange keyExchange;
 		private bjdzi authentication;
 		private SshSessionService service;
@@ -263,12 +263,12 @@ namespace jalleza
 			this.maxPacketLength = 131072;
 		}
 
-		internal void hhamd(mquhr codec)
+		internal void hhamd(PacketCodec codec)
 		{
 			this.sendCodec = codec;
 		}
 
-		internal mquhr xfcdl
+		internal PacketCodec xfcdl
 		{
 			get
 			{
@@ -276,12 +276,12 @@ namespace jalleza
 			}
 		}
 
-		internal void esrhz(mquhr codec)
+		internal void esrhz(PacketCodec codec)
 		{
 			this.receiveCodec = codec;
 		}
 
-		internal mquhr ryesz
+		internal PacketCodec ryesz
 		{
 			get
 			{
@@ -1306,7 +1306,7 @@ namespace jalleza
 						throw new SshException(true, jwrva.yypzu, "Key exchange is already in progress.");
 					}
 
-					this.remoteKexInit = new kpikj(packet);
+					this.remoteKexInit = new KexInitPacket(packet);
 
 					if ((!this.kexInitReceived))
 					{

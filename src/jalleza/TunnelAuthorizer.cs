@@ -126,11 +126,11 @@ namespace jalleza
 						Socket socket = new Socket(endPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 						socket.BeginConnect(endPoint, connectResult =>
 						{
-							ngtlm channel;
+							ForwardedSocketBridge channel;
 							try
 							{
 								socket.EndConnect(connectResult);
-								channel = new ngtlm("direct-tcpip", socket, id, server.LogWriter);
+								channel = new ForwardedSocketBridge("direct-tcpip", socket, id, server.LogWriter);
 								channel.pkzvj += (sender, args) =>
 								{
 									if (args.lqysc != null)

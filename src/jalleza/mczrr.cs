@@ -21,7 +21,7 @@ namespace jalleza
 
 		string[] kwzpn();
 
-		uxfzq waxap(string p0);
+		SshHostKey waxap(string p0);
 
 		string[] tiyxb();
 
@@ -29,7 +29,7 @@ namespace jalleza
 
 		string[] gfvda(string p0);
 
-		mjzuu cdamu(string p0);
+		SshMac cdamu(string p0);
 
 		string[] tfdbu();
 

@@ -385,7 +385,7 @@ namespace jalleza
             {
                 return host.CreateReverseChannel(user, session, socket, out port);
             }
-            ngtlm umcaf.brasj(Socket socket, int port)
+            ForwardedSocketBridge umcaf.brasj(Socket socket, int port)
             {
                 return host.CreateReverseForwardedTcpIPChannel(session, socket, port);
             }

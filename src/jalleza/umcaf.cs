@@ -28,7 +28,7 @@ namespace jalleza
 		/// <summary>
 		/// Creates the worker that pumps an accepted reverse connection.
 		/// </summary>
-		ngtlm brasj(Socket socket, int token);
+		ForwardedSocketBridge brasj(Socket socket, int token);
 
 		/// <summary>
 		/// Starts a direct-tcpip tunnel; the callback receives the worker, or null on failure.

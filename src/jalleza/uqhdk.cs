@@ -8,7 +8,7 @@ namespace jalleza
     {
         private readonly mczrr algorithmProvider;
         protected readonly SshServerSession vwtfe;
-        protected readonly uxfzq nonuj;
+        protected readonly SshHostKey nonuj;
         private readonly string curveName;
         private readonly int keySize;
         private byte[] sharedSecret;
@@ -27,7 +27,7 @@ namespace jalleza
                 return exchangeHash;
             }
         }
-        public uqhdk(SshServerSession session, mczrr algorithmProvider, uxfzq serverKey, string curve, int keySize)
+        public uqhdk(SshServerSession session, mczrr algorithmProvider, SshHostKey serverKey, string curve, int keySize)
         {
             vwtfe = session;
             this.algorithmProvider = algorithmProvider;

@@ -3,7 +3,7 @@ namespace jalleza
 	/// <summary>
 	/// The codec a session starts with: no cipher, MAC or compression, sequence number zero.
 	/// </summary>
-	internal class wurtu : mquhr
+	internal class wurtu : PacketCodec
 	{
 		public wurtu()
 		{

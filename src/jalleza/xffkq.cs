@@ -129,17 +129,17 @@ namespace jalleza
 		/// The sending codec; it continues the sequence numbers of previous and compresses at the
 		/// given zlib level when there is one.
 		/// </summary>
-		public mquhr fkyus(mquhr previous, mjzuu mac, int? compressionLevel)
+		public PacketCodec fkyus(PacketCodec previous, SshMac mac, int? compressionLevel)
 		{
-			return new mquhr(previous, this, mac, true, compressionLevel.HasValue, compressionLevel.GetValueOrDefault());
+			return new PacketCodec(previous, this, mac, true, compressionLevel.HasValue, compressionLevel.GetValueOrDefault());
 		}
 
 		/// <summary>
 		/// The receiving codec; it continues the sequence numbers of previous.
 		/// </summary>
-		public mquhr irkei(mquhr previous, mjzuu mac, bool compression)
+		public PacketCodec irkei(PacketCodec previous, SshMac mac, bool compression)
 		{
-			return new mquhr(previous, this, mac, false, compression, 0);
+			return new PacketCodec(previous, this, mac, false, compression, 0);
 		}
 
 		internal int BlockSize

@@ -13,7 +13,7 @@ namespace Security.Tests
 {
 	/// <summary>
 	/// SFTP through FileServer's SFTP module: the user's root folder on the local disk
-	/// (DotNetVirtualFileSystem under capuf and mcbgx), with the server's file events.
+	/// (DotNetVirtualFileSystem under capuf and AuthorizingFileSystem), with the server's file events.
 	/// </summary>
 	public class SftpTests
 	{

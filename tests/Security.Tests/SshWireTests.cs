@@ -95,7 +95,7 @@ namespace Security.Tests
 			SshException error = Assert.Throws<SshException>(() => new ChannelOpenFailurePacket(Received(payload)));
 
 			Assert.Equal(jwrva.yypzu, error.Reason);
-			Assert.IsType<gpzyz>(error.InnerException);
+			Assert.IsType<NotEnoughDataException>(error.InnerException);
 		}
 
 		[Fact]

@@ -355,7 +355,7 @@ namespace MeldaVik.Internal
         ISubsystem Resolve(string host, string service, out string error);
         bool CanConnect(string host, int port);
         bool TryGetPort(System.Net.Sockets.Socket socket, out int port);
-        ngtlm Accept(System.Net.Sockets.Socket socket, int timeout);
+        ForwardedSocketBridge Accept(System.Net.Sockets.Socket socket, int timeout);
         bool BeginResolve(string host, int port, System.Action<ISubsystem> callback);
     }
     internal interface IStreamControl

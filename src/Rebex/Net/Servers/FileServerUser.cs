@@ -365,7 +365,7 @@ namespace Rebex.Net.Servers
 
             // A new wrapper is built for each call, bound to this session and context, while the
             // underlying file system object is shared between calls.
-            return new mcbgx(server, session, fileSystem, rootPath, this, context);
+            return new AuthorizingFileSystem(server, session, fileSystem, rootPath, this, context);
         }
 
         object IUserOptions.GetOption(string optionName)

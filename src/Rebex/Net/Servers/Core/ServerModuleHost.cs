@@ -154,7 +154,7 @@ namespace Rebex.Net.Servers.Core
 			return false;
 		}
 
-		internal virtual ngtlm CreateReverseForwardedTcpIPChannel(ServerSession session, Socket socket, int channelId)
+		internal virtual ForwardedSocketBridge CreateReverseForwardedTcpIPChannel(ServerSession session, Socket socket, int channelId)
 		{
 			return null;
 		}

@@ -8,7 +8,7 @@ namespace jalleza
     /// Represents the SSH_MSG_KEXINIT packet.
     /// </summary>
     /// <remarks><note type="implementnotes">Implements <see href="https://tools.ietf.org/html/rfc4253#section-7.1">RFC 4253 SSH Transport Layer Protocol, Key Exchange Initiation</see>.</note></remarks>
-    internal class kpikj : SshPacket
+    internal class KexInitPacket : SshPacket
     {
         private readonly byte[] cookie;
         private readonly string[] kexAlgorithms;
@@ -50,9 +50,9 @@ namespace jalleza
         }
 
         /// <summary>
-        /// Initializes a new instance of the kpikj class from the given stream.
+        /// Initializes a new instance of the KexInitPacket class from the given stream.
         /// </summary>
-        public kpikj(SshBuffer reader)
+        public KexInitPacket(SshBuffer reader)
             : base(fpsfw.iaeog)
         {
             // Any read failure, such as a truncated payload or a malformed list, is rethrown as an
@@ -82,9 +82,9 @@ namespace jalleza
         }
 
         /// <summary>
-        /// Initializes a new instance of the kpikj class.
+        /// Initializes a new instance of the KexInitPacket class.
         /// </summary>
-        public kpikj(string[] kexAlgorithms, string[] serverHostKeyAlgorithms, string[] encryptionAlgorithms, string[] macAlgorithms, string[] compressionAlgorithms)
+        public KexInitPacket(string[] kexAlgorithms, string[] serverHostKeyAlgorithms, string[] encryptionAlgorithms, string[] macAlgorithms, string[] compressionAlgorithms)
             : base(fpsfw.iaeog)
         {
             // A fresh random cookie per packet gives each key exchange a different exchange hash,
@@ -153,7 +153,7 @@ namespace jalleza
         /// <summary>
         /// Gets a value that indicates that RFC 8308 extension negotiation should be performed.
         /// </summary>
-        public bool rpqrz(kpikj other)
+        public bool rpqrz(KexInitPacket other)
         {
             // This instance must advertise ext-info-s and the peer must advertise ext-info-c, so
             // call it on the server's packet with the client's packet as the argument.
@@ -163,7 +163,7 @@ namespace jalleza
         /// <summary>
         /// Gets a value that indicates that "strict KEX" negotiation should be performed.
         /// </summary>
-        public bool ewynq(kpikj other)
+        public bool ewynq(KexInitPacket other)
         {
             // Both markers must be present. This is the server's packet, and other is the
             // client's.
@@ -183,67 +183,67 @@ namespace jalleza
         /// <summary>
         /// Negotiates the most preferred common key exchange algorithm with the other party according to rules defined in RFC 4253.
         /// </summary>
-        public string gyubo(kpikj other)
+        public string gyubo(KexInitPacket other)
         {
             // The client's list is passed as preferred, so the client's preference order wins, as
             // in RFC 4253. The same holds for every negotiation below.
-            return kpikj.Negotiate(other.kexAlgorithms, this.kexAlgorithms);
+            return KexInitPacket.Negotiate(other.kexAlgorithms, this.kexAlgorithms);
         }
 
         /// <summary>
         /// Negotiates the most preferred common server host key algorithm with the other party according to rules defined in RFC 4253.
         /// </summary>
-        public string qvwfy(kpikj other)
+        public string qvwfy(KexInitPacket other)
         {
-            return kpikj.Negotiate(other.serverHostKeyAlgorithms, this.serverHostKeyAlgorithms);
+            return KexInitPacket.Negotiate(other.serverHostKeyAlgorithms, this.serverHostKeyAlgorithms);
         }
 
         /// <summary>
         /// Negotiates the most preferred common client-to-server encryption algorithm with the other party according to rules defined in RFC 4253.
         /// </summary>
-        public string yiehw(kpikj other)
+        public string yiehw(KexInitPacket other)
         {
-            return kpikj.Negotiate(other.encryptionAlgorithmsClientToServer, this.encryptionAlgorithmsClientToServer);
+            return KexInitPacket.Negotiate(other.encryptionAlgorithmsClientToServer, this.encryptionAlgorithmsClientToServer);
         }
 
         /// <summary>
         /// Negotiates the most preferred common server-to-client encryption algorithm with the other party according to rules defined in RFC 4253.
         /// </summary>
-        public string vemym(kpikj other)
+        public string vemym(KexInitPacket other)
         {
-            return kpikj.Negotiate(other.encryptionAlgorithmsServerToClient, this.encryptionAlgorithmsServerToClient);
+            return KexInitPacket.Negotiate(other.encryptionAlgorithmsServerToClient, this.encryptionAlgorithmsServerToClient);
         }
 
         /// <summary>
         /// Negotiates a client-to-server MAC algorithm in accordance with the settings of both parties using SshMessageKexInit parameters.
         /// </summary>
-        public string agbiq(kpikj other)
+        public string agbiq(KexInitPacket other)
         {
-            return kpikj.Negotiate(other.macAlgorithmsClientToServer, this.macAlgorithmsClientToServer);
+            return KexInitPacket.Negotiate(other.macAlgorithmsClientToServer, this.macAlgorithmsClientToServer);
         }
 
         /// <summary>
         /// Negotiates a server-to-client MAC algorithm in accordance with the settings of both parties using SshMessageKexInit parameters.
         /// </summary>
-        public string qfdtv(kpikj other)
+        public string qfdtv(KexInitPacket other)
         {
-            return kpikj.Negotiate(other.macAlgorithmsServerToClient, this.macAlgorithmsServerToClient);
+            return KexInitPacket.Negotiate(other.macAlgorithmsServerToClient, this.macAlgorithmsServerToClient);
         }
 
         /// <summary>
         /// Negotiates a client-to-server compression algorithm in accordance with the settings of both parties using SshMessageKexInit parameters.
         /// </summary>
-        public string zllba(kpikj other)
+        public string zllba(KexInitPacket other)
         {
-            return kpikj.Negotiate(other.compressionAlgorithmsClientToServer, this.compressionAlgorithmsClientToServer);
+            return KexInitPacket.Negotiate(other.compressionAlgorithmsClientToServer, this.compressionAlgorithmsClientToServer);
         }
 
         /// <summary>
         /// Negotiates a server-to-client compression algorithm in accordance with the settings of both parties using SshMessageKexInit parameters.
         /// </summary>
-        public string qbdlc(kpikj other)
+        public string qbdlc(KexInitPacket other)
         {
-            return kpikj.Negotiate(other.compressionAlgorithmsServerToClient, this.compressionAlgorithmsServerToClient);
+            return KexInitPacket.Negotiate(other.compressionAlgorithmsServerToClient, this.compressionAlgorithmsServerToClient);
         }
         #endregion
     }

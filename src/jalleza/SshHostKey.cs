@@ -4,7 +4,7 @@ namespace jalleza
 	/// A host key under one host key algorithm name: its public key blob (K_S) and signatures of
 	/// the exchange hash.
 	/// </summary>
-	internal interface uxfzq
+	internal interface SshHostKey
 	{
 		byte[] pvxnv();
 

@@ -9,7 +9,7 @@ namespace jalleza
     /// first, logged at debug level, and, for files, reported as bytes read or written when the
     /// handle closes.
     /// </summary>
-    internal class mcbgx : hnwmj
+    internal class AuthorizingFileSystem : hnwmj
     {
         private readonly FileServer server;
         private readonly ServerSession session;
@@ -19,7 +19,7 @@ namespace jalleza
         private readonly bool showHiddenItems;
         private readonly FileSystemOperation getItemInfoOperation;
 
-        public mcbgx(FileServer server, ServerSession session, hnwmj baseFileSystem, string virtualRoot, FileServerUser user, dhctl context)
+        public AuthorizingFileSystem(FileServer server, ServerSession session, hnwmj baseFileSystem, string virtualRoot, FileServerUser user, dhctl context)
         {
             this.server = server;
             this.session = session;
@@ -384,7 +384,7 @@ namespace jalleza
 
         private class FileHandle : ozmas, umjjh
         {
-            private mcbgx owner;
+            private AuthorizingFileSystem owner;
             private readonly ozmas inner;
             private readonly string path;
             private long bytesWritten;
@@ -411,7 +411,7 @@ namespace jalleza
                 }
             }
 
-            public FileHandle(mcbgx owner, ozmas inner, string path, bool isNew)
+            public FileHandle(AuthorizingFileSystem owner, ozmas inner, string path, bool isNew)
             {
                 this.owner = owner;
                 this.inner = inner;
@@ -508,7 +508,7 @@ namespace jalleza
 
         private class DirectoryHandle : wrrok, umjjh
         {
-            private readonly mcbgx owner;
+            private readonly AuthorizingFileSystem owner;
             private readonly wrrok inner;
             private readonly string path;
             private int itemCount;
@@ -521,7 +521,7 @@ namespace jalleza
                 }
             }
 
-            public DirectoryHandle(mcbgx owner, wrrok inner, string path)
+            public DirectoryHandle(AuthorizingFileSystem owner, wrrok inner, string path)
             {
                 this.owner = owner;
                 this.inner = inner;

@@ -6,7 +6,7 @@ namespace jalleza
 	/// An SSH MAC: HMAC over the sequence number and the packet. The "-etm@openssh.com" forms
 	/// cover the encrypted packet, the others the plain one (RFC 4253 section 6.4).
 	/// </summary>
-	internal class mjzuu
+	internal class SshMac
 	{
 		private const string EncryptThenMacSuffix = "-etm@openssh.com";
 
@@ -15,7 +15,7 @@ namespace jalleza
 		private readonly int keySize;
 		private IHashTransform transform;
 
-		private mjzuu(string name, HashingAlgorithmId hashAlgorithm, int keySize)
+		private SshMac(string name, HashingAlgorithmId hashAlgorithm, int keySize)
 		{
 			this.name = name;
 			this.hashAlgorithm = hashAlgorithm;
@@ -25,7 +25,7 @@ namespace jalleza
 		/// <summary>
 		/// The MAC of the given name, or null for an unknown name.
 		/// </summary>
-		public static mjzuu tkokd(string name)
+		public static SshMac tkokd(string name)
 		{
 			string baseName = name;
 			if (name != null && name.EndsWith(EncryptThenMacSuffix, System.StringComparison.Ordinal))
@@ -33,11 +33,11 @@ namespace jalleza
 			switch (baseName)
 			{
 				case "hmac-sha1":
-					return new mjzuu(name, HashingAlgorithmId.SHA1, 20);
+					return new SshMac(name, HashingAlgorithmId.SHA1, 20);
 				case "hmac-sha2-256":
-					return new mjzuu(name, HashingAlgorithmId.SHA256, 32);
+					return new SshMac(name, HashingAlgorithmId.SHA256, 32);
 				case "hmac-sha2-512":
-					return new mjzuu(name, HashingAlgorithmId.SHA512, 64);
+					return new SshMac(name, HashingAlgorithmId.SHA512, 64);
 				default:
 					return null;
 			}

@@ -5,9 +5,9 @@ namespace jalleza
 	/// <summary>
 	/// A subsystem channel failed: malformed framing, closed channel or a stalled send.
 	/// </summary>
-	internal class tzhcv : Exception
+	internal class SubsystemException : Exception
 	{
-		public tzhcv(string message)
+		public SubsystemException(string message)
 			: base(message)
 		{
 		}

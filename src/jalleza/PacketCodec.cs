@@ -16,13 +16,13 @@ namespace jalleza
 	/// packet, yydro decrypts and checks the rest. odznw starts the cipher once the codec is
 	/// installed.
 	/// </summary>
-	internal class mquhr
+	internal class PacketCodec
 	{
 		private const int MinimumBlockSize = 8;
 		private const int TagSize = 16;
 
 		private readonly xffkq cipher;
-		private readonly mjzuu mac;
+		private readonly SshMac mac;
 		private readonly bool encrypt;
 		private readonly int blockSize;
 		private uint sequenceNumber;
@@ -35,12 +35,12 @@ namespace jalleza
 		private MemoryStream compressedData;
 		private ZLibStream zlib;
 
-		protected mquhr()
+		protected PacketCodec()
 		{
 			this.blockSize = MinimumBlockSize;
 		}
 
-		internal mquhr(mquhr previous, xffkq cipher, mjzuu mac, bool encrypt, bool compression, int compressionLevel)
+		internal PacketCodec(PacketCodec previous, xffkq cipher, SshMac mac, bool encrypt, bool compression, int compressionLevel)
 		{
 			this.cipher = cipher;
 			this.mac = mac;

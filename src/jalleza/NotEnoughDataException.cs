@@ -5,9 +5,9 @@ namespace jalleza
 	/// <summary>
 	/// Thrown by <see cref="SshBuffer"/> when a read needs more bytes than remain before its end.
 	/// </summary>
-	internal class gpzyz : Exception
+	internal class NotEnoughDataException : Exception
 	{
-		public gpzyz(string message)
+		public NotEnoughDataException(string message)
 			: base(message)
 		{
 		}

@@ -6,7 +6,7 @@ namespace jalleza
     /// Represents the SSH_MSG_NEWKEYS packet.
     /// </summary>
     /// <remarks><note type="implementnotes">Implements <see href="https://tools.ietf.org/html/rfc4253#section-7.3">RFC 4253 SSH Transport Layer Protocol, Key Exchange Initiation</see>.</note></remarks>
-    internal class scqzy : SshPacket
+    internal class NewKeysPacket : SshPacket
     {
         /// <summary>
         /// Serializes the packet.
@@ -16,17 +16,17 @@ namespace jalleza
         }
 
         /// <summary>
-        /// Initializes a new instance of the scqzy class from the given stream.
+        /// Initializes a new instance of the NewKeysPacket class from the given stream.
         /// </summary>
-        public scqzy(SshBuffer reader)
+        public NewKeysPacket(SshBuffer reader)
             : base(fpsfw.fzdlk)
         {
         }
 
         /// <summary>
-        /// Initializes a new instance of the scqzy class.
+        /// Initializes a new instance of the NewKeysPacket class.
         /// </summary>
-        public scqzy()
+        public NewKeysPacket()
             : base(fpsfw.fzdlk)
         {
         }

@@ -10,7 +10,7 @@ namespace jalleza
     /// Bridges a forwarded socket to an SSH channel: socket reads are pushed into the channel,
     /// channel data is written to the socket, and either side closing tears down both.
     /// </summary>
-    internal class ngtlm : ISubsystem
+    internal class ForwardedSocketBridge : ISubsystem
     {
         /// <summary>
         /// Caps consecutive synchronous receive completions so the callback chain cannot grow the
@@ -34,7 +34,7 @@ namespace jalleza
         private int nestedReceiveCount; // number of nested receive operations
         public event EventHandler<ValueEventArgs<Exception>> pkzvj;
 
-        public ngtlm(string subsystemName, Socket socket, int id, ILogWriter log)
+        public ForwardedSocketBridge(string subsystemName, Socket socket, int id, ILogWriter log)
         {
             this.subsystemName = subsystemName;
             this.id = id;
@@ -263,7 +263,7 @@ namespace jalleza
                             // TickCount difference stays correct across its wraparound because the
                             // subtraction is done in int arithmetic.
                             if (Environment.TickCount - warned2 > 180000) // 3 minutes
-                                throw new tzhcv("Timed out while sending data.");
+                                throw new SubsystemException("Timed out while sending data.");
                         }
                         else
                         {

@@ -10,7 +10,7 @@ namespace jalleza
     /// Runs one file command of the remote shell (ls, dir, rm, mv, cp, mkdir, rmdir, passwd)
     /// against the served file system and reports a Unix-style message and exit code.
     /// </summary>
-    internal class vxtqc : ProcessBase
+    internal class FileCommand : ProcessBase
     {
         private readonly ShellContext shell;
         private readonly string tarstore;
@@ -22,7 +22,7 @@ namespace jalleza
         private string error;
         private int exit;
 
-        public vxtqc(ShellContext shell, string command, CommandLine arguments)
+        public FileCommand(ShellContext shell, string command, CommandLine arguments)
             : base(shell)
         {
             this.shell = shell;
