@@ -327,9 +327,7 @@ namespace jalleza
 						Thread.Sleep(100);
 					}
 
-					object sync = this.syncRoot;
-
-					lock (sync)
+					lock (this.syncRoot)
 					{
 						SessionState current = this.state;
 
@@ -806,9 +804,7 @@ namespace jalleza
 
 		public void wkdoy()
 		{
-			object sync = this.syncRoot;
-
-			lock (sync)
+			lock (this.syncRoot)
 			{
 				// The session may be started only once. A second call throws instead of resending
 				// the version.
@@ -1364,9 +1360,7 @@ namespace jalleza
 		/// </summary>
 		public void vzswh()
 		{
-			object sync = this.syncRoot;
-
-			lock (sync)
+			lock (this.syncRoot)
 			{
 				if ((this.keyExchange != null))
 				{
@@ -1391,9 +1385,7 @@ namespace jalleza
 
 		private void FinishKeyExchange()
 		{
-			object sync = this.syncRoot;
-
-			lock (sync)
+			lock (this.syncRoot)
 			{
 				// The session id comes from the first exchange only and is never replaced by later
 				// re-keys.
@@ -1448,10 +1440,9 @@ namespace jalleza
 
 		private void FinishAuthentication()
 		{
-			object sync = this.syncRoot;
 			string userName;
 
-			lock (sync)
+			lock (this.syncRoot)
 			{
 				userName = this.authentication.dwgun;
 				this.service = this.authentication.ilsdn();
@@ -1599,9 +1590,7 @@ namespace jalleza
 
 		public void fctpv()
 		{
-			object sync = this.syncRoot;
-
-			lock (sync)
+			lock (this.syncRoot)
 			{
 				this.Disconnect("Session closed.", jwrva.nvufm);
 			}
@@ -1704,9 +1693,7 @@ namespace jalleza
 		{
 			try
 			{
-				object sync = this.syncRoot;
-
-				lock (sync)
+				lock (this.syncRoot)
 				{
 					if ((this.closed))
 					{
