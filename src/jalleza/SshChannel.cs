@@ -337,7 +337,7 @@ namespace jalleza
 					lock( _lock )
 					{
 						r_wsr += tmpw;
-						if( r_wsr > 4294967295 )
+						if( r_wsr > uint.MaxValue )
 							throw new SshException( true, jwrva.yypzu, "Remote window size overflow." );								
 					}
 					break;

@@ -38,7 +38,6 @@ namespace jalleza
 			private static readonly Func<Task, Exception> innerException;
 			private static readonly Func<Task, bool> isCanceled;
 			private static readonly Action<Task, object> setTaskResult;
-			private static readonly Type plainTaskType;
 
 			/// <summary>
 			/// The completed-task fields are built before the handler is installed; gdrnk is set
@@ -64,7 +63,6 @@ namespace jalleza
 				isCanceled = task => task.IsCanceled;
 				setTaskResult = (task, state) => ((TaskCompletionSource<Task>)state).TrySetResult(task);
 
-				plainTaskType = typeof(vzkem);
 			    
 				// Default handler
 				mtisb();

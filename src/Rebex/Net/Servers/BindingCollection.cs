@@ -94,7 +94,7 @@ namespace Rebex.Net.Servers
         public BindingCollection GetBindings(int port)
         {
             // Port 0 is rejected, so a filter for port 0 cannot be expressed here.
-            if (port <= 0 || port > 65535)
+            if (port <= IPEndPoint.MinPort || port > IPEndPoint.MaxPort)
             {
                 throw ExceptionHelper.CreateArgumentException("port", port, "Invalid port.");
             }
