@@ -12,7 +12,7 @@ namespace TinySftpServer {
 		readonly ShellContext shellContext;
 		readonly string commandLine;
 		readonly dhctl session;
-		readonly hnwmj fileSystem;
+		readonly IPathFileSystem fileSystem;
 		readonly PathHelper paths;
 
 		readonly string hostName;
@@ -103,7 +103,7 @@ namespace TinySftpServer {
 					WriteLine("Disconnecting...");
 					return;
 				}
-			} catch (kpdwx e) {
+			} catch (FileSystemOperationException e) {
 				session.edlpt(LogLevel.Debug, "Filesystem access error: {0}", e.Message);
 			}
 		}
@@ -288,7 +288,7 @@ namespace TinySftpServer {
 			try {
 				string path = (arguments.jahtp.Count == 0) ? session.gmgms() : paths.lfxtf(shellContext.bkkra, arguments.jahtp[0]);
 
-				acaej info = fileSystem.ywyuo(path);
+				FileSystemItemInfo info = fileSystem.ywyuo(path);
 
 				if (info != null && info.mkfgb == ItemType.Directory) {
 					shellContext.bkkra = paths.lfxtf(path, "../" + info.azxnf);

@@ -26,9 +26,9 @@ namespace jalleza
 			PreferredAuthTagSize = preferredAuthTagSize;
 			// Tag and associated data are stored as copies, so later changes to the caller's
 			// arrays do not reach the transform.
-			AuthTag = authTag == null ? null : xisgh.dyhcm(authTag);
+			AuthTag = authTag == null ? null : ByteArrayHelper.dyhcm(authTag);
 			// Associated data is never null afterwards; missing data becomes an empty array.
-			AssociatedData = associatedData != null ? xisgh.dyhcm(associatedData) : new byte[0]; // No information gain from a null AAD.
+			AssociatedData = associatedData != null ? ByteArrayHelper.dyhcm(associatedData) : new byte[0]; // No information gain from a null AAD.
 		}
 
 		public kjfng TransformParameters

@@ -9,7 +9,7 @@ namespace jalleza
     /// first, logged at debug level, and, for files, reported as bytes read or written when the
     /// handle closes.
     /// </summary>
-    internal class AuthorizingFileSystem : hnwmj
+    internal class AuthorizingFileSystem : IPathFileSystem
     {
         private readonly FileServer server;
         private readonly ServerSession session;
@@ -19,7 +19,7 @@ namespace jalleza
         private readonly bool showHiddenItems;
         private readonly FileSystemOperation getItemInfoOperation;
 
-        public AuthorizingFileSystem(FileServer server, ServerSession session, hnwmj baseFileSystem, string virtualRoot, FileServerUser user, dhctl context)
+        public AuthorizingFileSystem(FileServer server, ServerSession session, IPathFileSystem baseFileSystem, string virtualRoot, FileServerUser user, dhctl context)
         {
             this.server = server;
             this.session = session;
@@ -66,7 +66,7 @@ namespace jalleza
             }
             if (!flag)
             {
-                throw new kpdwx(heexm.pqstm);
+                throw new FileSystemOperationException(heexm.pqstm);
             }
         }
 
@@ -100,7 +100,7 @@ namespace jalleza
             }
         }
 
-        wrrok hnwmj.fpkzo(string path, string mask)
+        wrrok IPathFileSystem.fpkzo(string path, string mask)
         {
             using (this.session.lkyqr())
             {
@@ -121,7 +121,7 @@ namespace jalleza
             }
         }
 
-        ozmas hnwmj.mfyoo(string path, pcmod mode, zeopv access)
+        ozmas IPathFileSystem.mfyoo(string path, pcmod mode, zeopv access)
         {
             using (this.session.lkyqr())
             {
@@ -187,7 +187,7 @@ namespace jalleza
                     // mode leaves newness undecided. Otherwise an unknown value becomes false.
                     if (this.server.upwav && !isNew.HasValue)
                     {
-                        acaej info = this.fileSystem.ywyuo(path);
+                        FileSystemItemInfo info = this.fileSystem.ywyuo(path);
                         isNew = new bool?(info == null);
                     }
                     ozmas stream = this.fileSystem.mfyoo(path, mode, access);
@@ -203,7 +203,7 @@ namespace jalleza
             }
         }
 
-        void hnwmj.qfjex(string path)
+        void IPathFileSystem.qfjex(string path)
         {
             using (this.session.lkyqr())
             {
@@ -221,7 +221,7 @@ namespace jalleza
             }
         }
 
-        void hnwmj.xycau(string path)
+        void IPathFileSystem.xycau(string path)
         {
             using (this.session.lkyqr())
             {
@@ -239,7 +239,7 @@ namespace jalleza
             }
         }
 
-        void hnwmj.wpuec(string path)
+        void IPathFileSystem.wpuec(string path)
         {
             using (this.session.lkyqr())
             {
@@ -257,11 +257,11 @@ namespace jalleza
             }
         }
 
-        acaej hnwmj.ywyuo(string path)
+        FileSystemItemInfo IPathFileSystem.ywyuo(string path)
         {
             using (this.session.lkyqr())
             {
-                acaej info = null;
+                FileSystemItemInfo info = null;
                 bool flag = false;
                 try
                 {
@@ -289,7 +289,7 @@ namespace jalleza
             }
         }
 
-        void hnwmj.krbyl(string path, acaej info)
+        void IPathFileSystem.krbyl(string path, FileSystemItemInfo info)
         {
             using (this.session.lkyqr())
             {
@@ -309,7 +309,7 @@ namespace jalleza
             }
         }
 
-        void hnwmj.tgztt(string sourcePath, string targetPath)
+        void IPathFileSystem.tgztt(string sourcePath, string targetPath)
         {
             using (this.session.lkyqr())
             {
@@ -331,7 +331,7 @@ namespace jalleza
             }
         }
 
-        void hnwmj.jtpfq(string sourcePath, string targetPath)
+        void IPathFileSystem.jtpfq(string sourcePath, string targetPath)
         {
             using (this.session.lkyqr())
             {
@@ -342,7 +342,7 @@ namespace jalleza
                     // straight to the inner file system.
                     if (this.server.vmwyl)
                     {
-                        acaej info = this.fileSystem.ywyuo(sourcePath);
+                        FileSystemItemInfo info = this.fileSystem.ywyuo(sourcePath);
                         // A directory rename needs create on the target and delete on the source.
                         // Anything else, including a missing source, is treated as a file move and
                         // also needs read on the source.
@@ -367,7 +367,7 @@ namespace jalleza
             }
         }
 
-        PathHelper hnwmj.gmlde()
+        PathHelper IPathFileSystem.gmlde()
         {
             return this.fileSystem.gmlde();
         }
@@ -382,7 +382,7 @@ namespace jalleza
             this.context.edlpt(level, format, args);
         }
 
-        private class FileHandle : ozmas, umjjh
+        private class FileHandle : ozmas, FileSystemHandle
         {
             private AuthorizingFileSystem owner;
             private readonly ozmas inner;
@@ -448,7 +448,7 @@ namespace jalleza
                 }
             }
 
-            public void mpomr(acaej info)
+            public void mpomr(FileSystemItemInfo info)
             {
                 using (this.owner.EnterSession())
                 {
@@ -506,7 +506,7 @@ namespace jalleza
             }
         }
 
-        private class DirectoryHandle : wrrok, umjjh
+        private class DirectoryHandle : wrrok, FileSystemHandle
         {
             private readonly AuthorizingFileSystem owner;
             private readonly wrrok inner;
@@ -528,7 +528,7 @@ namespace jalleza
                 this.path = path;
             }
 
-            public void mpomr(acaej info)
+            public void mpomr(FileSystemItemInfo info)
             {
                 using (this.owner.EnterSession())
                 {
@@ -549,12 +549,12 @@ namespace jalleza
             /// Hidden entries are skipped unless the server shows them. Skipped entries still count
             /// toward the logged total.
             /// </summary>
-            public acaej zvteo()
+            public FileSystemItemInfo zvteo()
             {
                 bool showHidden = this.owner.showHiddenItems;
                 using (this.owner.EnterSession())
                 {
-                    acaej info;
+                    FileSystemItemInfo info;
                     // Loops until a visible entry comes up or the inner listing ends with null.
                     do
                     {

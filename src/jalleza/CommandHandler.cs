@@ -9,7 +9,7 @@ namespace jalleza
 	/// </summary>
 	internal class CommandHandler : ProcessBase
 	{
-		private readonly hnwmj fileSystem;
+		private readonly IPathFileSystem fileSystem;
 		private readonly PathHelper scpPath;
 		private readonly char[] invalidNameChars;
 		private readonly char[] wildcardChars;
@@ -132,7 +132,7 @@ namespace jalleza
 
 				if (isSink)
 				{
-					acaej target = fileSystem.ywyuo(currentDirectory);
+					FileSystemItemInfo target = fileSystem.ywyuo(currentDirectory);
 					if (!recursive)
 					{
 						if (target == null)
@@ -194,7 +194,7 @@ namespace jalleza
 								fileSystem.qfjex(currentDirectory);
 								targetCreated = true;
 							}
-							catch (kpdwx ex)
+							catch (FileSystemOperationException ex)
 							{
 								vowlf(1);
 								SendErrorLine(2, originalTarget, ex.Message);
@@ -389,7 +389,7 @@ namespace jalleza
 						}
 
 						path = scpPath.lfxtf(currentDirectory, directoryName);
-						acaej dir = fileSystem.ywyuo(path);
+						FileSystemItemInfo dir = fileSystem.ywyuo(path);
 						if (dir == null)
 							fileSystem.qfjex(path);
 						else if (dir.mkfgb != ItemType.Directory)
@@ -430,7 +430,7 @@ namespace jalleza
 							fileName = targetItemName;
 
 						path = scpPath.lfxtf(currentDirectory, fileName);
-						acaej existing = fileSystem.ywyuo(path);
+						FileSystemItemInfo existing = fileSystem.ywyuo(path);
 						if (existing != null && existing.mkfgb != ItemType.File)
 						{
 							SendErrorLine(1, path, "Cannot create a file because a directory with an identical name already exists.");
@@ -460,7 +460,7 @@ namespace jalleza
 				SendErrorLine(1, null, "Unsupported SCP command.");
 				return true;
 			}
-			catch (kpdwx e)
+			catch (FileSystemOperationException e)
 			{
 				// Local error (can continue to process stream)
 				SendErrorLine(1, path, e.Message);
@@ -502,7 +502,7 @@ namespace jalleza
 					// Only the two times are set; every other field is null so it is left
 					// unchanged. The flag is cleared so the times apply only to the file that
 					// follows the T line.
-					fileSystem.krbyl(path, new acaej((ItemType?)null, (salzq?)null, null, (long?)null, (DateTime?)null, lastModificationTime, lastAccessTime));
+					fileSystem.krbyl(path, new FileSystemItemInfo((ItemType?)null, (salzq?)null, null, (long?)null, (DateTime?)null, lastModificationTime, lastAccessTime));
 					timestampProvided = false;
 				}
 
@@ -517,7 +517,7 @@ namespace jalleza
 				SendErrorLine(0, null, null);
 				return true;
 			}
-			catch (kpdwx e)
+			catch (FileSystemOperationException e)
 			{
 				SendErrorLine(2, path, e.Message);
 				return false;
@@ -539,12 +539,12 @@ namespace jalleza
 				// Wait until the client is ready.
 				WaitCommandStatus();
 
-				acaej item;
+				FileSystemItemInfo item;
 				try
 				{
 					item = fileSystem.ywyuo(currentDirectory);
 				}
-				catch (kpdwx e)
+				catch (FileSystemOperationException e)
 				{
 					SendErrorLine(2, currentDirectory, e.Message);
 					return;
@@ -585,7 +585,7 @@ namespace jalleza
 		/// <summary>
 		/// Sends a file or a directory to the client.
 		/// </summary>
-		private bool SendSingleItem(acaej item, string path, string mask, bool contentsOnly)
+		private bool SendSingleItem(FileSystemItemInfo item, string path, string mask, bool contentsOnly)
 		{
 			try
 			{
@@ -659,7 +659,7 @@ namespace jalleza
 
 				return true;
 			}
-			catch (kpdwx ex)
+			catch (FileSystemOperationException ex)
 			{
 				// Local error (can continue to process stream)
 				SendErrorLine(2, path, ex.Message);
@@ -670,7 +670,7 @@ namespace jalleza
 		/// <summary>
 		/// Sends a single file to the client.
 		/// </summary>
-		private bool SendSingleFile(acaej item, string path)
+		private bool SendSingleFile(FileSystemItemInfo item, string path)
 		{
 			try
 			{
@@ -747,7 +747,7 @@ namespace jalleza
 				WaitCommandStatus();
 				return true;
 			}
-			catch (kpdwx e)
+			catch (FileSystemOperationException e)
 			{
 				// Local error (can continue to process stream)
 				SendErrorLine(2, path, e.Message);

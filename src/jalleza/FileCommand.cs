@@ -17,7 +17,7 @@ namespace jalleza
         private readonly CommandLine args;
         private readonly dhctl home;
         private readonly string cwd;
-        private readonly hnwmj fs;
+        private readonly IPathFileSystem fs;
         private readonly PathHelper pp;
         private string error;
         private int exit;
@@ -134,7 +134,7 @@ namespace jalleza
             {
                 fs.qfjex(path);
             }
-            catch (kpdwx x)
+            catch (FileSystemOperationException x)
             {
                 // With -p an existing folder is not an error; any other failure of the call is
                 // still thrown.
@@ -202,7 +202,7 @@ namespace jalleza
             bool interactive = args.ofyan("i") != null || args.ofyan("interactive") != null;
             string print_dst = dst;
             dst = pp.lfxtf(cwd, dst);
-            acaej dst_info = fs.ywyuo(dst);
+            FileSystemItemInfo dst_info = fs.ywyuo(dst);
             // Several sources need an existing directory target; a single source may name a new
             // path or a file to overwrite.
             if (args.jahtp.Count > 1)
@@ -234,7 +234,7 @@ namespace jalleza
             {
                 string src = pp.lfxtf(cwd, arg);
 
-                acaej src_info = fs.ywyuo(src);
+                FileSystemItemInfo src_info = fs.ywyuo(src);
                 if (src_info == null)
                 {
                     error = apdrl.esukn(
@@ -306,7 +306,7 @@ namespace jalleza
 
         private bool CheckMove(string action, string src, string dst, bool verbose, bool force, bool interactive)
         {
-            acaej dst_info = fs.ywyuo(dst);
+            FileSystemItemInfo dst_info = fs.ywyuo(dst);
             if (dst_info == null)
                 return true;
 
@@ -347,7 +347,7 @@ namespace jalleza
             }
         }
 
-        private bool RemoveFile(string path, acaej item, bool verbose, bool force, bool recursive)
+        private bool RemoveFile(string path, FileSystemItemInfo item, bool verbose, bool force, bool recursive)
         {
             string last;
 
@@ -356,13 +356,13 @@ namespace jalleza
             path = SplitLast(path, out last);
             if (last != null)
             {
-                acaej folder_item = null;
+                FileSystemItemInfo folder_item = null;
                 wrrok en = fs.fpkzo(path, last);
                 try
                 {
                     while (true)
                     {
-                        acaej child = en.zvteo();
+                        FileSystemItemInfo child = en.zvteo();
                         if (child == null)
                             break;
 
@@ -515,7 +515,7 @@ namespace jalleza
                 string last;
                 path = SplitLast(path, out last);
 
-                acaej folder_item;
+                FileSystemItemInfo folder_item;
                 if (last == null)
                 {
                     folder_item = fs.ywyuo(path);
@@ -542,7 +542,7 @@ namespace jalleza
                 {
                     while (true)
                     {
-                        acaej child = en.zvteo();
+                        FileSystemItemInfo child = en.zvteo();
                         if (child == null)
                             break;
 

@@ -603,7 +603,7 @@ namespace jalleza
     {
         private readonly bool groupExchange;
 
-        private readonly mczrr algorithms;
+        private readonly SshAlgorithmCatalog algorithms;
 
         protected readonly SshServerSession imkfs;
 
@@ -638,14 +638,14 @@ namespace jalleza
         /// The chained constructor sets groupExchange to true first; this constructor then
         /// overrides it to false for a fixed group.
         /// </summary>
-        public ggnun(SshServerSession session, mczrr algorithmProvider, SshHostKey serverKey, int group)
+        public ggnun(SshServerSession session, SshAlgorithmCatalog algorithmProvider, SshHostKey serverKey, int group)
             : this(session, algorithmProvider, serverKey)
         {
             groupExchange = false;
             groupParameters = AsymmetricKeyAlgorithm.bcvbw(group);
         }
 
-        public ggnun(SshServerSession session, mczrr algorithmProvider, SshHostKey serverKey)
+        public ggnun(SshServerSession session, SshAlgorithmCatalog algorithmProvider, SshHostKey serverKey)
         {
             groupExchange = true;
             imkfs = session;

@@ -317,7 +317,7 @@ namespace jalleza {
             writer.zqixt(exponent);
             // The modulus is copied before it is reversed, so the caller's parameters keep
             // big-endian order.
-            byte[] modulus = xisgh.awwoa(rsaParameters.Modulus, 0, rsaParameters.Modulus.Length);
+            byte[] modulus = ByteArrayHelper.awwoa(rsaParameters.Modulus, 0, rsaParameters.Modulus.Length);
             System.Array.Reverse(modulus, 0, modulus.Length);
             writer.zqixt(modulus);
             return writer.bzhuz();

@@ -260,14 +260,14 @@ namespace jalleza {
 		}
 	}
 
-	internal class capuf : hzveb {
+	internal class capuf : FileSystemBase {
 		private readonly String uncPrefix;
 		private readonly String rootPath;
-		private readonly hnwmj baseFilesystem;
+		private readonly IPathFileSystem baseFilesystem;
 		private readonly PathHelper basePathInfo;
 		private readonly PathHelper virtualPathInfo;
 
-		public capuf(String basePath, hnwmj baseFilesystem) {
+		public capuf(String basePath, IPathFileSystem baseFilesystem) {
 			this.baseFilesystem = baseFilesystem;
 			basePathInfo = baseFilesystem.gmlde();
 			virtualPathInfo = CreateVirtualPathInfo(basePathInfo);
@@ -301,7 +301,7 @@ namespace jalleza {
 			path = virtualPathInfo.lfxtf(path, "");
 			if (path.Length == 0 || path[0] != '/') {
 				if (throwIfInvalid) {
-					throw new kpdwx(heexm.harux);
+					throw new FileSystemOperationException(heexm.harux);
 				}
 				return null;
 			}
@@ -321,13 +321,13 @@ namespace jalleza {
 			return uncPrefix + path;
 		}
 
-		public override acaej ywyuo(String path) {
+		public override FileSystemItemInfo ywyuo(String path) {
 			String localPath = GetLocalPath(path, false);
 			if (localPath == null) {
 				return null;
 			}
 
-			acaej item = baseFilesystem.ywyuo(localPath);
+			FileSystemItemInfo item = baseFilesystem.ywyuo(localPath);
 			// The root entry is reported under the name "." instead of the name of the local
 			// folder.
 			if (item != null && path == "/") {
@@ -361,7 +361,7 @@ namespace jalleza {
 			baseFilesystem.wpuec(path);
 		}
 
-		public override void krbyl(String path, acaej item) {
+		public override void krbyl(String path, FileSystemItemInfo item) {
 			path = GetLocalPath(path, true);
 			baseFilesystem.krbyl(path, item);
 		}
@@ -369,7 +369,7 @@ namespace jalleza {
 		public override void tgztt(String sourcePath, String targetPath) {
 			// The root is rejected before mapping, since it would map to the base folder itself.
 			if (sourcePath == "/") {
-				throw new kpdwx(heexm.pqstm, "Cannot copy root directory.");
+				throw new FileSystemOperationException(heexm.pqstm, "Cannot copy root directory.");
 			}
 			sourcePath = GetLocalPath(sourcePath, true);
 			targetPath = GetLocalPath(targetPath, true);
@@ -380,7 +380,7 @@ namespace jalleza {
 			// The root is rejected before mapping, since renaming it would move the shared folder
 			// itself.
 			if (sourcePath == "/") {
-				throw new kpdwx(heexm.pqstm, "Cannot rename root directory.");
+				throw new FileSystemOperationException(heexm.pqstm, "Cannot rename root directory.");
 			}
 			sourcePath = GetLocalPath(sourcePath, true);
 			targetPath = GetLocalPath(targetPath, true);

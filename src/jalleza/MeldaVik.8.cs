@@ -241,7 +241,7 @@ namespace jalleza
     }
     interface ILogSource
     {
-        hnwmj Logger { get; }
+        IPathFileSystem Logger { get; }
     }
     [global::System.Flags]
     enum SessionOptions

@@ -108,9 +108,9 @@ namespace jalleza
                 throw new ArgumentNullException("relativePath");
 
             if (hpejh(path))
-                throw new kpdwx(heexm.puflz, "Path contains invalid characters.");
+                throw new FileSystemOperationException(heexm.puflz, "Path contains invalid characters.");
             if (hpejh(relativePath))
-                throw new kpdwx(heexm.puflz, "Path contains invalid characters.");
+                throw new FileSystemOperationException(heexm.puflz, "Path contains invalid characters.");
 
             List<string> names = new List<string>(8);
             string rootPrefix;
@@ -121,7 +121,7 @@ namespace jalleza
             {
                 int sepIndex = relativePath.IndexOfAny(trimChars);
                 if (sepIndex < 0)
-                    throw new kpdwx(heexm.puflz, "Invalid relative path.");
+                    throw new FileSystemOperationException(heexm.puflz, "Invalid relative path.");
 
                 rootPrefix = relativePath.Substring(0, sepIndex);
                 // The rooted relative path becomes the base. Clearing relativePath keeps it from
@@ -138,7 +138,7 @@ namespace jalleza
             {
                 int sepIndex = path.IndexOfAny(trimChars);
                 if (sepIndex < 0)
-                    throw new kpdwx(heexm.puflz);
+                    throw new FileSystemOperationException(heexm.puflz);
 
                 rootPrefix = path.Substring(0, sepIndex);
                 rootPath = path.Substring(sepIndex + 1);

@@ -35,7 +35,7 @@ namespace jalleza
 			// Reached both when conversion is not requested and when it failed, so an
 			// unconvertible path is still checked before being returned as is.
 			if (server.hpejh(strPath))
-				throw new kpdwx(heexm.puflz);
+				throw new FileSystemOperationException(heexm.puflz);
 			else
 				return strPath;
 		}
@@ -69,7 +69,7 @@ namespace jalleza
 			if (drive >= 'A' && drive <= 'Z')
 				drive = (char)(drive - 'A' + 'a');
 			else if (drive < 'a' || drive > 'z')
-				throw new kpdwx(heexm.puflz);
+				throw new FileSystemOperationException(heexm.puflz);
 
 			pos += 2;
 
@@ -80,7 +80,7 @@ namespace jalleza
 			if (path.Length > pos)
 			{
 				if (!IsSlash(path[pos]))
-					throw new kpdwx(heexm.puflz);
+					throw new FileSystemOperationException(heexm.puflz);
 
 				pos++;
 				path = path.Substring(pos).Replace("\\", "/");
@@ -111,7 +111,7 @@ namespace jalleza
 		/// <param name="precision">Precision of time to be sent.</param>
 		/// <param name="description"></param>
 		/// <returns></returns>
-		public static string bpkjr(acaej item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
+		public static string bpkjr(FileSystemItemInfo item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
 		{
 			var sb = new StringBuilder();
 			kdpnl(sb, item, now, utcTimestampEnabled, description, precision);
@@ -128,7 +128,7 @@ namespace jalleza
 		/// <param name="precision">Precision of time to be sent.</param>
 		/// <param name="description"></param>
 		/// <returns></returns>
-		public static void kdpnl(StringBuilder sb, acaej item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
+		public static void kdpnl(StringBuilder sb, FileSystemItemInfo item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
 		{
 			//-rw-r--r--    1 owner    users           0 2009-02-20 11:12:53.0296308 +0100 hello.txt
 			if (precision > 0)

@@ -66,7 +66,7 @@ namespace jalleza
 		readonly uint _attrFileBits;
 		readonly uint _attrWriteBits;
 		readonly uint _attrDirBits;
-		readonly hnwmj _fileSystem;
+		readonly IPathFileSystem _fileSystem;
 		readonly PathHelper _pathMapper;
 		readonly dhctl _context;
 		mcoqb _serviceInstance;
@@ -81,7 +81,7 @@ namespace jalleza
 		/// </summary>
 		/// <param name="context">The running context.</param>
 		/// <param name="fs">File system.</param>
-		public SftpSubsystem(dhctl context, hnwmj fs)
+		public SftpSubsystem(dhctl context, IPathFileSystem fs)
 			: base("sftp", GetProxyBufferSize(context))
 		{
 			// Each pooled buffer holds one full data reply: 65536 payload bytes plus the 13-byte
@@ -176,7 +176,7 @@ namespace jalleza
 
 		#region Attribute conversion methods
 
-		void CloseHandle(umjjh handle)
+		void CloseHandle(FileSystemHandle handle)
 		{
 			try
 			{
@@ -208,7 +208,7 @@ namespace jalleza
 			}
 		}
 
-		OpenItem AddOpenItem(bool type, string path, umjjh handle, bool append, bool text)
+		OpenItem AddOpenItem(bool type, string path, FileSystemHandle handle, bool append, bool text)
 		{
 			lock (_fileHandles)
 			{
@@ -245,7 +245,7 @@ namespace jalleza
 			throw new SftpRequestException("SFTP subsystem already closed.");
 		}
 
-		OpenItem GetOpenItem(SshBuffer packetBuffer, int id, out umjjh handle)
+		OpenItem GetOpenItem(SshBuffer packetBuffer, int id, out FileSystemHandle handle)
 		{
 			// The handle is a 4-byte string holding the item index.
 			if (packetBuffer.obqvw() == 4)
@@ -276,7 +276,7 @@ namespace jalleza
 
 		wrrok GetDirectoryHandle(SshBuffer packetBuffer, int id)
 		{
-			umjjh handle;
+			FileSystemHandle handle;
 			if (GetOpenItem(packetBuffer, id, out handle) == null)
 				return null;
 
@@ -292,7 +292,7 @@ namespace jalleza
 
 		ozmas GetFileHandle(SshBuffer packetBuffer, int id, out OpenItem file)
 		{
-			umjjh handle;
+			FileSystemHandle handle;
 			file = GetOpenItem(packetBuffer, id, out handle);
 			if (file == null)
 				return null;
@@ -306,7 +306,7 @@ namespace jalleza
 			return fileHandle;
 		}
 
-		ChangedAttributes ToSftpAttributes(acaej attrs)
+		ChangedAttributes ToSftpAttributes(FileSystemItemInfo attrs)
 		{
 			// See Section 7 for the file attributes definition.
 			liwid flags = (liwid)5; // size and permissions
@@ -365,7 +365,7 @@ namespace jalleza
 			return new ChangedAttributes(_protocolVersion, flags, size, 0, 0, null, null, mode, attributes, birth, updated, accessed);
 		}
 
-		NameItem ToNameEntry(acaej item, DateTime now)
+		NameItem ToNameEntry(FileSystemItemInfo item, DateTime now)
 		{
 			// long name is only sent in versions 1 to 3
 			string dummyShortName = (_protocolVersion < 4 ? PathUtil.bpkjr(item, now, _isWinSCP, _context, 1) : null);
@@ -375,7 +375,7 @@ namespace jalleza
 			return new NameItem(item.azxnf, dummyShortName, attrs);
 		}
 
-		static acaej ToItemAttributes(ChangedAttributes attrs)
+		static FileSystemItemInfo ToItemAttributes(ChangedAttributes attrs)
 		{
 			liwid flags = attrs.Flags;
 			DateTime? accessed = null;
@@ -418,7 +418,7 @@ namespace jalleza
 			Rebex.IO.ItemType? type = null;
 			salzq? attributes = null;
 
-			return new acaej(type, attributes, null, size, updated, birthed, accessed);
+			return new FileSystemItemInfo(type, attributes, null, size, updated, birthed, accessed);
 		}
 
 		#endregion
@@ -587,7 +587,7 @@ namespace jalleza
 				_context.edlpt(Rebex.LogLevel.Debug, "SFTP protocol error: {0}", ex.Message);
 				SendStatus(id, ahixb.qpdrt, ex.Message);
 			}
-			catch (kpdwx e)
+			catch (FileSystemOperationException e)
 			{
 				string eMessage = e.Message;
 				string details = string.Empty;
@@ -650,7 +650,7 @@ namespace jalleza
 
 		void ProcessCheckFileHandle(SshBuffer packetBuffer, int id)
 		{
-			umjjh handle;
+			FileSystemHandle handle;
 			OpenItem file = GetOpenItem(packetBuffer, id, out handle);
 
 			const string errorMessage = "Handle does not belong to a file";
@@ -783,7 +783,7 @@ namespace jalleza
 			string filePath = ReadPath(packetBuffer);
 			filePath = MapPath(filePath);
 
-			umjjh dirHandle = _fileSystem.fpkzo(filePath, "*");
+			FileSystemHandle dirHandle = _fileSystem.fpkzo(filePath, "*");
 
 			OpenItem file = AddOpenItem(false, filePath, dirHandle, false, false);
 			SendHandle(id, file.Id);
@@ -875,14 +875,14 @@ namespace jalleza
 			var attr = new ChangedAttributes(packetBuffer, _protocolVersion);
 
 			string path = MapPath(requestedPath);
-			umjjh handle = _fileSystem.mfyoo(path, mode, access);
+			FileSystemHandle handle = _fileSystem.mfyoo(path, mode, access);
 			OpenItem file = AddOpenItem(true, path, handle, append, text);
 			SendHandle(id, file.Id);
 		}
 
 		void ProcessClose(SshBuffer packetBuffer, int id)
 		{
-			umjjh handle;
+			FileSystemHandle handle;
 			OpenItem file = GetOpenItem(packetBuffer, id, out handle);
 
 			if (file != null)
@@ -972,11 +972,11 @@ namespace jalleza
 
 			// The length field excludes itself: type (1) + id (4) + data length (4) + data, so a
 			// 100-byte read gives 109.
-			xisgh.hyluc(bytes, 0, read + 9);
+			ByteArrayHelper.hyluc(bytes, 0, read + 9);
 			const int SSH_FXP_DATA = 103;
 			bytes[4] = SSH_FXP_DATA;
-			xisgh.hyluc(bytes, 5, id);
-			xisgh.hyluc(bytes, 9, read);
+			ByteArrayHelper.hyluc(bytes, 5, id);
+			ByteArrayHelper.hyluc(bytes, 9, read);
 
 			// Total bytes on the wire minus the 4-byte length field's own header count as in the
 			// placeholder: 5 + 4 + 4 + read, e.g. 113 for a 100-byte read.
@@ -1043,7 +1043,7 @@ namespace jalleza
 			int replyPacketLength = 0;
 			do
 			{
-				acaej item = iterator.zvteo();
+				FileSystemItemInfo item = iterator.zvteo();
 				if (item == null)
 				{
 					// No more items, quit.
@@ -1171,7 +1171,7 @@ namespace jalleza
 					break;
 
 				case gmgnm.pmtre:
-					umjjh handle;
+					FileSystemHandle handle;
 					OpenItem file = GetOpenItem(packetBuffer, id, out handle);
 					if (file == null)
 						return;
@@ -1192,7 +1192,7 @@ namespace jalleza
 			}
 
 			// A missing item is reported as 'no such file' instead of throwing.
-			acaej item = _fileSystem.ywyuo(filePath);
+			FileSystemItemInfo item = _fileSystem.ywyuo(filePath);
 			if (item == null)
 			{
 				SendStatus(id, ahixb.ktxow, "File not found.");
@@ -1206,7 +1206,7 @@ namespace jalleza
 
 		void ProcessFSetStat(SshBuffer packetBuffer, int id)
 		{
-			umjjh handle;
+			FileSystemHandle handle;
 			OpenItem file = GetOpenItem(packetBuffer, id, out handle);
 			if (file == null)
 				return;
@@ -1257,7 +1257,7 @@ namespace jalleza
 			return requestedPath;
 		}
 
-		private void SendFileSystemError(int id, kpdwx e)
+		private void SendFileSystemError(int id, FileSystemOperationException e)
 		{
 			ahixb code;
 			switch (e.zxvlx)
@@ -1327,11 +1327,11 @@ namespace jalleza
 			byte[] bytes = buffer.vdwfu();
 			// The length field counts 13 bytes after itself: type 1 + id 4 + handle length 4 +
 			// handle 4.
-			xisgh.hyluc(bytes, 0, 13);
+			ByteArrayHelper.hyluc(bytes, 0, 13);
 			bytes[4] = SSH_FXP_HANDLE;
-			xisgh.hyluc(bytes, 5, requestId);
-			xisgh.hyluc(bytes, 9, 4);
-			xisgh.hyluc(bytes, 13, handleId);
+			ByteArrayHelper.hyluc(bytes, 5, requestId);
+			ByteArrayHelper.hyluc(bytes, 9, 4);
+			ByteArrayHelper.hyluc(bytes, 13, handleId);
 
 			buffer.dlrra = 5 + 4 + 4 + 4;
 
@@ -1345,14 +1345,14 @@ namespace jalleza
 			var buffer = _outputBufferPool.Acquire();
 			byte[] bytes = buffer.vdwfu();
 			// 19 = type 1 + id 4 + code 4 + message length 4 + "OK" 2 + tag length 4.
-			xisgh.hyluc(bytes, 0, 19);
+			ByteArrayHelper.hyluc(bytes, 0, 19);
 			bytes[4] = SSH_FXP_STATUS;
-			xisgh.hyluc(bytes, 5, requestId);
-			xisgh.hyluc(bytes, 9, 0); // status code = success
-			xisgh.hyluc(bytes, 13, 2); // length of the message "OK"
+			ByteArrayHelper.hyluc(bytes, 5, requestId);
+			ByteArrayHelper.hyluc(bytes, 9, 0); // status code = success
+			ByteArrayHelper.hyluc(bytes, 13, 2); // length of the message "OK"
 			bytes[17] = (byte)'O'; // capital O
 			bytes[18] = (byte)'K'; // capital K
-			xisgh.hyluc(bytes, 19, 0); // length of "language tag" - we have no tag = 0
+			ByteArrayHelper.hyluc(bytes, 19, 0); // length of "language tag" - we have no tag = 0
 
 			// The 4-byte length plus its 19 counted bytes.
 			buffer.dlrra = 23;
@@ -1445,7 +1445,7 @@ namespace jalleza
 			/// <summary>
 			/// Object representing the file or directory.
 			/// </summary>
-			public readonly umjjh Handle;
+			public readonly FileSystemHandle Handle;
 
 			/// <summary>
 			/// <see langword="true" /> if opened in append mode, <see langword="false" /> otherwise.
@@ -1472,7 +1472,7 @@ namespace jalleza
 			/// <param name="handle">Object representing the file or directory.</param>
 			/// <param name="append"><see langword="true" /> if opened in append mode, <see langword="false" /> otherwise.</param>
 			/// <param name="text"><see langword="true" /> if opened in text mode, <see langword="false" /> otherwise.</param>
-			public OpenItem(int id, bool isFile, string path, umjjh handle, bool append, bool text)
+			public OpenItem(int id, bool isFile, string path, FileSystemHandle handle, bool append, bool text)
 			{
 				this.Id = id;
 				this.IsFile = isFile;

@@ -12,7 +12,7 @@ namespace jalleza
 
         mcoqb uiqqs { get; }
 
-        hnwmj jfesr { get; }
+        IPathFileSystem jfesr { get; }
 
         string bkkra { get; set; }
 

@@ -44,7 +44,7 @@ namespace jalleza {
 		private string terminalType;
 		private int terminalColumns;
 		private int terminalRows;
-		private readonly hnwmj fileSystem;
+		private readonly IPathFileSystem fileSystem;
 		private string workingFolder;
 		private readonly Dictionary<string, string> environment = new Dictionary<string, string>();
 
@@ -63,7 +63,7 @@ namespace jalleza {
 			// HOME keeps the configured home directory even when the working folder falls back to
 			// the root.
 			this.environment["HOME"] = this.workingFolder;
-			acaej ef = this.fileSystem.ywyuo(workingFolder);
+			FileSystemItemInfo ef = this.fileSystem.ywyuo(workingFolder);
 			// If the home directory is missing or is not a directory, the shell starts in the root
 			// instead.
 			if (ef == null || ef.mkfgb != Rebex.IO.ItemType.Directory) {
@@ -413,7 +413,7 @@ namespace jalleza {
 			}
 		}
 
-		hnwmj ShellContext.jfesr {
+		IPathFileSystem ShellContext.jfesr {
 			get {
 				return fileSystem;
 			}

@@ -19,7 +19,7 @@ namespace jalleza
         /// </summary>
         private const int FirstKeyExchangeMessage = 30;
         private const int LastKeyExchangeMessage = 49;
-        private readonly mczrr algorithmProvider;
+        private readonly SshAlgorithmCatalog algorithmProvider;
         private readonly SshSession session;
         private readonly uhoth kind;
         private readonly string remoteSoftwareIdentification;
@@ -56,7 +56,7 @@ namespace jalleza
                 return strictKeyExchange;
             }
         }
-        public SshKeyExchange(mczrr algorithmProvider, SshSession session, uhoth kind, string remoteSoftwareIdentification, bool forceStrictKeyExchange)
+        public SshKeyExchange(SshAlgorithmCatalog algorithmProvider, SshSession session, uhoth kind, string remoteSoftwareIdentification, bool forceStrictKeyExchange)
         {
             this.algorithmProvider = algorithmProvider;
             this.session = session;
@@ -201,7 +201,7 @@ namespace jalleza
         {
             NewKeysState state = new NewKeysState();
             state.Owner = this;
-            byte[] sharedSecret = xisgh.vrrbr(keyExchange.nosvu);
+            byte[] sharedSecret = ByteArrayHelper.vrrbr(keyExchange.nosvu);
             exchangeHash = keyExchange.lsjdu;
             // The first exchange hash becomes the session id and stays fixed for later rekeys.
             byte[] sessionId = session.pokvs;
@@ -209,7 +209,7 @@ namespace jalleza
             {
                 sessionId = exchangeHash;
             }
-            mghjl keys = new mghjl(new wzzyz(hashAlgorithm.Algorithm, sharedSecret), exchangeHash, sessionId);
+            SshKeyDerivation keys = new SshKeyDerivation(new wzzyz(hashAlgorithm.Algorithm, sharedSecret), exchangeHash, sessionId);
             // Letters A to F select the derived key: A and B are IVs, C and D encryption keys, E
             // and F integrity keys, client-to-server first.
             clientToServerCipher.agbya(keys.bsezc('A', clientToServerCipher.yxzjh));

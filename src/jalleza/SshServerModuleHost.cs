@@ -560,7 +560,7 @@ namespace jalleza
         /// <summary>
         /// Provides authentication and key exchange settings to SSH sessions.
         /// </summary>
-        private class AuthenticationHandler : hflhk, mczrr
+        private class AuthenticationHandler : hflhk, SshAlgorithmCatalog
         {
             private readonly Server server;
             private readonly SshServerModuleHost sshHost;
@@ -571,7 +571,7 @@ namespace jalleza
                 this.sshHost = sshHost;
             }
 
-            bool mczrr.gplha(int keySize, out DiffieHellmanParameters parameters)
+            bool SshAlgorithmCatalog.gplha(int keySize, out DiffieHellmanParameters parameters)
             {
                 // Requested group sizes below MinimumDiffieHellmanKeySize are refused, and the out
                 // value is left at its default. The cache is assigned by ConfigureModuleHost.
@@ -585,12 +585,12 @@ namespace jalleza
                 return false;
             }
 
-            int[] mczrr.mcesp()
+            int[] SshAlgorithmCatalog.mcesp()
             {
                 return this.sshHost.DiffieHellmanParametersCache.GetSupportedKeySizes(this.sshHost.SshParameters.MinimumDiffieHellmanKeySize);
             }
 
-            string[] mczrr.kwzpn()
+            string[] SshAlgorithmCatalog.kwzpn()
             {
                 var parameters = this.sshHost.SshParameters;
 
@@ -646,7 +646,7 @@ namespace jalleza
                 return parameters.GetActiveHostKeyAlgorithms(types, certTypes, certKeySize);
             }
 
-            SshHostKey mczrr.waxap(string publicKey)
+            SshHostKey SshAlgorithmCatalog.waxap(string publicKey)
             {
                 // An unknown or unmatched name yields null, which the session reports as a
                 // missing server key.
@@ -704,14 +704,14 @@ namespace jalleza
 
             bool hflhk.mzofy => this.sshHost.SshParameters.UseStrictKeyExchange;
 
-            mczrr hflhk.jvcrf()
+            SshAlgorithmCatalog hflhk.jvcrf()
             {
                 // The handler itself serves as the worksession, so all sessions share one instance
                 // and read the current SshParameters on every call.
                 return this;
             }
 
-            string[] mczrr.tiyxb()
+            string[] SshAlgorithmCatalog.tiyxb()
             {
                 return this.sshHost.SshParameters.GetCiphersC2S(null);
             }
@@ -720,7 +720,7 @@ namespace jalleza
             /// The flag tells whether this side encrypts with the cipher (server to client) or
             /// decrypts with it (client to server), as the key exchange passes it.
             /// </summary>
-            xffkq mczrr.wasfl(string cipher, bool encrypt)
+            xffkq SshAlgorithmCatalog.wasfl(string cipher, bool encrypt)
             {
                 if (cipher == null)
                 {
@@ -732,12 +732,12 @@ namespace jalleza
                 return new xffkq(cipher, encrypt, sshParameters);
             }
 
-            string[] mczrr.gfvda(string remoteSoftware)
+            string[] SshAlgorithmCatalog.gfvda(string remoteSoftware)
             {
                 return this.sshHost.SshParameters.GetMacsC2S(remoteSoftware);
             }
 
-            SshMac mczrr.cdamu(string mac)
+            SshMac SshAlgorithmCatalog.cdamu(string mac)
             {
                 return SshMac.tkokd(mac);
             }
@@ -747,7 +747,7 @@ namespace jalleza
                 return this.sshHost.SshParameters.GetMacsS2C(false, cipher);
             }
 
-            HashingAlgorithm mczrr.qqgxz(string exchangeHash)
+            HashingAlgorithm SshAlgorithmCatalog.qqgxz(string exchangeHash)
             {
                 // This maps each key-exchange method name to the hash it uses. Names not listed
                 // return null.
@@ -777,7 +777,7 @@ namespace jalleza
                 }
             }
 
-            string[] mczrr.tfdbu()
+            string[] SshAlgorithmCatalog.tfdbu()
             {
                 var sshParameters = this.sshHost.SshParameters;
                 var list = new List<string>();
@@ -794,7 +794,7 @@ namespace jalleza
                 return list.ToArray();
             }
 
-            int? mczrr.jasjj(string compression)
+            int? SshAlgorithmCatalog.jasjj(string compression)
             {
                 // A level is reported only for zlib. "none" and any other name yield null.
                 if (compression != "zlib")
@@ -814,7 +814,7 @@ namespace jalleza
             /// Key-exchange algorithms, followed by the markers that offer extension negotiation
             /// ("ext-info-s") and, when enabled, strict key exchange.
             /// </summary>
-            string[] mczrr.ormwu(string remoteSoftware)
+            string[] SshAlgorithmCatalog.ormwu(string remoteSoftware)
             {
                 var parameters = this.sshHost.SshParameters;
                 var list = new List<string>(parameters.kogdi());
@@ -829,7 +829,7 @@ namespace jalleza
             /// Signature algorithms accepted for public-key authentication (ext-info
             /// "server-sig-algs"): the plain key algorithms that the SSH parameters enable.
             /// </summary>
-            string[] mczrr.iobir()
+            string[] SshAlgorithmCatalog.iobir()
             {
                 return this.sshHost.SshParameters.GetActiveHostKeyAlgorithms(SshHostKeyAlgorithm.Any & ~SshHostKeyAlgorithm.Certificate, SshHostKeyAlgorithm.None, 0);
             }

@@ -53,7 +53,7 @@ namespace jalleza
         /// </summary>
         internal override wsrtt srrmr(string keyExchangeAlgorithm, string hostKeyAlgorithm)
         {
-            mczrr server = this.provider.jvcrf();
+            SshAlgorithmCatalog server = this.provider.jvcrf();
             // The host key is looked up before the algorithm switch, so a missing key fails with
             // an exception even when the key-exchange name itself is unsupported.
             var sk = server.waxap(hostKeyAlgorithm);
@@ -102,7 +102,7 @@ namespace jalleza
             }
         }
 
-        internal override bjdzi sfwck()
+        internal override UserAuthentication sfwck()
         {
             var s = new vtbnd(this, this.provider, null);
             // The stored text value is handed to the new authentication handler, so it must be set

@@ -48,7 +48,7 @@ namespace jalleza
 		private KexInitPacket localKexInit;
 		private KexInitPacket remoteKexInit;
 		private SshKeyExchange keyExchange;
-		private bjdzi authentication;
+		private UserAuthentication authentication;
 		private SshSessionService service;
 		private bool closed;
 		private int lastKeyExchangeTick;
@@ -253,10 +253,10 @@ namespace jalleza
 			this.localEndPoint = this.connection.eublm;
 			this.id = id;
 			this.receiveBuffer = new SshBuffer();
-			this.receiveCodec = new wurtu();
+			this.receiveCodec = new InitialPacketCodec();
 			this.sendBuffer = new SshBuffer();
 			this.sendBytes = new byte[0];
-			this.sendCodec = new wurtu();
+			this.sendCodec = new InitialPacketCodec();
 			this.ignorePacket = new IgnorePacket((byte[])null);
 			this.timer = new Timer(this.OnTimer, null, -1, TimerPeriod);
 			this.status = mmoxh.zeawf;
@@ -1752,7 +1752,7 @@ namespace jalleza
 		}
 		internal abstract SshKeyExchange fxxcv(string remoteSoftware, bool strictKex);
 		internal abstract wsrtt srrmr(string first, string second);
-		internal abstract bjdzi sfwck();
+		internal abstract UserAuthentication sfwck();
 		public event System.EventHandler ylhgu
 		{
 			add

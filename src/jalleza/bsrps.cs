@@ -1,7 +1,7 @@
 namespace jalleza
 {
 	/// <summary>
-	/// Which fields of an item info (acaej) are given. kcvkh marks the attribute flags.
+	/// Which fields of an item info (FileSystemItemInfo) are given. kcvkh marks the attribute flags.
 	/// </summary>
 	[System.Flags]
 	internal enum bsrps

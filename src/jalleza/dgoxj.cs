@@ -53,7 +53,7 @@ namespace jalleza {
 			var array = rwbux.sobpd(otherPublicKey.rbpmn());
 			// The shared secret is brought to the byte length of the group prime P. For example,
 			// for a 2048-bit group P is 256 bytes, so the result is 256 bytes.
-			array = xisgh.wxqfe(array, parameters.P.Length);
+			array = ByteArrayHelper.wxqfe(array, parameters.P.Length);
 			// The output length equals the size in bytes of the chosen hash, for example 32 for
 			// SHA-256.
 			return new itsql(dejee.wyyxk(keyDerivationParameters.HmacKey, new vksfv(array), (int)jcpbm.zljpq(keyDerivationParameters.HashAlgorithm), keyDerivationParameters.HashAlgorithm));

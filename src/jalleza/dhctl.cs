@@ -30,7 +30,7 @@ namespace jalleza
 
 		bool iyfww { get; }
 
-		hnwmj qwsrf();
+		IPathFileSystem qwsrf();
 
 		string gmgms();
 

@@ -303,7 +303,7 @@ namespace jalleza
                 if (HasWellKnownGroupLayout(p2))
                 {
                     var byteLength = (p1 + 7) >> 3;
-                    p0 = xisgh.wxqfe(p0, byteLength);
+                    p0 = ByteArrayHelper.wxqfe(p0, byteLength);
                 }
             }
             return p0;

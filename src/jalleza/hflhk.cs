@@ -15,7 +15,7 @@ namespace jalleza
 			 
 		}
 
-		mczrr jvcrf();
+		SshAlgorithmCatalog jvcrf();
 
 		jujfk nzzba(gzrer p0, EndPoint p1, string p2, string p3);
 	}

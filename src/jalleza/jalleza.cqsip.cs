@@ -427,7 +427,7 @@ namespace jalleza
                 buffer[2] = 0;
                 buffer[3] = (byte)addressType;
                 Array.Copy(addressBytes, 0, buffer, 4, addressBytes.Length);
-                xisgh.liyye(buffer, 4 + addressBytes.Length, port);
+                ByteArrayHelper.liyye(buffer, 4 + addressBytes.Length, port);
                 await abfrm.zhizp(_clientChannel, new holxl<byte>(buffer, 0, length)).ConfigureAwait(false);
             }
             finally

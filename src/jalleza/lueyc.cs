@@ -31,13 +31,13 @@ namespace jalleza
         /// Both constructors obtain the SSPI context up front, so every packet of this exchange
         /// uses the same context.
         /// </summary>
-        public lueyc(SshServerSession session, bjsmv context, mczrr algorithmProvider, SshHostKey serverKey, int group)
+        public lueyc(SshServerSession session, bjsmv context, SshAlgorithmCatalog algorithmProvider, SshHostKey serverKey, int group)
             : base(session, algorithmProvider, serverKey, group)
         {
             sspi = context.wvmsc();
         }
 
-        public lueyc(SshServerSession session, bjsmv context, mczrr algorithmProvider, SshHostKey serverKey)
+        public lueyc(SshServerSession session, bjsmv context, SshAlgorithmCatalog algorithmProvider, SshHostKey serverKey)
             : base(session, algorithmProvider, serverKey)
         {
             sspi = context.wvmsc();

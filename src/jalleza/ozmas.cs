@@ -3,7 +3,7 @@ namespace jalleza
 	/// <summary>
 	/// An open file: read, write, seek and flush to disk.
 	/// </summary>
-	internal interface ozmas : umjjh
+	internal interface ozmas : FileSystemHandle
 	{
 		/// <summary>
 		/// Reads up to the count of bytes; 0 means the end of the file.

@@ -477,7 +477,7 @@ namespace jalleza
         {
             // The echoed session id must match the client's in both length and every byte. The
             // length is compared first so the byte comparison stays within bounds.
-            return serverHello.pqrfj.enwcm == clientHello.xhxzp.enwcm && xisgh.tgxqp(serverHello.pqrfj.rbpmn(), 0, clientHello.xhxzp.rbpmn(), 0, clientHello.xhxzp.enwcm) ? (skwur<vzkem>)vzkem.aaxnw : (skwur<vzkem>)zmviz.tgdpt("ClientWaitForServerHelloState/checkLegacySession - ServerHello message - unexpected LegacySessionIdEcho value. ClientHello has different LegacySessionId value.");
+            return serverHello.pqrfj.enwcm == clientHello.xhxzp.enwcm && ByteArrayHelper.tgxqp(serverHello.pqrfj.rbpmn(), 0, clientHello.xhxzp.rbpmn(), 0, clientHello.xhxzp.enwcm) ? (skwur<vzkem>)vzkem.aaxnw : (skwur<vzkem>)zmviz.tgdpt("ClientWaitForServerHelloState/checkLegacySession - ServerHello message - unexpected LegacySessionIdEcho value. ClientHello has different LegacySessionId value.");
         }
 
         private skwur<vzkem> CheckPskHashCompatibility(fgfsd<xbkqe> sessionTicket, Rebex.Net.Tls13.StandardCipherSuite cipherSuite)

@@ -242,7 +242,7 @@ namespace jalleza
             // lookup.
             if (pendingPublicKey != null)
             {
-                if (xisgh.ugrwe(pendingPublicKey, key.GetPublicKey()))
+                if (ByteArrayHelper.ugrwe(pendingPublicKey, key.GetPublicKey()))
                 {
                     return true;
                 }
@@ -293,7 +293,7 @@ namespace jalleza
             // signature.
             if (pendingPublicKey != null)
             {
-                if (xisgh.ugrwe(pendingPublicKey, key.GetPublicKey()))
+                if (ByteArrayHelper.ugrwe(pendingPublicKey, key.GetPublicKey()))
                 {
                     found = true;
                     user = pendingUser;

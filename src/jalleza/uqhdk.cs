@@ -6,7 +6,7 @@ namespace jalleza
     /// </summary>
     internal class uqhdk : wsrtt
     {
-        private readonly mczrr algorithmProvider;
+        private readonly SshAlgorithmCatalog algorithmProvider;
         protected readonly SshServerSession vwtfe;
         protected readonly SshHostKey nonuj;
         private readonly string curveName;
@@ -27,7 +27,7 @@ namespace jalleza
                 return exchangeHash;
             }
         }
-        public uqhdk(SshServerSession session, mczrr algorithmProvider, SshHostKey serverKey, string curve, int keySize)
+        public uqhdk(SshServerSession session, SshAlgorithmCatalog algorithmProvider, SshHostKey serverKey, string curve, int keySize)
         {
             vwtfe = session;
             this.algorithmProvider = algorithmProvider;

@@ -7,7 +7,7 @@ using SshException = Rebex.Net.Protocols.Ssh.SshException;
 
 namespace jalleza
 {
-	class vtbnd : bjdzi
+	class vtbnd : UserAuthentication
 	{
 		private readonly SshServerSession session;
 		private readonly hflhk provider;

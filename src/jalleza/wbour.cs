@@ -17,7 +17,7 @@ namespace jalleza {
 		// private fields
 
 		private readonly string currentPath;
-		private readonly hnwmj shellContext;
+		private readonly IPathFileSystem shellContext;
 		private string errorMessage;
 		private int exitCode;
 

@@ -204,7 +204,7 @@ namespace jalleza
 			qymbl received = negotiation.jhwtx.iwipu().pimus;
 			// Binder check: lengths must match before the byte comparison, so a received binder of
 			// a different length fails without reading past either buffer.
-			if (received.nrmoo.enwcm != expected.nrmoo.enwcm || !xisgh.tgxqp(expected.nrmoo.rbpmn(), 0, received.nrmoo.rbpmn(), 0, expected.nrmoo.enwcm))
+			if (received.nrmoo.enwcm != expected.nrmoo.enwcm || !ByteArrayHelper.tgxqp(expected.nrmoo.rbpmn(), 0, received.nrmoo.rbpmn(), 0, expected.nrmoo.enwcm))
 			{
 				return (skwur<vzkem>)zmviz.fmkis("ServerNegotiatedState/checkSupportedVersionExtension - tryValidatePskBinderCLient/Server Preshared Key binder value mismatch.");
 			}

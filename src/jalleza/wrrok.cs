@@ -1,7 +1,7 @@
 namespace jalleza
 {
-    internal interface wrrok : umjjh
+    internal interface wrrok : FileSystemHandle
     {
-        acaej zvteo();
+        FileSystemItemInfo zvteo();
     }
 }

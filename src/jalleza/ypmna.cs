@@ -62,7 +62,7 @@ namespace jalleza
             }
             else
             {
-                byte[] sharedSecret = xisgh.vrrbr(secret);
+                byte[] sharedSecret = ByteArrayHelper.vrrbr(secret);
                 keyExchange = new wzzyz(this.hashAlgorithm, sharedSecret);
                 algorithm.Dispose();
             }

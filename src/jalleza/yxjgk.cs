@@ -35,7 +35,7 @@ namespace jalleza
 				// modulus length so both sides agree on the encoding.
 				if (array.Length < num)
 				{
-					array = xisgh.wxqfe(array, num);
+					array = ByteArrayHelper.wxqfe(array, num);
 				}
 			}
 			else

@@ -229,7 +229,7 @@ namespace jalleza
 			// If there is one certificate, or a second whose key equals the issuer's, the signer
 			// is checked directly against the issuer. Otherwise the whole collection is validated
 			// as a chain without revocation checks.
-			if (certificateCollection.Count == 1 || xisgh.ugrwe(issuer.GetPublicKey(), certificateCollection[1].GetPublicKey()))
+			if (certificateCollection.Count == 1 || ByteArrayHelper.ugrwe(issuer.GetPublicKey(), certificateCollection[1].GetPublicKey()))
 			{
 				if (!certificate.fbdtm(issuer))
 				{

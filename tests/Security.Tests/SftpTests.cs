@@ -314,7 +314,7 @@ namespace Security.Tests
 
 			public bool FileExists(Rebex.IO.FileSystem.VfsPath path) => Directory.Exists(path.Path);
 
-			public jalleza.hnwmj FileSystem => new RecordingFileSystem(Opened);
+			public jalleza.IPathFileSystem FileSystem => new RecordingFileSystem(Opened);
 		}
 
 		private sealed class RecordingFileSystem : DotNetVirtualFileSystem

@@ -361,7 +361,7 @@ namespace MeldaVik.Internal
     internal interface IStreamControl
     {
         void SetBlocking(bool blocking);
-        void SetCallback(acaej callback);
+        void SetCallback(FileSystemItemInfo callback);
     }
     /// <summary>
     /// The value 1 is left unused, so only 0, 2 and 3 are valid lock modes.

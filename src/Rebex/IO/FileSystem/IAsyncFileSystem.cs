@@ -5,6 +5,6 @@ namespace Rebex.IO.FileSystem
     /// </summary>
     internal interface IAsyncFileSystem
     {
-        jalleza.hnwmj FileSystem { get; }
+        jalleza.IPathFileSystem FileSystem { get; }
     }
 }

@@ -10,9 +10,9 @@ namespace Rebex.Net.Servers
     /// <summary>
     /// The local disk, through the .NET file APIs. Paths are physical absolute paths: the
     /// virtual root mapper (capuf) above it has already put them inside the user's root folder.
-    /// An item that does not exist gives null from ywyuo; every failure is thrown as kpdwx.
+    /// An item that does not exist gives null from ywyuo; every failure is thrown as FileSystemOperationException.
     /// </summary>
-    internal class DotNetVirtualFileSystem : hzveb
+    internal class DotNetVirtualFileSystem : FileSystemBase
     {
         private readonly FileShare shareMode;
         private readonly Encoding encoding;
@@ -40,7 +40,7 @@ namespace Rebex.Net.Servers
             return this.pathInfo;
         }
 
-        public override acaej ywyuo(string path)
+        public override FileSystemItemInfo ywyuo(string path)
         {
             try
             {
@@ -63,7 +63,7 @@ namespace Rebex.Net.Servers
         public override wrrok fpkzo(string path, string mask)
         {
             if (!Directory.Exists(path))
-                throw new kpdwx(File.Exists(path) ? heexm.harux : heexm.tybyh);
+                throw new FileSystemOperationException(File.Exists(path) ? heexm.harux : heexm.tybyh);
 
             try
             {
@@ -87,7 +87,7 @@ namespace Rebex.Net.Servers
         public override ozmas mfyoo(string path, pcmod mode, zeopv access)
         {
             if (mode == pcmod.btduw && (File.Exists(path) || Directory.Exists(path)))
-                throw new kpdwx(heexm.xynza);
+                throw new FileSystemOperationException(heexm.xynza);
 
             FileMode fileMode = (FileMode)mode;
             FileAccess fileAccess = (FileAccess)access;
@@ -103,11 +103,11 @@ namespace Rebex.Net.Servers
         public override void qfjex(string path)
         {
             if (File.Exists(path) || Directory.Exists(path))
-                throw new kpdwx(heexm.xynza);
+                throw new FileSystemOperationException(heexm.xynza);
 
             // Only the last segment is created, as mkdir does.
             if (!Directory.Exists(Path.GetDirectoryName(path)))
-                throw new kpdwx(heexm.harux);
+                throw new FileSystemOperationException(heexm.harux);
 
             try
             {
@@ -122,7 +122,7 @@ namespace Rebex.Net.Servers
         public override void xycau(string path)
         {
             if (!Directory.Exists(path))
-                throw new kpdwx(File.Exists(path) ? heexm.harux : heexm.tybyh);
+                throw new FileSystemOperationException(File.Exists(path) ? heexm.harux : heexm.tybyh);
 
             try
             {
@@ -131,7 +131,7 @@ namespace Rebex.Net.Servers
             catch (IOException ex)
             {
                 // The usual reason is that the directory still has entries.
-                throw new kpdwx(heexm.egrqq, "Directory not empty.", ex);
+                throw new FileSystemOperationException(heexm.egrqq, "Directory not empty.", ex);
             }
             catch (Exception ex)
             {
@@ -142,7 +142,7 @@ namespace Rebex.Net.Servers
         public override void wpuec(string path)
         {
             if (!File.Exists(path))
-                throw new kpdwx(Directory.Exists(path) ? heexm.pqstm : heexm.tybyh);
+                throw new FileSystemOperationException(Directory.Exists(path) ? heexm.pqstm : heexm.tybyh);
 
             try
             {
@@ -154,11 +154,11 @@ namespace Rebex.Net.Servers
             }
         }
 
-        public override void krbyl(string path, acaej item)
+        public override void krbyl(string path, FileSystemItemInfo item)
         {
             bool isFile = File.Exists(path);
             if (!isFile && !Directory.Exists(path))
-                throw new kpdwx(heexm.tybyh);
+                throw new FileSystemOperationException(heexm.tybyh);
 
             try
             {
@@ -166,7 +166,7 @@ namespace Rebex.Net.Servers
                 if ((given & bsrps.Length) != 0)
                 {
                     if (!isFile)
-                        throw new kpdwx(heexm.pqstm, "Is a directory.");
+                        throw new FileSystemOperationException(heexm.pqstm, "Is a directory.");
 
                     using (var stream = new FileStream(path, FileMode.Open, FileAccess.Write, this.shareMode))
                         stream.SetLength(item.wklry);
@@ -174,7 +174,7 @@ namespace Rebex.Net.Servers
 
                 SetTimes(path, isFile, item);
             }
-            catch (kpdwx)
+            catch (FileSystemOperationException)
             {
                 throw;
             }
@@ -188,10 +188,10 @@ namespace Rebex.Net.Servers
         {
             bool isFile = File.Exists(sourcePath);
             if (!isFile && !Directory.Exists(sourcePath))
-                throw new kpdwx(heexm.tybyh);
+                throw new FileSystemOperationException(heexm.tybyh);
 
             if (File.Exists(targetPath) || Directory.Exists(targetPath))
-                throw new kpdwx(heexm.xynza);
+                throw new FileSystemOperationException(heexm.xynza);
 
             try
             {
@@ -210,10 +210,10 @@ namespace Rebex.Net.Servers
         {
             bool isFile = File.Exists(sourcePath);
             if (!isFile && !Directory.Exists(sourcePath))
-                throw new kpdwx(heexm.tybyh);
+                throw new FileSystemOperationException(heexm.tybyh);
 
             if (File.Exists(targetPath) || Directory.Exists(targetPath))
-                throw new kpdwx(heexm.xynza);
+                throw new FileSystemOperationException(heexm.xynza);
 
             try
             {
@@ -241,7 +241,7 @@ namespace Rebex.Net.Servers
         /// Sets the times the item gives, creation first: where the platform has no creation
         /// time, setting it moves the last write time, which is then set after it.
         /// </summary>
-        private static void SetTimes(string path, bool isFile, acaej item)
+        private static void SetTimes(string path, bool isFile, FileSystemItemInfo item)
         {
             bsrps given = item.ixhdt;
             if ((given & bsrps.CreationTime) != 0)
@@ -274,12 +274,12 @@ namespace Rebex.Net.Servers
             return value.Kind == DateTimeKind.Local ? value.ToUniversalTime() : DateTime.SpecifyKind(value, DateTimeKind.Utc);
         }
 
-        private static acaej CreateItem(FileSystemInfo info)
+        private static FileSystemItemInfo CreateItem(FileSystemInfo info)
         {
             var file = info as FileInfo;
             salzq attributes = (salzq)(info.Attributes & (FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System | FileAttributes.ReparsePoint));
 
-            return new acaej(
+            return new FileSystemItemInfo(
                 file != null ? ItemType.File : ItemType.Directory,
                 attributes,
                 info.Name,
@@ -290,23 +290,23 @@ namespace Rebex.Net.Servers
         }
 
         /// <summary>
-        /// Turns a .NET failure into kpdwx. The message names no physical path (it reaches the
+        /// Turns a .NET failure into FileSystemOperationException. The message names no physical path (it reaches the
         /// client); the original exception is kept as the inner one.
         /// </summary>
         private static Exception CreateException(string path, Exception error)
         {
-            if (error is kpdwx)
+            if (error is FileSystemOperationException)
                 return error;
             if (error is FileNotFoundException)
-                return new kpdwx(heexm.tybyh, "No such file.", error);
+                return new FileSystemOperationException(heexm.tybyh, "No such file.", error);
             if (error is DirectoryNotFoundException)
-                return new kpdwx(heexm.harux, "No such path.", error);
+                return new FileSystemOperationException(heexm.harux, "No such path.", error);
             if (error is UnauthorizedAccessException || error is System.Security.SecurityException)
-                return new kpdwx(heexm.pqstm, "Access denied.", error);
+                return new FileSystemOperationException(heexm.pqstm, "Access denied.", error);
             if (error is PathTooLongException || error is ArgumentException || error is NotSupportedException)
-                return new kpdwx(heexm.puflz, "Invalid path.", error);
+                return new FileSystemOperationException(heexm.puflz, "Invalid path.", error);
             if (error is IOException)
-                return new kpdwx(heexm.egrqq, "File system error.", error);
+                return new FileSystemOperationException(heexm.egrqq, "File system error.", error);
 
             return error;
         }
@@ -377,7 +377,7 @@ namespace Rebex.Net.Servers
                 }
             }
 
-            public void mpomr(acaej item)
+            public void mpomr(FileSystemItemInfo item)
             {
                 try
                 {
@@ -424,7 +424,7 @@ namespace Rebex.Net.Servers
                 this.items = items;
             }
 
-            public acaej zvteo()
+            public FileSystemItemInfo zvteo()
             {
                 try
                 {
@@ -439,7 +439,7 @@ namespace Rebex.Net.Servers
                 }
             }
 
-            public void mpomr(acaej item)
+            public void mpomr(FileSystemItemInfo item)
             {
                 try
                 {

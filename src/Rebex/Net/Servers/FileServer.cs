@@ -382,7 +382,7 @@ namespace Rebex.Net.Servers
             }
         }
 
-        internal hnwmj GetFileSystem()
+        internal IPathFileSystem GetFileSystem()
         {
             // The Windows file system is used only on the .NET runtime on Windows with
             // UseNativeFilesystem enabled. Every other combination uses the .NET file system.

@@ -14,7 +14,7 @@ namespace Rebex.Net.Servers
     public class FileServerUser : ServerUser, IUserOptions
     {
         // localized filesystem
-        private hnwmj localFileSystem;
+        private IPathFileSystem localFileSystem;
         private string localVirtualRootPath;
 
         // shell level
@@ -277,7 +277,7 @@ namespace Rebex.Net.Servers
         {
             // localFs stays null on the local-disk branch. GetFileSystem treats a null file system
             // as meaning the server's own file system should be used under the given root.
-            hnwmj localFs = null;
+            IPathFileSystem localFs = null;
             if (provider == null)
             {
                 if (virtualRootPath == null)
@@ -332,12 +332,12 @@ namespace Rebex.Net.Servers
         /// <summary>
         /// Returns <see cref="ILocalFileSystem"/> associated with this user.
         /// </summary>
-        internal hnwmj GetFileSystem(FileServer server, ServerSession session, dhctl context)
+        internal IPathFileSystem GetFileSystem(FileServer server, ServerSession session, dhctl context)
         {
             // Both fields are copied under the lock, and the copies are used from then on. A
             // SetFileSystem call made while this method is running therefore affects only later
             // sessions.
-            hnwmj fileSystem;
+            IPathFileSystem fileSystem;
             string rootPath;
             lock (this.syncRoot)
             {

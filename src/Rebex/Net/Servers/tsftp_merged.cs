@@ -40,31 +40,31 @@ namespace Rebex.Net.Servers {
 }
 
 namespace jalleza {
-    internal class uemfx : hnwmj {
+    internal class uemfx : IPathFileSystem {
         private static System.Exception CreateUnsupportedException() {
-            return new kpdwx(heexm.pqstm);
+            return new FileSystemOperationException(heexm.pqstm);
         }
 
-        wrrok hnwmj.fpkzo(string path, string argument) {
+        wrrok IPathFileSystem.fpkzo(string path, string argument) {
             throw CreateUnsupportedException();
         }
-        ozmas hnwmj.mfyoo(string path, pcmod mode, zeopv options) {
+        ozmas IPathFileSystem.mfyoo(string path, pcmod mode, zeopv options) {
             throw CreateUnsupportedException();
         }
-        void hnwmj.qfjex(string path) {
+        void IPathFileSystem.qfjex(string path) {
             throw CreateUnsupportedException();
         }
-        void hnwmj.xycau(string path) {
+        void IPathFileSystem.xycau(string path) {
             throw CreateUnsupportedException();
         }
-        void hnwmj.wpuec(string path) {
+        void IPathFileSystem.wpuec(string path) {
             throw CreateUnsupportedException();
         }
-        acaej hnwmj.ywyuo(string path) {
+        FileSystemItemInfo IPathFileSystem.ywyuo(string path) {
             // The comparison is exact and ordinal: "", "//" or "/." are not treated as the root
             // and fall through to the throw.
             if (path == "/") {
-                return new acaej(
+                return new FileSystemItemInfo(
                     Rebex.IO.ItemType.Directory,
                     null,
                     ".",
@@ -78,21 +78,21 @@ namespace jalleza {
             throw CreateUnsupportedException();
         }
 
-        void hnwmj.krbyl(string path, acaej item) {
+        void IPathFileSystem.krbyl(string path, FileSystemItemInfo item) {
             throw CreateUnsupportedException();
         }
 
-        void hnwmj.tgztt(string sourcePath, string targetPath) {
+        void IPathFileSystem.tgztt(string sourcePath, string targetPath) {
             throw CreateUnsupportedException();
         }
-        void hnwmj.jtpfq(string sourcePath, string targetPath) {
+        void IPathFileSystem.jtpfq(string sourcePath, string targetPath) {
             throw CreateUnsupportedException();
         }
         /// <summary>
         /// Only "/" resolves, so this is the one path a client can list or stat; every other path
         /// and every mutating call throws the same unsupported exception.
         /// </summary>
-        PathHelper hnwmj.gmlde() {
+        PathHelper IPathFileSystem.gmlde() {
             return new PathHelper(
                 '/',
                 '/',
@@ -106,7 +106,7 @@ namespace jalleza {
         }
     }
 
-    internal class bhlrv : wrrok, umjjh {
+    internal class bhlrv : wrrok, FileSystemHandle {
         private readonly System.Func<System.Func<object>, object> impersonate;
         private readonly wrrok innerDirectory;
 
@@ -136,31 +136,31 @@ namespace jalleza {
         /// <summary>
         /// The item is ignored here, so nothing reaches the inner directory.
         /// </summary>
-        public void mpomr(acaej item) {
+        public void mpomr(FileSystemItemInfo item) {
         }
         /// <summary>
         /// Each read of the next item runs inside the impersonation delegate; the cast assumes the
         /// delegate passes back the inner result unchanged.
         /// </summary>
-        public acaej zvteo() {
-            return (acaej)this.impersonate(() => this.innerDirectory.zvteo());
+        public FileSystemItemInfo zvteo() {
+            return (FileSystemItemInfo)this.impersonate(() => this.innerDirectory.zvteo());
         }
     }
 
-    internal class cnaji : hnwmj {
-        private readonly hnwmj inner;
+    internal class cnaji : IPathFileSystem {
+        private readonly IPathFileSystem inner;
         private System.Func<System.Func<object>, object> runImpersonated;
 
         /// <summary>
         /// Unlike the directory wrapper, nulls are not checked here; a null argument surfaces on
         /// the first forwarded call.
         /// </summary>
-        public cnaji(hnwmj inner, System.Func<System.Func<object>, object> runImpersonatedFunc) {
+        public cnaji(IPathFileSystem inner, System.Func<System.Func<object>, object> runImpersonatedFunc) {
             this.inner = inner;
             runImpersonated = runImpersonatedFunc;
         }
 
-        wrrok hnwmj.fpkzo(string path, string argument) {
+        wrrok IPathFileSystem.fpkzo(string path, string argument) {
             // The directory is both opened under impersonation and wrapped, so later reads from it
             // also run under the same identity, not just the open call.
             return new bhlrv(
@@ -168,36 +168,36 @@ namespace jalleza {
                 runImpersonated
             );
         }
-        ozmas hnwmj.mfyoo(string path, pcmod mode, zeopv options) {
+        ozmas IPathFileSystem.mfyoo(string path, pcmod mode, zeopv options) {
             return (ozmas)runImpersonated(() => inner.mfyoo(path, mode, options));
         }
-        void hnwmj.qfjex(string path) {
+        void IPathFileSystem.qfjex(string path) {
             // The delegate must return an object, so void operations return null and the result is
             // discarded.
             runImpersonated(() => { inner.qfjex(path); return null; });
         }
-        void hnwmj.xycau(string path) {
+        void IPathFileSystem.xycau(string path) {
             runImpersonated(() => { inner.xycau(path); return null; });
         }
-        void hnwmj.wpuec(string path) {
+        void IPathFileSystem.wpuec(string path) {
             runImpersonated(() => { inner.wpuec(path); return null; });
         }
-        acaej hnwmj.ywyuo(string path) {
-            return (acaej)runImpersonated(() => inner.ywyuo(path));
+        FileSystemItemInfo IPathFileSystem.ywyuo(string path) {
+            return (FileSystemItemInfo)runImpersonated(() => inner.ywyuo(path));
         }
-        void hnwmj.krbyl(string path, acaej item) {
+        void IPathFileSystem.krbyl(string path, FileSystemItemInfo item) {
             runImpersonated(() => { inner.krbyl(path, item); return null; });
         }
-        void hnwmj.tgztt(string sourcePath, string targetPath) {
+        void IPathFileSystem.tgztt(string sourcePath, string targetPath) {
             runImpersonated(() => { inner.tgztt(sourcePath, targetPath); return null; });
         }
-        void hnwmj.jtpfq(string sourcePath, string targetPath) {
+        void IPathFileSystem.jtpfq(string sourcePath, string targetPath) {
             runImpersonated(() => { inner.jtpfq(sourcePath, targetPath); return null; });
         }
         /// <summary>
         /// Only this call bypasses impersonation; it forwards straight to the inner file system.
         /// </summary>
-        PathHelper hnwmj.gmlde() {
+        PathHelper IPathFileSystem.gmlde() {
             return inner.gmlde();
         }
     }

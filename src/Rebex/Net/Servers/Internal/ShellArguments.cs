@@ -86,7 +86,7 @@ namespace Rebex.Net.Servers.Internal
             return v;
         }
 
-        hnwmj dhctl.qwsrf()
+        IPathFileSystem dhctl.qwsrf()
         {
             if (this.server == null)
                 return null;

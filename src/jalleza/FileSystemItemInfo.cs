@@ -8,7 +8,7 @@ namespace jalleza
 	/// Every field may be left out (null); ixhdt tells which were given, so a setter applies only
 	/// those.
 	/// </summary>
-	internal class acaej
+	internal class FileSystemItemInfo
 	{
 		private readonly ItemType? type;
 		private readonly salzq? attributes;
@@ -17,7 +17,7 @@ namespace jalleza
 		private readonly DateTime? lastWriteTime;
 		private readonly DateTime? lastAccessTime;
 
-		public acaej(ItemType? type, salzq? attributes, string name, long? length, DateTime? creationTime, DateTime? lastWriteTime, DateTime? lastAccessTime)
+		public FileSystemItemInfo(ItemType? type, salzq? attributes, string name, long? length, DateTime? creationTime, DateTime? lastWriteTime, DateTime? lastAccessTime)
 		{
 			this.type = type;
 			this.attributes = attributes;

@@ -3,7 +3,7 @@ namespace jalleza
 	/// <summary>
 	/// Base of the file systems that implement every operation themselves.
 	/// </summary>
-	internal abstract class hzveb : hnwmj
+	internal abstract class FileSystemBase : IPathFileSystem
 	{
 		public abstract wrrok fpkzo(string path, string mask);
 
@@ -15,9 +15,9 @@ namespace jalleza
 
 		public abstract void wpuec(string path);
 
-		public abstract acaej ywyuo(string path);
+		public abstract FileSystemItemInfo ywyuo(string path);
 
-		public abstract void krbyl(string path, acaej item);
+		public abstract void krbyl(string path, FileSystemItemInfo item);
 
 		public abstract void tgztt(string sourcePath, string targetPath);
 

@@ -3,7 +3,7 @@ namespace jalleza
 	/// <summary>
 	/// An open file system handle (file or directory listing).
 	/// </summary>
-	internal interface umjjh
+	internal interface FileSystemHandle
 	{
 		/// <summary>
 		/// Closes the handle; true after a normal end of use, false when it is abandoned (abort or
@@ -14,6 +14,6 @@ namespace jalleza
 		/// <summary>
 		/// Sets the given fields of the item the handle is open on.
 		/// </summary>
-		void mpomr(acaej p0);
+		void mpomr(FileSystemItemInfo p0);
 	}
 }

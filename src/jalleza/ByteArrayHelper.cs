@@ -5,7 +5,7 @@ namespace jalleza
 	/// <summary>
 	/// Byte-array helpers.
 	/// </summary>
-	internal static class xisgh
+	internal static class ByteArrayHelper
 	{
 		/// <summary>
 		/// Turns an unsigned big-endian number (such as a Diffie-Hellman shared secret) into the

@@ -5,7 +5,7 @@ namespace jalleza
 	/// method names used on the wire. jalleza.SftpAuthenticator is the same base in another
 	/// version of the code.
 	/// </summary>
-	internal abstract class bjdzi
+	internal abstract class UserAuthentication
 	{
 		/// <summary>Unauthenticated user.</summary>
 		public const string ugrcx = "none";
@@ -45,7 +45,7 @@ namespace jalleza
 			get { return null; }
 		}
 
-		protected bjdzi()
+		protected UserAuthentication()
 		{
 		}
 	}

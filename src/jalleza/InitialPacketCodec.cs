@@ -3,9 +3,9 @@ namespace jalleza
 	/// <summary>
 	/// The codec a session starts with: no cipher, MAC or compression, sequence number zero.
 	/// </summary>
-	internal class wurtu : PacketCodec
+	internal class InitialPacketCodec : PacketCodec
 	{
-		public wurtu()
+		public InitialPacketCodec()
 		{
 		}
 	}

@@ -5,7 +5,7 @@ namespace jalleza
 	/// <summary>
 	/// File system operations that take a path string; tgztt and jtpfq take a pair of strings.
 	/// </summary>
-	internal interface hnwmj
+	internal interface IPathFileSystem
 	{
 		wrrok fpkzo(string p0, string p1);
 
@@ -17,9 +17,9 @@ namespace jalleza
 
 		void wpuec(string p0);
 
-		acaej ywyuo(string p0);
+		FileSystemItemInfo ywyuo(string p0);
 
-		void krbyl(string p0, acaej p1);
+		void krbyl(string p0, FileSystemItemInfo p1);
 
 		void tgztt(string p0, string p1);
 

@@ -6,13 +6,13 @@ namespace jalleza
 	/// Derives the keys of RFC 4253 section 7.2: HASH(K || H || letter || session_id), extended by
 	/// HASH(K || H || K1 || ... ) until long enough.
 	/// </summary>
-	internal class mghjl
+	internal class SshKeyDerivation
 	{
 		private readonly wzzyz secret;
 		private readonly byte[] exchangeHash;
 		private readonly byte[] sessionId;
 
-		public mghjl(wzzyz secret, byte[] exchangeHash, byte[] sessionId)
+		public SshKeyDerivation(wzzyz secret, byte[] exchangeHash, byte[] sessionId)
 		{
 			this.secret = secret;
 			this.exchangeHash = exchangeHash;

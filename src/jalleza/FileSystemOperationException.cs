@@ -6,22 +6,22 @@ namespace jalleza
 	/// A file system operation failed; zxvlx tells how. The message never holds a physical path,
 	/// since it is sent to the client; the cause, if any, is the inner exception.
 	/// </summary>
-	internal class kpdwx : Exception
+	internal class FileSystemOperationException : Exception
 	{
 		private readonly heexm kind;
 
-		public kpdwx(heexm kind)
+		public FileSystemOperationException(heexm kind)
 			: this(kind, GetMessage(kind))
 		{
 		}
 
-		public kpdwx(heexm kind, string message)
+		public FileSystemOperationException(heexm kind, string message)
 			: base(message)
 		{
 			this.kind = kind;
 		}
 
-		public kpdwx(heexm kind, string message, Exception innerException)
+		public FileSystemOperationException(heexm kind, string message, Exception innerException)
 			: base(message, innerException)
 		{
 			this.kind = kind;

@@ -6,7 +6,7 @@ namespace jalleza
 	/// <summary>
 	/// Algorithm catalogue; most members list supported names or map a name to an implementation.
 	/// </summary>
-	internal interface mczrr
+	internal interface SshAlgorithmCatalog
 	{
 		string[] ormwu(string p0);
 
