@@ -121,7 +121,7 @@ namespace jalleza
             }
         }
 
-        ozmas IPathFileSystem.mfyoo(string path, pcmod mode, zeopv access)
+        IOpenFile IPathFileSystem.mfyoo(string path, FileOpenMode mode, zeopv access)
         {
             using (this.session.lkyqr())
             {
@@ -147,27 +147,27 @@ namespace jalleza
                 // it depends on whether the file already exists.
                 switch (mode)
                 {
-                    case pcmod.btduw:
+                    case FileOpenMode.btduw:
                         operation |= FileSystemOperation.Create;
                         isNew = true;
                         break;
 
-                    case pcmod.swbqo:
+                    case FileOpenMode.swbqo:
                         operation |= FileSystemOperation.Write | FileSystemOperation.Create;
                         isNew = true;
                         break;
 
-                    case pcmod.tuxzy:
+                    case FileOpenMode.tuxzy:
                         isNew = false;
                         break;
 
-                    case pcmod.ibtot:
+                    case FileOpenMode.ibtot:
                         {
                             operation |= FileSystemOperation.Create;
                             isNew = null;
                             break;
                         }
-                    case pcmod.beuur:
+                    case FileOpenMode.beuur:
                         {
                             operation |= FileSystemOperation.Write;
                             isNew = true;
@@ -190,7 +190,7 @@ namespace jalleza
                         FileSystemItemInfo info = this.fileSystem.ywyuo(path);
                         isNew = new bool?(info == null);
                     }
-                    ozmas stream = this.fileSystem.mfyoo(path, mode, access);
+                    IOpenFile stream = this.fileSystem.mfyoo(path, mode, access);
                     flag = true;
                     // A created file is reported as written on close even if zero bytes go into
                     // it.
@@ -382,10 +382,10 @@ namespace jalleza
             this.context.edlpt(level, format, args);
         }
 
-        private class FileHandle : ozmas, FileSystemHandle
+        private class FileHandle : IOpenFile, FileSystemHandle
         {
             private AuthorizingFileSystem owner;
-            private readonly ozmas inner;
+            private readonly IOpenFile inner;
             private readonly string path;
             private long bytesWritten;
             /// <summary>
@@ -395,7 +395,7 @@ namespace jalleza
             private Nullable<long> bytesRead;
             private readonly bool isNew;
 
-            public ozmas yxqpg
+            public IOpenFile yxqpg
             {
                 get
                 {
@@ -411,7 +411,7 @@ namespace jalleza
                 }
             }
 
-            public FileHandle(AuthorizingFileSystem owner, ozmas inner, string path, bool isNew)
+            public FileHandle(AuthorizingFileSystem owner, IOpenFile inner, string path, bool isNew)
             {
                 this.owner = owner;
                 this.inner = inner;
@@ -440,7 +440,7 @@ namespace jalleza
                 }
             }
 
-            public long mcjpx(rcfmz origin, long offset)
+            public long mcjpx(FileSeekOrigin origin, long offset)
             {
                 using (this.owner.EnterSession())
                 {
@@ -569,7 +569,7 @@ namespace jalleza
                             break;
                         }
                     }
-                    while ((info.pfbdi & salzq.vnfhs) != 0);
+                    while ((info.pfbdi & FileItemAttributes.vnfhs) != 0);
                     return info;
                 }
             }

@@ -14,9 +14,9 @@ namespace jalleza
 		/// of 0 one hash covers the whole range; otherwise each block gets its own hash (the last
 		/// one may be shorter) and the hashes are concatenated.
 		/// </summary>
-		public static byte[] kohnz(ozmas file, ChecksumAlgorithm algorithm, long offset, ulong length, uint blockSize)
+		public static byte[] kohnz(IOpenFile file, ChecksumAlgorithm algorithm, long offset, ulong length, uint blockSize)
 		{
-			file.mcjpx(rcfmz.fusvi, offset);
+			file.mcjpx(FileSeekOrigin.fusvi, offset);
 
 			using (var hashing = new HashingAlgorithm((HashingAlgorithmId)algorithm))
 			using (IHashTransform transform = hashing.CreateTransform())

@@ -474,7 +474,7 @@ namespace jalleza
 		private bool ReceiveFile(string path, long size)
 		{
 			// Open the file.
-			ozmas file = fileSystem.mfyoo(path, pcmod.swbqo, zeopv.xizvl);
+			IOpenFile file = fileSystem.mfyoo(path, FileOpenMode.swbqo, zeopv.xizvl);
 			try
 			{
 				// Send a confirmation - we are ready to receive the file.
@@ -502,7 +502,7 @@ namespace jalleza
 					// Only the two times are set; every other field is null so it is left
 					// unchanged. The flag is cleared so the times apply only to the file that
 					// follows the T line.
-					fileSystem.krbyl(path, new FileSystemItemInfo((ItemType?)null, (salzq?)null, null, (long?)null, (DateTime?)null, lastModificationTime, lastAccessTime));
+					fileSystem.krbyl(path, new FileSystemItemInfo((ItemType?)null, (FileItemAttributes?)null, null, (long?)null, (DateTime?)null, lastModificationTime, lastAccessTime));
 					timestampProvided = false;
 				}
 
@@ -631,7 +631,7 @@ namespace jalleza
 								break;
 
 							// Entries carrying either of these attribute flags are not sent.
-							if ((item.pfbdi & (salzq.yawwk | salzq.vnkyh)) != 0)
+							if ((item.pfbdi & (FileItemAttributes.yawwk | FileItemAttributes.vnkyh)) != 0)
 								continue;
 
 							// Without -r only the files that a wildcard matches are sent.
@@ -695,7 +695,7 @@ namespace jalleza
 					WaitCommandStatus();
 				}
 
-				ozmas file = fileSystem.mfyoo(path, pcmod.tuxzy, zeopv.xppiz);
+				IOpenFile file = fileSystem.mfyoo(path, FileOpenMode.tuxzy, zeopv.xppiz);
 				bool status = false;
 
 				long size;

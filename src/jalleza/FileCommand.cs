@@ -414,13 +414,13 @@ namespace jalleza
 
             // Reparse points are refused before the type switch, so a recursive removal never
             // descends through them.
-            if ((item.pfbdi & salzq.vnkyh) != 0)
+            if ((item.pfbdi & FileItemAttributes.vnkyh) != 0)
             {
                 error = "cannot remove `" + path + "': Is a reparse point";
                 return false;
             }
 
-            if ((item.pfbdi & salzq.lttyr) != 0)
+            if ((item.pfbdi & FileItemAttributes.lttyr) != 0)
             {
                 error = "cannot remove `" + path + "': Is read-only";
                 return false;

@@ -7,7 +7,7 @@ namespace jalleza
 	{
 		public abstract wrrok fpkzo(string path, string mask);
 
-		public abstract ozmas mfyoo(string path, pcmod mode, zeopv access);
+		public abstract IOpenFile mfyoo(string path, FileOpenMode mode, zeopv access);
 
 		public abstract void qfjex(string path);
 

@@ -11,13 +11,13 @@ namespace jalleza
 	internal class FileSystemItemInfo
 	{
 		private readonly ItemType? type;
-		private readonly salzq? attributes;
+		private readonly FileItemAttributes? attributes;
 		private readonly long? length;
 		private readonly DateTime? creationTime;
 		private readonly DateTime? lastWriteTime;
 		private readonly DateTime? lastAccessTime;
 
-		public FileSystemItemInfo(ItemType? type, salzq? attributes, string name, long? length, DateTime? creationTime, DateTime? lastWriteTime, DateTime? lastAccessTime)
+		public FileSystemItemInfo(ItemType? type, FileItemAttributes? attributes, string name, long? length, DateTime? creationTime, DateTime? lastWriteTime, DateTime? lastAccessTime)
 		{
 			this.type = type;
 			this.attributes = attributes;
@@ -33,7 +33,7 @@ namespace jalleza
 			get { return this.type.GetValueOrDefault(); }
 		}
 
-		public salzq pfbdi
+		public FileItemAttributes pfbdi
 		{
 			get { return this.attributes.GetValueOrDefault(); }
 		}

@@ -297,7 +297,7 @@ namespace jalleza
                 this.nestedReceiveCount = 0;
                 // The delegate is created once and reused for every thread-pool hop.
                 this.receiveCallback = this.receiveCallback ?? new WaitCallback(this.ReceiveOnThreadPool);
-                vckmx.lfajz(this.receiveCallback);
+                ThreadPoolRunner.lfajz(this.receiveCallback);
             }
         }
 

@@ -9,7 +9,7 @@ namespace jalleza
 	{
 		wrrok fpkzo(string p0, string p1);
 
-		ozmas mfyoo(string p0, pcmod p1, zeopv p2);
+		IOpenFile mfyoo(string p0, FileOpenMode p1, zeopv p2);
 
 		void qfjex(string p0);
 

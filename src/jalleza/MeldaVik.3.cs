@@ -341,7 +341,7 @@ namespace jalleza {
 			return baseFilesystem.fpkzo(path, filter);
 		}
 
-		public override ozmas mfyoo(String path, pcmod mode, zeopv access) {
+		public override IOpenFile mfyoo(String path, FileOpenMode mode, zeopv access) {
 			path = GetLocalPath(path, true);
 			return baseFilesystem.mfyoo(path, mode, access);
 		}
@@ -537,7 +537,7 @@ namespace jalleza {
 		[return: MarshalAs (UnmanagedType.Bool)]
 		[DllImport ("kernel32.dll", SetLastError = true)]
 		public static extern bool SetFilePointerEx (SafeFileHandle hFile, Int64 liDistanceToMove,
-			out Int64 lpNewFilePointer, rcfmz dwMoveMethod
+			out Int64 lpNewFilePointer, FileSeekOrigin dwMoveMethod
 		);
 
 		[SuppressUnmanagedCodeSecurity]

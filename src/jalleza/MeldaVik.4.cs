@@ -307,11 +307,11 @@ namespace jalleza
 			return new fgpgi(modulusSize, hkAlgName, hashingAlgorithmId);
 		}
 
-		public xffkq gfusd(gbtxe other, Rebex.Net.SshParameters sshparams)
+		public SshCipherAlgorithm gfusd(gbtxe other, Rebex.Net.SshParameters sshparams)
 		{
 			// true marks the client-to-server direction. The result is null when the negotiated
 			// name gives no cipher.
-			xffkq result = new xffkq(gbtxe.Negotiate(other.ieeaa, this.ieeaa), true, sshparams);
+			SshCipherAlgorithm result = new SshCipherAlgorithm(gbtxe.Negotiate(other.ieeaa, this.ieeaa), true, sshparams);
 			if (result.ewuvn == null)
 			{
 				return null;
@@ -319,10 +319,10 @@ namespace jalleza
 			return result;
 		}
 
-		public xffkq mxrhp(gbtxe other, Rebex.Net.SshParameters sshparams)
+		public SshCipherAlgorithm mxrhp(gbtxe other, Rebex.Net.SshParameters sshparams)
 		{
 			// false marks the server-to-client direction.
-			xffkq result = new xffkq(gbtxe.Negotiate(other.vpnig, this.vpnig), false, sshparams);
+			SshCipherAlgorithm result = new SshCipherAlgorithm(gbtxe.Negotiate(other.vpnig, this.vpnig), false, sshparams);
 			if (result.ewuvn == null)
 			{
 				return null;

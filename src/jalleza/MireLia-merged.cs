@@ -8,7 +8,7 @@ using Rebex.Net;
 using jalleza;
 namespace jalleza
 {
-	internal class vztxk : Rebex.Net.ISocket, gmvcy, System.IDisposable
+	internal class vztxk : Rebex.Net.ISocket, IStreamSocket, System.IDisposable
 	{
 		public vztxk(wajqj channel, System.Net.EndPoint localEndPoint, System.Net.EndPoint remoteEndPoint)
 		{

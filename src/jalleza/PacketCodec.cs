@@ -21,7 +21,7 @@ namespace jalleza
 		private const int MinimumBlockSize = 8;
 		private const int TagSize = 16;
 
-		private readonly xffkq cipher;
+		private readonly SshCipherAlgorithm cipher;
 		private readonly SshMac mac;
 		private readonly bool encrypt;
 		private readonly int blockSize;
@@ -40,7 +40,7 @@ namespace jalleza
 			this.blockSize = MinimumBlockSize;
 		}
 
-		internal PacketCodec(PacketCodec previous, xffkq cipher, SshMac mac, bool encrypt, bool compression, int compressionLevel)
+		internal PacketCodec(PacketCodec previous, SshCipherAlgorithm cipher, SshMac mac, bool encrypt, bool compression, int compressionLevel)
 		{
 			this.cipher = cipher;
 			this.mac = mac;
@@ -90,11 +90,11 @@ namespace jalleza
 				return;
 			switch (this.cipher.Kind)
 			{
-				case xffkq.CipherKind.Gcm:
+				case SshCipherAlgorithm.CipherKind.Gcm:
 					this.gcm = new AesGcm(this.cipher.Key, TagSize);
 					this.nonce = (byte[])this.cipher.IV.Clone();
 					break;
-				case xffkq.CipherKind.ChaCha20Poly1305:
+				case SshCipherAlgorithm.CipherKind.ChaCha20Poly1305:
 					break;
 				default:
 					this.transform = this.cipher.CreateTransform(this.encrypt);
@@ -104,7 +104,7 @@ namespace jalleza
 
 		private bool IsAead
 		{
-			get { return this.gcm != null || (this.cipher != null && this.cipher.Kind == xffkq.CipherKind.ChaCha20Poly1305); }
+			get { return this.gcm != null || (this.cipher != null && this.cipher.Kind == SshCipherAlgorithm.CipherKind.ChaCha20Poly1305); }
 		}
 
 		/// <summary>
@@ -178,7 +178,7 @@ namespace jalleza
 		public int lthpv(byte[] data, int offset, int count)
 		{
 			this.decryptedHeader = 0;
-			if (this.cipher != null && this.cipher.Kind == xffkq.CipherKind.ChaCha20Poly1305)
+			if (this.cipher != null && this.cipher.Kind == SshCipherAlgorithm.CipherKind.ChaCha20Poly1305)
 			{
 				this.encryptedLength = new byte[4];
 				Array.Copy(data, offset, this.encryptedLength, 0, 4);

@@ -190,7 +190,7 @@ namespace jalleza
 								if (!this.processing)
 								{
 									this.processing = true;
-									vckmx.lfajz(new WaitCallback(this.ProcessPackets));
+									ThreadPoolRunner.lfajz(new WaitCallback(this.ProcessPackets));
 								}
 							}
 						}
@@ -311,7 +311,7 @@ namespace jalleza
 				callback(null);
 				return;
 			}
-			vckmx.lfajz(new WaitCallback(delegate(object state)
+			ThreadPoolRunner.lfajz(new WaitCallback(delegate(object state)
 			{
 				Tuple<ArraySegment<byte>, Action<Exception>> next = null;
 				try

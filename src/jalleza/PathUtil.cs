@@ -135,7 +135,7 @@ namespace jalleza
 			{
 				// When the flag in pfbdi is set, the base permissions start empty and only the
 				// type-specific bits are added.
-				int attr = ((item.pfbdi & salzq.lttyr) != 0 ? 0 : description.hqjpg);
+				int attr = ((item.pfbdi & FileItemAttributes.lttyr) != 0 ? 0 : description.hqjpg);
 				int numlinks = 1;
 
 				if (item.mkfgb == Rebex.IO.ItemType.Directory)

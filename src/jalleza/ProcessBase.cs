@@ -23,7 +23,7 @@ namespace jalleza
 	/// the process logic.
 	/// </para>
 	/// </remarks>
-	internal abstract class ProcessBase : mguqm, ucekx
+	internal abstract class ProcessBase : mguqm, IShellProgramConsole
 	{
 		#region Fields
 

@@ -290,14 +290,14 @@ namespace jalleza
 			return dir;
 		}
 
-		ozmas GetFileHandle(SshBuffer packetBuffer, int id, out OpenItem file)
+		IOpenFile GetFileHandle(SshBuffer packetBuffer, int id, out OpenItem file)
 		{
 			FileSystemHandle handle;
 			file = GetOpenItem(packetBuffer, id, out handle);
 			if (file == null)
 				return null;
 
-			var fileHandle = handle as ozmas;
+			var fileHandle = handle as IOpenFile;
 			if (fileHandle == null)
 			{
 				SendStatus(id, ahixb.qpdrt, "Not a file handle.");
@@ -319,7 +319,7 @@ namespace jalleza
 
 			// Write permission bits are granted only when the item's attributes lack the bit
 			// tested here.
-			uint mode = (attrs.pfbdi & salzq.lttyr) == 0 ? _attrWriteBits : 0;
+			uint mode = (attrs.pfbdi & FileItemAttributes.lttyr) == 0 ? _attrWriteBits : 0;
 
 			epphs attributes;
 
@@ -416,7 +416,7 @@ namespace jalleza
 			}
 
 			Rebex.IO.ItemType? type = null;
-			salzq? attributes = null;
+			FileItemAttributes? attributes = null;
 
 			return new FileSystemItemInfo(type, attributes, null, size, updated, birthed, accessed);
 		}
@@ -430,7 +430,7 @@ namespace jalleza
 		/// </summary>
 		/// <param name="flags">Flags.</param>
 		/// <returns>File mode.</returns>
-		static pcmod GetOpenMode(eosxn flags)
+		static FileOpenMode GetOpenMode(eosxn flags)
 		{
 			// With the create bit set the disposition depends on the other bits; without it the
 			// other two combinations are rejected by returning 0, which the caller treats as
@@ -438,12 +438,12 @@ namespace jalleza
 			if (((int)flags & 8) != 0) // create flag
 			{
 				if ((flags & eosxn.srdcs) != 0)
-					return pcmod.btduw;
+					return FileOpenMode.btduw;
 
 				if ((flags & eosxn.wdcit) != 0)
-					return pcmod.swbqo;
+					return FileOpenMode.swbqo;
 
-				return pcmod.ibtot;
+				return FileOpenMode.ibtot;
 			}
 
 			if ((flags & eosxn.srdcs) != 0)
@@ -456,7 +456,7 @@ namespace jalleza
 				return 0;
 			}
 
-			return pcmod.tuxzy;
+			return FileOpenMode.tuxzy;
 		}
 
 		/// <summary>
@@ -658,7 +658,7 @@ namespace jalleza
 			if (file == null)
 				return;
 
-			ozmas fileHandle = handle as ozmas;
+			IOpenFile fileHandle = handle as IOpenFile;
 			if (fileHandle == null)
 			{
 				SendStatus(id, ahixb.qpdrt, errorMessage);
@@ -672,7 +672,7 @@ namespace jalleza
 		{
 			string path = ReadPath(packetBuffer);
 			path = MapPath(path);
-			ozmas file = _fileSystem.mfyoo(path, pcmod.tuxzy, zeopv.xppiz);
+			IOpenFile file = _fileSystem.mfyoo(path, FileOpenMode.tuxzy, zeopv.xppiz);
 			try
 			{
 				ProcessCheckFile(packetBuffer, id, file);
@@ -684,7 +684,7 @@ namespace jalleza
 			}
 		}
 
-		private void ProcessCheckFile(SshBuffer packetBuffer, int id, ozmas file)
+		private void ProcessCheckFile(SshBuffer packetBuffer, int id, IOpenFile file)
 		{
 			string extAlgorithms = packetBuffer.dmwvr();
 			ulong offset = packetBuffer.rvkqk();
@@ -700,7 +700,7 @@ namespace jalleza
 			}
 
 			var requestedAlgorithms = from name in extAlgorithms.Split(',')
-				select redxp.aqxrx(name);
+				select SftpHashAlgorithms.aqxrx(name);
 			// The first requested algorithm the server supports wins, keeping the client's order
 			// of preference.
 			var algId = requestedAlgorithms.FirstOrDefault(p => HashingAlgorithm.hzsuu(p, true));
@@ -716,7 +716,7 @@ namespace jalleza
 			if (offset > long.MaxValue) throw new NotSupportedException("Offsets higher than " + long.MaxValue + " are not supported.");
 			byte[] hash = Checksum.kohnz(file, (ChecksumAlgorithm)algId, (long)offset, length, blockSize);
 
-			string alg = redxp.vncga(algId);
+			string alg = SftpHashAlgorithms.vncga(algId);
 			var reply = new ExtensionsAvailablePacket(alg, hash);
 			SendPacket(id, reply);
 		}
@@ -794,7 +794,7 @@ namespace jalleza
 			string requestedPath = ReadPath(packetBuffer);
 
 			eosxn flags;
-			pcmod mode;
+			FileOpenMode mode;
 			zeopv access;
 			bool append, text;
 			if (_protocolVersion <= 4)
@@ -846,7 +846,7 @@ namespace jalleza
 
 				// The 3-bit disposition 0 to 4 maps to open modes 1 to 5; values 5 to 7 give 6 to
 				// 8 and are rejected.
-				mode = (pcmod)(1 + (modeflags & SSH_FXF_ACCESS_DISPOSITION));
+				mode = (FileOpenMode)(1 + (modeflags & SSH_FXF_ACCESS_DISPOSITION));
 				if ((int)mode < 1 || (int)mode > 5)
 				{
 					SendStatus(id, ahixb.qpdrt, "Invalid file open mode.");
@@ -909,7 +909,7 @@ namespace jalleza
 		void ProcessRead(SshBuffer packetBuffer, int id)
 		{
 			OpenItem file;
-			ozmas handle = GetFileHandle(packetBuffer, id, out file);
+			IOpenFile handle = GetFileHandle(packetBuffer, id, out file);
 			if (handle == null)
 				return;
 
@@ -929,7 +929,7 @@ namespace jalleza
 				// transfers.
 				if (requestedPosition != file.Position)
 				{
-					file.Position = handle.mcjpx(rcfmz.fusvi, requestedPosition);
+					file.Position = handle.mcjpx(FileSeekOrigin.fusvi, requestedPosition);
 				}
 			}
 
@@ -988,7 +988,7 @@ namespace jalleza
 		void ProcessWrite(SshBuffer packetBuffer, int id)
 		{
 			OpenItem file;
-			ozmas handle = GetFileHandle(packetBuffer, id, out file);
+			IOpenFile handle = GetFileHandle(packetBuffer, id, out file);
 			if (handle == null)
 				return;
 
@@ -998,12 +998,12 @@ namespace jalleza
 			// client sent.
 			if (file.Append)
 			{
-				file.Position = handle.mcjpx(rcfmz.ttakq, 0);
+				file.Position = handle.mcjpx(FileSeekOrigin.ttakq, 0);
 			}
 			else if (!file.Text)
 			{
 				if (requestedPosition != file.Position)
-					file.Position = handle.mcjpx(rcfmz.fusvi, requestedPosition);
+					file.Position = handle.mcjpx(FileSeekOrigin.fusvi, requestedPosition);
 			}
 
 			// Writing
@@ -1228,7 +1228,7 @@ namespace jalleza
 		public void dsssz(SshBuffer packetBuffer, int id)
 		{
 			OpenItem file;
-			ozmas handle = GetFileHandle(packetBuffer, id, out file);
+			IOpenFile handle = GetFileHandle(packetBuffer, id, out file);
 			if (handle == null)
 				return;
 
@@ -1414,7 +1414,7 @@ namespace jalleza
 				{
 					buffer.Dispose();
 					if (error != null)
-						vckmx.lfajz(state => lqbdz(error));
+						ThreadPoolRunner.lfajz(state => lqbdz(error));
 				}
 				catch
 				{
@@ -1433,7 +1433,7 @@ namespace jalleza
 			public readonly int Id;
 
 			/// <summary>
-			/// <see langword="true"/> if the opened item is <see cref="ozmas"/>, <see langword="false"/> if it is <see cref="wrrok"/>.
+			/// <see langword="true"/> if the opened item is <see cref="IOpenFile"/>, <see langword="false"/> if it is <see cref="wrrok"/>.
 			/// </summary>
 			public readonly bool IsFile;
 
@@ -1467,7 +1467,7 @@ namespace jalleza
 			/// <see cref="Position" /> is initially set to 0.
 			/// </summary>
 			/// <param name="id">Id of the <see cref="OpenItem"/> instance.</param>
-			/// <param name="isFile"><see langword="true"/> if the opened item is <see cref="ozmas"/> and <see langword="false"/> if it is <see cref="wrrok"/>.</param>
+			/// <param name="isFile"><see langword="true"/> if the opened item is <see cref="IOpenFile"/> and <see langword="false"/> if it is <see cref="wrrok"/>.</param>
 			/// <param name="path">Path of the file or collection.</param>
 			/// <param name="handle">Object representing the file or directory.</param>
 			/// <param name="append"><see langword="true" /> if opened in append mode, <see langword="false" /> otherwise.</param>

@@ -25,7 +25,7 @@ namespace jalleza
 
 		string[] tiyxb();
 
-		xffkq wasfl(string p0, bool p1);
+		SshCipherAlgorithm wasfl(string p0, bool p1);
 
 		string[] gfvda(string p0);
 

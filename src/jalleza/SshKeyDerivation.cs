@@ -8,11 +8,11 @@ namespace jalleza
 	/// </summary>
 	internal class SshKeyDerivation
 	{
-		private readonly wzzyz secret;
+		private readonly SharedSecret secret;
 		private readonly byte[] exchangeHash;
 		private readonly byte[] sessionId;
 
-		public SshKeyDerivation(wzzyz secret, byte[] exchangeHash, byte[] sessionId)
+		public SshKeyDerivation(SharedSecret secret, byte[] exchangeHash, byte[] sessionId)
 		{
 			this.secret = secret;
 			this.exchangeHash = exchangeHash;

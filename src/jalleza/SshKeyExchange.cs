@@ -28,8 +28,8 @@ namespace jalleza
         private byte[] clientKexInit;
         private byte[] serverKexInit;
         private SshCipher cipher;
-        private xffkq clientToServerCipher;
-        private xffkq serverToClientCipher;
+        private SshCipherAlgorithm clientToServerCipher;
+        private SshCipherAlgorithm serverToClientCipher;
         private SshMac clientToServerMac;
         private SshMac serverToClientMac;
         private string clientToServerCompression;
@@ -209,7 +209,7 @@ namespace jalleza
             {
                 sessionId = exchangeHash;
             }
-            SshKeyDerivation keys = new SshKeyDerivation(new wzzyz(hashAlgorithm.Algorithm, sharedSecret), exchangeHash, sessionId);
+            SshKeyDerivation keys = new SshKeyDerivation(new SharedSecret(hashAlgorithm.Algorithm, sharedSecret), exchangeHash, sessionId);
             // Letters A to F select the derived key: A and B are IVs, C and D encryption keys, E
             // and F integrity keys, client-to-server first.
             clientToServerCipher.agbya(keys.bsezc('A', clientToServerCipher.yxzjh));
@@ -301,11 +301,11 @@ namespace jalleza
         }
         private sealed class NewKeysState
         {
-            public xffkq OutgoingCipher;
+            public SshCipherAlgorithm OutgoingCipher;
             public SshKeyExchange Owner;
             public SshMac OutgoingMac;
             public string OutgoingCompression;
-            public xffkq IncomingCipher;
+            public SshCipherAlgorithm IncomingCipher;
             public SshMac IncomingMac;
             public string IncomingCompression;
             public NewKeysState()

@@ -248,7 +248,7 @@ namespace jalleza
 
             EndPoint endPoint;
             object context;
-            gzrer session;
+            IConnection session;
             ServerSession serverSession;
 
             try
@@ -360,7 +360,7 @@ namespace jalleza
         /// </summary>        
         private void Session_Closed(object sender, ValueEventArgs<Exception> e)
         {
-            gzrer session = (gzrer)sender;
+            IConnection session = (IConnection)sender;
             ServerSession wrapperSession = (ServerSession)session.fidwf;
             int id = session.mykul;
 
@@ -391,7 +391,7 @@ namespace jalleza
             this.server.RemoveSession(wrapperSession);
         }
 
-        private gzrer CreateServerSession(Socket socket, int sessionId)
+        private IConnection CreateServerSession(Socket socket, int sessionId)
         {
             // Settings are copied when each session is created. Later changes to server settings
             // or SshParameters affect only sessions accepted afterwards.
@@ -560,7 +560,7 @@ namespace jalleza
         /// <summary>
         /// Provides authentication and key exchange settings to SSH sessions.
         /// </summary>
-        private class AuthenticationHandler : hflhk, SshAlgorithmCatalog
+        private class AuthenticationHandler : ISessionStarter, SshAlgorithmCatalog
         {
             private readonly Server server;
             private readonly SshServerModuleHost sshHost;
@@ -694,17 +694,17 @@ namespace jalleza
                 }
             }
 
-            jujfk hflhk.nzzba(gzrer serverSession, EndPoint endPoint, string serviceName, string userName)
+            ISshAuthenticator ISessionStarter.nzzba(IConnection serverSession, EndPoint endPoint, string serviceName, string userName)
             {
                 var sshSession = (ServerSession)serverSession.fidwf;
                 // A new AuthenticationSession is created for each authentication attempt, bound to
                 // the wrapper session set up in OnAccepted.
-                return new tcxza(server, this.sshHost, sshSession, endPoint, serviceName, userName);
+                return new AuthenticationRequestHooks(server, this.sshHost, sshSession, endPoint, serviceName, userName);
             }
 
-            bool hflhk.mzofy => this.sshHost.SshParameters.UseStrictKeyExchange;
+            bool ISessionStarter.mzofy => this.sshHost.SshParameters.UseStrictKeyExchange;
 
-            SshAlgorithmCatalog hflhk.jvcrf()
+            SshAlgorithmCatalog ISessionStarter.jvcrf()
             {
                 // The handler itself serves as the worksession, so all sessions share one instance
                 // and read the current SshParameters on every call.
@@ -720,7 +720,7 @@ namespace jalleza
             /// The flag tells whether this side encrypts with the cipher (server to client) or
             /// decrypts with it (client to server), as the key exchange passes it.
             /// </summary>
-            xffkq SshAlgorithmCatalog.wasfl(string cipher, bool encrypt)
+            SshCipherAlgorithm SshAlgorithmCatalog.wasfl(string cipher, bool encrypt)
             {
                 if (cipher == null)
                 {
@@ -729,7 +729,7 @@ namespace jalleza
                 }
 
                 var sshParameters = this.sshHost.SshParameters;
-                return new xffkq(cipher, encrypt, sshParameters);
+                return new SshCipherAlgorithm(cipher, encrypt, sshParameters);
             }
 
             string[] SshAlgorithmCatalog.gfvda(string remoteSoftware)

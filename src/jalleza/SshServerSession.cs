@@ -15,7 +15,7 @@ namespace jalleza
     /// </summary>
     internal class SshServerSession : SshSession
     {
-        private readonly hflhk provider;
+        private readonly ISessionStarter provider;
 
         private int numberValue;
         private string textValue;
@@ -26,7 +26,7 @@ namespace jalleza
         /// Both socket and provider are required; a null for either throws before any state is
         /// stored.
         /// </summary>
-        internal SshServerSession(Socket socket, Type loggingType, int loggingId, int id, hflhk provider)
+        internal SshServerSession(Socket socket, Type loggingType, int loggingId, int id, ISessionStarter provider)
             : base(socket, loggingType, loggingId, id, uhoth.riwkk)
         {
             if (socket == null)
@@ -86,17 +86,17 @@ namespace jalleza
                 case "ecdh-sha2-nistp256":
                     // Elliptic-curve exchanges pass the curve OID together with its field size in
                     // bits, e.g. nistp521 uses 521, not 512.
-                    return new uqhdk(this, server, sk, "1.2.840.10045.3.1.7", 256);
+                    return new EcdhServerKeyExchange(this, server, sk, "1.2.840.10045.3.1.7", 256);
                 case "ecdh-sha2-nistp384":
-                    return new uqhdk(this, server, sk, "1.3.132.0.34", 384);
+                    return new EcdhServerKeyExchange(this, server, sk, "1.3.132.0.34", 384);
                 case "ecdh-sha2-nistp521":
-                    return new uqhdk(this, server, sk, "1.3.132.0.35", 521);
+                    return new EcdhServerKeyExchange(this, server, sk, "1.3.132.0.35", 521);
                 case "ecdh-sha2-1.3.132.0.10":
-                    return new uqhdk(this, server, sk, "1.3.132.0.10", 256);
+                    return new EcdhServerKeyExchange(this, server, sk, "1.3.132.0.10", 256);
                 // Both the standard and the libssh.org names share the same curve setup.
                 case "curve25519-sha256":
                 case "curve25519-sha256@libssh.org":
-                    return new uqhdk(this, server, sk, "1.3.101.110", 256);
+                    return new EcdhServerKeyExchange(this, server, sk, "1.3.101.110", 256);
                 default:
                     return null;
             }

@@ -11,7 +11,7 @@ using Timer = System.Threading.Timer;
 
 namespace jalleza
 {
-	abstract class SshSession : gzrer, System.IDisposable
+	abstract class SshSession : IConnection, System.IDisposable
 	{
 		private const int TimerPeriod = 20000;
 		private const int InitializationTimeout = 30;
@@ -527,7 +527,7 @@ namespace jalleza
 
 			if ((end - offset) >= required)
 			{
-				vckmx.lfajz(this.ProcessQueued);
+				ThreadPoolRunner.lfajz(this.ProcessQueued);
 				return;
 			}
 
@@ -1913,7 +1913,7 @@ namespace jalleza
 			}
 		}
 
-		EndPoint gzrer.jjtvc
+		EndPoint IConnection.jjtvc
 		{
 			get
 			{
@@ -1921,7 +1921,7 @@ namespace jalleza
 			}
 		}
 
-		EndPoint gzrer.lwndu
+		EndPoint IConnection.lwndu
 		{
 			get
 			{
@@ -1929,7 +1929,7 @@ namespace jalleza
 			}
 		}
 
-		IChannelInformation[] gzrer.fugnl()
+		IChannelInformation[] IConnection.fugnl()
 		{
 			if ((this.service == null))
 			{
@@ -1939,7 +1939,7 @@ namespace jalleza
 			return this.service.ozyrm();
 		}
 
-		object gzrer.fnzcy
+		object IConnection.fnzcy
 		{
 			get
 			{
@@ -1952,7 +1952,7 @@ namespace jalleza
 			}
 		}
 
-		mmoxh gzrer.dsuvo
+		mmoxh IConnection.dsuvo
 		{
 			get
 			{
@@ -1960,7 +1960,7 @@ namespace jalleza
 			}
 		}
 
-		System.DateTime gzrer.qboxs
+		System.DateTime IConnection.qboxs
 		{
 			get
 			{

@@ -42,7 +42,7 @@ namespace jalleza
 		/// Returns its outcome as a bool and also hands back an int and an mguqm through the out
 		/// parameters.
 		/// </summary>
-		bool nnqfc(ShellContext p0, ucekx p1, string p2, CommandLine p3, out int p4, out mguqm p5);
+		bool nnqfc(ShellContext p0, IShellProgramConsole p1, string p2, CommandLine p3, out int p4, out mguqm p5);
 
 		System.Text.Encoding nhdrp();
 

@@ -74,7 +74,7 @@ namespace jalleza
 
                 byte[] sharedSecret = ggrxu(algorithm.sobpd(serverPublicKey));
 
-                keyExchange = new wzzyz(this.hashAlgorithm, sharedSecret);
+                keyExchange = new SharedSecret(this.hashAlgorithm, sharedSecret);
             }
             finally
             {

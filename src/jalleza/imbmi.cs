@@ -79,7 +79,7 @@ namespace jalleza
 			// The hash is set only for TLS 1.2 and later; for earlier versions it stays unset.
 			if ((int)version >= Tls12Version)
 			{
-				keyDerivationParameters.HashAlgorithm = redxp.aqxrx(hashAlgorithm.ToString());
+				keyDerivationParameters.HashAlgorithm = SftpHashAlgorithms.aqxrx(hashAlgorithm.ToString());
 			}
 			return inner.DeriveKeyMaterial(keyDerivationParameters);
 		}

@@ -10,7 +10,7 @@ namespace jalleza
 	class vtbnd : UserAuthentication
 	{
 		private readonly SshServerSession session;
-		private readonly hflhk provider;
+		private readonly ISessionStarter provider;
 		private readonly bjsmv context;
 
 		/// <summary>
@@ -35,7 +35,7 @@ namespace jalleza
 			}
 		}
 
-		private jujfk authenticationProvider;
+		private ISshAuthenticator authenticationProvider;
 
 		/// <summary>
 		/// Fails until a user has been authenticated, since the service is created for that user.
@@ -59,7 +59,7 @@ namespace jalleza
 		}
 
 
-		public vtbnd(SshServerSession session, hflhk provider, bjsmv context)
+		public vtbnd(SshServerSession session, ISessionStarter provider, bjsmv context)
 		{
 			this.session = session;
 			this.provider = provider;
@@ -77,9 +77,9 @@ namespace jalleza
 		private string userName, serviceName;
 		private List<string> remainingMethods;
 		private umcaf authenticatedUser;
-		private class PasswordInteractiveAuthentication : odqzd
+		private class PasswordInteractiveAuthentication : IKeyboardInteractiveExchange
 		{
-			private readonly jujfk authenticationProvider;
+			private readonly ISshAuthenticator authenticationProvider;
 			private readonly string serviceName;
 			private readonly string userName;
 			private bool prompted;
@@ -87,7 +87,7 @@ namespace jalleza
 			private Func<string, bool?> verifier;
 			private IDictionary<string, object> properties;
 
-			public PasswordInteractiveAuthentication(jujfk authenticationProvider, string serviceName, string userName)
+			public PasswordInteractiveAuthentication(ISshAuthenticator authenticationProvider, string serviceName, string userName)
 			{
 				this.authenticationProvider = authenticationProvider;
 				this.serviceName = serviceName;
@@ -98,7 +98,7 @@ namespace jalleza
 			/// While a verifier is pending, the code prompt is built from the stored properties,
 			/// with default texts and no echo unless "echo" holds a boolean true.
 			/// </summary>
-			void odqzd.fdrky(out string name, out string instruction, out string[] prompts, out bool[] echoes)
+			void IKeyboardInteractiveExchange.fdrky(out string name, out string instruction, out string[] prompts, out bool[] echoes)
 			{
 				if (verifier != null)
 				{
@@ -139,7 +139,7 @@ namespace jalleza
 			/// No attempt is reported while a verifier is pending, which keeps the caller sending
 			/// info requests until the code step ends.
 			/// </summary>
-			ycayd odqzd.ihgpv()
+			ycayd IKeyboardInteractiveExchange.ihgpv()
 			{
 				if (this.verifier != null)
 				{
@@ -154,7 +154,7 @@ namespace jalleza
 			/// as accepted and, because ihgpv returns null while a verifier is set, another prompt
 			/// follows.
 			/// </summary>
-			bool odqzd.yzxmx(string[] responses)
+			bool IKeyboardInteractiveExchange.yzxmx(string[] responses)
 			{
 				var currentVerifier = this.verifier;
 				if (currentVerifier != null)
@@ -211,7 +211,7 @@ namespace jalleza
 			/// Clears all state so a restarted authentication under a new user or service cannot
 			/// reuse an earlier password attempt.
 			/// </summary>
-			void odqzd.doytw()
+			void IKeyboardInteractiveExchange.doytw()
 			{
 				this.attempt = null;
 				this.verifier = null;
@@ -544,7 +544,7 @@ namespace jalleza
 			this.SendFailure();
 		}
 
-		odqzd interactiveAuthentication;
+		IKeyboardInteractiveExchange interactiveAuthentication;
 
 		private bool ProcessInfoResponse(shwhl message)
 		{

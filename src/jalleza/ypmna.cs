@@ -63,7 +63,7 @@ namespace jalleza
             else
             {
                 byte[] sharedSecret = ByteArrayHelper.vrrbr(secret);
-                keyExchange = new wzzyz(this.hashAlgorithm, sharedSecret);
+                keyExchange = new SharedSecret(this.hashAlgorithm, sharedSecret);
                 algorithm.Dispose();
             }
 

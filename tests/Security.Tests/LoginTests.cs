@@ -15,7 +15,7 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>
-    /// The login methods through vtbnd and tcxza: public key with an Authentication handler,
+    /// The login methods through vtbnd and AuthenticationRequestHooks: public key with an Authentication handler,
     /// PreAuthentication, two-step login and keyboard-interactive with the MFA code prompt.
     /// </summary>
     public class LoginTests

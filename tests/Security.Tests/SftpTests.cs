@@ -326,7 +326,7 @@ namespace Security.Tests
 				this.opened = opened;
 			}
 
-			public override jalleza.ozmas mfyoo(string path, jalleza.pcmod mode, jalleza.zeopv access)
+			public override jalleza.IOpenFile mfyoo(string path, jalleza.FileOpenMode mode, jalleza.zeopv access)
 			{
 				lock (opened)
 					opened.Add(path);

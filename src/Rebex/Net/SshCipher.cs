@@ -38,7 +38,7 @@ namespace Rebex.Net
 
 		private readonly string text;
 
-		internal SshCipher(SshMac serverToClientMac, SshMac clientToServerMac, xffkq serverToClientCipher, xffkq clientToServerCipher, SshKeyExchangeAlgorithm keyExchange, string keyExchangeName, SshHostKeyAlgorithm hostKey, string hostKeyName, bool serverToClientCompression, bool clientToServerCompression)
+		internal SshCipher(SshMac serverToClientMac, SshMac clientToServerMac, SshCipherAlgorithm serverToClientCipher, SshCipherAlgorithm clientToServerCipher, SshKeyExchangeAlgorithm keyExchange, string keyExchangeName, SshHostKeyAlgorithm hostKey, string hostKeyName, bool serverToClientCompression, bool clientToServerCompression)
 		{
 			this.text = string.Format("key exchange {0}, host key {1}, client to server {2}/{3}{4}, server to client {5}/{6}{7}",
 				keyExchangeName, hostKeyName,
@@ -78,7 +78,7 @@ namespace Rebex.Net
 			return SshPublicKey.rysnr(name);
 		}
 
-		private static string Name(xffkq cipher)
+		private static string Name(SshCipherAlgorithm cipher)
 		{
 			return cipher != null && cipher.ewuvn != null ? cipher.ewuvn : "none";
 		}

@@ -132,7 +132,7 @@ namespace Rebex.Net
 		internal string[] GetCiphersC2S(string remoteSoftware)
 		{
 			List<string> names = new List<string>();
-			foreach (object[] cipher in xffkq.Ciphers)
+			foreach (object[] cipher in SshCipherAlgorithm.Ciphers)
 			{
 				if (this.IsCipherEnabled((SshEncryptionAlgorithm)cipher[1], (SshEncryptionMode)cipher[2]))
 					names.Add((string)cipher[0]);

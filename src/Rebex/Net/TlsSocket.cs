@@ -13,7 +13,7 @@ namespace Rebex.Net
     /// Implements the Transport Layer Security (TLS) protocol, also known as Secure Sockets Layer (SSL) protocol.
     /// Provides methods for communication with TLS/SSL Server.
     /// </summary>
-    internal class TlsSocket : ISocket, jalleza.gmvcy, ISocketExt, jalleza.wajqj, jalleza.jghxm, jalleza.wyrbw, IDisposable, jalleza.jkwqb, jalleza.sawxa, jalleza.orhjc
+    internal class TlsSocket : ISocket, jalleza.IStreamSocket, ISocketExt, jalleza.wajqj, jalleza.jghxm, jalleza.wyrbw, IDisposable, jalleza.jkwqb, jalleza.sawxa, jalleza.orhjc
     {
         private const string NegotiateOnceMessage = "Negotiate method must be called only once.";
         private const string NoSystemSocketMessage = "Cannot convert ISocket/ProxySocket to the IChannel, because instance of the system .NET socket is not available.";
@@ -451,7 +451,7 @@ namespace Rebex.Net
             }
         }
 
-        bool jalleza.gmvcy.cvqga(int p0)
+        bool jalleza.IStreamSocket.cvqga(int p0)
         {
             ibpfd();
 

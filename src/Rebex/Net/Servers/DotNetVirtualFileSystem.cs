@@ -84,9 +84,9 @@ namespace Rebex.Net.Servers
             }
         }
 
-        public override ozmas mfyoo(string path, pcmod mode, zeopv access)
+        public override IOpenFile mfyoo(string path, FileOpenMode mode, zeopv access)
         {
-            if (mode == pcmod.btduw && (File.Exists(path) || Directory.Exists(path)))
+            if (mode == FileOpenMode.btduw && (File.Exists(path) || Directory.Exists(path)))
                 throw new FileSystemOperationException(heexm.xynza);
 
             FileMode fileMode = (FileMode)mode;
@@ -277,7 +277,7 @@ namespace Rebex.Net.Servers
         private static FileSystemItemInfo CreateItem(FileSystemInfo info)
         {
             var file = info as FileInfo;
-            salzq attributes = (salzq)(info.Attributes & (FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System | FileAttributes.ReparsePoint));
+            FileItemAttributes attributes = (FileItemAttributes)(info.Attributes & (FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System | FileAttributes.ReparsePoint));
 
             return new FileSystemItemInfo(
                 file != null ? ItemType.File : ItemType.Directory,
@@ -314,7 +314,7 @@ namespace Rebex.Net.Servers
         /// <summary>
         /// An open file.
         /// </summary>
-        private class FileHandle : ozmas
+        private class FileHandle : IOpenFile
         {
             private readonly string path;
             private readonly Stream stream;
@@ -349,7 +349,7 @@ namespace Rebex.Net.Servers
                 }
             }
 
-            public long mcjpx(rcfmz origin, long offset)
+            public long mcjpx(FileSeekOrigin origin, long offset)
             {
                 try
                 {

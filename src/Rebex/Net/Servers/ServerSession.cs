@@ -9,10 +9,10 @@ namespace Rebex.Net.Servers
     /// </summary>
     public class ServerSession
     {
-        private readonly gzrer session;
+        private readonly IConnection session;
         private object context;
 
-        internal ServerSession(gzrer session)
+        internal ServerSession(IConnection session)
         {
             if (session == null)
                 throw new ArgumentNullException("session");

@@ -20,7 +20,7 @@ namespace Rebex.Net.Servers
         /// </summary>
         private Func<string[], SshConsole, int> action;
         private ServerSession session;
-        private ucekx console;
+        private IShellProgramConsole console;
         private string subsystem_name;
         private int exit_code;
         private bool data_written;
@@ -192,7 +192,7 @@ namespace Rebex.Net.Servers
         }
 
         internal ShellCommandEventArgs(ServerUser user, string command, CommandLine arguments,
-                                       ServerSession session, ucekx console, string subsystemName)
+                                       ServerSession session, IShellProgramConsole console, string subsystemName)
         {
             this.user = user;
             this.command = command;

@@ -48,7 +48,7 @@ namespace jalleza {
         wrrok IPathFileSystem.fpkzo(string path, string argument) {
             throw CreateUnsupportedException();
         }
-        ozmas IPathFileSystem.mfyoo(string path, pcmod mode, zeopv options) {
+        IOpenFile IPathFileSystem.mfyoo(string path, FileOpenMode mode, zeopv options) {
             throw CreateUnsupportedException();
         }
         void IPathFileSystem.qfjex(string path) {
@@ -168,8 +168,8 @@ namespace jalleza {
                 runImpersonated
             );
         }
-        ozmas IPathFileSystem.mfyoo(string path, pcmod mode, zeopv options) {
-            return (ozmas)runImpersonated(() => inner.mfyoo(path, mode, options));
+        IOpenFile IPathFileSystem.mfyoo(string path, FileOpenMode mode, zeopv options) {
+            return (IOpenFile)runImpersonated(() => inner.mfyoo(path, mode, options));
         }
         void IPathFileSystem.qfjex(string path) {
             // The delegate must return an object, so void operations return null and the result is

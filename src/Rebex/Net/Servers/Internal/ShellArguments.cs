@@ -172,7 +172,7 @@ namespace Rebex.Net.Servers.Internal
             get { return 0x16D; }
         }
 
-        bool dhctl.nnqfc(ShellContext source, ucekx display, string command, CommandLine shellMode, out int exitCode, out mguqm overriddenShell)
+        bool dhctl.nnqfc(ShellContext source, IShellProgramConsole display, string command, CommandLine shellMode, out int exitCode, out mguqm overriddenShell)
         {
             exitCode = 0;
             overriddenShell = null;

@@ -6,12 +6,12 @@ namespace jalleza
 	/// The shared secret K of a key exchange with the exchange's hash; hashes put K first, encoded
 	/// as an mpint (RFC 4253 section 7.2).
 	/// </summary>
-	internal class wzzyz
+	internal class SharedSecret
 	{
 		private readonly HashingAlgorithmId hashAlgorithm;
 		private readonly byte[] encodedSecret;
 
-		public wzzyz(HashingAlgorithmId hashAlgorithm, byte[] sharedSecret)
+		public SharedSecret(HashingAlgorithmId hashAlgorithm, byte[] sharedSecret)
 		{
 			this.hashAlgorithm = hashAlgorithm;
 			SshBuffer writer = new SshBuffer();

@@ -8,7 +8,7 @@ namespace jalleza
 	/// Authentication contract for an SSH session; qmfmt checks a public key against data and a
 	/// signature.
 	/// </summary>
-	internal interface jujfk
+	internal interface ISshAuthenticator
 	{
 		bool gmcek();
 
@@ -20,7 +20,7 @@ namespace jalleza
 
 		ycayd cwqli(string p0);
 
-		odqzd hkyfr();
+		IKeyboardInteractiveExchange hkyfr();
 
 		bool rjblo(string p0, string p1);
 

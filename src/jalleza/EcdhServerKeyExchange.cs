@@ -4,7 +4,7 @@ namespace jalleza
     /// Server side of an elliptic-curve Diffie-Hellman key exchange; one instance serves one
     /// exchange and keeps the shared secret and exchange hash it produced.
     /// </summary>
-    internal class uqhdk : wsrtt
+    internal class EcdhServerKeyExchange : wsrtt
     {
         private readonly SshAlgorithmCatalog algorithmProvider;
         protected readonly SshServerSession vwtfe;
@@ -27,7 +27,7 @@ namespace jalleza
                 return exchangeHash;
             }
         }
-        public uqhdk(SshServerSession session, SshAlgorithmCatalog algorithmProvider, SshHostKey serverKey, string curve, int keySize)
+        public EcdhServerKeyExchange(SshServerSession session, SshAlgorithmCatalog algorithmProvider, SshHostKey serverKey, string curve, int keySize)
         {
             vwtfe = session;
             this.algorithmProvider = algorithmProvider;

@@ -8,7 +8,7 @@ namespace jalleza
 	/// Disposable connection that exposes two endpoints, a writable log writer, a state value and
 	/// an error event.
 	/// </summary>
-	internal interface gzrer : IDisposable
+	internal interface IConnection : IDisposable
 	{
 		int mykul
 		{

@@ -7,7 +7,7 @@ namespace jalleza
 	/// Host key: signs data, exports the key and exposes its algorithm, size, certificate and
 	/// fingerprint.
 	/// </summary>
-	internal interface mmdsi
+	internal interface IHostKey
 	{
 		/// <summary>
 		/// p1 is a string and p2 a bool that select the signing variant.

@@ -7,7 +7,7 @@ namespace jalleza
 	/// Hash algorithm names (as in the SFTP check-file extension: "md5", "sha1", "sha256" ...)
 	/// and their ids. Names are matched without regard to case; an unknown name gives 0.
 	/// </summary>
-	internal static class redxp
+	internal static class SftpHashAlgorithms
 	{
 		public static HashingAlgorithmId aqxrx(string name)
 		{

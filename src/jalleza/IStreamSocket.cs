@@ -3,7 +3,7 @@ namespace jalleza
 	/// <summary>
 	/// Stream-style socket; Receive and Send take a buffer, offset and count, and return an int.
 	/// </summary>
-	internal interface gmvcy
+	internal interface IStreamSocket
 	{
 		int Timeout { get; set; }
 

@@ -13,11 +13,11 @@ namespace jalleza
     /// Per-request authentication hooks for one user and one service request. It also tracks a key
     /// that was accepted before its signature arrived, and the partial-success state between steps.
     /// </summary>
-    internal class tcxza : jujfk
+    internal class AuthenticationRequestHooks : ISshAuthenticator
     {
         #region Constructor
 
-        public tcxza(Server server, ServerModuleHost host, ServerSession session, EndPoint clientEndPoint, string serviceName, string userName)
+        public AuthenticationRequestHooks(Server server, ServerModuleHost host, ServerSession session, EndPoint clientEndPoint, string serviceName, string userName)
         {
             this.server = server;
             this.host = host;
@@ -133,7 +133,7 @@ namespace jalleza
         /// <summary>
         /// Is the "ssh-connection" service requested?
         /// </summary>
-        bool jujfk.gmcek()
+        bool ISshAuthenticator.gmcek()
         {
             return isConnectionService;
         }
@@ -141,7 +141,7 @@ namespace jalleza
         /// <summary>
         /// Gets the authentication methods that can continue.
         /// </summary>
-        string[] jujfk.ibkst()
+        string[] ISshAuthenticator.ibkst()
         {
             return allowedMethods;
         }
@@ -149,7 +149,7 @@ namespace jalleza
         /// <summary>
         /// Gets a hook to perform "none" authentication.
         /// </summary>
-        umcaf jujfk.xnotl()
+        umcaf ISshAuthenticator.xnotl()
         {
             if (!isConnectionService)
             {
@@ -169,7 +169,7 @@ namespace jalleza
         /// <summary>
         /// Gets a hook to perform password authentication.
         /// </summary>
-        odqzd jujfk.hkyfr()
+        IKeyboardInteractiveExchange ISshAuthenticator.hkyfr()
         {
             if (!isConnectionService)
             {
@@ -182,7 +182,7 @@ namespace jalleza
         /// <summary>
         /// Gets a hook to perform keyboard-interactive authentication.
         /// </summary>
-        bool jujfk.rjblo(string p0, string p1)
+        bool ISshAuthenticator.rjblo(string p0, string p1)
         {
             if (!isConnectionService)
             {
@@ -200,7 +200,7 @@ namespace jalleza
         /// <summary>
         /// Gets a hook to verify a client password against an authentication database.
         /// </summary>
-        ycayd jujfk.cwqli(string password)
+        ycayd ISshAuthenticator.cwqli(string password)
         {
             if (!isConnectionService)
             {
@@ -232,7 +232,7 @@ namespace jalleza
         /// <summary>
         /// Gets a hook to verify a client public key against an authentication database.
         /// </summary>
-        bool jujfk.nuoay(Rebex.Net.SshPublicKey key)
+        bool ISshAuthenticator.nuoay(Rebex.Net.SshPublicKey key)
         {
             if (!isConnectionService)
             {
@@ -280,7 +280,7 @@ namespace jalleza
         /// <summary>
         /// Gets a hook to verify a client signature against an authentication database.
         /// </summary>
-        ycayd jujfk.qmfmt(Rebex.Net.SshPublicKey key, byte[] data, byte[] signature, string algorithm)
+        ycayd ISshAuthenticator.qmfmt(Rebex.Net.SshPublicKey key, byte[] data, byte[] signature, string algorithm)
         {
             if (!isConnectionService)
             {

@@ -3,9 +3,9 @@ namespace jalleza
     /// <summary>
     /// Base for checks that decide whether a given SSH public key is accepted.
     /// </summary>
-    internal abstract class eebqb
+    internal abstract class PublicKeyAcceptor
     {
-        protected eebqb()
+        protected PublicKeyAcceptor()
         {
         }
         public abstract bool bkttd(Rebex.Net.SshPublicKey key);

@@ -5,7 +5,7 @@ namespace jalleza
 	/// <summary>
 	/// Runs work on the thread pool.
 	/// </summary>
-	internal static class vckmx
+	internal static class ThreadPoolRunner
 	{
 		public static void lfajz(WaitCallback callback)
 		{

@@ -3,7 +3,7 @@ namespace jalleza
 	/// <summary>
 	/// An open file: read, write, seek and flush to disk.
 	/// </summary>
-	internal interface ozmas : FileSystemHandle
+	internal interface IOpenFile : FileSystemHandle
 	{
 		/// <summary>
 		/// Reads up to the count of bytes; 0 means the end of the file.
@@ -15,7 +15,7 @@ namespace jalleza
 		/// <summary>
 		/// Moves the position and returns the new one.
 		/// </summary>
-		long mcjpx(rcfmz p0, long p1);
+		long mcjpx(FileSeekOrigin p0, long p1);
 
 		/// <summary>
 		/// Writes the file's data through to the disk; throws NotSupportedException when the file

@@ -5,7 +5,7 @@ namespace jalleza
 	/// (read-only, hidden, system, reparse point).
 	/// </summary>
 	[System.Flags]
-	internal enum salzq
+	internal enum FileItemAttributes
 	{
 		lttyr = 0x1,
 		vnfhs = 0x2,

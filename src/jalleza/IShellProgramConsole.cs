@@ -3,7 +3,7 @@ namespace jalleza
 	/// <summary>
 	/// Console of a running shell program, as ShellCommand handlers write to it.
 	/// </summary>
-	internal interface ucekx
+	internal interface IShellProgramConsole
 	{
 		void Write(string format, params object[] args);
 

@@ -4,7 +4,7 @@ namespace jalleza
 	/// How a file is opened; the values are those of System.IO.FileMode (CreateNew, Create, Open,
 	/// OpenOrCreate, Truncate).
 	/// </summary>
-	internal enum pcmod
+	internal enum FileOpenMode
 	{
 		btduw = 1,
 		swbqo = 2,

@@ -4,7 +4,7 @@ namespace jalleza
     /// One keyboard-interactive exchange: the next prompts, the result once the prompts are done
     /// (null while more are needed), the client's answers, and a reset.
     /// </summary>
-    internal interface odqzd
+    internal interface IKeyboardInteractiveExchange
     {
         void fdrky(out string name, out string instruction, out string[] prompts, out bool[] echo);
         ycayd ihgpv();

@@ -6,7 +6,7 @@ namespace jalleza
 	/// <summary>
 	/// Starts an SSH session for a connection and an endpoint; p2 and p3 are strings.
 	/// </summary>
-	internal interface hflhk
+	internal interface ISessionStarter
 	{
 		bool mzofy
 		{
@@ -17,6 +17,6 @@ namespace jalleza
 
 		SshAlgorithmCatalog jvcrf();
 
-		jujfk nzzba(gzrer p0, EndPoint p1, string p2, string p3);
+		ISshAuthenticator nzzba(IConnection p0, EndPoint p1, string p2, string p3);
 	}
 }

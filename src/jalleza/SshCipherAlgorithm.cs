@@ -12,7 +12,7 @@ namespace jalleza
 	/// An SSH cipher chosen by name, with its key and IV; fkyus and irkei build the packet codecs
 	/// that use it. AES and 3DES run on .NET, the others on BouncyCastle.
 	/// </summary>
-	internal class xffkq
+	internal class SshCipherAlgorithm
 	{
 		internal enum CipherKind
 		{
@@ -67,7 +67,7 @@ namespace jalleza
 		/// The direction flag is not needed here: fkyus builds the encrypting codec and irkei the
 		/// decrypting one.
 		/// </summary>
-		public xffkq(string name, bool clientToServer, SshParameters parameters)
+		public SshCipherAlgorithm(string name, bool clientToServer, SshParameters parameters)
 		{
 			foreach (object[] cipher in Ciphers)
 			{
