@@ -8,12 +8,12 @@ using System.Collections.Generic;
 using System.IO;
 
 namespace TinySftpServer {
-	class VirtualShell : mbfkz {
-		readonly cldfi shellContext;
+	class VirtualShell : ProcessBase {
+		readonly ShellContext shellContext;
 		readonly string commandLine;
 		readonly dhctl session;
-		readonly hnwmj fileSystem;
-		readonly qcmpp paths;
+		readonly IPathFileSystem fileSystem;
+		readonly PathHelper paths;
 
 		readonly string hostName;
 		readonly string shellName;
@@ -21,7 +21,7 @@ namespace TinySftpServer {
 		readonly string welcomeMessage;
 		bool isWinScp;
 
-		public VirtualShell(cldfi shell, string argument)
+		public VirtualShell(ShellContext shell, string argument)
 			: base(shell) {
 			shellContext = shell;
 			commandLine = argument;
@@ -103,7 +103,7 @@ namespace TinySftpServer {
 					WriteLine("Disconnecting...");
 					return;
 				}
-			} catch (kpdwx e) {
+			} catch (FileSystemOperationException e) {
 				session.edlpt(LogLevel.Debug, "Filesystem access error: {0}", e.Message);
 			}
 		}
@@ -182,8 +182,8 @@ namespace TinySftpServer {
 				// execute command
 				int ret = 0;
 				mguqm scope = null;
-				gahxl arguments = new gahxl(sb, shellContext.yjwfr, true);
-				gahxl rawArguments = new gahxl(sb, shellContext.yjwfr, false);
+				CommandLine arguments = new CommandLine(sb, shellContext.yjwfr, true);
+				CommandLine rawArguments = new CommandLine(sb, shellContext.yjwfr, false);
 				if ((session.nnqfc(shellContext, this, cmd, rawArguments, out ret, out scope) == false)) {
 					string originalCommand = cmd;
 					if ((shellContext.IsCommandEnabled(cmd) == false)) {
@@ -237,7 +237,7 @@ namespace TinySftpServer {
 						case "cp":
 						case "mkdir":
 						case "rmdir":
-							scope = new vxtqc(shellContext, cmd, arguments);
+							scope = new FileCommand(shellContext, cmd, arguments);
 							break;
 						case "uname":
 							WriteLine(shellName);
@@ -264,7 +264,7 @@ namespace TinySftpServer {
 			return true;
 		}
 
-		void PrintVariables(gahxl arguments) {
+		void PrintVariables(CommandLine arguments) {
 			if ((arguments.jahtp.Count == 0)) {
 				foreach (string key in shellContext.yjwfr.Keys) {
 					WriteLine("{0}={1}", key, shellContext.yjwfr[key]);
@@ -273,7 +273,7 @@ namespace TinySftpServer {
 			}
 		}
 
-		void Echo(gahxl arguments) {
+		void Echo(CommandLine arguments) {
 			for (int i = 0; i < arguments.jahtp.Count; i++) {
 				string src = arguments.jahtp[i];
 				if ((i > 0)) {
@@ -284,11 +284,11 @@ namespace TinySftpServer {
 			WriteLine(string.Empty);
 		}
 
-		int ChangeDirectory(gahxl arguments) {
+		int ChangeDirectory(CommandLine arguments) {
 			try {
 				string path = (arguments.jahtp.Count == 0) ? session.gmgms() : paths.lfxtf(shellContext.bkkra, arguments.jahtp[0]);
 
-				acaej info = fileSystem.ywyuo(path);
+				FileSystemItemInfo info = fileSystem.ywyuo(path);
 
 				if (info != null && info.mkfgb == ItemType.Directory) {
 					shellContext.bkkra = paths.lfxtf(path, "../" + info.azxnf);
@@ -305,7 +305,7 @@ namespace TinySftpServer {
 	}
 
 	class TerminalEmulator {
-		readonly cldfi shellContext;
+		readonly ShellContext shellContext;
 		Stream output;
 		Stream dataStream; // emulator data stream
 		string terminalType = null;
@@ -328,7 +328,7 @@ namespace TinySftpServer {
 			}
 		}
 
-		public TerminalEmulator(cldfi shell) {
+		public TerminalEmulator(ShellContext shell) {
 			shellContext = shell;
 			dataStream = new TerminalStream(this);
 		}

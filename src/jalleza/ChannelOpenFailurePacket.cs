@@ -5,7 +5,7 @@ using Rebex.Net.Protocols.Ssh.Packets;
 namespace jalleza
 {
 	// SSH_MSG_CHANNEL_OPEN_FAILURE
-	internal class avwmz : ehtbi
+	internal class ChannelOpenFailurePacket : SshPacket
 	{
 		private int recipientChannel;		// RecipientChannel
 		private SSH_OPEN_RESULT reasonCode;	// ReasonCode
@@ -15,7 +15,7 @@ namespace jalleza
 		public SSH_OPEN_RESULT ReasonCode { get { return reasonCode; } }
 		public string Description { get { return description; } }
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.ywunq(this.recipientChannel);
 			writer.ywunq((int)this.reasonCode);
@@ -24,7 +24,7 @@ namespace jalleza
 			writer.gufjw("");
 		}
 
-		public avwmz(fqejj reader)
+		public ChannelOpenFailurePacket(SshBuffer reader)
 			: base(fpsfw.shpyh)
 		{
 			try
@@ -43,7 +43,7 @@ namespace jalleza
 			}
 		}
 
-		public avwmz(int recipientChannel, SSH_OPEN_RESULT reasonCode, string description)
+		public ChannelOpenFailurePacket(int recipientChannel, SSH_OPEN_RESULT reasonCode, string description)
 			: base(fpsfw.shpyh)
 		{
 			this.recipientChannel = recipientChannel;

@@ -4,20 +4,20 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_DEBUG
-	internal class extvh : ehtbi
+	internal class DebugPacket : SshPacket
 	{
 		private readonly bool alwaysDisplay;  // AlwaysDisplay
 		private readonly string message;  // Message
 		private readonly string tag;  // Tag
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.xhxwt(this.alwaysDisplay);
 			writer.gufjw(this.message);
 			writer.gufjw(this.tag);
 		}
 
-		public extvh(fqejj reader)
+		public DebugPacket(SshBuffer reader)
 			: base(fpsfw.feyla)
 		{
 			try
@@ -33,7 +33,7 @@ namespace jalleza
 			}
 		}
 
-		public extvh(bool alwaysDisplay, string message)
+		public DebugPacket(bool alwaysDisplay, string message)
 			: base(fpsfw.feyla)
 		{
 			this.alwaysDisplay = alwaysDisplay;

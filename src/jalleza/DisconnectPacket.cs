@@ -4,20 +4,20 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_DISCONNECT
-	internal class uvjyi : ehtbi
+	internal class DisconnectPacket : SshPacket
 	{
 		private readonly int reasonCode;  // ReasonCode
 		private readonly string description;  // Description
 		private readonly string tag;  // Tag
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.ywunq(this.reasonCode);
 			writer.gufjw(this.description);
 			writer.gufjw(this.tag);
 		}
 
-		public uvjyi(fqejj reader)
+		public DisconnectPacket(SshBuffer reader)
 			: base(fpsfw.shhrj)
 		{
 			try
@@ -31,7 +31,7 @@ namespace jalleza
 					this.description = reader.dmwvr();
 					this.tag = reader.dmwvr();
 				}
-				catch (gpzyz)
+				catch (NotEnoughDataException)
 				{
 					// even without description and tag, we have an error code here
 					this.description = "Disconnecting";
@@ -44,7 +44,7 @@ namespace jalleza
 			}
 		}
 
-		public uvjyi(jwrva reasonCode, string description)
+		public DisconnectPacket(jwrva reasonCode, string description)
 			: base(fpsfw.shhrj)
 		{
 			this.reasonCode = (int)reasonCode;

@@ -4,25 +4,25 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_CONTINUE
-	internal class stuuv : ehtbi
+	internal class KexGssContinuePacket : SshPacket
 	{
 		private readonly byte[] token;
 
 		/// <summary>
 		/// The token is an opaque byte string that is passed on without being read.
 		/// </summary>
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.wevyj(this.token);
 		}
 
-		public stuuv(byte[] token)
+		public KexGssContinuePacket(byte[] token)
 			: base(fpsfw.cawjw)
 		{
 			this.token = token;
 		}
 
-		public stuuv(fqejj reader)
+		public KexGssContinuePacket(SshBuffer reader)
 			: base(fpsfw.cawjw)
 		{
 			try

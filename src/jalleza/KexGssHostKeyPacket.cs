@@ -5,17 +5,17 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_KEXGSS_HOSTKEY
-	internal class KexGssHostKeyPacket : ehtbi
+	internal class KexGssHostKeyPacket : SshPacket
 	{
 		private byte[] hostKey;
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			// The host key is sent as an opaque byte string.
 			writer.wevyj(this.hostKey);
 		}
 
-		public KexGssHostKeyPacket(fqejj reader)
+		public KexGssHostKeyPacket(SshBuffer reader)
 			: base(fpsfw.oznno)
 		{
 			try

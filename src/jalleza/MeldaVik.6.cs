@@ -84,17 +84,17 @@ namespace jalleza
 	/// </summary>
 	internal class UnpooledFactory : iakhx
 	{
-		public override fqejj lxlci(holxl<byte> data)
+		public override SshBuffer lxlci(holxl<byte> data)
 		{
-			return new fqejj(data);
+			return new SshBuffer(data);
 		}
 
-		public override fqejj kdzgu()
+		public override SshBuffer kdzgu()
 		{
-			return new fqejj();
+			return new SshBuffer();
 		}
 
-		public override void ymonj(fqejj item)
+		public override void ymonj(SshBuffer item)
 		{
 		}
 	}
@@ -200,7 +200,7 @@ namespace jalleza
 			// For example, 5 bytes left and a length of 6 throws, and the reader is not moved.
 			if (length > reader.dlrra - reader.jrdfk)
 			{
-				throw new gpzyz("Not enough data available.");
+				throw new NotEnoughDataException("Not enough data available.");
 			}
 			holxl<byte> data = reader.srvxm().vuklv();
 			// The index adds the underlying buffer's start offset to the reader's position,

@@ -3,7 +3,7 @@ using System.Text;
 
 namespace jalleza
 {
-	internal static class xkguo
+	internal static class PathUtil
 	{
 		/// <summary>
 		/// Attempts to convert a Windows path to a server path; a path that is not converted is returned unchanged unless the server reports it as invalid.
@@ -12,7 +12,7 @@ namespace jalleza
 		/// <param name="strPath"></param>
 		/// <param name="bForceConvert"></param>
 		/// <returns></returns>
-		public static string vigxd(string strPath, qcmpp server, bool bForceConvert)
+		public static string vigxd(string strPath, PathHelper server, bool bForceConvert)
 		{
 			if (bForceConvert)
 			{
@@ -35,12 +35,12 @@ namespace jalleza
 			// Reached both when conversion is not requested and when it failed, so an
 			// unconvertible path is still checked before being returned as is.
 			if (server.hpejh(strPath))
-				throw new kpdwx(heexm.puflz);
+				throw new FileSystemOperationException(heexm.puflz);
 			else
 				return strPath;
 		}
 
-		private static string ConvertWindowsPath(string path, qcmpp server)
+		private static string ConvertWindowsPath(string path, PathHelper server)
 		{
 			int len = path.Length;
 			if (len < 2)
@@ -69,7 +69,7 @@ namespace jalleza
 			if (drive >= 'A' && drive <= 'Z')
 				drive = (char)(drive - 'A' + 'a');
 			else if (drive < 'a' || drive > 'z')
-				throw new kpdwx(heexm.puflz);
+				throw new FileSystemOperationException(heexm.puflz);
 
 			pos += 2;
 
@@ -80,7 +80,7 @@ namespace jalleza
 			if (path.Length > pos)
 			{
 				if (!IsSlash(path[pos]))
-					throw new kpdwx(heexm.puflz);
+					throw new FileSystemOperationException(heexm.puflz);
 
 				pos++;
 				path = path.Substring(pos).Replace("\\", "/");
@@ -111,7 +111,7 @@ namespace jalleza
 		/// <param name="precision">Precision of time to be sent.</param>
 		/// <param name="description"></param>
 		/// <returns></returns>
-		public static string bpkjr(acaej item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
+		public static string bpkjr(FileSystemItemInfo item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
 		{
 			var sb = new StringBuilder();
 			kdpnl(sb, item, now, utcTimestampEnabled, description, precision);
@@ -128,14 +128,14 @@ namespace jalleza
 		/// <param name="precision">Precision of time to be sent.</param>
 		/// <param name="description"></param>
 		/// <returns></returns>
-		public static void kdpnl(StringBuilder sb, acaej item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
+		public static void kdpnl(StringBuilder sb, FileSystemItemInfo item, System.DateTime now, bool utcTimestampEnabled, dhctl description, int precision)
 		{
 			//-rw-r--r--    1 owner    users           0 2009-02-20 11:12:53.0296308 +0100 hello.txt
 			if (precision > 0)
 			{
 				// When the flag in pfbdi is set, the base permissions start empty and only the
 				// type-specific bits are added.
-				int attr = ((item.pfbdi & salzq.lttyr) != 0 ? 0 : description.hqjpg);
+				int attr = ((item.pfbdi & FileItemAttributes.lttyr) != 0 ? 0 : description.hqjpg);
 				int numlinks = 1;
 
 				if (item.mkfgb == Rebex.IO.ItemType.Directory)

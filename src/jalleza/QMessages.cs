@@ -8,7 +8,7 @@ namespace jalleza
     /// User-authentication request message; one instance carries the fields for exactly one method,
     /// chosen by the constructor or by the method name read from the packet.
     /// </summary>
-    internal class lwqrq : ehtbi
+    internal class lwqrq : SshPacket
     {
         // RFC 4252 - 5.  Authentication Requests
         // string     user name                  (ISO-10646 UTF-8)
@@ -58,8 +58,8 @@ namespace jalleza
         private byte[] mic; // = mic
         #endregion
 
-        /* ehtbi */
-        protected override void rjvay(fqejj writer)
+        /* SshPacket */
+        protected override void rjvay(SshBuffer writer)
         {
             writer.gufjw(this.userName);
             writer.gufjw(this.serviceName);
@@ -185,7 +185,7 @@ namespace jalleza
         /// Parses the packet body; any read failure becomes a non-public SSH exception with the
         /// original error kept as the inner exception.
         /// </summary>
-        public lwqrq(fqejj reader)
+        public lwqrq(SshBuffer reader)
             : base(fpsfw.sydcj)
         {
             try
@@ -250,7 +250,7 @@ namespace jalleza
     /// Authentication failure response: the methods that may continue, plus whether the previous
     /// request partly succeeded.
     /// </summary>
-    internal class khcqf : ehtbi
+    internal class khcqf : SshPacket
     {
         // RFC 4252 - 5.1.  Responses ('user_auth_failure')
         // name-list  authentications that can continue (US-ASCII [RFC3066])
@@ -258,13 +258,13 @@ namespace jalleza
 
         private string[] authentications;
         private bool partialSuccess;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             writer.pzkmn(this.authentications);
             writer.xhxwt(this.partialSuccess);
         }
 
-        public khcqf(fqejj reader)
+        public khcqf(SshBuffer reader)
             : base(fpsfw.mwxsa)
         {
             try
@@ -308,12 +308,12 @@ namespace jalleza
     /// <summary>
     /// Authentication success message; it has no body.
     /// </summary>
-    internal class limvs : ehtbi
+    internal class limvs : SshPacket
     {
         // RFC 4252 - 5.1.  Responses ('user_auth_success')
         // n/a
 
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
         }
 
@@ -326,19 +326,19 @@ namespace jalleza
     /// <summary>
     /// Banner shown to the client; the language tag is written empty and discarded when read.
     /// </summary>
-    internal class anvqn : ehtbi
+    internal class anvqn : SshPacket
     {
         // RFC 4252 - 5.4.  Banner Message
         // string    banner message in ISO-10646 UTF-8 encoding [RFC3629]
         // string    language tag [RFC3066]
         private string message;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             writer.gufjw(this.message);
             writer.gufjw(""); // language tag (ignored)
         }
 
-        public anvqn(fqejj reader)
+        public anvqn(SshBuffer reader)
             : base(fpsfw.abcrl)
         {
             try
@@ -371,14 +371,14 @@ namespace jalleza
     /// <summary>
     /// Public-key acceptance reply: echoes the algorithm and key blob the server would accept.
     /// </summary>
-    internal class zizds : ehtbi
+    internal class zizds : SshPacket
     {
         // RFC 4252 - 7.  Public Key Authentication Method: "publickey"
         // string    public key algorithm name
         // string    public key to be used for authentication
         private string keyAlgorithm;
         private byte[] keyBlob;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             writer.gufjw(this.keyAlgorithm);
             writer.wevyj(this.keyBlob);
@@ -396,7 +396,7 @@ namespace jalleza
             this.keyBlob = keyBlob;
         }
 
-        public zizds(fqejj reader)
+        public zizds(SshBuffer reader)
             : base(fpsfw.dxypt)
         {
             try
@@ -414,7 +414,7 @@ namespace jalleza
     /// <summary>
     /// Keyboard-interactive information request with parallel arrays of prompts and echo flags.
     /// </summary>
-    internal class rfrtz : ehtbi
+    internal class rfrtz : SshPacket
     {
         // RFC 4256 4256 - 3.2.  Request
         // string    name (ISO-10646 UTF-8)
@@ -429,7 +429,7 @@ namespace jalleza
         private string languageTag;
         private string[] prompts;
         private bool[] echos;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             writer.gufjw(this.name);
             writer.gufjw(this.instruction);
@@ -450,7 +450,7 @@ namespace jalleza
             }
         }
 
-        public rfrtz(fqejj reader)
+        public rfrtz(SshBuffer reader)
             : base(fpsfw.dxypt)
         {
             try
@@ -516,14 +516,14 @@ namespace jalleza
     /// <summary>
     /// Keyboard-interactive response: a count followed by that many response strings.
     /// </summary>
-    internal class shwhl : ehtbi
+    internal class shwhl : SshPacket
     {
         // RFC4256 - 3.4.  Response
         // int       num-responses
         // where for each response:
         // string    response (ISO-10646 UTF-8)
         private string[] responses;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             var num = this.responses.Length;
             writer.xdiih((uint)num);
@@ -539,7 +539,7 @@ namespace jalleza
         {
         }
 
-        public shwhl(fqejj reader)
+        public shwhl(SshBuffer reader)
             : base(fpsfw.rbhyl)
         {
             try
@@ -581,7 +581,7 @@ namespace jalleza
         // RFC 4252 - 6.  Password Authentication Method: "password"
         // string    plaintext password (ISO-10646 UTF-8)
         private string password;
-        protected override void rjvay(fqejj writer)
+        protected override void rjvay(SshBuffer writer)
         {
             writer.xdiih(1u);
             writer.gufjw(this.password);

@@ -4,11 +4,11 @@ using Rebex.Net.Protocols.Ssh;
 namespace jalleza
 {
 	// SSH_MSG_SERVICE_REQUEST
-	internal class ozjhg : ehtbi
+	internal class ServiceRequestPacket : SshPacket
 	{
 		private readonly string serviceName;  // ServiceName
 
-		protected override void rjvay(fqejj writer)
+		protected override void rjvay(SshBuffer writer)
 		{
 			writer.gufjw(this.serviceName);
 		}
@@ -16,7 +16,7 @@ namespace jalleza
 		/// <summary>
 		/// The service name is read as a string; no check limits which names are accepted.
 		/// </summary>
-		public ozjhg(fqejj reader)
+		public ServiceRequestPacket(SshBuffer reader)
 			: base(fpsfw.fclif)
 		{
 			try
@@ -32,7 +32,7 @@ namespace jalleza
 		/// <summary>
 		/// The name is sent exactly as given.
 		/// </summary>
-		public ozjhg(string serviceName)
+		public ServiceRequestPacket(string serviceName)
 			: base(fpsfw.fclif)
 		{
 			this.serviceName = serviceName;

@@ -5,11 +5,11 @@ namespace jalleza
 	/// <summary>
 	/// This base always writes the single type byte before the body.
 	/// </summary>
-	internal abstract class ehtbi : xmafh
+	internal abstract class SshPacket : xmafh
 	{
 		private fpsfw packetType;
 
-		protected abstract void rjvay(fqejj writer);
+		protected abstract void rjvay(SshBuffer writer);
 
 		public fpsfw enpkj
 		{
@@ -19,7 +19,7 @@ namespace jalleza
 			set { packetType = value; }
 		}
 
-		void xmafh.vpymu(fqejj writer)
+		void xmafh.vpymu(SshBuffer writer)
 		{
 			writer.zpmsz((byte)this.packetType);
 			this.rjvay(writer);
@@ -33,7 +33,7 @@ namespace jalleza
 			get { return true; }
 		}
 
-		public ehtbi(fpsfw packetType)
+		public SshPacket(fpsfw packetType)
 		{
 			this.packetType = packetType;
 		}

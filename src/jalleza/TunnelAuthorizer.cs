@@ -78,7 +78,7 @@ namespace jalleza
 
 		/// <exclude/>
 		public static bool StartOutgoingTunnel(Core.Server server, ServerUser user, ServerSession session, int id,
-			string hostName, int port, Action<gnsta> callback)
+			string hostName, int port, Action<ISubsystem> callback)
 		{
 			Type type = typeof(Core.TunnelingModule);
 			string zone = "Tunnel";
@@ -102,7 +102,7 @@ namespace jalleza
 			{
 				// Wraps the caller's callback so an exception thrown by it is logged and never
 				// escapes into a socket or DNS callback thread.
-				Action<gnsta> complete = channel =>
+				Action<ISubsystem> complete = channel =>
 				{
 					try
 					{
@@ -126,11 +126,11 @@ namespace jalleza
 						Socket socket = new Socket(endPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 						socket.BeginConnect(endPoint, connectResult =>
 						{
-							ngtlm channel;
+							ForwardedSocketBridge channel;
 							try
 							{
 								socket.EndConnect(connectResult);
-								channel = new ngtlm("direct-tcpip", socket, id, server.LogWriter);
+								channel = new ForwardedSocketBridge("direct-tcpip", socket, id, server.LogWriter);
 								channel.pkzvj += (sender, args) =>
 								{
 									if (args.lqysc != null)

@@ -3,10 +3,10 @@ using jalleza;
 using Rebex.Net.Servers;
 
 namespace jalleza {
-	internal class wbour: mbfkz {
+	internal class wbour: ProcessBase {
 		// externals
 
-		private readonly cldfi shell;
+		private readonly ShellContext shell;
 
 		// parameters
 
@@ -17,7 +17,7 @@ namespace jalleza {
 		// private fields
 
 		private readonly string currentPath;
-		private readonly hnwmj shellContext;
+		private readonly IPathFileSystem shellContext;
 		private string errorMessage;
 		private int exitCode;
 
@@ -26,7 +26,7 @@ namespace jalleza {
 
 		// constructor
 
-		public wbour (cldfi shell, string command, string[] args, Func<string[], SshConsole, int> action) : base(shell) {
+		public wbour (ShellContext shell, string command, string[] args, Func<string[], SshConsole, int> action) : base(shell) {
 			this.shell = shell;
 
 			this.command = command;

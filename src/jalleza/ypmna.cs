@@ -62,8 +62,8 @@ namespace jalleza
             }
             else
             {
-                byte[] sharedSecret = xisgh.vrrbr(secret);
-                keyExchange = new wzzyz(this.hashAlgorithm, sharedSecret);
+                byte[] sharedSecret = ByteArrayHelper.vrrbr(secret);
+                keyExchange = new SharedSecret(this.hashAlgorithm, sharedSecret);
                 algorithm.Dispose();
             }
 

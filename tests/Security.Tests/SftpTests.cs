@@ -13,7 +13,7 @@ namespace Security.Tests
 {
 	/// <summary>
 	/// SFTP through FileServer's SFTP module: the user's root folder on the local disk
-	/// (DotNetVirtualFileSystem under capuf and mcbgx), with the server's file events.
+	/// (DotNetVirtualFileSystem under capuf and AuthorizingFileSystem), with the server's file events.
 	/// </summary>
 	public class SftpTests
 	{
@@ -314,7 +314,7 @@ namespace Security.Tests
 
 			public bool FileExists(Rebex.IO.FileSystem.VfsPath path) => Directory.Exists(path.Path);
 
-			public jalleza.hnwmj FileSystem => new RecordingFileSystem(Opened);
+			public jalleza.IPathFileSystem FileSystem => new RecordingFileSystem(Opened);
 		}
 
 		private sealed class RecordingFileSystem : DotNetVirtualFileSystem
@@ -326,7 +326,7 @@ namespace Security.Tests
 				this.opened = opened;
 			}
 
-			public override jalleza.ozmas mfyoo(string path, jalleza.pcmod mode, jalleza.zeopv access)
+			public override jalleza.IOpenFile mfyoo(string path, jalleza.FileOpenMode mode, jalleza.zeopv access)
 			{
 				lock (opened)
 					opened.Add(path);

@@ -9,23 +9,23 @@ using Xunit;
 namespace Security.Tests
 {
 	/// <summary>
-	/// SSH messages written and read through fqejj the way the session does it: the packet writes
+	/// SSH messages written and read through SshBuffer the way the session does it: the packet writes
 	/// its type byte and body into a cleared buffer, and a received payload has its type byte read
 	/// before the parsing constructor gets the buffer.
 	/// </summary>
 	public class SshWireTests
 	{
-		private static byte[] Write(ehtbi packet)
+		private static byte[] Write(SshPacket packet)
 		{
-			fqejj buffer = new fqejj();
+			SshBuffer buffer = new SshBuffer();
 			buffer.vvmkc();
 			((xmafh)packet).vpymu(buffer);
 			return buffer.bzhuz();
 		}
 
-		private static fqejj Received(params byte[] payload)
+		private static SshBuffer Received(params byte[] payload)
 		{
-			fqejj reader = new fqejj(payload, payload.Length);
+			SshBuffer reader = new SshBuffer(payload, payload.Length);
 			reader.ihzvt();
 			return reader;
 		}
@@ -46,10 +46,10 @@ namespace Security.Tests
 		[Fact]
 		public void Uint32AndStringsRoundTrip()
 		{
-			byte[] data = Write(new avwmz(7, SSH_OPEN_RESULT.SSH_OPEN_CONNECT_FAILED, "no"));
+			byte[] data = Write(new ChannelOpenFailurePacket(7, SSH_OPEN_RESULT.SSH_OPEN_CONNECT_FAILED, "no"));
 
 			Assert.Equal(Bytes(92, 0, 0, 0, 7, 0, 0, 0, 2, 0, 0, 0, 2, "no", 0, 0, 0, 0), data);
-			avwmz parsed = new avwmz(Received(data));
+			ChannelOpenFailurePacket parsed = new ChannelOpenFailurePacket(Received(data));
 			Assert.Equal(7, parsed.choqs);
 			Assert.Equal(SSH_OPEN_RESULT.SSH_OPEN_CONNECT_FAILED, parsed.ReasonCode);
 			Assert.Equal("no", parsed.Description);
@@ -63,11 +63,11 @@ namespace Security.Tests
 		[InlineData(new byte[] { 0x09, 0xa3, 0x78, 0xf9, 0xb2, 0xe3, 0x32, 0xa7 }, new byte[] { 0, 0, 0, 8, 0x09, 0xa3, 0x78, 0xf9, 0xb2, 0xe3, 0x32, 0xa7 })]
 		public void MpintRoundTrip(byte[] value, byte[] encoded)
 		{
-			byte[] data = Write(new veaky(value));
+			byte[] data = Write(new KexDhInitPacket(value));
 
 			Assert.Equal(30, data[0]);
 			Assert.Equal(encoded, data[1..]);
-			Assert.Equal(value.AsSpan().TrimStart((byte)0).ToArray(), new veaky(Received(data)).xmcei);
+			Assert.Equal(value.AsSpan().TrimStart((byte)0).ToArray(), new KexDhInitPacket(Received(data)).xmcei);
 		}
 
 		[Fact]
@@ -92,20 +92,20 @@ namespace Security.Tests
 		[InlineData(new byte[] { 92, 0, 0, 0, 7, 0, 0, 0, 2, 0, 0, 0, 2, 0x6e, 0x6f })] // language tag missing
 		public void TruncatedMessageIsProtocolError(byte[] payload)
 		{
-			SshException error = Assert.Throws<SshException>(() => new avwmz(Received(payload)));
+			SshException error = Assert.Throws<SshException>(() => new ChannelOpenFailurePacket(Received(payload)));
 
 			Assert.Equal(jwrva.yypzu, error.Reason);
-			Assert.IsType<gpzyz>(error.InnerException);
+			Assert.IsType<NotEnoughDataException>(error.InnerException);
 		}
 
 		[Fact]
 		public void DisconnectNeedsOnlyItsReasonCode()
 		{
-			uvjyi parsed = new uvjyi(Received(1, 0, 0, 0, 11));
+			DisconnectPacket parsed = new DisconnectPacket(Received(1, 0, 0, 0, 11));
 
 			Assert.Equal(11, parsed.ReasonCode);
 			Assert.Equal("Disconnecting", parsed.Description);
-			Assert.Throws<SshException>(() => new uvjyi(Received(1, 0, 0)));
+			Assert.Throws<SshException>(() => new DisconnectPacket(Received(1, 0, 0)));
 		}
 	}
 }

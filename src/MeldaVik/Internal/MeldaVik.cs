@@ -14,7 +14,7 @@ namespace MeldaVik.Internal
     }
     internal interface ISessionHandlerFactory
     {
-        mguqm Create(cldfi session, string name, gahxl parameters);
+        mguqm Create(ShellContext session, string name, CommandLine parameters);
     }
     internal enum ConnectionSide : int
     {
@@ -352,16 +352,16 @@ namespace MeldaVik.Internal
     internal interface INetworkProvider
     {
         object GetSyncRoot();
-        gnsta Resolve(string host, string service, out string error);
+        ISubsystem Resolve(string host, string service, out string error);
         bool CanConnect(string host, int port);
         bool TryGetPort(System.Net.Sockets.Socket socket, out int port);
-        ngtlm Accept(System.Net.Sockets.Socket socket, int timeout);
-        bool BeginResolve(string host, int port, System.Action<gnsta> callback);
+        ForwardedSocketBridge Accept(System.Net.Sockets.Socket socket, int timeout);
+        bool BeginResolve(string host, int port, System.Action<ISubsystem> callback);
     }
     internal interface IStreamControl
     {
         void SetBlocking(bool blocking);
-        void SetCallback(acaej callback);
+        void SetCallback(FileSystemItemInfo callback);
     }
     /// <summary>
     /// The value 1 is left unused, so only 0, 2 and 3 are valid lock modes.

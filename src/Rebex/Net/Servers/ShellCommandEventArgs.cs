@@ -14,13 +14,13 @@ namespace Rebex.Net.Servers
         private ServerUser user;
         private string command;
         private string[] parsed_args;
-        private gahxl arguments;
+        private CommandLine arguments;
         /// <summary>
         /// Null unless a handler assigns a callback.
         /// </summary>
         private Func<string[], SshConsole, int> action;
         private ServerSession session;
-        private ucekx console;
+        private IShellProgramConsole console;
         private string subsystem_name;
         private int exit_code;
         private bool data_written;
@@ -191,8 +191,8 @@ namespace Rebex.Net.Servers
             }
         }
 
-        internal ShellCommandEventArgs(ServerUser user, string command, gahxl arguments,
-                                       ServerSession session, ucekx console, string subsystemName)
+        internal ShellCommandEventArgs(ServerUser user, string command, CommandLine arguments,
+                                       ServerSession session, IShellProgramConsole console, string subsystemName)
         {
             this.user = user;
             this.command = command;

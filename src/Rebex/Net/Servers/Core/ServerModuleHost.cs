@@ -137,7 +137,7 @@ namespace Rebex.Net.Servers.Core
 		/// <summary>
 		/// Base hosts support no subsystems: they return null and set an error text for the client.
 		/// </summary>
-		internal virtual gnsta StartSubsystem(ServerUser user, ServerSession session, string name, out string error)
+		internal virtual ISubsystem StartSubsystem(ServerUser user, ServerSession session, string name, out string error)
 		{
 			error = "Subsystems not supported.";
 			return null;
@@ -154,12 +154,12 @@ namespace Rebex.Net.Servers.Core
 			return false;
 		}
 
-		internal virtual ngtlm CreateReverseForwardedTcpIPChannel(ServerSession session, Socket socket, int channelId)
+		internal virtual ForwardedSocketBridge CreateReverseForwardedTcpIPChannel(ServerSession session, Socket socket, int channelId)
 		{
 			return null;
 		}
 
-		internal virtual bool StartDirectTcpIPChannel(ServerUser user, ServerSession session, string targetHost, int targetPort, Action<gnsta> subsystemCallback)
+		internal virtual bool StartDirectTcpIPChannel(ServerUser user, ServerSession session, string targetHost, int targetPort, Action<ISubsystem> subsystemCallback)
 		{
 			return false;
 		}
