@@ -29,6 +29,7 @@ namespace jalleza
 
 		private readonly System.Text.Encoding _encoding;
 		private readonly System.Text.Decoder _decoder;
+		private System.Nullable<char> _pendingChar;
 		private readonly ShellContext _shell;
 		private readonly dhctl _server;
 		private readonly mcoqb _session;
@@ -448,8 +449,15 @@ namespace jalleza
 		public System.Nullable<char> ReadChar()
 		{
 			EnsureNotShutDown();
+			// The second half of a surrogate pair decoded by the previous call.
+			if (_pendingChar.HasValue)
+			{
+				char low = _pendingChar.Value;
+				_pendingChar = null;
+				return low;
+			}
 			var buffer = new byte[1];
-			var chars = new char[1];
+			var chars = new char[2];
 			System.IO.Stream stream = this.iyhxl;
 			while (true)
 			{
@@ -460,9 +468,15 @@ namespace jalleza
 				}
 				buffer[0] = ((byte)value);
 				// Bytes are fed one at a time; with a multi-byte encoding GetChars returns 0 until
-				// a character is complete, so the loop keeps reading.
-				if (_decoder.GetChars(buffer, 0, 1, chars, 0) != 0)
+				// a character is complete, so the loop keeps reading. A character outside the
+				// basic plane gives a surrogate pair, whose second half the next call returns.
+				int count = _decoder.GetChars(buffer, 0, 1, chars, 0);
+				if (count != 0)
 				{
+					if (count == 2)
+					{
+						_pendingChar = chars[1];
+					}
 					return new System.Nullable<char>(chars[0]);
 				}
 			}
@@ -485,7 +499,10 @@ namespace jalleza
 					{
 						return null;
 					}
-					return this._line.ToString();
+					string rest = this._line.ToString();
+					this._line.Length = 0;
+					this._cursor = 0;
+					return rest;
 				}
 				char c = next.Value;
 				// Without a terminal there is no echo or editing; either CR or LF ends a line, so
@@ -698,11 +715,11 @@ namespace jalleza
 						}
 						this.WriteLine();
 						// TrimEnd with an empty array trims trailing whitespace. Only non-empty
-						// results go to history, and masked input is added too.
+						// results go to history, and masked input is kept out of it.
 						string result = this._line.ToString().TrimEnd(new char[0]);
 						this._line.Length = 0;
 						this._cursor = 0;
-						if (result.Length > 0)
+						if (result.Length > 0 && !masked)
 						{
 							this.AddToHistory(result);
 						}

@@ -306,7 +306,20 @@ namespace Security.Tests
 							e.Action = (args, console) =>
 							{
 								console.Write("name? ");
-								console.WriteLine("bye {0} {1}", console.ReadLine(), console.HasPseudoTerminal);
+								string name = console.ReadLine();
+								console.Write("pin? ");
+								console.ReadLine(true);
+								console.Write("again? ");
+								console.WriteLine("bye {0} {1} {2}", name, console.HasPseudoTerminal, console.ReadLine());
+								return 0;
+							};
+							break;
+						case "lines":
+							e.Action = (args, console) =>
+							{
+								string line;
+								while ((line = console.ReadLine()) != null)
+									console.WriteLine("[{0}]", line);
 								return 0;
 							};
 							break;
@@ -332,12 +345,32 @@ namespace Security.Tests
 					File.WriteAllText(Path.Combine(server.Root, "f"), "");
 					Assert.Equal("f\n", Run(client, "ls").Result);
 
-					// "sh" takes over the whole interactive session.
+					// Input without a terminal: a last line without its newline comes once, and a
+					// character outside the basic plane arrives whole.
+					SshCommand lines = client.CreateCommand("lines");
+					lines.CommandTimeout = Timeout;
+					IAsyncResult running = lines.BeginExecute();
+					using (Stream stdin = lines.CreateInputStream())
+					{
+						byte[] data = System.Text.Encoding.UTF8.GetBytes("a\U0001F600\nb");
+						stdin.Write(data, 0, data.Length);
+					}
+					lines.EndExecute(running);
+					Assert.Equal("[a\U0001F600]\n[b]\n", lines.Result);
+
+					// "sh" takes over the whole interactive session; Up recalls the name, not the
+					// masked pin.
 					using (ShellStream shell = client.CreateShellStream("xterm", 80, 24, 0, 0, 4096))
 					{
 						Assert.NotNull(shell.Expect("name? ", Timeout));
 						shell.WriteLine("joe");
-						Assert.NotNull(shell.Expect("bye joe True", Timeout));
+						Assert.NotNull(shell.Expect("pin? ", Timeout));
+						shell.WriteLine("1234");
+						Assert.NotNull(shell.Expect("again? ", Timeout));
+						shell.Write("\u001b[A\r");
+						string shown = shell.Expect("bye joe True joe", Timeout);
+						Assert.NotNull(shown);
+						Assert.DoesNotContain("1234", shown);
 						AwaitClose(shell);
 					}
 				}
