@@ -10,6 +10,6 @@ namespace Rebex.IO.FileSystem
         /// </summary>
         string Id { get; }
 
-        bool FileExists(VfsPath path);
+        bool DirectoryExists(VfsPath path);
     }
 }

@@ -186,15 +186,16 @@ namespace Rebex.Net.Servers
         internal FileServerUser(string userName, string password, FileSystemProvider provider, string virtualRootPath, string initialVirtualPath, ShellType shellType)
             : base(userName, password)
         {
-            // With a null virtual root path, SetFileSystem is not called at all, so both the file
-            // system and the root stay null. The ShellType property then reports Empty and
-            // GetFileSystem returns null, which means a user built this way gets no file access.
-            if (virtualRootPath != null)
+            // With neither a provider nor a virtual root path, SetFileSystem is not called at all,
+            // so both the file system and the root stay null. The ShellType property then reports
+            // Empty and GetFileSystem returns null, which means a user built this way gets no file
+            // access. A provider without a root path gives the provider's root.
+            if (virtualRootPath != null || provider != null)
             {
                 this.SetFileSystem(provider, virtualRootPath);
 
                 // Backslashes become forward slashes and a leading "/" is added, so "data\in" is
-                // stored as "/data/in". The initial path is kept only when a virtual root path is
+                // stored as "/data/in". The initial path is kept only when a file system is
                 // given; otherwise currentVirtualPath stays null and GetHomeDirectory reports
                 // "/".
                 this.currentVirtualPath = string.IsNullOrEmpty(initialVirtualPath) ? "/" : initialVirtualPath.Replace("\\", "/");
@@ -309,7 +310,7 @@ namespace Rebex.Net.Servers
                         // The path is qualified with the file system's Id in the form "Id:path",
                         // so that the existence check goes to this provider.
                         var fullPath = new VfsPath(baseFs.Id + ":" + virtualRootPath);
-                        if (!baseFs.FileExists(fullPath))
+                        if (!baseFs.DirectoryExists(fullPath))
                             throw new ArgumentException("Existing path required.", "virtualRootPath");
                     }
 
