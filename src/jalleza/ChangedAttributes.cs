@@ -285,6 +285,14 @@ namespace jalleza {
 					this.modified = reader.tzbby();
 				}
 
+				// Version 3 has the extended pairs too; they are skipped as below.
+				if ((this.flags & liwid.buobq) != 0) {
+					for (uint count = reader.tzbby(); count > 0; count--) {
+						reader.ltvsr();
+						reader.ltvsr();
+					}
+				}
+
 				return;
 			}
 
@@ -316,9 +324,12 @@ namespace jalleza {
 				reader.ltvsr();
 			}
 			
-			// The value is read only to advance the buffer; nothing from it is kept.
+			// The extended pairs are read only to advance the buffer; nothing from them is kept.
 			if ((this.flags & liwid.buobq) != 0) {
-				reader.tzbby();
+				for (uint count = reader.tzbby(); count > 0; count--) {
+					reader.ltvsr();
+					reader.ltvsr();
+				}
 			}
 		}
 	}

@@ -42,7 +42,8 @@ namespace jalleza {
 		public NameItem(SshBuffer reader, int version) {
 			this.version = version;
 			this.filename = reader.iovse();
-			this.longname = reader.iovse();
+			// The long name is on the wire only before version 4, as in Dump.
+			this.longname = version < 4 ? reader.iovse() : null;
 			this.attributes = new ChangedAttributes(reader, version);
 		}
 
@@ -79,8 +80,9 @@ namespace jalleza {
 		public int Length {
 			get {
 				// This uses the character counts of the names plus the fixed attribute minimum, so
-				// it is an estimate rather than an exact byte count.
-				int length = this.filename.Length + this.attributes.Length;
+				// it is an estimate rather than an exact byte count; missing attributes take the
+				// flags and the file type byte that Dump writes.
+				int length = this.filename.Length + (this.attributes != null ? this.attributes.Length : 5);
 				if (this.version < 4) {
 					length += this.longname.Length;
 				}
