@@ -1131,15 +1131,22 @@ namespace jalleza
 								return;
 							}
 
-							if ((flags & SSH_FXF_RENAME_OVERWRITE) != 0)
+							if ((flags & SSH_FXF_RENAME_OVERWRITE) == 0)
 							{
-								// The overwrite bit is checked this way and a rename onto an
-								// existing item is refused with 'already exists'.
+								// Without the overwrite bit a rename onto an existing item is
+								// refused with 'already exists'.
 								if (_fileSystem.ywyuo(newPath) != null)
 								{
 									SendStatus(id, ahixb.wslbi, "Already exists.");
 									return;
 								}
+							}
+							else if (!string.Equals(path, newPath, _pathMapper.yfxoj ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase)
+								&& _fileSystem.ywyuo(path) != null && _fileSystem.ywyuo(newPath) != null)
+							{
+								// With it an existing target file other than the source is removed
+								// first, as the file system renames only onto a free name.
+								_fileSystem.wpuec(newPath);
 							}
 						}
 					}
