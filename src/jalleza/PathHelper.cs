@@ -177,7 +177,7 @@ namespace jalleza
                 {
                     // A ".." with nothing before it to pop is simply removed. This also keeps a
                     // root prefix at index 0.
-                    if (i <= 1)
+                    if (i <= (assertParse ? 1 : 0))
                     {
                         names.RemoveAt(i);
                         i--;
