@@ -102,10 +102,11 @@ namespace jalleza
             {
                 // a ticket created on a resumed session must not outlive the ticket it was resumed from
                 var totalSeconds = tlsOriginalSessionData.SelectedPskTicketOrNull.GetItem().TicketAge.TotalSeconds;
-                // The remaining time is truncated to whole seconds. For example, a parent 1000.7 s
-                // old gives 3600 - 1000.7 = 2599.3, so the new lifetime is 2599 s; a parent 3600 s
-                // or older gives 0.
-                ticketLifeTimeOrZero = totalSeconds >= DefaultTicketLifeTimeInSeconds ? ExpiredTicketLifeTime : (uint)(DefaultTicketLifeTimeInSeconds - totalSeconds);
+                var parentLifeTime = tlsOriginalSessionData.SelectedPskTicketOrNull.GetItem().Ticket.TicketLifeTime;
+                // The remaining time of the parent is truncated to whole seconds. For example, a
+                // parent with a 3600 s lifetime that is 1000.7 s old gives 2599.3, so the new
+                // lifetime is 2599 s; a parent as old as its lifetime or older gives 0.
+                ticketLifeTimeOrZero = totalSeconds >= parentLifeTime ? ExpiredTicketLifeTime : (uint)(parentLifeTime - totalSeconds);
             }
 
             var newSessionTicket = new NewSessionTicketMessage(ticketLifeTimeOrZero, uniqueId, (ImmutableArray<byte>)ticketNonce, (ImmutableArray<byte>)ticketId.ToByteArray());

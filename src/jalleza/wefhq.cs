@@ -217,13 +217,12 @@ namespace jalleza
 			return xydkc().Aggregate(holxl<byte>.oyfgx, (holxl<byte> transcript, scqns message) =>
 			{
 				// Only the client hello (handshake type 1) that is the stored hello is swapped for
-				// its truncated form; every other recorded message contributes negotiation.yfsbo
-				// instead.
+				// its truncated form; every other recorded message contributes its own bytes.
 				if ((byte)message.qtcjs.ydeyk == 1 && message.Equals((object)clientHello))
 				{
 					return byorp.vnmow<byte>(transcript, truncatedHello);
 				}
-				return byorp.vnmow<byte>(transcript, negotiation.yfsbo);
+				return byorp.vnmow<byte>(transcript, message.yfsbo);
 			});
 		}
 		private skwur<jzczg> ComputeHandshakeSecret(vvose negotiation, jzczg earlySecret)
