@@ -305,6 +305,144 @@ namespace Security.Tests
 			}
 		}
 
+		/// <summary>SFTP fields: a byte, a big-endian uint32 or int64, or a string with its uint32 length.</summary>
+		private static byte[] Wire(params object[] fields)
+		{
+			var data = new List<byte>();
+			foreach (object field in fields)
+			{
+				if (field is byte value)
+					data.Add(value);
+				else if (field is long number)
+					data.AddRange(BitConverter.GetBytes(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(number)));
+				else
+				{
+					byte[] bytes = field is string text ? Encoding.UTF8.GetBytes(text) : null;
+					data.AddRange(BitConverter.GetBytes(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(bytes == null ? (uint)field : (uint)bytes.Length)));
+					data.AddRange(bytes ?? new byte[0]);
+				}
+			}
+			return data.ToArray();
+		}
+
+		[Theory]
+		[InlineData(3)]
+		[InlineData(4)]
+		public void NamesReplyIsReadItemByItem(int version)
+		{
+			// The long name comes before version 4 only, the type byte from 4 on; the first item has
+			// its size and two extended pairs.
+			object[] Item(string name, uint flags, params object[] rest) =>
+				(version < 4 ? new object[] { name, "l" + name, flags } : new object[] { name, flags, (byte)1 }).Concat(rest).ToArray();
+			byte[] reply = Wire(new object[] { 2u }.Concat(Item("a", 0x80000001u, 7L, 2u, "n1", "d1", "n2", "d2")).Concat(Item("b", 0u)).ToArray());
+
+			var reader = new jalleza.SshBuffer(reply);
+			new jalleza.NamesPacket(reader, version);
+			Assert.Equal(reply.Length, reader.jrdfk);
+
+			// An item made from a path alone has no attributes.
+			Assert.True(new jalleza.NameItem(version, "/b").Length >= 2);
+		}
+
+		[Fact]
+		public void PathsCombineWithParentSteps()
+		{
+			jalleza.PathHelper paths = ((jalleza.IPathFileSystem)new DotNetVirtualFileSystem(FileShare.Read, Encoding.UTF8)).gmlde();
+
+			Assert.Equal("b", paths.lfxtf("a", "../b"));
+			Assert.Equal("/b", paths.lfxtf("/", "../b"));
+		}
+
+		[Fact]
+		public void Version5RenameReplacesAnExistingFileOnlyWithOverwrite()
+		{
+			using (var server = new TestServer().WithUser())
+			{
+				server.Settings.SftpMaxVersion = 5;
+				server.Listen(FileServerProtocol.Sftp);
+				File.WriteAllText(Path.Combine(server.Root, "a.txt"), "a");
+				File.WriteAllText(Path.Combine(server.Root, "b.txt"), "b");
+				using (var sftp = new RawSftp(server))
+				{
+					sftp.Send(1, 5u); // INIT
+					Assert.Equal(new byte[] { 2, 0, 0, 0, 5 }, sftp.Receive().Take(5).ToArray());
+
+					// RENAME id, old path, new path, flags; the STATUS reply carries the code after the id.
+					sftp.Send(18, 1u, "/a.txt", "/b.txt", 0u);
+					Assert.Equal(11, sftp.Receive()[8]); // already exists
+					sftp.Send(18, 2u, "/a.txt", "/b.txt", 1u);
+					Assert.Equal(0, sftp.Receive()[8]);
+				}
+				Assert.False(File.Exists(Path.Combine(server.Root, "a.txt")));
+				Assert.Equal("a", File.ReadAllText(Path.Combine(server.Root, "b.txt")));
+			}
+		}
+
+		/// <summary>
+		/// An "sftp" subsystem channel of SSH.NET's session, through its internal channel API, for
+		/// the SFTP versions above 3 that SSH.NET's own client does not speak.
+		/// </summary>
+		private sealed class RawSftp : IDisposable
+		{
+			private readonly SshClient client;
+			private readonly object channel;
+			private readonly System.Reflection.MethodInfo sendData;
+			private readonly List<byte> received = new List<byte>();
+
+			public RawSftp(TestServer server)
+			{
+				client = new SshClient("127.0.0.1", server.Port, "tester", "secret");
+				client.Connect();
+				var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+				var ssh = typeof(SshClient).Assembly;
+				object session = typeof(BaseClient).GetProperty("Session", flags).GetValue(client);
+				channel = ssh.GetType("Renci.SshNet.ISession").GetMethod("CreateChannelSession").Invoke(session, null);
+				var channelType = ssh.GetType("Renci.SshNet.Channels.IChannel");
+				var dataReceived = channelType.GetEvent("DataReceived");
+				dataReceived.AddEventHandler(channel, Delegate.CreateDelegate(dataReceived.EventHandlerType, this, GetType().GetMethod(nameof(OnData), flags)));
+				sendData = channelType.GetMethod("SendData", new[] { typeof(byte[]) });
+				var sessionChannel = ssh.GetType("Renci.SshNet.Channels.IChannelSession");
+				sessionChannel.GetMethod("Open").Invoke(channel, null);
+				Assert.True((bool)sessionChannel.GetMethod("SendSubsystemRequest").Invoke(channel, new object[] { "sftp" }));
+			}
+
+			private void OnData(object sender, EventArgs e)
+			{
+				var data = (ArraySegment<byte>)e.GetType().GetProperty("Data").GetValue(e);
+				lock (received)
+				{
+					received.AddRange(data);
+					System.Threading.Monitor.PulseAll(received);
+				}
+			}
+
+			/// <summary>Sends a packet of the type with the fields, as <see cref="Wire"/> writes them.</summary>
+			public void Send(byte type, params object[] fields)
+			{
+				byte[] body = Wire(fields);
+				sendData.Invoke(channel, new object[] { Wire((uint)body.Length + 1, type).Concat(body).ToArray() });
+			}
+
+			/// <summary>Waits for the next packet and returns it without its length.</summary>
+			public byte[] Receive()
+			{
+				lock (received)
+				{
+					int length;
+					while (received.Count < 4 || received.Count < 4 + (length = received[0] << 24 | received[1] << 16 | received[2] << 8 | received[3]))
+						Assert.True(System.Threading.Monitor.Wait(received, TimeSpan.FromSeconds(10)));
+					byte[] packet = received.Skip(4).Take(length).ToArray();
+					received.RemoveRange(0, 4 + length);
+					return packet;
+				}
+			}
+
+			public void Dispose()
+			{
+				client.Dispose();
+			}
+		}
+
 		/// <summary>A provider over the local disk, in place of the server's own file system.</summary>
 		private sealed class FolderProvider : Rebex.IO.FileSystem.FileSystemProvider, Rebex.IO.FileSystem.IBaseFileSystem, Rebex.IO.FileSystem.IAsyncFileSystem
 		{
@@ -312,7 +450,7 @@ namespace Security.Tests
 
 			public string Id => "disk";
 
-			public bool FileExists(Rebex.IO.FileSystem.VfsPath path) => Directory.Exists(path.Path);
+			public bool DirectoryExists(Rebex.IO.FileSystem.VfsPath path) => Directory.Exists(path.Path);
 
 			public jalleza.IPathFileSystem FileSystem => new RecordingFileSystem(Opened);
 		}
@@ -346,11 +484,21 @@ namespace Security.Tests
 				var missing = Assert.Throws<ArgumentException>(() => new FileServerUser("other", "pw", provider, Path.Combine(folder, "missing")));
 				Assert.Equal("virtualRootPath", missing.ParamName);
 
+				// Without a virtual root path the user gets the provider's whole file system.
+				server.Users.Add(new FileServerUser("whole", "secret", provider, null));
+
 				server.Listen(FileServerProtocol.Sftp);
 				using (var client = Connect(server))
 					Upload(client, "/p.txt", "provided");
 				Assert.Equal("provided", File.ReadAllText(Path.Combine(folder, "p.txt")));
 				Assert.Contains(Path.Combine(folder, "p.txt"), provider.Opened);
+
+				using (var whole = new SftpClient("127.0.0.1", server.Port, "whole", "secret"))
+				{
+					whole.Connect();
+					Upload(whole, folder + "/w.txt", "whole");
+				}
+				Assert.Equal("whole", File.ReadAllText(Path.Combine(folder, "w.txt")));
 			}
 		}
 	}
